@@ -1,0 +1,6 @@
+namespace Core.IIS
+{
+    internal class Monitor
+    {
+    }
+}

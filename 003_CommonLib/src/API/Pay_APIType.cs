@@ -1,0 +1,16 @@
+namespace CommonLib.API
+{
+    /// <summary>
+    /// 支付API的名称
+    /// </summary>
+    public enum Pay_APIType
+    {
+        /// <summary>
+        /// Payment gateways for APIUseType 在线支付接口. These values are stored, so keep them fixed.
+        /// </summary>
+        支付宝 = 1,
+        财付通 = 2,
+        网银在线 = 3,
+        易宝支付 = 4
+    }
+}

@@ -1,0 +1,19 @@
+namespace CommonLib.Enums
+{
+    /// <summary>
+    /// 动作的功能分类(执行服务端代码)
+    /// </summary>
+    public enum ActionClass
+    {
+        /// <summary>
+        /// Picks which action enum (ActionHost, ActionSQL and so on) the action code refers to.
+        /// </summary>
+        Host = 1,
+        Sql = 2,
+        MySQL = 3,
+        Mail = 4,
+        Domain = 5,
+        VMachine = 6,
+        Other = 7
+    }
+}

@@ -1,0 +1,19 @@
+namespace CommonLib.Enums
+{
+    /// <summary>
+    /// 动作方式-MySQL
+    /// </summary>
+    public enum ActionMySQL
+    {
+        /// <summary>
+        /// Numbered separately from ActionSQL, so equal numbers mean different actions.
+        /// </summary>
+        创建SQL = 1,
+        测试连接 = 2,
+        删除SQL = 3,
+        获取数据库已使用容量 = 4,
+        修改密码 = 5,
+        添加权限 = 6,
+        删除权限 = 7
+    }
+}

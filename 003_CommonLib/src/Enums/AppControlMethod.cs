@@ -1,0 +1,16 @@
+namespace CommonLib.Enums
+{
+    /// <summary>
+    /// 应用站点的控制方式
+    /// </summary>
+    public enum AppControlMethod
+    {
+        /// <summary>
+        /// Passed with ActionHost.ControlAPP to pick what happens to the pool.
+        /// </summary>
+        Start = 1,
+        Stop = 2,
+        Recycle = 3,
+        Remove = 4
+    }
+}

@@ -1,0 +1,17 @@
+namespace CommonLib.Enums
+{
+    /// <summary>
+    /// 域名进口记录的返回状态
+    /// </summary>
+    public enum DomainIntoState
+    {
+        /// <summary>
+        /// Its numbers do not match OrderState, so do not convert one to the other by value.
+        /// </summary>
+        待付款 = 1,
+        待处理 = 2,
+        处理中 = 3,
+        完成 = 4,
+        失败 = 5
+    }
+}

@@ -1,0 +1,6 @@
+namespace BLL
+{
+    public  class AdPlace:DBUtility.Base.BllBase<DAL.AdPlace,Model.AdPlace>
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using System.Web;
+using CommonLib;
+using DBUtility.Base;
+using Web.Agreement.YeePay.util;
+using System.Data.OracleClient;
+namespace BLL
+{
+    public  class AgentUserAPI : DBUtility.Base.BllBase<DAL.AgentUserAPI, Model.AgentUserAPI>
+    {
+
+    }
+}

@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+
+namespace BLL
+{
+    /// <summary>
+    /// 业务逻辑类 DomainList 。
+    /// </summary>
+    public class DomainList : DBUtility.Base.BllBase<DAL.DomainList, Model.DomainList>
+    {
+        public DomainList() { }
+        #region 获取数据列表
+        /// <summary>
+        /// 根据网址参数,获取相关数据
+        /// </summary>
+        /// <param name="DomainType">去顶级类型</param>
+        /// <param name="AgentUserId">代理商Id</param>
+        /// <param name="UserGrade">代理商级别</param>
+        /// <returns></returns>
+        public DataRowCollection GetDomainList(int DomainType,int AgentUserId,int UserGrade)
+        {
+            string strWhere = "[Enable]=1";
+            string strAnd = " and AgentUserId=" + AgentUserId + " and DomainType=" + DomainType + " and Grade=" + UserGrade;
+            return GetList(strWhere, -1, strAnd, "Sorting").Tables[0].Rows;
+        }
+        #endregion
+        #region 是否存在该记录
+        /// <summary>
+        /// 是否存在该记录
+        /// </summary>
+        public bool Exists(string DomainRoot, int DomainType)
+        {
+            List<Model.DomainList> modelList = GetModelList(" [Enable]=1 and DomainRoot='"+(DomainRoot ?? "").Replace("'", "''")+"' and DomainType="+DomainType);
+            if (modelList.Count > 0)
+            {
+                return true;
+            }
+            return false;
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,9 @@
+using DBUtility.Base;
+
+namespace BLL
+{
+    public class MessageSender : DalBase<Model.MessageSender>
+    {
+         
+    }
+}

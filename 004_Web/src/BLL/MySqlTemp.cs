@@ -1,0 +1,11 @@
+using DBUtility.Base;
+
+namespace BLL
+{
+    /// <summary>
+    /// Mysql账号模板
+    /// </summary>
+    public class MySqlTemp : BllBase<DAL.MySqlTemp, Model.MySqlTemp>
+    {
+    }
+}

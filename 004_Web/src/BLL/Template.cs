@@ -1,0 +1,9 @@
+using DBUtility.Base;
+using CommonLib;
+
+namespace BLL
+{
+    public  class Template : BllBase<DAL.Template, Model.Template>
+	{
+    }
+}

@@ -1,0 +1,7 @@
+using System.Xml.XPath;
+using System.Web;
+using Newtonsoft.Json;
+using System.IO.Ports;
+using ExPubLib;
+using CommonLib;
+using Web.Lib;

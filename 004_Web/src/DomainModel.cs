@@ -1,0 +1,4 @@
+using System.Xml.XPath;
+using System.Web;
+using Newtonsoft.Json;
+using System.IO.Ports;

@@ -1,0 +1,7 @@
+namespace Web.AdminManager.Finance
+{
+    public partial class List
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlTableCell Pager;
+    }
+}

@@ -1,0 +1,11 @@
+namespace Web.AdminManager.Setting
+{
+    public partial class Member
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlGenericControl UI_Edit;
+
+        protected global::System.Web.UI.HtmlControls.HtmlGenericControl UI_List;
+
+        protected global::System.Web.UI.HtmlControls.HtmlTableCell Pager;
+    }
+}

@@ -1,0 +1,40 @@
+using System;
+using System.Net;
+using System.Web;
+using CommonLib;
+using CommonLib.Enums;
+using Web.Lib;
+
+namespace Web.Common.ashx {
+    public class Mail : IHttpHandler {
+        public void ProcessRequest(HttpContext context) {
+            context.Response.ContentType = "text/plain";
+            String action = GetRequest.GetString("action", Method.Post);
+            switch (action) {
+                case "SendMail":
+                    String smtpserver = GetRequest.GetString("serverIp", Method.Post);
+                    Int32 sendport = GetRequest.GetInt32("serverPort", Method.Post, 2390);
+                    String sendmail = GetRequest.GetString("serverUser", Method.Post);
+                    String username = GetRequest.GetString("username", Method.Post);
+                    String password = GetRequest.GetString("password", Method.Post);
+                    IPEndPoint sendEp = new IPEndPoint(IPAddress.Parse(smtpserver), sendport);
+                    ReturnModel sendMailModel = Fast.SendMsg(ActionClass.Mail, ActionMail.SendMail, password + "," + username + "," + sendmail, sendEp, sendmail);
+                    if (sendMailModel.ReturnState) {
+                        context.Response.Write("OK");
+                    } else {
+                        context.Response.Write(sendMailModel.BackInfo);
+                    }
+                    context.Response.End();
+                    break;
+                default:
+                    break;
+            }
+        }
+
+        public bool IsReusable {
+            get {
+                return false;
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Web.Mail
+{
+    public partial class show
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}

@@ -1,0 +1,54 @@
+using System;
+using System.Linq;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using Newtonsoft.Json;
+using Web.Lib;
+
+namespace Web.OpenAPI.Domain
+{
+    public class GetProductKey : Common, IHttpHandler
+    {
+        public void ProcessRequest(HttpContext context)
+        {
+            string DomainName = Pars[PostKey.DomainName];
+            string DomainExten = Pars[PostKey.DomainExten];
+            string DomainWhole = DomainName + DomainExten;
+            if (!CommonLib.Helper.CheckRegex(DomainWhole, CommonLib.RegexString.RegEx_Domain))
+            {
+                ret.ReturnState = false;
+                ret.BackInfo = APIError.域名格式不正确.ToString();
+                Fast.ShowMsg(ret);
+            }
+            BLL.DomainUser Domain_UserBLL = new BLL.DomainUser();
+            System.Data.DataRowCollection Domain_UserRows = Domain_UserBLL.GetList(" top 1 * ", -1, " and Domain_UserName = '" + SqlText(OpenId) + "' and Domain_UserDomain ='" + SqlText(DomainName) + "' and Domain_UserExten ='" + SqlText(DomainExten) + "'", "").Tables[0].Rows;
+            if (Domain_UserRows.Count <= 0)
+            {
+
+                ret.ReturnState = false;
+                ret.BackInfo = APIError.找不到域名或无管理权限.ToString();
+                Fast.ShowMsg(ret);
+            }
+
+            ret = API.Domain.DomainHelper.GetProductKey((int)Domain_UserRows[0]["Domain_UserOrderID"]);
+            Fast.ShowMsg(ret);
+        }
+
+        private static string SqlText(object value)
+        {
+            return Convert.ToString(value).Replace("'", "''");
+        }
+
+
+        public bool IsReusable
+        {
+            get
+            {
+                return false;
+            }
+        }
+    }
+
+
+}

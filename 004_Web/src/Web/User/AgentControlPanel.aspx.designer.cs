@@ -1,0 +1,7 @@
+namespace Web.User
+{
+    public partial class AgentControlPanel
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}

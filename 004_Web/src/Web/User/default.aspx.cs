@@ -1,0 +1,29 @@
+using System;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using BLL;
+using Web.API.Caihong.Model;
+using Web.Lib;
+using Web.API.Caihong.Types;
+using Web.API.Domain;
+using Web.API;
+using CommonLib;
+using Web.API.NetBox.Client;
+using Web.API.NetBox;
+
+
+namespace Web.User
+{
+    public partial class _default : MemberInfo
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            BLL.MoneyLog mobll = new BLL.MoneyLog();
+            decimal sumpay = mobll.SumMoney("userId=" + this.UserId + " AND LogType = " + (int)CommonLib.Enums.MoneyType.Pay);
+            th.Put("sumpay", (Math.Round(sumpay, 2) * -1));
+
+            th.Display("user/default.html");
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Web.User
+{
+    public partial class order
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}

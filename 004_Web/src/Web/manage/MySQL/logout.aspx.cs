@@ -1,0 +1,24 @@
+using System;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using CommonLib;
+using Web.Lib;
+using System.Security.Cryptography;
+using DevKit.Log;
+using CommonLib.Enums;
+using System.Data.SqlClient;
+using System.Net.Mail;
+using System.Net.Mime;
+namespace Web.manage.MySQL {
+    public class logout : System.Web.UI.Page {
+        protected HtmlForm form1;
+        protected void Page_Load(object sender, EventArgs e) {
+            CookiesHelper.ClearCookies(CookiesType.Contrl_MySQLUser.ToString(), Request.Url.Host);
+            Fast.ShowMsg("1", WebErr.退出成功.ToString(), Request.Path.Replace("mysql/logout.aspx", ""));
+        }
+    }
+}

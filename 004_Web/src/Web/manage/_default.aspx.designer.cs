@@ -1,0 +1,7 @@
+namespace Web.manage
+{
+    public partial class _default
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}

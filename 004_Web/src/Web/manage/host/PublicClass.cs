@@ -1,0 +1,124 @@
+/*
+ * Helpers shared by the host pages that push IIS changes to the hosting server's agent and store
+ * them through the BLL only when the agent reports success. Each helper reads just the first
+ * account row, taking its ip, port, user name and the VersionId that selects the agent. Domain
+ * bindings are sent as ip^port^domain entries, and creating a virtual directory packs one long
+ * caret-separated message.
+ */
+using System;
+using System.Linq;
+using System.Text;
+using System.Data;
+using CommonLib;
+using CommonLib.Enums;
+using Web.Lib;
+using Model;
+using BLL;
+using Newtonsoft.Json;
+
+namespace Web.manage.host
+{
+    public class PublicClass
+    {
+        /// <summary>
+        /// Rebinds a virtual directory's domains. Domains is a comma-separated list, and
+        /// mv.BindDomain is set to that raw list only after the agent accepts it.
+        /// </summary>
+        public static ReturnModel BindVpathDomain(DataRowCollection HostUser, string Domains, Model.VPath mv)
+        {
+            string[] servers = new string[] { };
+            string[] domain = Domains.Split(',');
+            string bindDoMain = "";
+            foreach (string doMain in domain)
+            {
+                bindDoMain += bindDoMain = HostUser[0]["ip"] + "^" + HostUser[0]["port"] + "^" + doMain + "^|";
+            }
+            bindDoMain = bindDoMain.Trim(','); //服务器端口，域名
+            ReturnModel model = Fast.SendMsg(ActionClass.Update, ActionHost.UpdateArrVirtualDirectDomain,
+                mv.PathName + "^" + bindDoMain.Replace("^|", ",") + "^" + servers.GetType().ToString(), (int)HostUser[0]["VersionId"]);
+            if (model.ReturnState)
+            {
+                mv.BindDomain = Domains;
+                BLL.VPath vp = new BLL.VPath();
+                vp.Update(mv);
+            }
+            return model;
+        }
+        /// <summary>
+        /// Creates a virtual directory named after Domain. The fields go in a fixed order: name,
+        /// public base, binding, pool, path, user, password, script maps, physical path, default
+        /// documents and error pages. The agent reads them by position, so reordering them breaks
+        /// the message.
+        /// </summary>
+        public static ReturnModel CreateVPath(DataRowCollection HostUser, string Domain, string BindPath)
+        {
+            StringBuilder sb = new StringBuilder();
+
+            //创建虚拟目录
+            sb.Append(Domain).Append("^");
+            sb.Append(HostUser[0]["publicBase"].ToString()).Append("^");
+            sb.Append(HostUser[0]["ip"] + "^" + HostUser[0]["port"] + "^" + Domain).Append("^");
+
+            //创建虚拟目录应用
+            sb.Append(HostUser[0]["applicationPool"]).Append("^");
+            sb.Append(@"/" + HostUser[0]["userName"]).Append("^");
+            sb.Append(HostUser[0]["userName"].ToString().ToUpper() + "|*|").Append("^");
+            sb.Append(HostUser[0]["userPwd"]).Append("^");
+            DotNetEdition edition = DotNetEdition.Net4;
+            // The script maps are chosen from the row's VersionId and SmType, and edition goes in
+            // as Net4 by ref.
+            string ScriptMaps = Fast.GetServerScriptMaps((int)HostUser[0]["VersionId"], HostUser[0]["SmType"].ToString(), ref edition);
+            sb.Append(ScriptMaps.Replace("null", "")).Append("^");
+            // Backslashes in BindPath become pipes and doubled pipes collapse. For example,
+            // \web\img becomes |web|img, appended to the monitor base path plus the literal
+            // MonitorUserPath.
+            string phy = (HostUser[0]["MonitorbasePath"] + @"MonitorUserPath" + BindPath.Replace("\\", "|")).Replace("||", "|");
+            sb.Append(phy.Trim('\\')).Append("^");
+            sb.Append(HostUser[0]["defaultDOC"]).Append("^");
+            sb.Append(HostUser[0]["HttpErrors"]);
+
+            ReturnModel model = Fast.SendMsg(ActionClass.Update, ActionHost.CreateVPath, sb.ToString(), (int)HostUser[0]["VersionId"]);
+            if (model.ReturnState)
+            {
+                // On success BackInfo holds a JSON string array, and its second element is stored
+                // as the directory's IIS version.
+                string[] arr = JsonConvert.DeserializeObject<string[]>(model.BackInfo.ToString());
+                CommonLib.ToObj.GetInt32(arr[0], 0);
+                Model.VPath vpath = new Model.VPath();
+                vpath.BindDomain = Domain;
+                vpath.BindPath = BindPath;
+                vpath.HostUserId = (int)HostUser[0]["id"];
+                vpath.PathName = Domain;
+                vpath.IISVer = arr[1];
+                new BLL.VPath().Add(vpath);
+            }
+            return model;
+        }
+        /// <summary>
+        /// Uses the same domain-list encoding as BindVpathDomain but binds to the user's site. On
+        /// success it reloads the HostUser record by id and saves the raw list to Domains.
+        /// </summary>
+        public static ReturnModel BindHostDomain(DataRowCollection HostUser, string Domains)
+        {
+            string[] servers = new string[] { };
+            string[] domain = Domains.Split(',');
+            string bindDoMain = "";
+            foreach (string doMain in domain)
+            {
+                bindDoMain += bindDoMain = HostUser[0]["ip"] + "^" + HostUser[0]["port"] + "^" + doMain + "^|";
+            }
+            bindDoMain = bindDoMain.Trim(',');
+
+            ReturnModel model = Fast.SendMsg(ActionClass.Update, ActionHost.UpdateHostServerDomain,
+                HostUser[0]["userName"] + "^" + bindDoMain.Replace("^|", ",") + "^" + servers.GetType().ToString(), (int)HostUser[0]["VersionId"]);
+            if (model.ReturnState)
+            {
+                BLL.HostUser bhu = new BLL.HostUser();
+                Model.HostUser mm = bhu.GetModel((int)HostUser[0]["id"]);
+                mm.Domains = Domains;
+                bhu.Update(mm);
+            }
+            return model;
+        }
+    }
+}
