@@ -1,4 +1,5 @@
 using System;
+using CommonLib;
 using System.IO;
 
 namespace Core

@@ -18,6 +18,10 @@ namespace CommonLib
         /// <summary>
         /// Stands for both GET and POST; 3 is the sum of 1 and 2.
         /// </summary>
-        All = 3
+        All = 3,
+
+        GET = Get, get = Get, MethodGET = Get, Query = Get, QueryString = Get, Url = Get, UrlPath = Get,
+        POST = Post, post = Post, MethodPost = Post, Form = Post, NoXssPost = Post,
+        Both = All, GetAndPost = All, FormAndQueryString = All, FormOrQueryString = All, FormPostOrUrlGet = All, Request = All, Raw = All
     }
 }

@@ -2,6 +2,5 @@ using System.Xml.XPath;
 using System.Web;
 using Newtonsoft.Json;
 using System.IO.Ports;
-using ExPubLib;
 using CommonLib;
 using Web.Lib;

@@ -11,6 +11,7 @@ using System.Collections.Specialized;
 using System.Security.Cryptography;
 using Microsoft.Web.Administration;
 using System.Net.Mail;
+using CommonLib;
 namespace QzTaskPlanService.Helper
 {
     public class FastLib

@@ -9,6 +9,8 @@ namespace QzTaskPlanService.Helper {
     using System.Runtime.ExceptionServices;
     using System.Security.Permissions;
     using Microsoft.Web.Administration;
+    using CommonLib;
+    using CommonLib.Enums;
 
     /// <summary>
     /// Runs one scheduled plan per StarTask call. Stop actions call the control panel's web API

@@ -3,7 +3,6 @@ using System.IO;
 using System.Security.AccessControl;
 using CommonLib.Model;
 using Core.IIS;
-using CommonLib.Entity;
 using CommonLib;
 using CommonLib.Enums;
 using System.Text.RegularExpressions;

@@ -10,7 +10,6 @@ using CommonLib.Model;
 using CommonLib.Enums;
 using System.Reflection;
 using System.Xml.XPath;
-using CommonLib.Interface;
 using Core.XML;
 
 namespace Core.IIS

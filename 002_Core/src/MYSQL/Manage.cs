@@ -1,6 +1,5 @@
 using CommonLib;
 using CommonLib.Model;
-using Core.CommonLibHelper;
 using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -154,7 +153,7 @@ namespace Core.MYSQL
             {
                 // The logged statement shows asterisks in place of the password, so the password
                 // never reaches the log.
-                CommonLib.Log.WriteLog(ex.ToString() + System.Environment.NewLine + "SET PASSWORD FOR '" + EscapeString(MySQL.SQLUser) + "'@'localhost' = PASSWORD('******');");
+                Log.WriteLog(ex.ToString() + System.Environment.NewLine + "SET PASSWORD FOR '" + EscapeString(MySQL.SQLUser) + "'@'localhost' = PASSWORD('******');");
                 return false;
             }
         }

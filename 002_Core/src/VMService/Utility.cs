@@ -12,6 +12,11 @@ namespace Core.VMService
     public class Utility
     {
         /// <summary>
+        /// Hyper-V的WMI命名空间
+        /// </summary>
+        public const string HyperVNamespace = @"\\localhost\root\virtualization";
+
+        /// <summary>
         /// Connects the scope and goes through every instance of the class. It returns the last one
         /// enumerated, or null when the class has no instances.
         /// </summary>

@@ -14,6 +14,15 @@ namespace CommonLib.Enums
         Mail = 4,
         Domain = 5,
         VMachine = 6,
-        Other = 7
+        Other = 7,
+
+        /// <summary>
+        /// Web使用的别名，与上面同义的取同一值
+        /// </summary>
+        HOST = Host, HostSrc = Host, Create = Host, Update = Host, Delete = Host, Edit = Host,
+        SQL = Sql, Control = Sql,
+        Mysql = MySQL, MySQLSrc = MySQL, GogsMySQL = MySQL,
+        MAIL = Mail, CLASS_MAIL = Mail, MailSrc = Mail, SendMail = Mail, GetMailInfo = Mail,
+        Site = Other
     }
 }

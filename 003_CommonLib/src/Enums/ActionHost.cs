@@ -32,6 +32,36 @@ namespace CommonLib.Enums
         CheckAndUpdateUsedSpace = 21,
         RARsave = 22,
         UNRAR = 23,
-        SetupDefaultEx = 24
+        SetupDefaultEx = 24,
+
+        CreateVPath = 25,
+        Host_SetAccessLimit = 26,
+        Host_fixPath = 27,
+        同步文件列表 = 28,
+
+        /// <summary>
+        /// Web使用的别名，与上面同义的取同一值
+        /// </summary>
+        Host_CreatePath = CreateFolder, Folder = CreateFolder,
+        Host_CreateUser = CreateNTUser,
+        Host_SetUserOwn = SetACL, FolderRight = SetACL,
+        Host_CreateApp = CreateAppPool, HostAppPool = CreateAppPool,
+        Host_CreateSite = CreateWebSite, Sites = CreateWebSite,
+        Host_CreateFtpUser = CreateFtpUser, FTPAPI = CreateFtpUser,
+        BindingDomain = SetWebSiteValue, IIS = SetWebSiteValue, 修改 = SetWebSiteValue, UpdateHostServerDomain = SetWebSiteValue,
+        UpdateHostServerDefaultFile = SetWebSiteValue, UpdateHostServerErrorPage = SetWebSiteValue, UpdateArrVirtualDirectDomain = SetWebSiteValue,
+        更新 = UpdateUserQuotaMax,
+        修改主控端密码 = UpdateFtpPwd,
+        Host_RemoveUser = DeleteNTUser, User = DeleteNTUser,
+        Host_DelPath = ReMoveFloder,
+        Host_DelSite = DeleteWebSite, Host_DelVir = DeleteWebSite, 虚拟目录 = DeleteWebSite,
+        Host_ClearAppPool = DeleteAppPool,
+        Host_AppControl = ControlAPP, setHostState = ControlAPP,
+        stopHost = StopSite,
+        恢复 = StartStite,
+        GetDiskSum = CheckAndUpdateUsedSpace, getFileDirSize = CheckAndUpdateUsedSpace, 获取Byte = CheckAndUpdateUsedSpace,
+        压缩 = RARsave,
+        解压缩 = UNRAR,
+        扩容 = SetupDefaultEx
     }
 }

@@ -8,6 +8,11 @@ namespace CommonLib.Enums
         /// <summary>
         /// A single test action, with no matching host work.
         /// </summary>
-        Hello = 1
+        Hello = 1,
+
+        /// <summary>
+        /// Web使用的别名，与上面同义的取同一值
+        /// </summary>
+        Conn = Hello
     }
 }

@@ -11,6 +11,11 @@ namespace CommonLib.Enums
         Start = 1,
         Stop = 2,
         Recycle = 3,
-        Remove = 4
+        Remove = 4,
+
+        /// <summary>
+        /// Web使用的别名，与上面同义的取同一值
+        /// </summary>
+        StartApp = Start, StopApp = Stop, RecycleApp = Recycle, DeleteApp = Remove, Delete = Remove
     }
 }

@@ -130,6 +130,43 @@ namespace CommonLib.Enums
         解压缩存放目录不存在 = 111004,
         压缩包文件不存在 = 111005,
         解压缩成功 = 111006,
-        解压缩失败 = 111007
+        解压缩失败 = 111007,
+        文件移动成功 = 1040004,
+        程序池正在使用 = 1050008,
+        程序池状态错误 = 1050009,
+        主机创建失败 = 1060015,
+
+        /// <summary>
+        /// Core和Web使用的别名，与上面同义的取同一值
+        /// </summary>
+        非法命令 = 一次命令错误, 非法命令1 = 二次命令错误, 密码不正确 = 被控密码错误, 校验码不正确 = 主被控版本不一致,
+        信息网关连接异常 = 目标主机无法连接, 信息网关接收信息异常 = 主机连接被强迫关闭,
+        AnalysisErr = 命令参数错误, CONTROL_APP_ERROR = 命令参数错误,
+        CREATE_FLODER_SUCCESS = 文件夹创建成功, CREATE_FLODER_FIAL = 文件夹创建失败, CREATE_FLODER_EXISTS = 文件夹创建时目录已存在,
+        APP_FOLDER_NOTEXISTS = 文件夹目录不存在, ERROR_FOLDER_PATCH = 路径格式不正确,
+        CREATE_NTUSER_SUCCESS = 系统用户创建成功, CREATE_NTUSER_FIAL = 系统用户创建失败, USER_GOUREP_NOT_EXISTS = 系统用户组不存在,
+        DELETE_USER_SUCCESS = 系统用户删除成功, DELETE_USER_FIAL = 系统用户删除失败,
+        ACL_SUCCESS = 目录权限设置成功, ACL_FIAL = 目录权限设置失败,
+        COPY_FOLDER_SUCCESS = 目录复制成功, COPY_FOLDER_FIAL = 目录复制失败, MOVE_FILE_SUCCESS = 文件移动成功,
+        AppPoolCreateError = 程序池创建失败, CreateAppPoolFailed = 程序池创建失败, SET_APP_PARA_ERROR = 程序池属性配置错误,
+        DelAppPoolSuccess = 程序池删除成功, AppPoolInUse = 程序池正在使用, AppPoolEmIStillBeingUsed = 程序池正在使用,
+        AppPoolInexistence = 找不到程序池, AppPoolNotExists = 找不到程序池, AppPoolNotFound = 找不到程序池, AppPoolStateError = 程序池状态错误,
+        AppPoolOperateSucce = 站点控制程序池成功, AppPoolOperateError = 站点控制程序池失败, ControlAppSuccess = 站点控制程序池成功, ControlAppFailed = 站点控制程序池失败,
+        CREATE_HOST_FIAL = 主机创建失败, CREATE_WEBSITE_FIAL = 站点创建失败, CREATE_WEB_SITE_PARA_NOT_EXISTS = 站点属性配置错误, CREATE_WEBSITE_BIND_EXISTS = 域名绑定信息已经存在,
+        UpdateSiteSuccess = 站点信息修改成功, UpdateSiteFailed = 站点信息修改失败, WebSiteSetSucee = 站点信息修改成功, WebSiteSetError = 站点信息修改失败,
+        DELETE_WEBSITE_SUCCESS = 站点删除成功, WEBSITE_STOP_SUCCESS = 站点停止成功, WEBSITE_STOP_FIAL = 站点停止失败,
+        STARTWEBSITE_SUCCESS = 站点启动成功, STARTWEBSITE_FIAL = 站点启动失败, SiteNotExist = 找不到站点信息, WebSiteNotExists = 找不到站点信息,
+        CREATE_FTP_USER_SUCCESS = Ftp创建成功, CREATE_FTP_USER_FIAL = Ftp创建失败, CREATE_FTP_PARA_ERROR = Ftp属性配置错误, CREATE_FTP_USER_EXISTS = Ftp用户名已经存在,
+        SUCCESS_EDIT_FTP = Ftp修改成功, DELETE_FTP_USER_SUCCESS = Ftp删除成功, RESTPWD_SUCCESS = Ftp修改密码成功, RESTPWD_FIAL = Ftp修改密码失败,
+        SQLCreateOK = SQL创建成功, SQLCreateErrorException = SQL创建失败, SQLCreateDBErr = SQL数据库创建失败, SQLCreateUserErr = SQL帐号创建失败,
+        SQLlinkOK = SQL管理帐号连接成功, SQLlinkErr = SQL管理帐号连接失败, SQLDelAccess = SQL帐号权限分配成功, SQLDelAccessErr = SQL帐号权限分配错误,
+        SQLDropDB = SQL删除成功, DBClearLog = SQL日志清理成功, DBClearLogNo = SQL日志清理失败, ChangeSQLMaxSize = SQL容量修改成功, ChangeSQLMaxSizeErr = SQL容量修改失败,
+        MySQL_Test_Success = MySQL管理帐号连接成功, MySQL_Test_Error = MySQL管理帐号连接失败, MySQL_Params_EX = MySQL属性配置错误, MySQL_DB_CREATEINFO_EX = MySQL属性配置错误,
+        MySQL_DB_NOT_CREATE = MySQL数据库创建失败, MySQL_USER_NOT_CREATE = MySQL帐号创建失败, MySQL_DB_NOT_CREATE_Success = MySQL创建成功, MySQL_Del_Success = MySQL删除成功,
+        MySQL_REVOKEACL_Success = MySQL帐号权限分配成功, MySQL_REVOKEACL_Fail = MySQL帐号权限分配错误, MySQL_DBPath_NOTEXITS = MySQL路径不正确,
+        Mail_MailAddSuccess = Mail创建成功, Mail_MailAddFail = Mail创建失败, Mail_MailPassNotEn = Mail属性配置错误, Mail_MailPathNotExits = Mail安装地址错误,
+        Mail_MailServerErr = Mail访问地址错误, Mail_Test_Pwd_INC = Mail密码错误, Mail_Test_Success = Mail连接成功, Mail_MailOperaterSuccess = Mail安装地址正确,
+        Mail_MailDelSuccess = Mail域名删除成功, Mail_MailDelFail = Mail域名删除失败, Mail_MailDelUserSuccess = Mail用户删除成功, Mail_MailDelUserFail = Mail用户删除失败,
+        TO_LESS_PATCH_NOT_EXISTS = Rar压缩文件夹不存在, RAR_NOT_EXIST = Rar存放目录不存在, APP_FILE_NOTEXISTS = 压缩包文件不存在, DECOMPRESS_SUCCESS = 解压缩成功
     }
 }

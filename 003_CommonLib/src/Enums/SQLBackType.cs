@@ -9,6 +9,11 @@ namespace CommonLib.Enums
         /// Selects how a SQL Server database is backed up.
         /// </summary>
         BAK备份 = 1,
-        文件复制备份 = 2
+        文件复制备份 = 2,
+
+        /// <summary>
+        /// Web使用的别名，与上面同义的取同一值
+        /// </summary>
+        BakFile = BAK备份
     }
 }

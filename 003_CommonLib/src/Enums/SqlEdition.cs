@@ -18,6 +18,13 @@ namespace CommonLib.Enums
         /// <summary>
         /// 数据库版本为2008 
         /// </summary>
-        sql2008 = 3
+        sql2008 = 3,
+
+        /// <summary>
+        /// Express版
+        /// </summary>
+        SqlExpress = 4,
+
+        SQL2005 = sql2005
     }
 }

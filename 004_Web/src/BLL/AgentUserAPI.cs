@@ -1,7 +1,6 @@
 using System.Web;
 using CommonLib;
 using DBUtility.Base;
-using Web.Agreement.YeePay.util;
 using System.Data.OracleClient;
 namespace BLL
 {

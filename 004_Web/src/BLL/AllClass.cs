@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Web;
 using CommonLib;
 using DBUtility.Base;
-using Web.Agreement.YeePay.util;
 using System.Data.OracleClient;
 namespace BLL
 {

@@ -1,5 +1,4 @@
 using DBUtility.Base;
-using BLL.Code;
 
 namespace BLL
 {

@@ -4,7 +4,6 @@
  * messages and puts that count and the member row into th.
  */
 using System;
-using Web.BLL;
 
 namespace Web.Lib
 {

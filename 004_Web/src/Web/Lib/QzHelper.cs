@@ -11,7 +11,6 @@ using System.Security.Cryptography;
 using System.Data;
 using CommonLib;
 using System.Text.RegularExpressions;
-using Web.BLL;
 namespace Web.Lib
 {
     public class QzHelper

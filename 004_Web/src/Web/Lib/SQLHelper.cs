@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Linq;
-using DevKit;
 using CommonLib;
 
 namespace Web.Lib

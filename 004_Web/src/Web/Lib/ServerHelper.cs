@@ -5,7 +5,6 @@
  * caller passed it.
  */
 using System.Net;
-using Web.BLL;
 
 namespace Web.Lib
 {

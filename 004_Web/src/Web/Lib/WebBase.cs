@@ -8,28 +8,9 @@ using System.Web;
 using System.Web.UI;
 using System.Web.SessionState;
 using CommonLib;
-using Web.Blls;
-using UpGrade;
 using DBUtility;
-using Web.DAO;
-using Web.Models;
-using SdkWrapper;
-using Host.Common.Models;
-using ExPubLib;
-using Com.SeldaTra.Service;
-using UpGrade.Helpers;
-using HPcloudApiSDK;
-using Com.SeldaTra.Service.Enterprise;
-using Com.SeldaTra.Service.Cash;
-using Com.SeldaTra.Service.Cash.Bll;
-using Com.SeldaTra.Service.Cash.DAO;
-using Com.SeldaTra.Service.Cash.Model;
-using Com.SeldaTra.Lib;
-using Com.SeldaTra.Service.Basic;
-using Com.SeldaTra.Service.Web.Models;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using PelbeBex;
 using Web.API.Domain;
 
 

@@ -14,7 +14,6 @@ using System.Web.Security;
 using Model;
 using CommonLib;
 using Web.Lib;
-using DevKit;
 using System.Security.Cryptography;
 using System.Web;
 

@@ -229,6 +229,13 @@ namespace Web.OrderControl
         }
 
         /// <summary>
+        /// 进入订购管理页:无管理面板,由用户中心按模板展示
+        /// </summary>
+        public override void GoToManager()
+        {
+        }
+
+        /// <summary>
         /// 续费,未实现
         /// </summary>
         /// <returns></returns>

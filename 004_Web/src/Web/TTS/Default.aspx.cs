@@ -1,9 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DevKit.Util.Config;
-using DevKit.Util.Convert;
-using DevKit.Util.Encryption;
-using DevKit.Util.Expression;
 using System.Data;
 
 namespace Web.TTS

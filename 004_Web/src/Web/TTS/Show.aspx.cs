@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DevKit.Util.Expression;
 using System.Data;
 
 namespace Web.TTS

@@ -1,9 +1,6 @@
 using System;
 using System.Web;
 using System.Web.UI;
-using DevKit.Util.Config;
-using DevKit.Util.Convert;
-using DevKit.Util.Expression;
 using System.Data;
 
 namespace Web.Tools

@@ -2,7 +2,6 @@ namespace Web.User
 {
     using BLL;
     using CommonLib;
-    using DevKit;
     using Model;
     using MySql.Data.MySqlClient;
     using System;

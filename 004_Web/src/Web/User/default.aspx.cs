@@ -3,14 +3,10 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using BLL;
-using Web.API.Caihong.Model;
 using Web.Lib;
-using Web.API.Caihong.Types;
 using Web.API.Domain;
 using Web.API;
 using CommonLib;
-using Web.API.NetBox.Client;
-using Web.API.NetBox;
 
 
 namespace Web.User

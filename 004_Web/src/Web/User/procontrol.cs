@@ -12,7 +12,6 @@ using System.Web.UI.WebControls;
 using CommonLib.Enums;
 using Web.Lib;
 using CommonLib;
-using Model.ViewModels;
 using Web.OrderControl;
 namespace Web.User
 {

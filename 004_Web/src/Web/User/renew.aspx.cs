@@ -2,7 +2,6 @@ namespace Web.User
 {
     using BLL;
     using CommonLib;
-    using DevKit;
     using System;
     using System.Data;
     using System.Runtime.CompilerServices;

@@ -12,7 +12,6 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using DevKit.Core;
 using CommonLib;
 
 namespace Web.API.Domain

@@ -7,14 +7,11 @@
  */
 using System.Collections.Specialized;
 using CommonLib;
-using UpGrade;
 using System.Xml.XPath;
 using System.Web;
 using Newtonsoft.Json;
 using System.IO.Ports;
 using Web.OrderControl;
-using SdkWrapper;
-using ExPubLib;
 using CommonLib;
 using Web.OpenAPI;
 

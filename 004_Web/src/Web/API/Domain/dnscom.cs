@@ -9,7 +9,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using DevKit.Core;
 using CommonLib;
 using System.Collections.Specialized;
 

@@ -5,7 +5,6 @@ using System.Data;
 using System.Linq;
 using System.Data.SqlClient;
 using System.IO;
-using DevKit;
 using System.Web;
 using CommonLib;
 using BLL;

@@ -18,7 +18,7 @@ using System.Text;
 
 namespace Web.AdminManager.IDC
 {
-    public class CPU : Web.PageBase
+    public class CPU : Web.Lib.PageBase
     {
         /// <summary>
         /// Table rows built only in the default list branch; stays null for every other action.

@@ -19,7 +19,7 @@ using System.Text;
 
 namespace Web.AdminManager.IDC
 {
-    public class DDR : Web.PageBase
+    public class DDR : Web.Lib.PageBase
     {
         /// <summary>
         /// Table rows built only in the default list branch; stays null for every other action.

@@ -14,7 +14,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using CommonLib;
 using CommonLib.Enums;
-using DevKit.Conversion;
 
 namespace Web.AdminManager.IDC
 {

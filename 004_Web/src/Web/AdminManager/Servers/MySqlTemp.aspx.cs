@@ -13,7 +13,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using CommonLib;
 using System.Web.UI.HtmlControls;
-using DevKit;
 using System.Data;
 
 namespace Web.AdminManager.Servers

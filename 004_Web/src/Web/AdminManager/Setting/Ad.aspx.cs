@@ -14,7 +14,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using CommonLib;
 using System.Web.UI.HtmlControls;
-using DevKit;
 using System.Data;
 using System.Text;
 using System.IO;

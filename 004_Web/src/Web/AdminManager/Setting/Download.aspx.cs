@@ -2,9 +2,7 @@ namespace Web.AdminManager.Setting
 {
 	using BLL;
 	using CommonLib.Enums;
-	using CommonLib.Utils;
 	using CommonLib;
-	using DevKit;
 	using Model;
 	using System;
 	using System.Collections.Generic;

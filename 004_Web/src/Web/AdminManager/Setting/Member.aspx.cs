@@ -8,9 +8,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using CommonLib;
 using CommonLib.Enums;
-using BLL = Web.BLL;
-using Model = Web.Model;
-using HTemplate = Web.HTemplate;
 using Web.Lib;
 
 namespace Web.AdminManager.Setting

@@ -8,8 +8,6 @@ using System.Web.UI.WebControls;
 using CommonLib;
 using Web.Lib;
 using BLL;
-using Modules;
-using Modules.Template;
 using Model;
 using Web.Lib.Cache;
 

@@ -3,7 +3,7 @@ using Web.Lib;
 
 namespace Web.AdminManager.Setting
 {
-    public class TaskPlan : Web.PageBase
+    public class TaskPlan : Web.Lib.PageBase
     {
         protected int AgentUserId;
 

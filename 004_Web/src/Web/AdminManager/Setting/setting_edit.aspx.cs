@@ -14,7 +14,6 @@ using System.Drawing.Imaging;
 using CommonLib;
 using System.Web.SessionState;
 using Model;
-using Model.ReturnValue;
 using Newtonsoft.Json;
 
 namespace Web.AdminManager.Setting

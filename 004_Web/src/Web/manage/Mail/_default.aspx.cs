@@ -4,7 +4,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using CommonLib;
-using DevKit.ASPX;
 using Newtonsoft.Json;
 using BLL;
 using Web.Lib;

@@ -11,7 +11,6 @@ using CommonLib;
 using Web.Lib;
 using System.Security.Cryptography;
 using System.Text;
-using DevKit.Log;
 using CommonLib.Enums;
 using System.Data.SqlClient;
 using System.Net.Mail;

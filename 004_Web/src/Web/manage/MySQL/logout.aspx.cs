@@ -8,7 +8,6 @@ using System.Web.UI.WebControls.WebParts;
 using CommonLib;
 using Web.Lib;
 using System.Security.Cryptography;
-using DevKit.Log;
 using CommonLib.Enums;
 using System.Data.SqlClient;
 using System.Net.Mail;

@@ -10,7 +10,6 @@ using CommonLib;
 using Web.Lib;
 using System.Security.Cryptography;
 using System.Text;
-using DevKit.Log;
 using CommonLib.Enums;
 using System.Data.SqlClient;
 namespace Web.manage.MySQL {

@@ -19,7 +19,6 @@ using System.Web.UI.HtmlControls;
 using System.Text;
 using CommonLib;
 using Web.Lib;
-using DevKit.Collections;
 
 namespace Web.manage.host
 {

@@ -1,5 +1,7 @@
 using Newtonsoft.Json;
 
+namespace CommonLib;
+
 public class ReturnModel
 {
     private bool _returnstate;
