@@ -52,6 +52,11 @@ namespace Core
             {
                 return new ReturnModel(false, ErrorCode.命令参数错误);
             }
+            catch (Exception ex)
+            {
+                Log.WriteLog(action + " " + ex);
+                return new ReturnModel(false, ErrorCode.命令失败);
+            }
         }
 
         /// <summary>

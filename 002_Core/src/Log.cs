@@ -20,6 +20,7 @@ namespace Core
             lock (locker)
             {
                 string sourceFile = Common.GetAppPath() + @"log\" + DateTime.Now.ToString("yyyy-M-d") + ".log";
+                Directory.CreateDirectory(Common.GetAppPath() + "log");
 
                 if (!File.Exists(sourceFile))
                 {

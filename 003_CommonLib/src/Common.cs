@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 
 namespace CommonLib
 {
@@ -12,7 +13,8 @@ namespace CommonLib
         /// </summary>
         public static string GetAppPath()
         {
-            return AppDomain.CurrentDomain.BaseDirectory;
+            string path = AppDomain.CurrentDomain.BaseDirectory;
+            return path.EndsWith(Path.DirectorySeparatorChar.ToString()) ? path : path + Path.DirectorySeparatorChar;
         }
     }
 }

@@ -31,7 +31,7 @@ namespace Core.BLL
 
         static Host()
         {
-            SysDiskPath = Environment.GetEnvironmentVariable(SysDiskVariable).Substring(0, 2);
+            SysDiskPath = (Environment.GetEnvironmentVariable(SysDiskVariable) ?? "C:").Substring(0, 2);
             DotNet4_0 = ScriptMaps4_0.Replace(SysDiskToken, SysDiskPath).Replace(Environment.NewLine, ScriptMapSeparator);
             DotNet2_2 = ScriptMaps2_2.Replace(SysDiskToken, SysDiskPath).Replace(Environment.NewLine, ScriptMapSeparator);
             DotNet1_1 = ScriptMaps1_1.Replace(SysDiskToken, SysDiskPath).Replace(Environment.NewLine, ScriptMapSeparator);

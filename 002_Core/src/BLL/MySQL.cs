@@ -143,7 +143,7 @@ namespace Core.BLL
 			DbHelperMySQL dbHelperMySQL = new DbHelperMySQL();
 			try
 			{
-				dbHelperMySQL.connectionString = "server= ;Port=" + mySQLManage.Port + ";database=mysql;UID=" + mySQLManage.ManageUser + ";password=" + mySQLManage.ManagePwd;
+				dbHelperMySQL.connectionString = "server=127.0.0.1;Port=" + mySQLManage.Port + ";database=mysql;UID=" + mySQLManage.ManageUser + ";password=" + mySQLManage.ManagePwd;
 				DataSet dataSet = dbHelperMySQL.Query("select count(*) as Count from user");
 				if (dataSet.Tables[0].Rows.Count >= 0)
 				{

@@ -140,7 +140,9 @@ namespace Web.Lib
             client.BeginConnect(remoteEP, new AsyncCallback(ConnectCallback), client);
             connectDone.WaitOne();
 
-            Send(client, CommonLib.Helper.EncryptDES(PassWord + "|" + msgStr + "|" + ZalviVelVer.VerNO + "|" + (IsFree ? "|Free" : "")) + "\r\n");
+            // Core's Listeners splits on this token: password, "class|action", address, parameters, version
+            string[] msg = msgStr.Split(new char[] { '|' }, 3);
+            Send(client, CommonLib.Helper.EncryptDES(PassWord + "eMkRAGiwWjoDYbbEc1" + msg[0] + "|" + msg[1] + "eMkRAGiwWjoDYbbEc1" + remoteEP.Address + "eMkRAGiwWjoDYbbEc1" + msg[2] + "eMkRAGiwWjoDYbbEc1" + ZalviVelVer.VerNO + "|" + (IsFree ? "Free" : "")) + "eMkRAGiwWjoDYbbEc1\r\n");
             sendDone.WaitOne();
 
             Receive(client);

@@ -1,0 +1,192 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using CommonLib;
+using CommonLib.Enums;
+using Microsoft.Web.Administration;
+using MySql.Data.MySqlClient;
+using Newtonsoft.Json;
+using Xunit;
+
+/// <summary>
+/// Core's listener started in-process from its setup.ini, driven by a client that sends what the
+/// Web's Sock sends.
+/// </summary>
+public class CoreFixture : IDisposable
+{
+    public const string Token = "eMkRAGiwWjoDYbbEc1";
+    public const string Version = "5.94|Free";
+    public readonly int Port = FreePort();
+    public readonly string Dir = Path.Combine(Path.GetTempPath(), "coretest" + Guid.NewGuid().ToString("N"));
+    public readonly MailServer.MailApiServer Mail;
+    public readonly string MailUrl;
+    private readonly Core.Listeners listeners;
+
+    public CoreFixture()
+    {
+        Directory.CreateDirectory(Dir);
+        Environment.SetEnvironmentVariable("IIS_CONFIG_FILE", Path.Combine(Dir, "applicationHost.xml"));
+        File.WriteAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "setup.ini"),
+            "[system]\nhostport=" + Port + "\nhostpwd=" + Helper.EncryptDES("corepass") + "\nuserkey=\n");
+        listeners = new Core.Listeners();
+        listeners.OnStart();
+        MailUrl = "http://127.0.0.1:" + FreePort() + "/";
+        Mail = new MailServer.MailApiServer(MailUrl, "mailkey", Path.Combine(Dir, "mail.json"));
+        Mail.Start();
+    }
+
+    public static int FreePort()
+    {
+        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
+    }
+
+    /// <summary>
+    /// Sends one command as Web/Lib/Sock.cs frames it and returns Core's decrypted answer.
+    /// </summary>
+    public ReturnModel SendAs(string pass, string version, ActionClass cls, object action, params string[] pars)
+    {
+        string msg = pass + Token + cls + "|" + action + Token + "127.0.0.1" + Token + string.Join(ConfigKeys.ACTION_API_SplitStr, pars) + Token + version;
+        using (TcpClient client = new TcpClient("127.0.0.1", Port))
+        {
+            NetworkStream stream = client.GetStream();
+            byte[] data = Encoding.ASCII.GetBytes(Helper.EncryptDES(msg) + Token + "\r\n");
+            stream.Write(data, 0, data.Length);
+            string answer = new StreamReader(stream, Encoding.Default).ReadToEnd();
+            return JsonConvert.DeserializeObject<ReturnModel>(Helper.DecryptDES(answer));
+        }
+    }
+
+    public ReturnModel Send(ActionClass cls, object action, params string[] pars)
+    {
+        return SendAs("corepass", Version, cls, action, pars);
+    }
+
+    public void Dispose()
+    {
+        Mail.Stop();
+        listeners.OnStop();
+    }
+}
+
+public class CoreTests : IClassFixture<CoreFixture>
+{
+    private readonly CoreFixture core;
+
+    public CoreTests(CoreFixture core)
+    {
+        this.core = core;
+    }
+
+    private static void AssertCode(ReturnModel rm, bool state, ErrorCode code)
+    {
+        Assert.Equal(state + " " + (long)code, rm.ReturnState + " " + rm.BackInfo);
+    }
+
+    [Fact]
+    public void RefusesBadPasswordVersionAndCommand()
+    {
+        AssertCode(core.SendAs("wrong", CoreFixture.Version, ActionClass.Host, ActionHost.CreateFolder, core.Dir), false, ErrorCode.被控密码错误);
+        Assert.EndsWith(",5.94|Free,5.94|", core.SendAs("corepass", "5.94|", ActionClass.Host, ActionHost.CreateFolder, core.Dir).BackInfo.ToString());
+        AssertCode(core.Send(ActionClass.Host, "NoSuchAction", core.Dir), false, ErrorCode.命令错误);
+        AssertCode(core.Send(ActionClass.Domain, ActionHost.CreateFolder, core.Dir), false, ErrorCode.命令错误);
+        AssertCode(core.Send(ActionClass.Host, ActionHost.ReMoveFloder, core.Dir), false, ErrorCode.命令参数错误);
+    }
+
+    [Fact]
+    public void SiteAndPoolLifeCycleOnIIS()
+    {
+        string root = Path.Combine(core.Dir, "www");
+        Directory.CreateDirectory(root);
+        ReturnModel pool = core.Send(ActionClass.Create, ActionHost.Host_CreateApp,
+            "pool1", "1000", "0", "5", "0", "0", "0", "0", "03:00", "true", "5", "true", "5", "5", "90", "90", "1", "v4.0", "false");
+        Assert.Equal("True pool1", pool.ReturnState + " " + pool.BackInfo);
+        ReturnModel site = core.Send(ActionClass.Create, ActionHost.Host_CreateSite,
+            "site1", "0", ":80:site1.test|:80:www.site1.test", "index.htm,default.htm", "guest", "guestpass", "0", "", root, "pool1", "");
+        Assert.True(site.ReturnState, site.BackInfo + "");
+        Assert.Equal(ObjectState.Started, new ServerManager().Sites["site1"].State);
+        Assert.Equal("pool1", new ServerManager().Sites["site1"].Applications[0].ApplicationPoolName);
+
+        AssertCode(core.Send(ActionClass.Host, ActionHost.StopSite, "site1", "stop"), true, ErrorCode.站点停止成功);
+        Assert.Equal(ObjectState.Stopped, new ServerManager().Sites["site1"].State);
+        AssertCode(core.Send(ActionClass.Host, ActionHost.StartStite, "site1"), true, ErrorCode.站点启动成功);
+        Assert.Equal(ObjectState.Started, new ServerManager().Sites["site1"].State);
+
+        AssertCode(core.Send(ActionClass.Host, ActionHost.DeleteWebSite, "site1"), true, ErrorCode.站点删除成功);
+        Assert.Null(new ServerManager().Sites["site1"]);
+        Assert.True(core.Send(ActionClass.Host, ActionHost.DeleteAppPool, "pool1").ReturnState);
+        Assert.Null(new ServerManager().ApplicationPools["pool1"]);
+    }
+
+    [Fact]
+    public void FolderCreateAndMove()
+    {
+        string folder = Path.Combine(core.Dir, "f1"), moved = Path.Combine(core.Dir, "f2");
+        AssertCode(core.Send(ActionClass.Host, ActionHost.CreateFolder, folder), true, ErrorCode.文件夹创建成功);
+        AssertCode(core.Send(ActionClass.Host, ActionHost.CreateFolder, folder), false, ErrorCode.文件夹创建时目录已存在);
+        AssertCode(core.Send(ActionClass.Host, ActionHost.ReMoveFloder, folder, moved), true, ErrorCode.文件移动成功);
+        Assert.True(Directory.Exists(moved) && !Directory.Exists(folder));
+    }
+
+    [Fact]
+    public void ArchiveAndUnarchive()
+    {
+        // The Web sends Windows paths; MONO_IOMAP maps their backslashes
+        string src = Path.Combine(core.Dir, "src"), dest = Path.Combine(core.Dir, "dest"), archive = core.Dir.Replace('/', '\\') + "\\site.rar";
+        Directory.CreateDirectory(src);
+        Directory.CreateDirectory(dest);
+        File.WriteAllText(Path.Combine(src, "a.txt"), "hello");
+        src = src.Replace('/', '\\');
+        Assert.True(core.Send(ActionClass.Host, ActionHost.压缩, src, archive).ReturnState);
+        AssertCode(core.Send(ActionClass.Host, ActionHost.解压缩, archive, dest), true, ErrorCode.解压缩成功);
+        Assert.Equal("hello", File.ReadAllText(Path.Combine(dest, "a.txt")));
+        AssertCode(core.Send(ActionClass.Host, ActionHost.UNRAR, archive + ".none", dest), false, ErrorCode.压缩包文件不存在);
+        AssertCode(core.Send(ActionClass.Host, ActionHost.RARsave, "relative", archive), false, ErrorCode.路径格式不正确);
+    }
+
+    [Fact]
+    public void MailDomainAndUser()
+    {
+        string[] domain = { core.MailUrl, core.Dir, "mailkey", "corp.test", "10", "admin@corp.test", "adminpass", "100", "2030-01-01" };
+        AssertCode(core.Send(ActionClass.CLASS_MAIL, ActionMail.AddDomain, domain), true, ErrorCode.Mail创建成功);
+        Assert.True(core.Send(ActionClass.Mail, ActionMail.AddMailUser, core.MailUrl, "mailkey", "bob@corp.test", "bobpass", "10").ReturnState);
+        AssertCode(core.Send(ActionClass.Mail, ActionMail.DelMail, core.MailUrl, "mailkey", "bob@corp.test"), true, ErrorCode.Mail用户删除成功);
+        AssertCode(core.Send(ActionClass.Mail, ActionMail.DelMail, core.MailUrl, "mailkey", "bob@corp.test"), false, ErrorCode.Mail用户删除失败);
+        AssertCode(core.Send(ActionClass.Mail, ActionMail.DelDomain, core.MailUrl, "wrongkey", "corp.test"), false, ErrorCode.Mail域名删除失败);
+        AssertCode(core.Send(ActionClass.Mail, ActionMail.DelDomain, core.MailUrl, "mailkey", "corp.test"), true, ErrorCode.Mail域名删除成功);
+    }
+
+    [Fact]
+    public void MySQLDatabaseAndUserOnMariaDB()
+    {
+        string db = "coretest" + DateTime.Now.Ticks % 100000, user = "u" + db;
+        AssertCode(core.Send(ActionClass.Mysql, ActionMySQL.CreateDB, db, "idcadmin", "idcadmin", "3306", "pass1", user), true, ErrorCode.MySQL创建成功);
+        Assert.True(CanLogin(user, "pass1", db));
+        Assert.True(core.Send(ActionClass.MySQL, ActionMySQL.pwd, "idcadmin", "3306", "idcadmin", user, "pass2").ReturnState);
+        Assert.False(CanLogin(user, "pass1", db));
+        Assert.True(CanLogin(user, "pass2", db));
+        AssertCode(core.Send(ActionClass.MySQL, ActionMySQL.DelDB, "idcadmin", "3306", "idcadmin", core.Dir, user, db), true, ErrorCode.MySQL删除成功);
+        Assert.False(CanLogin(user, "pass2", null));
+    }
+
+    private static bool CanLogin(string user, string pass, string db)
+    {
+        try
+        {
+            using (MySqlConnection c = new MySqlConnection("server=127.0.0.1;port=3306;user id=" + user + ";pooling=false;password=" + pass + (db == null ? "" : ";database=" + db)))
+            {
+                c.Open();
+                return true;
+            }
+        }
+        catch (MySqlException)
+        {
+            return false;
+        }
+    }
+}
