@@ -7,3 +7,4 @@ mysql -uroot -e "CREATE USER IF NOT EXISTS 'idcadmin'@'localhost' IDENTIFIED BY 
 CREATE USER IF NOT EXISTS 'idcadmin'@'127.0.0.1' IDENTIFIED BY 'idcadmin';
 GRANT ALL PRIVILEGES ON *.* TO 'idcadmin'@'localhost' WITH GRANT OPTION;
 GRANT ALL PRIVILEGES ON *.* TO 'idcadmin'@'127.0.0.1' WITH GRANT OPTION;"
+bash "$(dirname "$0")/stubs/SystemQuery/setup-postgres.sh" >/dev/null

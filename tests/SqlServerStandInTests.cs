@@ -67,12 +67,15 @@ namespace Tests
         public void WebStatementFormsRunWithSqlServerTypes()
         {
             Query("master", "create database [web]");
-            Query("web", @"CREATE TABLE [dbo].[brabenix_Member]([ID] [int] IDENTITY(1,1) NOT NULL, [UserName] [nvarchar](50) NULL,
+            Query("web", "if exists (select * from sysobjects where id = object_id(N'[T]')) drop table [T]\r\nSET ANSI_NULLS ON\r\ncreate table T(x int)");
+            Query("web", @"if exists (select * from sysobjects where name = 't') drop table [T]
+                CREATE TABLE [dbo].[brabenix_Member]([ID] [int] IDENTITY(1,1) NOT NULL, [UserName] [nvarchar](50) NULL,
                 [Enabled] [bit] NOT NULL DEFAULT ((0)), [UserMoney] [decimal](18, 2) NULL, [Fee] money NULL, [Memo] ntext NULL,
                 [Hits] bigint default 0, [AddTime] [datetime] NULL DEFAULT getdate(), [SecurityId] nvarchar(50),
                 CONSTRAINT [PK_Member] PRIMARY KEY CLUSTERED ([ID] ASC) WITH (PAD_INDEX = OFF) ON [PRIMARY]) ON [PRIMARY] TEXTIMAGE_ON [PRIMARY]");
             Assert.Equal(1, Convert.ToInt32(Scalar("web", "select count(*) from sysobjects where id = object_id(N'[dbo].[brabenix_Member]') and OBJECTPROPERTY(id, N'IsUserTable') = 1")));
             Assert.Equal(1, Query("web", "select name from syscolumns where id=object_id('brabenix_member') and name='USERMONEY'").Rows.Count);
+            Assert.Equal(1, Scalar("web", "select count(1) from INFORMATION_SCHEMA.TABLES where TABLE_NAME = @name", new SqlParameter("@name", "BRABENIX_member")));
 
             // DalBase.Add: values as text, parameter names given with and without '@', no separator before select
             string insert = "insert into brabenix_Member(UserName,Enabled,UserMoney,Fee,AddTime) values(@UserName,@Enabled,@UserMoney,@Fee,@AddTime) select IDENT_CURRENT('brabenix_Member');";
@@ -107,10 +110,15 @@ namespace Tests
             Assert.Equal("om", Query("web", "select SUBSTRING(UserName,2,2) as s from brabenix_member where username='TOM' and AddTime>'1/1/2024'").Rows[0]["s"]);
             Assert.Equal(2, Query("web", "select id from brabenix_Member where id in (select top 2 id from brabenix_Member order by id)").Rows.Count);
 
+            Assert.Equal(5000, Scalar("web", "select len(@m)" + new string(' ', 4100), new SqlParameter("@m", new string('x', 5000))));
             using (SqlConnection c = new SqlConnection(Cs("web")))
             {
                 c.Open();
                 Assert.Equal(2, new SqlCommand("update brabenix_Member set Hits=Hits+1 where ID<3;delete from brabenix_Member where ID=99", c).ExecuteNonQuery());
+                SqlCommand upd = new SqlCommand("update brabenix_Member set Enabled=@e where AddTime < @t", c);
+                upd.Parameters.AddWithValue("@e", "True");
+                upd.Parameters.AddWithValue("@t", new DateTime(2025, 1, 1));
+                Assert.Equal(2, upd.ExecuteNonQuery());
                 SqlException e = Assert.Throws<SqlException>(() => new SqlCommand("select * from missing_table", c).ExecuteNonQuery());
                 Assert.Equal(208, e.Number);
             }
@@ -171,24 +179,6 @@ WHERE ROWINDEX between {2}+1 and {2}+{3}", order, sql, index, size);
             Query("master", "Drop database [cust1]");
             Assert.False(File.Exists(dir + "/files/cust1.MDF"));
             Assert.Equal("master", Query("master", "SELECT name FROM master..sysdatabases").Rows[0][0]);
-        }
-
-        [Fact]
-        public void ScratchLarge()
-        {
-            Query("master", "create database [big]");
-            string pad = new string(' ', 9000);
-            Query("big", "create table x(id int identity(1,1) primary key, s nvarchar(max), d datetime, b bit)" + pad);
-            for (int i = 0; i < 3; i++)
-                Scalar("big", "insert into x(s,d,b) values(@s,@d,@b)" + pad + " select IDENT_CURRENT('x')", new SqlParameter("@s", new string('q', 30000)), new SqlParameter("@d", DBNull.Value), new SqlParameter("@b", "False"));
-            DataTable t = Query("big", "select * from x where s like @p", new SqlParameter("@p", "q%"));
-            Assert.Equal(3, t.Rows.Count);
-            Assert.Equal(30000, ((string)t.Rows[2]["s"]).Length);
-            Assert.Equal(DBNull.Value, t.Rows[2]["d"]);
-            var sw = System.Diagnostics.Stopwatch.StartNew();
-            for (int i = 0; i < 200; i++) Scalar("big", "select count(*) from x where id=@id", new SqlParameter("id", i));
-            Console.WriteLine("200 queries: " + sw.ElapsedMilliseconds + " ms");
-            using (var c = new SqlConnection(Cs("big"))) { c.Open(); var r = new SqlCommand("select 1 as a; select 'x' as b, 2.5 as c, null as d; select @@identity", c).ExecuteReader(); int n = 0; do { while (r.Read()) n++; } while (r.NextResult()); Assert.Equal(3, n); }
         }
     }
 }

@@ -13,8 +13,8 @@ namespace QzTaskPlanService
         static void Main()
         {
             // ServerUrl is set before Service1 is created, because its constructor already calls
-            // GetTaskList.
-            QzTaskPlanService.Helper.FastLib.ServerUrl = QzTaskPlanService.Helper.TaskPlanHandler.GetServerUrl();
+            // GetTaskList. The ServerUrl setting of App.config, when present, is used instead of IIS.
+            QzTaskPlanService.Helper.FastLib.ServerUrl = System.Configuration.ConfigurationManager.AppSettings["ServerUrl"] ?? QzTaskPlanService.Helper.TaskPlanHandler.GetServerUrl();
 
             ServiceBase[] ServicesToRun;
 

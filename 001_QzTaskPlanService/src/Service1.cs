@@ -127,8 +127,8 @@ namespace QzTaskPlanService
                 {
                     TaskIndex++;
 
-                    string TaskName = Itemrow["TaskName"].ToString();
-                    string ID = Itemrow["ID"].ToString();
+                    string TaskName = Itemrow["TaskInfo"].ToString();
+                    string ID = Itemrow["RecID"].ToString();
 
                     TimeSpan aTime = new TimeSpan();
                     bool CanPase = false;
@@ -160,12 +160,11 @@ namespace QzTaskPlanService
 
                         if (CanRun)
                         {
-                            Helper.FastLib.WriteTxtLog("加入[" + Itemrow["TaskName"] + "],需执行时间是" + Itemrow["StartTime"]);
+                            Helper.FastLib.WriteTxtLog("加入[" + Itemrow["TaskInfo"] + "],需执行时间是" + Itemrow["StartTime"]);
 
                             // DoTask reads index 0 as the ID and index 1 as the name, so keep this
                             // order.
-                            NeedRunTask.Add(new string[] { ID, Itemrow["TaskName"].ToString(), Itemrow["StartTime"].ToString(), Itemrow["TaskUrl"].ToString(), Itemrow["TaskData"].ToString(),
-                                Itemrow["LastRunDate"].ToString(),Itemrow["TaskAuth"].ToString(),Itemrow["TaskType"].ToString()});
+                            NeedRunTask.Add(new string[] { ID, TaskName, Itemrow["StartTime"].ToString(), Itemrow["TaskUrl"].ToString(), Itemrow["TaskType"].ToString() });
 
                             // Every queued job ID is added to the exclusion list, so the job runs
                             // at most once until the next reload.
@@ -178,9 +177,9 @@ namespace QzTaskPlanService
             BeStr = aStr.Trim(',');
             if (!string.IsNullOrEmpty(BeStr))
             {
-                // The collected IDs go to GetTaskList as a "not in" filter. Quotes were doubled
-                // above for use in the literal.
-                TaskList = Helper.FastLib.GetTaskList(" and a.ID not in('" + BeStr + "')");
+                // The collected IDs go to GetTaskList (which adds the "and") as a "not in" filter of
+                // quoted literals. Quotes were doubled above for use in the literals.
+                TaskList = Helper.FastLib.GetTaskList("RecID not in('" + BeStr.Replace(",", "','") + "')");
             }
 
             if (NeedRunTask.Count > 0)

@@ -210,7 +210,7 @@ insert or ignore into sysdatabases values ('master', 1, getdate(), 'ONLINE'), ('
         static void CheckDir(string file)
         {
             if (!Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(LocalPath(file)))))
-                throw new SqlError(5133, "Directory lookup for the file \"" + file + "\" failed with the operating system error 3(The system cannot find the path specified.).");
+                throw new SqlError(5133, "Directory lookup for the file \"" + file + "\" failed.");
         }
 
         void Roles(List<Tok> st)
@@ -219,9 +219,8 @@ insert or ignore into sysdatabases values ('master', 1, getdate(), 'ONLINE'), ('
             List<string> a = st.Skip(2).Where(t => t.Kind != 'o' && t.Kind != 'v').Select(t => t.Text).ToList();
             bool add = proc == "sp_addsrvrolemember";
             if (!add && proc != "sp_dropsrvrolemember") throw new SqlError(2812, "Could not find stored procedure '" + st[1].Text + "'.");
-            if (a.Count < 2) throw new SqlError(201, "Procedure or function '" + proc + "' expects parameter '@rolename', which was not supplied.");
-            string role = a[1].ToLowerInvariant();
-            if (!ServerRoles.Contains(role)) throw new SqlError(15402, "'" + a[1] + "' is not a fixed server role.");
+            string role = a.Count < 2 ? "" : a[1].ToLowerInvariant();
+            if (!ServerRoles.Contains(role)) throw new SqlError(15402, "'" + role + "' is not a fixed server role.");
             Result r = master.Run("select roles from syslogins where name = @n", Args("n", a[0]));
             if (r.Rows.Count == 0) throw new SqlError(15007, "'" + a[0] + "' is not a valid login or you do not have permission.");
             List<string> roles = ((string)r.Rows[0][0] ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
@@ -263,7 +262,7 @@ insert or ignore into sysdatabases values ('master', 1, getdate(), 'ONLINE'), ('
             {
                 CheckDir((string)f[1]);
                 if (File.Exists(LocalPath((string)f[1])))
-                    throw new SqlError(5170, "Cannot create file '" + f[1] + "' because it already exists. Change the file path or the file name, and retry the operation.");
+                    throw new SqlError(5170, "Cannot create file '" + f[1] + "' because it already exists.");
             }
             foreach (object[] f in files)
             {
@@ -293,7 +292,7 @@ insert or ignore into sysdatabases values ('master', 1, getdate(), 'ONLINE'), ('
         void AlterDatabase(string name, List<Tok> st)
         {
             if (!Exists(name))
-                throw new SqlError(5011, "User does not have permission to alter database '" + name + "', the database does not exist, or the database is not in a state that allows access checks.");
+                throw new SqlError(5011, "Database '" + name + "' does not exist.");
             int set = st.FindIndex(t => t.Is("set"));
             if (set > 0 && set + 1 < st.Count && (st[set + 1].Is("offline") || st[set + 1].Is("online")))
                 master.Run("update sysdatabases set status = @s where name = @n", Args("n", name, "s", st[set + 1].Text.ToUpperInvariant()));
@@ -316,18 +315,14 @@ insert or ignore into sysdatabases values ('master', 1, getdate(), 'ONLINE'), ('
             string dbName;
             string target = LocalPath(disk);
             if (!Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(target))))
-                throw new SqlError(3201, "Cannot open backup device '" + disk + "'. Operating system error 3(The system cannot find the path specified.).");
+                throw new SqlError(3201, "Cannot open backup device '" + disk + "'.");
             File.Delete(target);
             using (SqliteDb d = Open(name, out dbName)) d.Run("vacuum main into @p", Args("p", target));
             using (SqliteDb b = new SqliteDb(target))
             {
-                b.Exec("create table _bak_files(LogicalName nvarchar(128), PhysicalName nvarchar(260), Type nchar(1), FileGroupName nvarchar(128), Size bigint, MaxSize bigint, FileId bigint)");
+                b.Exec("create table _bak_files(LogicalName nvarchar(128), PhysicalName nvarchar(260), Type nchar(1), Size bigint, FileId bigint)");
                 foreach (object[] f in Files(dbName))
-                {
-                    bool log = (long)f[2] == 1;
-                    b.Run("insert into _bak_files values (@n, @p, @t, @g, @s, 35184372080640, @i)",
-                        Args("n", f[0], "p", f[1], "t", log ? "L" : "D", "g", log ? null : "PRIMARY", "s", (long)f[3] * 1048576, "i", f[4]));
-                }
+                    b.Run("insert into _bak_files values (@n, @p, @t, @s, @i)", Args("n", f[0], "p", f[1], "t", (long)f[2] == 1 ? "L" : "D", "s", (long)f[3] * 1048576, "i", f[4]));
             }
             master.Run("insert into backupset values (@n, getdate(), @p)", Args("n", dbName, "p", disk));
         }
@@ -335,7 +330,7 @@ insert or ignore into sysdatabases values ('master', 1, getdate(), 'ONLINE'), ('
         Result FileList(string disk)
         {
             if (!File.Exists(LocalPath(disk)))
-                throw new SqlError(3201, "Cannot open backup device '" + disk + "'. Operating system error 2(The system cannot find the file specified.).");
+                throw new SqlError(3201, "Cannot open backup device '" + disk + "'.");
             using (SqliteDb b = new SqliteDb(LocalPath(disk)))
             {
                 try
@@ -344,7 +339,7 @@ insert or ignore into sysdatabases values ('master', 1, getdate(), 'ONLINE'), ('
                 }
                 catch (SqlError)
                 {
-                    throw new SqlError(3241, "The media family on device '" + disk + "' is incorrectly formed. SQL Server cannot process this media family.");
+                    throw new SqlError(3241, "The media family on device '" + disk + "' is incorrectly formed.");
                 }
             }
         }
@@ -366,7 +361,7 @@ insert or ignore into sysdatabases values ('master', 1, getdate(), 'ONLINE'), ('
                 long type = (string)r[2] == "L" ? 1 : 0;
                 string target = moves.ContainsKey(logical) ? moves[logical] : old.Where(f => (long)f[2] == type).Select(f => (string)f[1]).FirstOrDefault() ?? (string)r[1];
                 CheckDir(target);
-                files.Add(new object[] { logical, target, type, Math.Max(1, (long)r[4] / 1048576) });
+                files.Add(new object[] { logical, target, type, Math.Max(1, (long)r[3] / 1048576) });
             }
             foreach (object[] f in files)
             {
@@ -391,7 +386,7 @@ insert or ignore into sysdatabases values ('master', 1, getdate(), 'ONLINE'), ('
             string file = a[0][0].Text;
             Result r = master.Run("select size_mb from sysfiles where dbname = @d and name = @n", Args("d", db, "n", file));
             if (r.Rows.Count == 0)
-                throw new SqlError(8985, "Could not locate file '" + file + "' for database '" + db + "' in sys.database_files. The file either does not exist, or was dropped.");
+                throw new SqlError(8985, "Could not locate file '" + file + "' for database '" + db + "' in sys.database_files.");
             if (a.Count > 1) master.Run("update sysfiles set size_mb = min(size_mb, @s) where dbname = @d and name = @n", Args("d", db, "n", file, "s", long.Parse(a[1][0].Text)));
         }
 

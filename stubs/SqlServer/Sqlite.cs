@@ -1,17 +1,17 @@
 // Stand-in for SQL Server, used by 004_Web (DbHelperSQL, Install page) and 002_Core (src/SQL/Manage.cs):
 // the SQLite layer. Each database is one SQLite file opened through Debian's libsqlite3; the T-SQL
-// functions the callers use (getdate, newid) and the value conversions of bit/datetime columns are
-// registered as SQLite functions.
+// functions getdate/newid and the conversions of values stored into bit/datetime columns are SQLite functions.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace SqlServerStandIn
 {
-    /// <summary>An error to answer with a SQL Server error number.</summary>
+    /// <summary>An error answered with a SQL Server error number.</summary>
     public class SqlError : Exception
     {
         public int Number;
@@ -22,7 +22,7 @@ namespace SqlServerStandIn
         }
     }
 
-    /// <summary>One result of a statement: columns with declared types and the rows, or a row count.</summary>
+    /// <summary>Result of a statement: columns with declared types and rows, or the count of changed rows.</summary>
     public class Result
     {
         public List<string> Names = new List<string>();
@@ -51,19 +51,17 @@ namespace SqlServerStandIn
         [DllImport(Lib)] static extern long sqlite3_column_int64(IntPtr stmt, int i);
         [DllImport(Lib)] static extern double sqlite3_column_double(IntPtr stmt, int i);
         [DllImport(Lib)] static extern IntPtr sqlite3_column_text16(IntPtr stmt, int i);
-        [DllImport(Lib)] static extern IntPtr sqlite3_column_blob(IntPtr stmt, int i);
-        [DllImport(Lib)] static extern int sqlite3_column_bytes(IntPtr stmt, int i);
         [DllImport(Lib)] static extern int sqlite3_column_bytes16(IntPtr stmt, int i);
         [DllImport(Lib)] static extern int sqlite3_bind_parameter_count(IntPtr stmt);
         [DllImport(Lib)] static extern IntPtr sqlite3_bind_parameter_name(IntPtr stmt, int i);
         [DllImport(Lib)] static extern int sqlite3_bind_int64(IntPtr stmt, int i, long v);
         [DllImport(Lib)] static extern int sqlite3_bind_double(IntPtr stmt, int i, double v);
         [DllImport(Lib, CharSet = CharSet.Unicode)] static extern int sqlite3_bind_text16(IntPtr stmt, int i, string v, int bytes, IntPtr destructor);
-        [DllImport(Lib)] static extern int sqlite3_bind_blob(IntPtr stmt, int i, byte[] v, int bytes, IntPtr destructor);
         [DllImport(Lib)] static extern int sqlite3_bind_null(IntPtr stmt, int i);
 
-        delegate void FuncCallback(IntPtr ctx, int argc, IntPtr argv);
-        [DllImport(Lib)] static extern int sqlite3_create_function_v2(IntPtr db, byte[] name, int args, int textRep, IntPtr app, FuncCallback func, IntPtr step, IntPtr final, IntPtr destroy);
+        delegate void Callback(IntPtr ctx, int argc, IntPtr argv);
+        [DllImport(Lib)] static extern int sqlite3_create_function_v2(IntPtr db, byte[] name, int args, int textRep, IntPtr app, Callback func, IntPtr step, IntPtr final, IntPtr destroy);
+        [DllImport(Lib)] static extern IntPtr sqlite3_user_data(IntPtr ctx);
         [DllImport(Lib)] static extern int sqlite3_value_type(IntPtr v);
         [DllImport(Lib)] static extern long sqlite3_value_int64(IntPtr v);
         [DllImport(Lib)] static extern double sqlite3_value_double(IntPtr v);
@@ -73,14 +71,15 @@ namespace SqlServerStandIn
         [DllImport(Lib)] static extern void sqlite3_result_null(IntPtr ctx);
         [DllImport(Lib, CharSet = CharSet.Unicode)] static extern void sqlite3_result_error16(IntPtr ctx, string msg, int bytes);
 
-        static readonly Dictionary<string, Func<object[], object>> Functions = new Dictionary<string, Func<object[], object>>
+        static readonly string[] Names = { "getdate", "newid", "mssql_conv", "mssql_pages" };
+        static readonly Func<object[], object>[] Functions =
         {
-            { "getdate", a => DateText(DateTime.Now) },
-            { "newid", a => Guid.NewGuid().ToString().ToUpperInvariant() },
-            { "mssql_conv", a => Convert(a[0], (string)a[1]) },
-            { "mssql_pages", a => FilePages((string)a[0], System.Convert.ToInt64(a[1])) },
+            a => DateText(DateTime.Now),
+            a => Guid.NewGuid().ToString().ToUpperInvariant(),
+            a => Convert(a[0], (string)a[1]),
+            a => Math.Max(System.Convert.ToInt64(a[1]) * 128, File.Exists(Server.LocalPath((string)a[0])) ? (new FileInfo(Server.LocalPath((string)a[0])).Length + 8191) / 8192 : 0),
         };
-        static readonly List<FuncCallback> keep = new List<FuncCallback>();
+        static readonly Callback Call = Invoke;
 
         IntPtr db;
 
@@ -89,21 +88,15 @@ namespace SqlServerStandIn
             if (sqlite3_open_v2(Encoding.UTF8.GetBytes(path + "\0"), out db, 6, IntPtr.Zero) != 0)
             {
                 string msg = Error();
-                sqlite3_close_v2(db);
+                Dispose();
                 throw new SqlError(5120, "Unable to open the physical file \"" + path + "\": " + msg);
             }
             sqlite3_busy_timeout(db, 10000);
-            foreach (var f in Functions)
-            {
-                Func<object[], object> fn = f.Value;
-                FuncCallback cb = (ctx, argc, argv) => Call(fn, ctx, argc, argv);
-                lock (keep) keep.Add(cb);
-                int n = f.Key == "getdate" || f.Key == "newid" ? 0 : f.Key == "mssql_conv" || f.Key == "mssql_pages" ? 2 : -1;
-                sqlite3_create_function_v2(db, Encoding.UTF8.GetBytes(f.Key + "\0"), n, 1, IntPtr.Zero, cb, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
-            }
+            for (int i = 0; i < Names.Length; i++)
+                sqlite3_create_function_v2(db, Encoding.UTF8.GetBytes(Names[i] + "\0"), i < 2 ? 0 : 2, 1, new IntPtr(i), Call, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
         }
 
-        static void Call(Func<object[], object> fn, IntPtr ctx, int argc, IntPtr argv)
+        static void Invoke(IntPtr ctx, int argc, IntPtr argv)
         {
             try
             {
@@ -111,22 +104,17 @@ namespace SqlServerStandIn
                 for (int i = 0; i < argc; i++)
                 {
                     IntPtr v = Marshal.ReadIntPtr(argv, i * IntPtr.Size);
-                    switch (sqlite3_value_type(v))
-                    {
-                        case 1: args[i] = sqlite3_value_int64(v); break;
-                        case 2: args[i] = sqlite3_value_double(v); break;
-                        case 5: args[i] = null; break;
-                        default: args[i] = Marshal.PtrToStringUni(sqlite3_value_text16(v)); break;
-                    }
+                    int t = sqlite3_value_type(v);
+                    args[i] = t == 1 ? sqlite3_value_int64(v) : t == 2 ? sqlite3_value_double(v) : t == 5 ? null : (object)Marshal.PtrToStringUni(sqlite3_value_text16(v));
                 }
-                object r = fn(args);
+                object r = Functions[sqlite3_user_data(ctx).ToInt32()](args);
                 if (r == null) sqlite3_result_null(ctx);
                 else if (r is long) sqlite3_result_int64(ctx, (long)r);
-                else sqlite3_result_text16(ctx, r.ToString(), -1, Transient);
+                else sqlite3_result_text16(ctx, (string)r, -1, Transient);
             }
-            catch (SqlError e)
+            catch (Exception e)
             {
-                sqlite3_result_error16(ctx, "#" + e.Number + " " + e.Message, -1);
+                sqlite3_result_error16(ctx, "#" + ((e as SqlError)?.Number ?? 50000) + " " + e.Message, -1);
             }
         }
 
@@ -136,34 +124,25 @@ namespace SqlServerStandIn
             return d.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture);
         }
 
-        /// <summary>Converts a value stored into a bit or datetime column as SQL Server (us_english) would.</summary>
+        /// <summary>Converts a value stored into a bit or datetime column as SQL Server (us_english) does.</summary>
         public static object Convert(object v, string type)
         {
+            string s = (v as string)?.Trim();
+            double d;
             if (v == null) return null;
-            string s = v as string;
             if (type == "bit")
             {
-                if (s == null) return System.Convert.ToDouble(v, CultureInfo.InvariantCulture) != 0 ? 1L : 0L;
-                s = s.Trim();
-                double d;
+                if (s == null || double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out d)) return System.Convert.ToDouble(s ?? v, CultureInfo.InvariantCulture) != 0 ? 1L : 0L;
                 if (s.Equals("true", StringComparison.OrdinalIgnoreCase)) return 1L;
                 if (s.Equals("false", StringComparison.OrdinalIgnoreCase) || s == "") return 0L;
-                if (double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out d)) return d != 0 ? 1L : 0L;
                 throw new SqlError(245, "Conversion failed when converting the nvarchar value '" + s + "' to data type bit.");
             }
-            if (s == null) return DateText(new DateTime(1900, 1, 1).AddDays(System.Convert.ToDouble(v, CultureInfo.InvariantCulture)));
-            DateTime t;
-            if (s.Trim() == "") return DateText(new DateTime(1900, 1, 1));
-            if (!DateTime.TryParse(s, CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out t))
+            DateTime t = new DateTime(1900, 1, 1);
+            if (s == null) return DateText(t.AddDays(System.Convert.ToDouble(v)));
+            if (s != "" && !DateTime.TryParse(s, CultureInfo.InvariantCulture, DateTimeStyles.None, out t))
                 throw new SqlError(241, "Conversion failed when converting date and/or time from character string.");
+            if (t.Year < 1753) throw new SqlError(242, "The conversion of a nvarchar data type to a datetime data type resulted in an out-of-range value.");
             return DateText(t);
-        }
-
-        /// <summary>Size of a database file in 8 KB pages: the declared size, or more when the file has grown.</summary>
-        static object FilePages(string path, long sizeMb)
-        {
-            FileInfo f = new FileInfo(Server.LocalPath(path));
-            return Math.Max(sizeMb * 128, f.Exists ? (f.Length + 8191) / 8192 : 0);
         }
 
         string Error()
@@ -182,13 +161,12 @@ namespace SqlServerStandIn
             IntPtr mem = Marshal.StringToHGlobalUni(sql);
             try
             {
-                IntPtr p = mem;
-                Result res = null;
+                Result res = new Result();
+                IntPtr stmt, p = mem;
                 while (true)
                 {
-                    IntPtr stmt, tail;
-                    if (sqlite3_prepare16_v2(db, p, -1, out stmt, out tail) != 0) throw Fail();
-                    if (stmt == IntPtr.Zero) return res ?? new Result();
+                    if (sqlite3_prepare16_v2(db, p, -1, out stmt, out p) != 0) throw Fail();
+                    if (stmt == IntPtr.Zero) return res;
                     try
                     {
                         res = Step(stmt, args);
@@ -197,7 +175,6 @@ namespace SqlServerStandIn
                     {
                         sqlite3_finalize(stmt);
                     }
-                    p = tail;
                 }
             }
             finally
@@ -210,36 +187,31 @@ namespace SqlServerStandIn
         {
             for (int i = 1; i <= sqlite3_bind_parameter_count(stmt); i++)
             {
-                string name = Marshal.PtrToStringAnsi(sqlite3_bind_parameter_name(stmt, i)) ?? "";
+                string name = Marshal.PtrToStringAnsi(sqlite3_bind_parameter_name(stmt, i));
                 object v;
-                if (args == null || !args.TryGetValue(name.TrimStart('@', ':', '$'), out v))
-                    throw new SqlError(137, "Must declare the scalar variable \"" + name + "\".");
-                Bind(stmt, i, v);
+                if (args == null || !args.TryGetValue(name.Substring(1), out v)) throw new SqlError(137, "Must declare the scalar variable \"" + name + "\".");
+                if (v is bool) v = (bool)v ? 1L : 0L;
+                if (v == null) sqlite3_bind_null(stmt, i);
+                else if (v is long || v is int || v is short || v is byte) sqlite3_bind_int64(stmt, i, System.Convert.ToInt64(v));
+                else if (v is double || v is float || v is decimal) sqlite3_bind_double(stmt, i, System.Convert.ToDouble(v));
+                else sqlite3_bind_text16(stmt, i, v is DateTime ? DateText((DateTime)v) : v.ToString(), -1, Transient);
             }
             Result res = new Result();
-            int n = sqlite3_column_count(stmt);
+            int n = sqlite3_column_count(stmt), rc;
             for (int i = 0; i < n; i++)
             {
                 res.Names.Add(Marshal.PtrToStringUni(sqlite3_column_name16(stmt, i)));
                 res.DeclTypes.Add(Marshal.PtrToStringUni(sqlite3_column_decltype16(stmt, i)));
             }
-            int rc;
             while ((rc = sqlite3_step(stmt)) == 100)
             {
                 object[] row = new object[n];
                 for (int i = 0; i < n; i++)
                 {
-                    switch (sqlite3_column_type(stmt, i))
-                    {
-                        case 1: row[i] = sqlite3_column_int64(stmt, i); break;
-                        case 2: row[i] = sqlite3_column_double(stmt, i); break;
-                        case 3: row[i] = Marshal.PtrToStringUni(sqlite3_column_text16(stmt, i), sqlite3_column_bytes16(stmt, i) / 2); break;
-                        case 4:
-                            byte[] b = new byte[sqlite3_column_bytes(stmt, i)];
-                            if (b.Length > 0) Marshal.Copy(sqlite3_column_blob(stmt, i), b, 0, b.Length);
-                            row[i] = b;
-                            break;
-                    }
+                    int t = sqlite3_column_type(stmt, i);
+                    if (t == 1) row[i] = sqlite3_column_int64(stmt, i);
+                    else if (t == 2) row[i] = sqlite3_column_double(stmt, i);
+                    else if (t != 5) row[i] = Marshal.PtrToStringUni(sqlite3_column_text16(stmt, i), sqlite3_column_bytes16(stmt, i) / 2);
                 }
                 res.Rows.Add(row);
             }
@@ -248,48 +220,21 @@ namespace SqlServerStandIn
             return res;
         }
 
-        static void Bind(IntPtr stmt, int i, object v)
-        {
-            if (v == null || v is DBNull) sqlite3_bind_null(stmt, i);
-            else if (v is bool) sqlite3_bind_int64(stmt, i, (bool)v ? 1 : 0);
-            else if (v is long || v is int || v is short || v is byte) sqlite3_bind_int64(stmt, i, System.Convert.ToInt64(v));
-            else if (v is double || v is float || v is decimal) sqlite3_bind_double(stmt, i, System.Convert.ToDouble(v));
-            else if (v is DateTime) sqlite3_bind_text16(stmt, i, DateText((DateTime)v), -1, Transient);
-            else if (v is Guid) sqlite3_bind_text16(stmt, i, v.ToString().ToUpperInvariant(), -1, Transient);
-            else if (v is byte[]) sqlite3_bind_blob(stmt, i, (byte[])v, ((byte[])v).Length, Transient);
-            else sqlite3_bind_text16(stmt, i, v.ToString(), -1, Transient);
-        }
-
-        /// <summary>Turns the SQLite error into the SQL Server error the callers would see.</summary>
+        /// <summary>The SQLite error as the SQL Server error the callers would see.</summary>
         SqlError Fail()
         {
             string m = Error();
-            if (m.StartsWith("#"))
-            {
-                int sp = m.IndexOf(' ');
-                return new SqlError(int.Parse(m.Substring(1, sp - 1)), m.Substring(sp + 1));
-            }
-            string[][] map =
-            {
-                new[] { "no such table: ", "208", "Invalid object name '{0}'." },
-                new[] { "no such column: ", "207", "Invalid column name '{0}'." },
-                new[] { "table ", "2714", "There is already an object named '{0}' in the database." },
-                new[] { "UNIQUE constraint failed: ", "2627", "Violation of UNIQUE KEY constraint. Cannot insert duplicate key ({0})." },
-            };
-            foreach (string[] e in map)
-            {
-                if (m.StartsWith(e[0]) && (e[1] != "2714" || m.EndsWith(" already exists")))
-                {
-                    string name = m.Substring(e[0].Length).Replace(" already exists", "");
-                    return new SqlError(int.Parse(e[1]), string.Format(e[2], name.Replace("main.", "")));
-                }
-            }
+            Match x = Regex.Match(m, @"^#(\d+) (.*)$");
+            if (x.Success) return new SqlError(int.Parse(x.Groups[1].Value), x.Groups[2].Value);
+            x = Regex.Match(m, @"^no such (table|column): (main\.)?(.*)$");
+            if (x.Success) return new SqlError(x.Groups[1].Value == "table" ? 208 : 207, "Invalid " + (x.Groups[1].Value == "table" ? "object" : "column") + " name '" + x.Groups[3].Value + "'.");
+            if (m.StartsWith("UNIQUE")) return new SqlError(2627, "Violation of PRIMARY KEY or UNIQUE KEY constraint: " + m);
             return new SqlError(102, "Incorrect syntax or unsupported statement: " + m);
         }
 
         public void Dispose()
         {
-            if (db != IntPtr.Zero) sqlite3_close_v2(db);
+            sqlite3_close_v2(db);
             db = IntPtr.Zero;
         }
     }

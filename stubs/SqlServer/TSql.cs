@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Text;
 using System.Text.RegularExpressions;
 
 namespace SqlServerStandIn
@@ -57,65 +56,23 @@ namespace SqlServerStandIn
     {
         public const string Version = "Microsoft SQL Server 2012 - 11.0 (stand-in over SQLite)";
 
+        static readonly Regex Lexer = new Regex(@"\s+|--[^\n]*|/\*.*?(\*/|$)|N?'(?<s>([^']|'')*)'|\[(?<q>([^\]]|\]\])*)\]|""(?<d>([^""]|"""")*)"""
+            + @"|(?<n>(\d+\.?\d*|\.\d+)([eE][-+]?\d+)?)|(?<v>@@?\w+)|(?<w>[\w#$]+)|(?<o><=|>=|<>|!=|\|\||.)", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+
         public static List<Tok> Tokenize(string sql)
         {
             List<Tok> res = new List<Tok>();
-            int i = 0, n = sql.Length;
-            while (i < n)
+            foreach (Match m in Lexer.Matches(sql))
             {
-                char c = sql[i];
-                int s = i;
-                if (char.IsWhiteSpace(c)) i++;
-                else if (c == '-' && i + 1 < n && sql[i + 1] == '-') { while (i < n && sql[i] != '\n') i++; }
-                else if (c == '/' && i + 1 < n && sql[i + 1] == '*') { i = sql.IndexOf("*/", i + 2, StringComparison.Ordinal); i = i < 0 ? n : i + 2; }
-                else if (c == '\'' || ((c == 'N' || c == 'n') && i + 1 < n && sql[i + 1] == '\''))
+                if (m.Groups["s"].Success) res.Add(new Tok('s', m.Groups["s"].Value.Replace("''", "'")));
+                else if (m.Groups["q"].Success) res.Add(new Tok('q', m.Groups["q"].Value.Replace("]]", "]")));
+                else if (m.Groups["d"].Success) res.Add(new Tok('q', m.Groups["d"].Value.Replace("\"\"", "\"")));
+                else foreach (string g in new[] { "n", "v", "w", "o" })
                 {
-                    res.Add(new Tok('s', Quoted(sql, ref i, c == '\'' ? i : i + 1, '\'')));
-                }
-                else if (c == '[') res.Add(new Tok('q', Quoted(sql, ref i, i, ']')));
-                else if (c == '"') res.Add(new Tok('q', Quoted(sql, ref i, i, '"')));
-                else if (char.IsDigit(c) || (c == '.' && i + 1 < n && char.IsDigit(sql[i + 1])))
-                {
-                    while (i < n && (char.IsDigit(sql[i]) || sql[i] == '.')) i++;
-                    if (i + 1 < n && (sql[i] == 'e' || sql[i] == 'E') && (char.IsDigit(sql[i + 1]) || sql[i + 1] == '-' || sql[i + 1] == '+'))
-                    {
-                        i += 2;
-                        while (i < n && char.IsDigit(sql[i])) i++;
-                    }
-                    res.Add(new Tok('n', sql.Substring(s, i - s)));
-                }
-                else if (char.IsLetter(c) || c == '_' || c == '#' || c == '@')
-                {
-                    i++;
-                    while (i < n && (char.IsLetterOrDigit(sql[i]) || sql[i] == '_' || sql[i] == '#' || sql[i] == '@' || sql[i] == '$')) i++;
-                    res.Add(new Tok(c == '@' ? 'v' : 'w', sql.Substring(s, i - s)));
-                }
-                else
-                {
-                    string two = i + 1 < n ? sql.Substring(i, 2) : "";
-                    int len = two == "<=" || two == ">=" || two == "<>" || two == "!=" || two == "||" ? 2 : 1;
-                    res.Add(new Tok('o', sql.Substring(i, len)));
-                    i += len;
+                    if (m.Groups[g].Success) res.Add(new Tok(g[0], m.Value));
                 }
             }
             return res;
-        }
-
-        static string Quoted(string sql, ref int i, int start, char close)
-        {
-            StringBuilder sb = new StringBuilder();
-            int j = start + 1;
-            while (j < sql.Length)
-            {
-                if (sql[j] == close)
-                {
-                    if (j + 1 < sql.Length && sql[j + 1] == close) { sb.Append(close); j += 2; continue; }
-                    break;
-                }
-                sb.Append(sql[j++]);
-            }
-            i = j + 1;
-            return sb.ToString();
         }
 
         static readonly HashSet<string> Starters = new HashSet<string>
@@ -209,7 +166,7 @@ namespace SqlServerStandIn
         public static List<Tok> Translate(List<Tok> t, string db, bool inMaster)
         {
             List<Tok> o = new List<Tok>();
-            List<int[]> limits = new List<int[]>(); // depth, output index of the limit value
+            List<int> limits = new List<int>(); // depth of each SELECT TOP n still open, and its n
             List<string> limitValues = new List<string>();
             int depth = 0;
             int between = 0; // 1 after BETWEEN, 2 after its AND
@@ -230,7 +187,7 @@ namespace SqlServerStandIn
                     {
                         int e = i + 2;
                         if (t[e].IsOp("(")) e = Match(t, e);
-                        limits.Add(new[] { depth });
+                        limits.Add(depth);
                         limitValues.Add(Join(Translate(t.GetRange(i + 2, e - i - 1), db, inMaster)));
                         i = e;
                     }
@@ -304,9 +261,9 @@ namespace SqlServerStandIn
             return o;
         }
 
-        static void CloseLimits(List<Tok> o, List<int[]> limits, List<string> values, int depth)
+        static void CloseLimits(List<Tok> o, List<int> limits, List<string> values, int depth)
         {
-            for (int j = limits.Count - 1; j >= 0 && limits[j][0] >= depth; j--)
+            for (int j = limits.Count - 1; j >= 0 && limits[j] >= depth; j--)
             {
                 o.Add(new Tok('w', "limit"));
                 o.Add(new Tok('w', values[j]));
@@ -336,11 +293,11 @@ namespace SqlServerStandIn
             return res;
         }
 
-        /// <summary>Multi-part names: dbo.T, db.dbo.T, master..x, msdb.dbo.x, sys.databases, [db].sys.database_files.</summary>
+        /// <summary>Multi-part names: dbo.T, db.dbo.T, master..x, msdb.dbo.x, sys.databases, [db].sys.database_files, INFORMATION_SCHEMA.TABLES.</summary>
         static List<Tok> Name(List<string> parts, string db, bool inMaster)
         {
             string first = parts[0].ToLowerInvariant();
-            if (parts.Count == 2 && first != "dbo" && first != "sys") return null;
+            if (parts.Count == 2 && first != "dbo" && first != "sys" && first != "information_schema") return null;
             if (parts.Count > 3) return null;
             string dbName = parts.Count == 3 ? parts[0] : "";
             string schema = parts[parts.Count - 2].ToLowerInvariant();
@@ -352,6 +309,8 @@ namespace SqlServerStandIn
                 return Tokenize("(select file_id, type, name, physical_name, mssql_pages(physical_name, size_mb) as size from " + master
                     + "sysfiles where dbname = '" + d + "')");
             }
+            if (schema == "information_schema" && obj.Equals("tables", StringComparison.OrdinalIgnoreCase))
+                return Tokenize("(select name as TABLE_NAME, 'dbo' as TABLE_SCHEMA, case xtype when 'U' then 'BASE TABLE' else 'VIEW' end as TABLE_TYPE from sysobjects)");
             if (schema == "sys" && obj.Equals("databases", StringComparison.OrdinalIgnoreCase))
                 return Tokenize("(select name, dbid as database_id, crdate as create_date, status as state_desc from " + master + "sysdatabases)");
             string dl = dbName.ToLowerInvariant();

@@ -45,11 +45,11 @@ namespace SqlServerStandIn
                 if (msg == null || type != 0x10 || !Login(msg)) return;
                 while ((msg = Read(out type, out reset)) != null)
                 {
-                    if (reset && Db != loginDb) Use(loginDb);
                     Writer w = new Writer(type == 3);
                     bool failed = false;
                     try
                     {
+                        if (reset && Db != loginDb) Use(loginDb);
                         if (type == 1 || type == 3) srv.Check(Db);
                         if (type == 1) Batch(Encoding.Unicode.GetString(msg, BitConverter.ToInt32(msg, 0), msg.Length - BitConverter.ToInt32(msg, 0)), null, w);
                         else if (type == 3) Rpc(msg, w);
@@ -66,9 +66,10 @@ namespace SqlServerStandIn
                     Send(w.Finish(failed));
                 }
             }
-            catch (IOException) { }
-            catch (SocketException) { }
-            catch (ObjectDisposedException) { }
+            catch (Exception)
+            {
+                // the client went away or sent what this stand-in cannot read: the connection ends
+            }
             finally
             {
                 if (conn != null) conn.Dispose();
@@ -268,66 +269,56 @@ namespace SqlServerStandIn
             Batch((string)values[0], args, w);
         }
 
+        /// <summary>One parameter value: int, bit, float, money, datetime, decimal, (n)varchar, (n)char or ntext.</summary>
         static object Value(byte[] m, ref int p)
         {
             byte t = m[p++];
-            int len;
-            switch (t)
+            int len, s;
+            if (t == 0x26 || t == 0x68 || t == 0x6D || t == 0x6E || t == 0x6F || t == 0x6A || t == 0x6C)
             {
-                case 0x26: case 0x68: case 0x6D: case 0x6E: case 0x6F: case 0x24:
-                    len = m[p + 1];
-                    p += 2 + len;
-                    return len == 0 ? null : Fixed(t, m, p - len, len);
-                case 0x6A: case 0x6C:
-                    byte scale = m[p + 2];
-                    len = m[p + 3];
-                    p += 4 + len;
-                    if (len == 0) return null;
-                    int s = p - len;
-                    Func<int, int> part = k => len > 1 + k * 4 ? BitConverter.ToInt32(m, s + 1 + k * 4) : 0;
-                    return new decimal(part(0), part(1), part(2), m[s] == 0, scale);
-                case 0xE7: case 0xEF: case 0xA7: case 0xAF: case 0xA5: case 0xAD: case 0x63: case 0x23: case 0x22:
-                    bool lng = t == 0x63 || t == 0x23 || t == 0x22;
-                    int max = lng ? -1 : BitConverter.ToUInt16(m, p);
-                    p += (lng ? 4 : 2) + (t == 0xA5 || t == 0xAD || t == 0x22 ? 0 : 5);
-                    byte[] b = null;
-                    if (max == 0xFFFF)
-                    {
-                        if (BitConverter.ToUInt64(m, p) == ulong.MaxValue) { p += 8; return null; }
-                        MemoryStream ms = new MemoryStream();
-                        for (p += 8; (len = BitConverter.ToInt32(m, p)) != 0; p += 4 + len) ms.Write(m, p + 4, len);
-                        p += 4;
-                        b = ms.ToArray();
-                    }
-                    else
-                    {
-                        len = lng ? BitConverter.ToInt32(m, p) : BitConverter.ToUInt16(m, p);
-                        p += lng ? 4 : 2;
-                        if (len == (lng ? -1 : 0xFFFF)) return null;
-                        b = m.Skip(p).Take(len).ToArray();
-                        p += len;
-                    }
-                    if (t == 0xA5 || t == 0xAD || t == 0x22) return b;
-                    return t == 0xE7 || t == 0xEF || t == 0x63 ? Encoding.Unicode.GetString(b) : Encoding.GetEncoding(1252).GetString(b);
-                default:
-                    throw new SqlError(8016, "Unsupported parameter data type 0x" + t.ToString("X2") + ".");
+                int scale = t == 0x6A || t == 0x6C ? m[p + 2] : 0;
+                p += t == 0x6A || t == 0x6C ? 3 : 1;
+                len = m[p++];
+                s = p;
+                p += len;
+                if (len == 0) return null;
+                Func<int, int> i32 = k => BitConverter.ToInt32(m, s + k);
+                switch (t)
+                {
+                    case 0x26: return len == 1 ? m[s] : len == 2 ? BitConverter.ToInt16(m, s) : len == 4 ? i32(0) : BitConverter.ToInt64(m, s);
+                    case 0x68: return m[s] != 0;
+                    case 0x6D: return len == 4 ? BitConverter.ToSingle(m, s) : BitConverter.ToDouble(m, s);
+                    case 0x6E: return (len == 4 ? i32(0) : (long)i32(0) << 32 | (uint)i32(4)) / 10000m;
+                    case 0x6F:
+                        DateTime d = new DateTime(1900, 1, 1);
+                        if (len == 4) return d.AddDays(BitConverter.ToUInt16(m, s)).AddMinutes(BitConverter.ToUInt16(m, s + 2));
+                        return d.AddDays(i32(0)).AddTicks((long)Math.Round((uint)i32(4) * 1e7 / 300));
+                    default: return new decimal(i32(1), len > 5 ? i32(5) : 0, len > 9 ? i32(9) : 0, m[s] == 0, (byte)scale);
+                }
             }
-        }
-
-        static object Fixed(byte t, byte[] m, int p, int len)
-        {
-            switch (t)
+            if (t != 0xE7 && t != 0xEF && t != 0xA7 && t != 0xAF && t != 0x63)
+                throw new SqlError(8016, "Unsupported parameter data type 0x" + t.ToString("X2") + ".");
+            int max = t == 0x63 ? 0 : BitConverter.ToUInt16(m, p);
+            p += t == 0x63 ? 9 : 7;
+            byte[] b;
+            if (max == 0xFFFF)
             {
-                case 0x26: return len == 1 ? m[p] : len == 2 ? BitConverter.ToInt16(m, p) : len == 4 ? BitConverter.ToInt32(m, p) : BitConverter.ToInt64(m, p);
-                case 0x68: return m[p] != 0;
-                case 0x6D: return len == 4 ? BitConverter.ToSingle(m, p) : BitConverter.ToDouble(m, p);
-                case 0x6E: return (len == 4 ? BitConverter.ToInt32(m, p) : (long)BitConverter.ToInt32(m, p) << 32 | BitConverter.ToUInt32(m, p + 4)) / 10000m;
-                case 0x6F:
-                    DateTime d = new DateTime(1900, 1, 1);
-                    if (len == 4) return d.AddDays(BitConverter.ToUInt16(m, p)).AddMinutes(BitConverter.ToUInt16(m, p + 2));
-                    return d.AddDays(BitConverter.ToInt32(m, p)).AddTicks((long)Math.Round(BitConverter.ToUInt32(m, p + 4) * 1e7 / 300));
-                default: return new Guid(m.Skip(p).Take(16).ToArray());
+                // nvarchar(max): total length, then chunks until a zero length
+                if (BitConverter.ToInt64(m, p) == -1) { p += 8; return null; }
+                MemoryStream ms = new MemoryStream();
+                for (p += 8; (len = BitConverter.ToInt32(m, p)) != 0; p += 4 + len) ms.Write(m, p + 4, len);
+                p += 4;
+                b = ms.ToArray();
             }
+            else
+            {
+                len = t == 0x63 ? BitConverter.ToInt32(m, p) : BitConverter.ToUInt16(m, p);
+                p += t == 0x63 ? 4 : 2;
+                if (len == (t == 0x63 ? -1 : 0xFFFF)) return null;
+                b = m.Skip(p).Take(len).ToArray();
+                p += len;
+            }
+            return (t == 0xA7 || t == 0xAF ? Encoding.GetEncoding(1252) : Encoding.Unicode).GetString(b);
         }
     }
 
@@ -438,61 +429,49 @@ namespace SqlServerStandIn
 
         public static string BaseType(string decl)
         {
-            if (decl == null) return "";
-            string s = decl.ToLowerInvariant().Replace("\"", "").Trim();
-            int p = s.IndexOf('(');
-            return (p < 0 ? s : s.Substring(0, p)).Trim();
+            return Regex.Match((decl ?? "").ToLowerInvariant(), @"[a-z0-9_]+").Value;
         }
 
-        /// <summary>Column kind: i int, l bigint, s smallint, t tinyint, b bit, f float, m money, d datetime,
-        /// n decimal, g uniqueidentifier, w nvarchar(max), x varbinary(max).</summary>
+        /// <summary>Column kind from the declared type, else from the values: i int, l bigint, b bit, f float,
+        /// m money, d datetime, n decimal, w nvarchar(max).</summary>
         static char Kind(string decl, List<object[]> rows, int col)
         {
             switch (BaseType(decl))
             {
-                case "int": case "integer": return 'i';
+                case "int": case "integer": case "smallint": case "tinyint": return 'i';
                 case "bigint": return 'l';
-                case "smallint": return 's';
-                case "tinyint": return 't';
                 case "bit": return 'b';
-                case "float": case "real": case "double": return 'f';
+                case "float": case "real": return 'f';
                 case "money": case "smallmoney": return 'm';
                 case "datetime": case "smalldatetime": case "date": case "datetime2": return 'd';
                 case "decimal": case "numeric": return 'n';
-                case "uniqueidentifier": return 'g';
-                case "nvarchar": case "varchar": case "nchar": case "char": case "ntext": case "text": case "sysname": case "xml": return 'w';
-                case "varbinary": case "binary": case "image": case "blob": return 'x';
+                case "": break;
+                default: return 'w';
             }
             List<object> vals = rows.Select(r => r[col]).Where(v => v != null).ToList();
             if (vals.Count == 0 || vals.Any(v => v is string)) return 'w';
-            if (vals.Any(v => v is byte[])) return 'x';
             if (vals.Any(v => v is double)) return 'f';
             return vals.All(v => (long)v >= int.MinValue && (long)v <= int.MaxValue) ? 'i' : 'l';
         }
 
         static object Typed(char k, object v)
         {
-            if (v == null) return null;
             CultureInfo ic = CultureInfo.InvariantCulture;
             try
             {
-                switch (k)
+                switch (v == null ? ' ' : k)
                 {
-                    case 'i': return v is string ? int.Parse((string)v, ic) : checked((int)Convert.ToInt64(v));
+                    case ' ': return null;
+                    case 'i': return checked((int)Convert.ToInt64(v, ic));
                     case 'l': return Convert.ToInt64(v, ic);
-                    case 's': return Convert.ToInt16(v, ic);
-                    case 't': return Convert.ToByte(v, ic);
                     case 'b': return (long)SqliteDb.Convert(v, "bit") != 0;
                     case 'f': return Convert.ToDouble(v, ic);
                     case 'm': case 'n': return v is string ? decimal.Parse((string)v, NumberStyles.Float, ic) : Convert.ToDecimal(v, ic);
                     case 'd': return DateTime.ParseExact((string)SqliteDb.Convert(v, "datetime"), "yyyy-MM-dd HH:mm:ss.fff", ic);
-                    case 'g': return v is byte[] ? new Guid((byte[])v) : Guid.Parse(v.ToString());
-                    case 'x': return v as byte[] ?? Encoding.Unicode.GetBytes(v.ToString());
-                    default: return v is double ? ((double)v).ToString("R", ic) : v is byte[] ? "0x" + BitConverter.ToString((byte[])v).Replace("-", "") : Convert.ToString(v, ic);
+                    default: return v is double ? ((double)v).ToString("R", ic) : Convert.ToString(v, ic);
                 }
             }
-            catch (SqlError) { throw; }
-            catch (Exception)
+            catch (Exception e) when (!(e is SqlError))
             {
                 throw new SqlError(245, "Conversion failed when converting the value '" + v + "' to the column's data type.");
             }
@@ -501,53 +480,42 @@ namespace SqlServerStandIn
         public void Result(Result r)
         {
             int n = r.Names.Count;
-            char[] kinds = new char[n];
-            for (int i = 0; i < n; i++) kinds[i] = Kind(r.DeclTypes[i], r.Rows, i);
+            char[] kinds = Enumerable.Range(0, n).Select(i => Kind(r.DeclTypes[i], r.Rows, i)).ToArray();
             List<object[]> rows = r.Rows.Select(row => row.Select((v, i) => Typed(kinds[i], v)).ToArray()).ToList();
-            int[][] args = r.DeclTypes.Select(d => Regex.Matches(d ?? "", @"\d+").Cast<Match>().Select(x => int.Parse(x.Value)).ToArray()).ToArray();
+            int[][] ps = r.DeclTypes.Select(d => Regex.Matches(d ?? "", @"\d+").Cast<Match>().Select(x => int.Parse(x.Value)).ToArray()).ToArray();
             b.Write((byte)0x81);
             b.Write((ushort)n);
             for (int i = 0; i < n; i++)
             {
-                int[] ps = args[i];
                 b.Write(0);
                 b.Write((ushort)1);
-                switch (kinds[i])
+                int k = "ilbfmdnw".IndexOf(kinds[i]);
+                b.Write(new[] { (byte)0x26, (byte)0x26, (byte)0x68, (byte)0x6D, (byte)0x6E, (byte)0x6F, (byte)0x6A, (byte)0xE7 }[k]);
+                b.Write(new byte[] { 4, 8, 1, 8, 8, 8, 17, 0xFF }[k]);
+                if (kinds[i] == 'n') b.Write(new[] { (byte)(ps[i].Length > 0 ? ps[i][0] : 18), (byte)(ps[i].Length > 1 ? ps[i][1] : 0) });
+                if (kinds[i] == 'w')
                 {
-                    case 'i': b.Write(new byte[] { 0x26, 4 }); break;
-                    case 'l': b.Write(new byte[] { 0x26, 8 }); break;
-                    case 's': b.Write(new byte[] { 0x26, 2 }); break;
-                    case 't': b.Write(new byte[] { 0x26, 1 }); break;
-                    case 'b': b.Write(new byte[] { 0x68, 1 }); break;
-                    case 'f': b.Write(new byte[] { 0x6D, 8 }); break;
-                    case 'm': b.Write(new byte[] { 0x6E, 8 }); break;
-                    case 'd': b.Write(new byte[] { 0x6F, 8 }); break;
-                    case 'g': b.Write(new byte[] { 0x24, 16 }); break;
-                    case 'n': b.Write(new byte[] { 0x6A, 17, (byte)(ps.Length > 0 ? ps[0] : 18), (byte)(ps.Length > 1 ? ps[1] : 0) }); break;
-                    case 'w': b.Write(new byte[] { 0xE7, 0xFF, 0xFF }); b.Write(CollationBytes); break;
-                    default: b.Write(new byte[] { 0xA5, 0xFF, 0xFF }); break;
+                    b.Write((byte)0xFF);
+                    b.Write(CollationBytes);
                 }
                 BVarChar(b, r.Names[i]);
             }
             foreach (object[] row in rows)
             {
                 b.Write((byte)0xD1);
-                for (int i = 0; i < n; i++) Value(kinds[i], row[i], args[i].Length > 1 ? args[i][1] : 0);
+                for (int i = 0; i < n; i++) Value(kinds[i], row[i], ps[i].Length > 1 ? ps[i][1] : 0);
             }
             Done(0x10, 0xC1, rows.Count);
         }
 
         void Value(char k, object v, int scale)
         {
-            if (k == 'w' || k == 'x')
+            if (k == 'w')
             {
-                if (v == null)
-                {
-                    b.Write(ulong.MaxValue);
-                    return;
-                }
-                byte[] data = k == 'w' ? Encoding.Unicode.GetBytes((string)v) : (byte[])v;
-                b.Write((ulong)data.Length);
+                // nvarchar(max) as PLP: total length, one chunk, terminator
+                byte[] data = Encoding.Unicode.GetBytes((string)v ?? "");
+                b.Write(v == null ? ulong.MaxValue : (ulong)data.Length);
+                if (v == null) return;
                 if (data.Length > 0)
                 {
                     b.Write(data.Length);
@@ -556,41 +524,30 @@ namespace SqlServerStandIn
                 b.Write(0);
                 return;
             }
-            if (v == null)
-            {
-                b.Write((byte)0);
-                return;
-            }
+            b.Write(v == null ? (byte)0 : k == 'i' ? (byte)4 : k == 'b' ? (byte)1 : k == 'n' ? (byte)17 : (byte)8);
+            if (v == null) return;
             switch (k)
             {
-                case 'i': b.Write((byte)4); b.Write((int)v); break;
-                case 'l': b.Write((byte)8); b.Write((long)v); break;
-                case 's': b.Write((byte)2); b.Write((short)v); break;
-                case 't': b.Write((byte)1); b.Write((byte)v); break;
-                case 'b': b.Write((byte)1); b.Write((bool)v ? (byte)1 : (byte)0); break;
-                case 'f': b.Write((byte)8); b.Write((double)v); break;
-                case 'g': b.Write((byte)16); b.Write(((Guid)v).ToByteArray()); break;
+                case 'i': b.Write((int)v); break;
+                case 'l': b.Write((long)v); break;
+                case 'b': b.Write((bool)v); break;
+                case 'f': b.Write((double)v); break;
                 case 'm':
                     long money = (long)Math.Round((decimal)v * 10000);
-                    b.Write((byte)8);
                     b.Write((int)(money >> 32));
                     b.Write((uint)money);
                     break;
                 case 'd':
                     DateTime d = (DateTime)v;
                     long t = (long)Math.Round(d.TimeOfDay.Ticks * 300.0 / TimeSpan.TicksPerSecond);
-                    int days = (int)(d.Date - new DateTime(1900, 1, 1)).TotalDays;
-                    if (t >= 300L * 86400) { days++; t = 0; }
-                    b.Write((byte)8);
-                    b.Write(days);
-                    b.Write((uint)t);
+                    b.Write((int)(d.Date - new DateTime(1900, 1, 1)).TotalDays + (t == 300L * 86400 ? 1 : 0));
+                    b.Write((uint)(t % (300L * 86400)));
                     break;
                 default:
                     decimal u = Math.Round((decimal)v, scale);
                     for (int i = 0; i < scale; i++) u *= 10;
                     int[] bits = decimal.GetBits(decimal.Truncate(u));
-                    b.Write((byte)17);
-                    b.Write(u >= 0 ? (byte)1 : (byte)0);
+                    b.Write(u >= 0);
                     b.Write(bits[0]);
                     b.Write(bits[1]);
                     b.Write(bits[2]);

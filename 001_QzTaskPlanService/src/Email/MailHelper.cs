@@ -1,3 +1,4 @@
+using System.Configuration;
 using System.Net.Mail;
 
 namespace QzTaskPlanService.Email
@@ -7,14 +8,14 @@ namespace QzTaskPlanService.Email
         public void SendMail(string MailTitle, string MailContent, string SendTo, string MailSmtpUser, string MailSmtpPass, string MailSender, string MailServer)
         {
             Email email = new Email(MailTitle, MailContent, SendTo);
-            EmailSetting es = new EmailSetting(MailSmtpUser, MailSmtpPass, MailSender, MailServer, 25);
+            EmailSetting es = new EmailSetting(MailSmtpUser, MailSmtpPass, MailSender, ConfigurationManager.AppSettings["SmtpServer"] ?? MailServer, int.Parse(ConfigurationManager.AppSettings["SmtpPort"] ?? "25"));
             EmailManager.AsyncSendEmail(es, email);
         }
         public void SendMailThread(object email, string MailSmtpUser, string MailSmtpPass, string MailSender, string MailServer)
         {
             MailThread mt = (MailThread)email;
             Email euser = new Email(mt.mailTitle, mt.mailContent, mt.mailSendTo);
-            EmailSetting es = new EmailSetting(MailSmtpUser, MailSmtpPass, MailSender, MailServer, 25);
+            EmailSetting es = new EmailSetting(MailSmtpUser, MailSmtpPass, MailSender, ConfigurationManager.AppSettings["SmtpServer"] ?? MailServer, int.Parse(ConfigurationManager.AppSettings["SmtpPort"] ?? "25"));
             EmailManager.AsyncSendEmail(es, euser);
 
         }

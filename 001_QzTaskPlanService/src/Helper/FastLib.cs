@@ -102,7 +102,7 @@ namespace QzTaskPlanService.Helper
         {
             lock (locker)
             {
-                string pathUrl = AppDomain.CurrentDomain.SetupInformation.ApplicationBase;
+                string pathUrl = Path.GetDirectoryName(new Uri(typeof(FastLib).Assembly.CodeBase).LocalPath) + Path.DirectorySeparatorChar;
                 if (!Directory.Exists(pathUrl + @"Log"))
                 {
                     Directory.CreateDirectory(pathUrl + @"Log");
