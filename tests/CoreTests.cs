@@ -174,6 +174,45 @@ public class CoreTests : IClassFixture<CoreFixture>
         Assert.False(CanLogin(user, "pass2", null));
     }
 
+    [Fact]
+    public void SQLServerDatabaseAndLoginOnTheStandIn()
+    {
+        SqlServerStandIn.Server server = new SqlServerStandIn.Server(Path.Combine(core.Dir, "sql"), "sa", "Adm1n!");
+        server.Start(0);
+        try
+        {
+            string port = server.Port.ToString(), files = Path.Combine(core.Dir, "sqlfiles") + "/";
+            Directory.CreateDirectory(files);
+            AssertCode(core.Send(ActionClass.Control, ActionSQL.CreateSQL, "20", "cust1", "2", "5", "Adm1n!", "sa", port, files, "p1", "cust1"), true, ErrorCode.SQL创建成功);
+            Assert.True(SqlLogin(port, "cust1", "p1"));
+            Assert.True(core.Send(ActionClass.SQL, ActionSQL.ChangePwd, "sa", port, "Adm1n!", "cust1", "p2").ReturnState);
+            Assert.False(SqlLogin(port, "cust1", "p1"));
+            AssertCode(core.Send(ActionClass.SQL, ActionSQL.DestoryUser, "sa", port, "Adm1n!", "cust1", "cust1"), true, ErrorCode.SQL删除成功);
+            Assert.False(SqlLogin(port, "cust1", "p2"));
+            AssertCode(core.Send(ActionClass.SQL, ActionSQL.DestoryUser, "sa", port, "wrong", "cust1", "cust1"), false, ErrorCode.SQL管理帐号连接失败);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    private static bool SqlLogin(string port, string user, string pass)
+    {
+        try
+        {
+            using (System.Data.SqlClient.SqlConnection c = new System.Data.SqlClient.SqlConnection("Data Source=127.0.0.1," + port + ";User ID=" + user + ";Password=" + pass + ";Pooling=false"))
+            {
+                c.Open();
+                return true;
+            }
+        }
+        catch (System.Data.SqlClient.SqlException)
+        {
+            return false;
+        }
+    }
+
     private static bool CanLogin(string user, string pass, string db)
     {
         try

@@ -137,29 +137,36 @@ WHERE ROWINDEX between {2}+1 and {2}+{3}", order, sql, index, size);
         }
 
         [Fact]
-        public void CoreServerStatementsManageDatabasesLoginsAndBackups()
+        public void CoreSqlManageRunsItsServerStatements()
         {
-            string files = (dir + "/files/").Replace('/', '\\');
             Directory.CreateDirectory(dir + "/files");
-            Query("master", "CREATE DATABASE [cust1] ON Primary ( NAME = N'cust1',FILENAME =N'" + files + "cust1.MDF' , SIZE = 20MB , FILEGROWTH = 10240KB )"
-                + " LOG ON ( NAME = N'cust1_log', FILENAME = N'" + files + "cust1_log.LDF' , SIZE = 5MB , FILEGROWTH = 10%) COLLATE Chinese_PRC_CI_AS");
-            Assert.Equal(5, Query("master", "select name from sys.databases").Rows.Count);
-            Query("master", "Create login [cust1] with password='p1' ,default_database=[cust1], check_policy=off");
-            Assert.Throws<SqlException>(() => Query("cust1", "EXEC sp_addsrvrolemember 'cust1', 'dbowner'\r\nEXEC sp_addsrvrolemember 'cust1', 'db_backupoperator'"));
-            Query("cust1", "EXEC sp_addsrvrolemember 'cust1', 'sysadmin'");
+            CommonLib.Model.SqlManage m = new CommonLib.Model.SqlManage
+            {
+                Port = server.Port, Edition = "2", ManageUser = "sa", ManagePwd = "Adm1n!", DBName = "cust1", SQLUser = "cust1", SQLPwd = "p1",
+                SQLFilePath = dir + "/files/", db_MaxSize = 20, lg_MaxSize = 5,
+            };
+            Assert.True(Core.SQL.Manage.TestSQLServer(m));
+            Assert.True(Core.SQL.Manage.CreateDB(m));
+            Assert.False(Core.SQL.Manage.CreateDB(m));
+            Assert.True(Core.SQL.Manage.CreateSQLUser(m));
+            Assert.True(Core.SQL.Manage.SetACL(m));
             using (SqlConnection c = new SqlConnection(Cs("", "cust1", "p1")))
             {
                 c.Open();
                 Assert.Equal("cust1", c.Database);
                 new SqlCommand("create table t(id int identity(1,1) primary key, v nvarchar(10)); insert into t(v) values('a')", c).ExecuteNonQuery();
             }
+            // sizes in 8 KB pages, as GetUsedSize reads them in its two forms
+            Assert.True(Core.SQL.Manage.GetUsedSize(m).ReturnState);
             DataTable sizes = Query("master", "use [cust1] select size,physical_name from sys.database_files;");
             Assert.Equal(20 * 128, (int)sizes.Rows[0]["size"]);
-            Assert.EndsWith("cust1_log.LDF", (string)Query("master", "select size,physical_name from [cust1].sys.database_files;").Rows[1]["physical_name"]);
-            Query("master", "ALTER DATABASE [cust1] MODIFY FILE ( NAME = N'cust1_log', SIZE = 640)");
-            Assert.Equal(640 * 128, (int)Query("master", "select size from [cust1].sys.database_files").Rows[1]["size"]);
+            Assert.EndsWith("cust1_log.LDF", (string)sizes.Rows[1]["physical_name"]);
+            Assert.True(Core.SQL.Manage.ChangetMaxSize(m).ReturnState);
+            Assert.False(Core.SQL.Manage.ChangetMaxSize(m).ReturnState);
+            Assert.Equal(640 * 128, (int)Query("master", "select size,physical_name from [cust1].sys.database_files;").Rows[1]["size"]);
 
-            string bak = files + "cust1.bak";
+            // BackUpData / ReStoreDataBase statements (their FTP steps aside)
+            string files = (dir + "/files/").Replace('/', '\\'), bak = files + "cust1.bak";
             Query("master", " BACKUP DATABASE [cust1] \r\n TO DISK = N'" + bak + "'");
             Query("cust1", "delete from t");
             Query("master", "alter database [cust1] set offline");
@@ -171,14 +178,17 @@ WHERE ROWINDEX between {2}+1 and {2}+{3}", order, sql, index, size);
             Assert.Equal("a", Scalar("cust1", "select v from t"));
             Assert.Equal(1, Query("master", "select database_name from msdb.dbo.backupset").Rows.Count);
 
-            Query("master", "alter login [cust1] with password='p2'");
+            m.SQLPwd = "p2";
+            Assert.True(Core.SQL.Manage.ChangePwd(m).ReturnState);
             Assert.Throws<SqlException>(() => new SqlConnection(Cs("cust1", "cust1", "p1")).Open());
             new SqlConnection(Cs("cust1", "cust1", "p2")).Open();
-            Query("master", "DROP LOGIN  [cust1]");
-            Query("master", "alter database [cust1] set single_user with rollback imMediate");
-            Query("master", "Drop database [cust1]");
+            Assert.True(Core.SQL.Manage.DelAccess(m));
+            Assert.True(Core.SQL.Manage.DropSQLUser(m));
+            Assert.False(Core.SQL.Manage.DropSQLUser(m));
+            Assert.True(Core.SQL.Manage.DropDB(m));
             Assert.False(File.Exists(dir + "/files/cust1.MDF"));
-            Assert.Equal("master", Query("master", "SELECT name FROM master..sysdatabases").Rows[0][0]);
+            m.ManagePwd = "wrong";
+            Assert.False(Core.SQL.Manage.TestSQLServer(m));
         }
     }
 }

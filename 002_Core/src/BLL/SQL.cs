@@ -216,7 +216,7 @@ namespace Core.BLL
                 var sqlversion = DBH.Query("select @@version");
                 if (sqlversion.Tables[0].Rows.Count >= 0)
                 {
-                    var SQLbuildNumber = sqlversion.Tables[0].Rows[0]["version"].ToString().GetInt32(0);//SQLbuildNumber
+                    var SQLbuildNumber = sqlversion.Tables[0].Rows[0][0].ToString().GetInt32(0);//SQLbuildNumber
                 }
             }
             catch

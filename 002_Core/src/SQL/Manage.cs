@@ -472,7 +472,7 @@ namespace Core.SQL
             try
             {
                 DbHelperSQL helper = new DbHelperSQL();
-                helper.connectionString = "Data Source=127.0.0.1," + MSSQL.Port + ";Initial Catalog=master;User ID=" + MSSQL.ManageUser + ";Password=" + MSSQL.ManagePwd + "";
+                helper.connectionString = "Data Source=127.0.0.1," + MSSQL.Port + ";Initial Catalog=" + MSSQL.DBName + ";User ID=" + MSSQL.ManageUser + ";Password=" + MSSQL.ManagePwd + "";
 
 
                 helper.ExecuteSql("ALTER DATABASE [" + SafeName(MSSQL.DBName) + @"] 
