@@ -1,5 +1,5 @@
 // Stand-in for NVelocity, used by Web/Lib/TemplateHelper.cs: compiles Velocity template text (references,
-// #if/#elseif/#else/#end, #foreach, #set, #parse, ## and #* *# comments) into delegates writing the merged text.
+// #if/#elseif/#else/#end, #foreach, #set, ## and #* *# comments) into delegates writing the merged text.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -24,7 +24,7 @@ namespace NVelocity
 
     internal class Parser
     {
-        private static readonly string[] Directives = { "if", "elseif", "else", "end", "foreach", "set", "parse" };
+        private static readonly string[] Directives = { "if", "elseif", "else", "end", "foreach", "set" };
         private static readonly string[][] Ops = { new[] { "||" }, new[] { "&&" }, new[] { "==", "!=", "<=", ">=", "<", ">" } };
         private readonly string s, name;
         private readonly App.VelocityEngine engine;
@@ -127,7 +127,7 @@ namespace NVelocity
             term = null;
             Expr arg = null;
             string raw = null, target = null;
-            if (d == "if" || d == "elseif" || d == "parse")
+            if (d == "if" || d == "elseif")
             {
                 Expect('(');
                 arg = Binary(0);
@@ -157,8 +157,6 @@ namespace NVelocity
                 case "set":
                     // as in Velocity 1.x, a null value leaves the variable as it was
                     return (c, w) => c.Put(target, arg(c) ?? c.Get(target));
-                case "parse":
-                    return (c, w) => engine.GetTemplate(Value.Str(arg(c))).Merge(c, w);
                 case "foreach":
                     Node body = Block(out term);
                     if (term != "end")
