@@ -56,6 +56,11 @@ namespace CommonLib
             return ToObj.GetDecimal(GetString(name, m), defaultValue);
         }
 
+        public static decimal GetDecimal(string name)
+        {
+            return GetDecimal(name, Method.All, 0);
+        }
+
         public static DateTime GetDateTime(string name, Method m, DateTime defaultValue)
         {
             return ToObj.GetDateTime(GetString(name, m), defaultValue);

@@ -17,7 +17,7 @@ namespace CommonLib
         /// <summary>
         /// DES的密钥和向量，Web、Core和任务服务共用，彼此才能解开对方的数据和消息
         /// </summary>
-        private const string DESKey = "KEY_8CHR";
+        internal const string DESKey = "KEY_8CHR";
         private const string DESIV = "IV_8CHRS";
 
         private static object locker = new object();
@@ -93,6 +93,21 @@ namespace CommonLib
         /// <summary>
         /// 以GET或POST方式取得网页内容
         /// </summary>
+        public static string Base64StringToString(string str)
+        {
+            return Decode(str);
+        }
+
+        public static string StringToBase64Str(string str)
+        {
+            return Convert.ToBase64String(Encoding.UTF8.GetBytes(str ?? ""));
+        }
+
+        public static string GetHTML(string GetUrl, NameValueCollection Pars, Method m, string encoding)
+        {
+            return GetHTML(GetUrl, Pars, m, Encoding.GetEncoding(encoding));
+        }
+
         public static string GetHTML(string GetUrl, NameValueCollection Pars, Method m, Encoding encoding)
         {
             WebClient wc = new WebClient();
@@ -201,6 +216,32 @@ namespace CommonLib
         /// <summary>
         /// 过滤SQL语句中的单引号
         /// </summary>
+        public static bool CheckStringLength(string str, int minLength, int maxLength)
+        {
+            return str != null && str.Length >= minLength && str.Length <= maxLength;
+        }
+
+        /// <summary>
+        /// 枚举的所有值,以逗号分隔
+        /// </summary>
+        public static string EnumToIntString(Type enumType)
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (object value in Enum.GetValues(enumType))
+            {
+                sb.Append((sb.Length > 0 ? "," : "") + Convert.ToInt32(value));
+            }
+            return sb.ToString();
+        }
+
+        public static void DelFile(string path)
+        {
+            if (File.Exists(path))
+            {
+                File.Delete(path);
+            }
+        }
+
         public static string SafeStr(string str)
         {
             return (str ?? "").Replace("'", "''");

@@ -89,6 +89,21 @@ namespace CommonLib
         /// <summary>
         /// 将其他格式(如string)转换成Int32
         /// </summary>
+        public static int GetInt32(string inputStr)
+        {
+            return GetInt32(inputStr, 0);
+        }
+
+        public static decimal GetDecimal(string inputStr)
+        {
+            return GetDecimal(inputStr, 0);
+        }
+
+        public static string GetString(object obj)
+        {
+            return Convert.ToString(obj);
+        }
+
         public static int GetInt32(string inputStr, int defaultVale)
         {
             int dt = defaultVale;

@@ -10,6 +10,12 @@ namespace CommonLib.Enums
         /// </summary>
         待上架 = 1,
         已上架 = 2,
-        已下架 = 3
+        已下架 = 3,
+
+        /// <summary>
+        /// Web使用的别名，与上面同义的取同一值;没有同义的取新值
+        /// </summary>
+        待付款 = 4, 待开通 = 5, 正常 = 6, 续费 = 7, 升级 = 8,
+        WaitPay = 待付款, Create = 待付款, AdminPay = 待开通, 默认 = 正常
     }
 }

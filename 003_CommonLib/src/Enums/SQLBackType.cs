@@ -14,6 +14,6 @@ namespace CommonLib.Enums
         /// <summary>
         /// Web使用的别名，与上面同义的取同一值
         /// </summary>
-        BakFile = BAK备份
+        BakFile = BAK备份, 匹配本地备份 = BAK备份
     }
 }

@@ -241,7 +241,7 @@ namespace BLL
             }
 
             //域名持有人所在地
-            md.CTCode = CommonLib.Helper.GetCTCode(CommonLib.GetRequest.GetString("ctcode", CommonLib.Method.Post, "CN86"));
+            md.CTCode = Web.Lib.CityHelper.GetCTCode(CommonLib.GetRequest.GetString("ctcode", CommonLib.Method.Post, "CN86"));
             md.ust = CommonLib.GetRequest.GetString("ust", CommonLib.Method.Post, "locale=en");
             md.uzip = CommonLib.GetRequest.GetString("uzip", CommonLib.Method.Post, "");
             if (string.IsNullOrEmpty(md.uzip))

@@ -77,5 +77,14 @@ namespace Model
             set{ _isplural = value; }
         }
 		#endregion
+
+        /// <summary>
+        /// 广告位在模板中的位置(PlaceIndex)
+        /// </summary>
+        public enum PlaceIndexEnum
+        {
+            ListPage_List = 1, ListPage_BANNER1, ListPage_BANNER2, ListPage_IMG1, ListPage_IMG2,
+            ListPage_InfoImg1, ListPage_InfoImg2, ListPage_FloatImg1, ListPage_FloatImg2, ListPage_FloatImg3
+        }
     }
 }

@@ -53,6 +53,13 @@ namespace Model
 			set{ _userattr=value;}
 			get{return _userattr;}
 		}
+		/// <summary>
+		/// 价格及其货币单位(积分商城显示)
+		/// </summary>
+		[DBUtility.DbProperty("Price")]
+		public decimal Price { get; set; }
+		[DBUtility.DbProperty("Currency")]
+		public string Currency { get; set; }
 		#endregion Model
 
 	}

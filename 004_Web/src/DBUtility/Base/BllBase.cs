@@ -129,6 +129,10 @@ namespace DBUtility.Base
         {
             return dal.GetModelList("", top, condition, "");
         }
+        public virtual List<T> GetModelList(string tableName, int topNum, string condition)
+        {
+            return dal.GetModelList(tableName, topNum, condition, "");
+        }
         public virtual List<T> GetModelList(string tableName, int topNum, string condition, string order)
         {
             return dal.GetModelList(tableName, topNum, condition, order);
@@ -142,6 +146,22 @@ namespace DBUtility.Base
             return dal.GetList(tableName, topNum, condition, order, selRows);
 
 
+        }
+        public DataSet GetList(string condition)
+        {
+            return dal.GetList("", -1, condition, "");
+        }
+        public DataSet GetList(string condition, string order)
+        {
+            return dal.GetList("", -1, condition, order);
+        }
+        public DataSet GetList(string condition, int topNum, string order)
+        {
+            return dal.GetList("", topNum, condition, order);
+        }
+        public DataSet GetList(string selRow, int topNum, string condition, string order)
+        {
+            return dal.GetList(selRow, topNum, condition, order);
         }
         #endregion
 

@@ -371,6 +371,22 @@ namespace DBUtility.Base
             return DbHelperSQL.Query(Sql, new List<SqlParameter>());
         }
         /// <summary>
+        /// 按查询列 + 行数 + 条件 + 排序查询DataSet;条件可带where或以and开头,排序可带order by
+        /// </summary>
+        public DataSet GetList(string selRow, int topNum, string condition, string order)
+        {
+            string where = (condition ?? "").Trim();
+            if (where.StartsWith("and ", StringComparison.OrdinalIgnoreCase))
+                where = "where 1=1 " + where;
+            else if (where.Length > 0 && !where.StartsWith("where ", StringComparison.OrdinalIgnoreCase))
+                where = "where " + where;
+            string orderBy = (order ?? "").Trim();
+            if (orderBy.Length > 0 && !orderBy.StartsWith("order ", StringComparison.OrdinalIgnoreCase))
+                orderBy = "order by " + orderBy;
+            Sql = string.Format(@"select {0} {1} from {2} {3} {4}", topNum > 0 ? "top " + topNum : "", string.IsNullOrEmpty(selRow) ? "*" : selRow, TableName, where, orderBy);
+            return DbHelperSQL.Query(Sql);
+        }
+        /// <summary>
         /// 根据sql语句查询数据
         /// </summary>
         /// <param name="SQLString"></param>

@@ -13,6 +13,7 @@ namespace Web.Article
     public class _default : Web.Lib.PageBase
     {
         protected System.Web.UI.HtmlControls.HtmlForm form1;
+        protected string StrStypeId = "page";
 
         protected void Page_Load(object sender, EventArgs e)
         {

@@ -828,6 +828,11 @@ namespace Web.Lib
         /// <summary>
         /// 检查续费金额是否足够
         /// </summary>
+        public static CommonLib.ReturnModel CheckUpdateMoney(Model.Order mo, int UserId, int[] DiyPar)
+        {
+            return CheckUpdateMoney(mo, UserId, DiyPar, "");
+        }
+
         public static CommonLib.ReturnModel CheckUpdateMoney(Model.Order mo, int UserId, int[] DiyPar, string UserPath)
         {
             CommonLib.ReturnModel RM = new CommonLib.ReturnModel(false, "");
@@ -1105,6 +1110,11 @@ namespace Web.Lib
             return sb.ToString();
         }
 
+        public static string StringFromEnum(Type EnumType, string formatString, int DefaultValue, string DefaultValueStr)
+        {
+            return StringFromEnum(EnumType, formatString, new string[] { DefaultValue.ToString() }, DefaultValueStr);
+        }
+
         /// <summary>
         /// 枚举转换成字符串
         /// </summary>
@@ -1306,6 +1316,17 @@ namespace Web.Lib
             HttpContext.Current.Response.End();
         }
 
+        public const string MsgFail = "error";
+        public const string MsgWarn = "warning";
+
+        /// <summary>
+        /// 弹出对话框,不跳转
+        /// </summary>
+        public static void ShowMsg(string t, string msg)
+        {
+            ShowMsg(t, msg, "");
+        }
+
         /// <summary>
         /// 弹出对话框
         /// </summary>
@@ -1379,6 +1400,21 @@ namespace Web.Lib
         /// <param name="pageSize">每页显示的数量</param>
         /// <param name="pageParamName">地址栏中索引页的参数名称</param>
         /// <returns>要查询的第一条记录的索引</returns>
+        public static int[] GetPagerIndex(int totalCount, int pageSize)
+        {
+            return GetPagerIndex(totalCount, pageSize, "page");
+        }
+
+        public static string GetPagerString(string url, int totalCount, int pageSize)
+        {
+            return GetPagerString(url, totalCount, pageSize, "page", "");
+        }
+
+        public static string GetPagerStringByReWrite(string urlBefore, string urlAfter, int totalCount, int pageSize, string pageParamName)
+        {
+            return GetPagerStringByReWrite(urlBefore, urlAfter, totalCount, pageSize, pageParamName, "");
+        }
+
         public static int[] GetPagerIndex(int totalCount, int pageSize, string pageParamName)
         {
             string pageIndex = HttpContext.Current.Request.QueryString[pageParamName];

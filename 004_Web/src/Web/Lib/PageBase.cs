@@ -19,6 +19,30 @@ namespace Web.Lib
         protected TemplateHelper th;
         protected string templatePath = string.Empty;
 
+        /// <summary>
+        /// 模板变量(同th)
+        /// </summary>
+        protected TemplateHelper context { get { return th; } }
+
+        /// <summary>
+        /// 提示后转到url
+        /// </summary>
+        protected void ShowMsg(string msg, string url)
+        {
+            Fast.ShowMsg("提示", msg, url);
+        }
+
+        protected void ShowMsg(string msg)
+        {
+            ShowMsg(msg, "");
+        }
+
+        /// <param name="success">为真时标题为"成功"</param>
+        protected void ShowMsg(string msg, bool success, string url = "")
+        {
+            Fast.ShowMsg(success ? "成功" : "提示", msg, url);
+        }
+
         protected string sWhere = string.Empty;
 
         /// <summary>
@@ -60,7 +84,7 @@ namespace Web.Lib
             Cache_SuccessList = "Cache_SuccessList" + AgentUserId;
             Cache_DownLoadList = "Cache_DownLoadList" + AgentUserId;
 
-            Article BLL_Article = new Article();
+            BLL.Article BLL_Article = new BLL.Article();
             if (Web.Lib.Cache.Cache_Base.GetActiveCache(Cache_NewsList) == null)
             {
                 Web.Lib.Cache.Cache_Base.AddActiveCache(Cache_NewsList, BLL_Article.GetArticleList(1, AgentUserId));

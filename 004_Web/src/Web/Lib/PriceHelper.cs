@@ -86,7 +86,7 @@ namespace Web.Lib
         /// <returns></returns>
         public static CommonLib.ReturnModel GetOrderReNewPrice(int OrderId, DataRow BASE_Member, int BuyTimeLength)
         {
-            Model.SysApplication AgentUser = BLL.SysApplication.AgentUser();
+            int AgentUser = BLL.SysApplication.AgentUser();
 
             CommonLib.ReturnModel ReturnModel = new CommonLib.ReturnModel();
 

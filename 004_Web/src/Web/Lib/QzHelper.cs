@@ -461,7 +461,7 @@ namespace Web.Lib
         {
             // The agent user is looked up again on every call and passed to ClassHelper along with
             // the other arguments.
-            Model.SysApplication AgentUser = BLL.SysApplication.AgentUser();
+            int AgentUser = BLL.SysApplication.AgentUser();
 
             return ClassHelper.GetStepSelect(ClassType, AgentUser, DefaultId, SelectName);
         }
@@ -487,7 +487,7 @@ namespace Web.Lib
         /// <returns></returns>
         public DataRowCollection GetAdList(int TemplateId, int PlaceIndex, int AgentUserId)
         {
-            BLL.Ad add = new Ad();
+            BLL.Ad add = new BLL.Ad();
             string strWhere = "IsShow=1";
             // A TopNumber of -1 and descending ADOrder ordering are passed to Ad.GetList
             // unchanged.

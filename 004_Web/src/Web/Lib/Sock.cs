@@ -102,7 +102,7 @@ namespace Web.Lib
         {
             string returnStr = "";
             string PassWord = "";
-            ReturnModel srm = ServerHelper.GetRemoteEP(ServerId, out PassWord);
+            ReturnModel srm = ServerHelper.GetRemoteEP(ServerId, ref PassWord);
             if (!srm.ReturnState)
             {
                 return srm.BackInfo.ToString();
@@ -116,7 +116,7 @@ namespace Web.Lib
         {
             string returnStr = "";
             string PassWord = "";
-            ReturnModel srm = ServerHelper.GetRemoteEP(ServerId, out PassWord);
+            ReturnModel srm = ServerHelper.GetRemoteEP(ServerId, ref PassWord);
             if (!srm.ReturnState)
             {
                 return srm.BackInfo.ToString();

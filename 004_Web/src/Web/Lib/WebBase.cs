@@ -114,7 +114,9 @@ namespace Web.Lib
         /// <summary>
         /// 服务器
         /// </summary>
-       服务器
+       服务器,
+
+       地域
     }
 
     /// <summary>
@@ -201,6 +203,13 @@ namespace Web.Lib
 
         产品不允许升级 = 1000 * 1000 * 10 + 29,
         赠送产品不允许升级 = 1000 * 1000 * 10 + 30,
+        备份成功 = 1000 * 1000 * 10 + 31,
+        备份次数超出限制 = 1000 * 1000 * 10 + 32,
+        /// <summary>
+        /// 别名,与上面同义的取同一值
+        /// </summary>
+        PwdEmpty = 密码格式错误, PwdNotSame = 两次密码输入不一致, PwdErr = 密码错误, UserNotExist = 帐号不存在, UserNameErr = 用户名错误,
+        邮箱错误 = Email格式不正确, UpdateOK = 资料修改成功, 管理员信息修改成功 = 资料修改成功, BackUpOK = 备份成功, BackUpLimit = 备份次数超出限制,
 
 
     }

@@ -25,13 +25,13 @@ namespace Web.Mysql
        
         protected void Page_Load(object sender, EventArgs e)
         { 
-            Product p = new Product();
+            BLL.Product p = new BLL.Product();
             AllClass ac = new AllClass();
 
             //普通文章读取分页数
             int pagesize = GetRequest.GetInt32("textpager", Method.Get, 20);
            int id_ = GetRequest.GetInt32("id", Method.Get, 0);
-            Article aobj = new Article();
+            BLL.Article aobj = new BLL.Article();
             th.Put("ContractHelp", aobj.GetList("", 30, "and IsClosed=0 and AgentUserId=" + AgentUserId + " and  IsArticle=1", "and 1=2").Tables[0].Rows);
 
             Model.AllClass _m = ac.GetModel(id_);

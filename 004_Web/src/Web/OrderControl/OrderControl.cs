@@ -340,7 +340,7 @@ namespace Web.OrderControl
 
     }
 
-    public class Helper 
+    public class Helper : CommonLib.Helper
     {
         public static Control GetOrderHandel(Int32 classtype)
         {

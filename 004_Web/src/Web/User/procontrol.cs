@@ -32,7 +32,7 @@ namespace Web.User
             // Returning here means no template is rendered for the lower classes.
             if (mo.ClassType <= 5)
             {
-                Helper.GoToManager(orderid);//跳转去管理odrder
+                Web.OrderControl.Helper.GoToManager(orderid);//跳转去管理odrder
                 return;
             }
             th.Put("ClassType", mo.ClassType);
@@ -46,28 +46,28 @@ namespace Web.User
                 // Every case follows the same pattern: query its own user table with Id equal to
                 // the order's ControlId, and send a 404 when no row comes back.
                 case ClassType.DRADEREX_Load:
-                    drcoll = new BLL.IDC_RentUser().GetList(-1, -1, "Id=" + mo.ControlId, "").Tables[0].Rows;
+                    drcoll = new BLL.IDC_RentUser().GetList("", -1, "Id=" + mo.ControlId, "").Tables[0].Rows;
                     if (drcoll.Count <= 0)
                     {
                         Fast.ShowHttpError(404);
                     }
                     break;
                 case ClassType.IDC_TTSLoad:
-                    drcoll = new BLL.IDC_TTSUser().GetList(-1, -1, "Id=" + mo.ControlId, "").Tables[0].Rows;
+                    drcoll = new BLL.IDC_TTSUser().GetList("", -1, "Id=" + mo.ControlId, "").Tables[0].Rows;
                     if (drcoll.Count <= 0)
                     {
                         Fast.ShowHttpError(404);
                     }
                     break;
                 case ClassType.DRADEREX_Load_VPS:
-                    drcoll = new BLL.IDC_VPSUser().GetList(-1, -1, "Id=" + mo.ControlId, "").Tables[0].Rows;
+                    drcoll = new BLL.IDC_VPSUser().GetList("", -1, "Id=" + mo.ControlId, "").Tables[0].Rows;
                     if (drcoll.Count <= 0)
                     {
                         Fast.ShowHttpError(404);
                     }
                     break;
                 case ClassType.PriceCC:
-                    drcoll = new BLL.ShopUser().GetList(-1, -1, "Id=" + mo.ControlId, "").Tables[0].Rows;
+                    drcoll = new BLL.ShopUser().GetList("", -1, "Id=" + mo.ControlId, "").Tables[0].Rows;
                     if (drcoll.Count <= 0)
                     {
                         Fast.ShowHttpError(404);

@@ -12,6 +12,7 @@ namespace Web.User
     using System.Web.UI.WebControls;
     using System.Web.UI.WebControls.WebParts;
     using Web.Lib;
+    using static Web.User.HiddenMsg;
 
     public class renew : MemberInfo
     {

@@ -42,9 +42,11 @@ namespace Web.API.Domain
                 case CommonLib.API.Pro_APIType.ZGSJ:
                     s = new zgsj();
                     break;
+#if DNSCOM
                 case CommonLib.API.Pro_APIType.DNSCOM:
                     s = new dnscom();
                     break;
+#endif
                 case CommonLib.API.Pro_APIType.w22:
                     s = new w22cn();
                     break;

@@ -94,7 +94,7 @@ namespace Web.API.Domain
         {
             // Loads the province, city and country pairs for mdu.CTCode. The address fields below
             // read them, so this must run first.
-            this.DomainLocation = this.location.GetInfo(this.mdu.CTCode);
+            this.DomainLocation = location.GetInfo(this.mdu.CTCode);
             string di = this.mdu.Domain + this.mdu.DomainRoot;
             NameValueCollection data = new NameValueCollection();
             data.Add(eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(0xAE0E), this.api.APIUser);

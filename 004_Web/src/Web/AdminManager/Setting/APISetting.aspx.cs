@@ -6,6 +6,7 @@ using Model;
 using BLL;
 namespace Web.AdminManager.Setting
 {
+    using API = CommonLib.API;
     public class APISetting : PageBase
     {
         protected int AgentUserId = SysApplication.AgentUser();

@@ -98,7 +98,7 @@ namespace Web.AdminManager.Setting
                 model.SendMail = IsSendMail;
 
                 //预估信息发送总量
-                BLL.Member bm = new Member();
+                BLL.Member bm = new BLL.Member();
                 switch ((CommonLib.Enums.SendMsgTarget)Enum.Parse(typeof(CommonLib.Enums.SendMsgTarget),model.SendMsgTarget.ToString()))
                 {
                     case CommonLib.Enums.SendMsgTarget.有效会员:
@@ -140,7 +140,7 @@ namespace Web.AdminManager.Setting
                 Web.Lib.Fast.ShowMsg(Web.Lib.Fast.MsgWarn, "信息发送已经结束", Request.Path);
             }
             UI_Start.Visible = true;
-            BLL.Member mem = new Member();
+            BLL.Member mem = new BLL.Member();
 
             Model.Member model_member=new Model.Member();
             AllUserNum = model.AllUserNum;

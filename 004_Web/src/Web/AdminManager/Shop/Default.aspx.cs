@@ -162,7 +162,7 @@ namespace Web.AdminManager.Shop
 			                                </span>
 			                                <span class=""button"">
 				                                <select name=""AccTypename"">"
-                                                + CommonLib.Helper.StringFromEnum(typeof(UserAttrType), "UserAttrType", 0, "") +
+                                                + Web.Lib.Fast.StringFromEnum(typeof(UserAttrType), "UserAttrType", 0, "") +
                                                 @"</select>
 			                                </span>
 		                                </label>
@@ -182,7 +182,7 @@ namespace Web.AdminManager.Shop
 			                                </span>
                                            <span class=""button"">
 				                                <select name=""AccTypename"">"
-                                                + CommonLib.Helper.StringFromEnum(typeof(UserAttrType), "UserAttrType", ((int)UItem.UAT), "") +
+                                                + Web.Lib.Fast.StringFromEnum(typeof(UserAttrType), "UserAttrType", ((int)UItem.UAT), "") +
                                                 @"</select>
 			                                </span>
 		                                </label>

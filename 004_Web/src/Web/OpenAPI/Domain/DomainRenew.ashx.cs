@@ -44,7 +44,7 @@ namespace Web.OpenAPI.Domain
             }
 
             int orderid = (int)Domain_UserRows[0]["Domain_UserOrderID"];
-            CommonLib.ReturnModel rmodel = Web.OrderControl.Helper.ReNew((int)Domain_UserRows[0]["Domain_UserOrderID"], DomainYear);
+            CommonLib.ReturnModel rmodel = Web.OrderControl.Helper.ReNew((int)Domain_UserRows[0]["Domain_UserOrderID"], DomainYear, (int)CommonLib.Enums.DateType.Year);
 
             if (rmodel.ReturnState)
             {

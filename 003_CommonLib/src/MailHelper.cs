@@ -1,0 +1,26 @@
+using System.Configuration;
+using System.Net;
+using System.Net.Mail;
+
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Web")]
+
+namespace CommonLib
+{
+    /// <summary>
+    /// 只给Web用(internal):任务服务有自己的同名MailHelper
+    /// </summary>
+    internal class MailHelper
+    {
+        /// <summary>
+        /// 发送邮件;SMTP服务器和端口取配置SmtpServer/SmtpPort,没有时用MailServer和25
+        /// </summary>
+        public static void SendMail(string MailTitle, string MailContent, string SendTo, string MailSmtpUser, string MailSmtpPass, string MailSender, string MailServer)
+        {
+            MailMessage message = new MailMessage(MailSmtpUser.Contains("@") ? MailSmtpUser : MailSender, SendTo, MailTitle, MailContent);
+            message.IsBodyHtml = true;
+            SmtpClient client = new SmtpClient(ConfigurationManager.AppSettings["SmtpServer"] ?? MailServer, int.Parse(ConfigurationManager.AppSettings["SmtpPort"] ?? "25"));
+            client.Credentials = new NetworkCredential(MailSmtpUser, MailSmtpPass);
+            client.Send(message);
+        }
+    }
+}

@@ -1,0 +1,2 @@
+// The code names the enums of CommonLib.Enums as Enums.X
+global using Enums = CommonLib.Enums;
