@@ -90,9 +90,6 @@ namespace CommonLib
             }
         }
 
-        /// <summary>
-        /// 以GET或POST方式取得网页内容
-        /// </summary>
         public static string Base64StringToString(string str)
         {
             return Decode(str);
@@ -108,6 +105,9 @@ namespace CommonLib
             return GetHTML(GetUrl, Pars, m, Encoding.GetEncoding(encoding));
         }
 
+        /// <summary>
+        /// 以GET或POST方式取得网页内容
+        /// </summary>
         public static string GetHTML(string GetUrl, NameValueCollection Pars, Method m, Encoding encoding)
         {
             WebClient wc = new WebClient();
@@ -213,9 +213,6 @@ namespace CommonLib
             return !string.IsNullOrEmpty(str) && Regex.IsMatch(str, RegexStr);
         }
 
-        /// <summary>
-        /// 过滤SQL语句中的单引号
-        /// </summary>
         public static bool CheckStringLength(string str, int minLength, int maxLength)
         {
             return str != null && str.Length >= minLength && str.Length <= maxLength;
@@ -242,6 +239,9 @@ namespace CommonLib
             }
         }
 
+        /// <summary>
+        /// 过滤SQL语句中的单引号
+        /// </summary>
         public static string SafeStr(string str)
         {
             return (str ?? "").Replace("'", "''");

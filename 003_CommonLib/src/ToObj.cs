@@ -86,9 +86,6 @@ namespace CommonLib
         }
 
 
-        /// <summary>
-        /// 将其他格式(如string)转换成Int32
-        /// </summary>
         public static int GetInt32(string inputStr)
         {
             return GetInt32(inputStr, 0);
@@ -104,6 +101,9 @@ namespace CommonLib
             return Convert.ToString(obj);
         }
 
+        /// <summary>
+        /// 将其他格式(如string)转换成Int32
+        /// </summary>
         public static int GetInt32(string inputStr, int defaultVale)
         {
             int dt = defaultVale;
