@@ -9,14 +9,13 @@ namespace Core
     /// </summary>
     public class DbHelperOleDb
     {
-        public static string connectionString
+        public static string connectionString = ReadConnectionString();
+
+        private static string ReadConnectionString()
         {
-            get
-            {
-                IniFiles iniFiles = new IniFiles();
-                iniFiles.IniFile(CommonLib.Common.GetAppPath() + "setup.ini");
-                return iniFiles.GetString("system", "servudb", "");
-            }
+            IniFiles iniFiles = new IniFiles();
+            iniFiles.IniFile(CommonLib.Common.GetAppPath() + "setup.ini");
+            return iniFiles.GetString("system", "servudb", "");
         }
 
         public static int ExecuteSql(string SQLString, params OleDbParameter[] cmdParms)

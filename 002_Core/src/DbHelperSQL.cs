@@ -25,13 +25,9 @@ namespace Core
         /// </summary>
         public int ExecuteSqlAndClearConn(string SQLString)
         {
-            using (SqlConnection connection = new SqlConnection(connectionString))
-            {
-                connection.Open();
-                int rows = new SqlCommand(SQLString, connection).ExecuteNonQuery();
-                SqlConnection.ClearPool(connection);
-                return rows;
-            }
+            int rows = ExecuteSql(SQLString);
+            SqlConnection.ClearPool(new SqlConnection(connectionString));
+            return rows;
         }
 
         public object GetSingle(string SQLString)
