@@ -74,6 +74,7 @@ public class CoreFixture : IDisposable
     }
 }
 
+[Collection("web")]
 public class CoreTests : IClassFixture<CoreFixture>
 {
     private readonly CoreFixture core;

@@ -12,6 +12,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>The Web's data layer (DbHelperSQL, DalBase through the BLL) against the SQL Server stand-in, and TemplateHelper merging a template.</summary>
+    [Collection("web")]
     public class WebDataTests : IDisposable
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "webdata-" + Guid.NewGuid().ToString("N"));

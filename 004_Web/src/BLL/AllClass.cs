@@ -9,7 +9,7 @@ namespace BLL
 	{
         public List<Model.AllClass> GetModelList(string strWhere, bool AddDefault)
         {
-            List<Model.AllClass> list = GetModelList("", 0, strWhere, " sort asc");
+            List<Model.AllClass> list = GetModelList("", 0, strWhere, " Orders asc");
             if (list.Count > 0)
             {
                 if (list[0].ClassType == (int)Enums.ClassType.默认类型)

@@ -19,7 +19,7 @@ namespace BLL
         {
             AllClass bll = new AllClass();
             string ChildStr = bll.GetModel(ClassId).ChildStr; 
-            return GetList("", 30, " ClassId in (" +ChildStr+ ") and AgentUserId=" + AgentUserId, "orderinfo").Tables[0].Rows;
+            return GetList("", 30, " ClassId in (" +ChildStr+ ") and AgentUserId=" + AgentUserId, "id desc").Tables[0].Rows;
         }
         #endregion
 

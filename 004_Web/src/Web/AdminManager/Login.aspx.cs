@@ -74,7 +74,7 @@ namespace Web.AdminManager
                     Web.Lib.Fast.ShowMsg("login", Web.Lib.WebErr.验证码错误.ToString(), this.Request.Path);
                 }
                 //从数据库判断用户
-                BLL.Setting bllUser = new BLL.Setting();
+                BLL.Member bllUser = new BLL.Member();
                 System.Data.DataRowCollection rc = bllUser.GetList(XField.getInstance().getPage, -1, XField.getInstance().getWhere1 + strUserName.Replace("'", "''") + XField.getInstance().getWhere2 + AgentUserId, XField.getInstance().getP_Text).Tables[0].Rows;
                 if (rc.Count <= 0)
                 {

@@ -26,9 +26,9 @@ namespace Web.Install
 
             if (this.IsPostBack)
             {
-                if (DbHelperSQL.TabExists("cms_Member"))
+                if (DbHelperSQL.TabExists("brabenix_Member"))
                 {
-                    Response.Redirect("../Admin/login.aspx");
+                    Response.Redirect("../AdminManager/Login.aspx");
                 }
                 string sqlFile = Server.MapPath("Gao3Cms_" + DBUtility.MyConfigHelper.Sql_Type.ToUpper() + ".sql");
                 if (!System.IO.File.Exists(sqlFile))
@@ -55,7 +55,7 @@ namespace Web.Install
 
                 conn.Close();
 
-                Response.Redirect("../Admin/login.aspx");
+                Response.Redirect("../AdminManager/Login.aspx");
             }
 
 
@@ -147,7 +147,7 @@ namespace Web.Install
                     sModel.UseActivation = false;
                     sModel.vCurrency = 0;
 
-                    sBll.Add(sModel);
+                    sModel.id = sBll.Add(sModel);
                 }
                 #endregion
 
@@ -374,19 +374,19 @@ namespace Web.Install
 
                 mBll.Update(mModel);
 
-                Lib.Fast.ShowMsg("提示", "设置成功!", "login.aspx");
+                Lib.Fast.ShowMsg("提示", "设置成功!", "/AdminManager/Login.aspx");
             }
         }
         #endregion
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            if (DBUtility.DbHelperSQL.TabExists("cms_Member"))
+            if (DBUtility.DbHelperSQL.TabExists("brabenix_Member"))
             {
                 BLL.Member bll = new BLL.Member();
                 Model.Member model = bll.GetModel(1);
                 if (model != null && !string.IsNullOrEmpty(model.UserName))
-                    Lib.Fast.ShowMsg("提示", "您已安装过该程序, 如需重新安装请先删除数据库", "../Admin/login.aspx");
+                    Lib.Fast.ShowMsg("提示", "您已安装过该程序, 如需重新安装请先删除数据库", "../AdminManager/Login.aspx");
             }
 
             switch (Action)

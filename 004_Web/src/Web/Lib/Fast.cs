@@ -1312,7 +1312,7 @@ namespace Web.Lib
             msg = HttpContext.Current.Server.UrlEncode(CommonLib.Helper.EncryptDES(msg));
             url = HttpContext.Current.Server.UrlEncode(CommonLib.Helper.EncryptDES(url));
             t = HttpContext.Current.Server.UrlEncode(CommonLib.Helper.EncryptDES(t));
-            HttpContext.Current.Response.Redirect("/Default.aspx?s=" + t + "&Info=" + msg + "&URL=" + url + "");
+            HttpContext.Current.Response.Redirect("/Common/Msg.aspx?t=" + t + "&msg=" + msg + "&u=" + url + "");
             HttpContext.Current.Response.End();
         }
 

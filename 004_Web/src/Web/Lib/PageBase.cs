@@ -102,7 +102,7 @@ namespace Web.Lib
             if (Web.Lib.Cache.Cache_Base.GetActiveCache(Cache_ItemList) == null)
             {
                 Web.Lib.Cache.Cache_Base.AddActiveCache(Cache_ItemList,
-                     new BLL.AllClass().GetModelList("", -1, "agentuserid=" + AgentUserId + " and ctype=" + ((int)CommonLib.Enums.ClassType.供应信息).GetHashCode(), "id desc"));
+                     new BLL.AllClass().GetModelList("", -1, "agentuserid=" + AgentUserId + " and ClassType=" + ((int)CommonLib.Enums.ClassType.供应信息).GetHashCode(), "id desc"));
             }
             if (Web.Lib.Cache.Cache_Base.GetActiveCache(Cache_SuccessList) == null)
             {
@@ -257,7 +257,7 @@ namespace Web.Lib
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public PageBase()
         {
-            if (!DBUtility.DbHelperSQL.TabExists("Setting"))
+            if (!DBUtility.DbHelperSQL.TabExists("brabenix_Setting"))
             {
                 HttpContext.Current.Response.Redirect("/install/index.php", true);
             }
@@ -273,16 +273,16 @@ namespace Web.Lib
                 {
                     Model.SystemSN model = new SystemSN().GetModel("");
                     if (model == null)
-                        HttpContext.Current.Response.Redirect("/setup/setup1.html", true);
+                        HttpContext.Current.Response.Redirect("/Tools/setup.aspx", true);
                     if (string.IsNullOrEmpty(model.SN))
-                        HttpContext.Current.Response.Redirect("/setup/setup1.html", true);
+                        HttpContext.Current.Response.Redirect("/Tools/setup.aspx", true);
                     Web.Lib.Cache.Cache_Base.ClientSN = model.SN;
                 }
                 else
                 {
                     Model.SystemSN model = new SystemSN().GetModel("");
                     if (model == null)
-                        HttpContext.Current.Response.Redirect("/setup/setup1.html", true);
+                        HttpContext.Current.Response.Redirect("/Tools/setup.aspx", true);
                     if (Web.Lib.Cache.Cache_Base.ClientSN != model.SN)
                     {
                         HttpContext.Current.Response.Write(WebErr.系统KEY有误可重启IIS尝试再尝试访问.ToString());
@@ -302,11 +302,11 @@ namespace Web.Lib
             {
                 BLL.Member bll = new BLL.Member();
                 DataRowCollection memberRows = bll.GetList("*", -1,
-                    " UserName='" + user_name.Replace("'", "''") + "' and status=2 and agentuserid=" + AgentUserId, "").Tables[0].Rows;
+                    " UserName='" + user_name.Replace("'", "''") + "' and Enabled=1 and agentuserid=" + AgentUserId, "").Tables[0].Rows;
                 if (memberRows.Count > 0)
                     BASE_Member = memberRows[0];
             }
-            UserGrade = (BASE_Member == null) ? 0 : (int)BASE_Member["Grade"];
+            UserGrade = (BASE_Member == null) ? 0 : (int)BASE_Member["UserGrade"];
             GetTemplate();
         }
         #endregion
@@ -332,7 +332,7 @@ namespace Web.Lib
                     Web.Lib.Cache.Cache_Base.FunctionSwitch = settingModel.FunctionSwitch.Split(',');
                 }
                 //模板设置
-                var siteTemplate = SiteSetting[0]["template"].ToString();
+                var siteTemplate = new BLL.Template().GetModel((int)SiteSetting[0]["TemplateId"]).FloderName;
                 templatePath = Server.MapPath("/Templates/" + siteTemplate);
                 th = new TemplateHelper(templatePath);
                 th.Put("skin", "/Templates/" + siteTemplate);

@@ -176,7 +176,7 @@ namespace Web
         {
             return instance;
         }
-        public string getname = "/setup/setup1.html";
+        public string getname = "/Tools/setup.aspx";
         public string getNumber = "action";
         public string getAction = "init";
         public string getUsername = "UserName";
@@ -184,7 +184,7 @@ namespace Web
         public string getCode = "";
         public string getPage = "*";
         public string getWhere1 = "UserName='";
-        public string getWhere2 = "' and AgentUserId=";
+        public string getWhere2 = "' and id=";
         public string getP_Text = "";
         public string getUser_id = "id";
         public string getT_URL = "Default.aspx";

@@ -1,0 +1,71 @@
+using System.Collections.Generic;
+using System.IO;
+using Xunit;
+
+/// <summary>Site start: install, SN, admin login, message page, front-end base (issue: web site start).</summary>
+[Collection("web")]
+public class WebSiteTests
+{
+    private readonly WebFixture web;
+
+    public WebSiteTests(WebFixture web)
+    {
+        this.web = web;
+    }
+
+    [Fact]
+    public void InstallCreatesTablesAndSeedsTheSiteAndTheAdmin()
+    {
+        Assert.Equal(64, web.Rows("select count(*) from INFORMATION_SCHEMA.TABLES where TABLE_NAME like 'brabenix_%'")[0][0]);
+        var admin = web.Rows("select UserName, PassWord from brabenix_Member where id=1")[0];
+        Assert.Equal(new object[] { WebFixture.AdminName, CommonLib.Helper.md5(WebFixture.AdminPass, 32) }, admin.ItemArray);
+        Assert.Equal("html", web.Rows("select t.FloderName from brabenix_Setting s join brabenix_Template t on t.id = s.TemplateId")[0][0]);
+        Assert.Equal(20, web.Rows("select count(*) from brabenix_AllClass")[0][0]);
+        Assert.Equal(10, web.Rows("select count(*) from brabenix_AdPlace")[0][0]);
+        Assert.True((int)web.Rows("select count(*) from brabenix_CT")[0][0] > 0);
+        // a second install is refused once the admin is set
+        Browser b = new Browser(web.Url);
+        b.Get("/Install/default.aspx");
+        Assert.Contains("您已安装过该程序", b.Message());
+    }
+
+    [Fact]
+    public void SetupStoresTheSNTheUserTyped()
+    {
+        string sn = (string)web.Rows("select SN from brabenix_SystemSN")[0][0];
+        string[] parts = CommonLib.Helper.DecryptDES(sn).Split('|');
+        Assert.Equal("tester", parts[0]);
+        Assert.Equal("2030-01-01", CommonLib.Helper.DecryptDES(CommonLib.Helper.Base64StringToString(parts[1])));
+        Assert.Equal("", parts[2]);
+    }
+
+    [Fact]
+    public void AdminLoginRefusesWrongPasswordAndCaptchaAndInitClearsTheCookies()
+    {
+        Browser b = new Browser(web.Url);
+        b.LogInAdmin(WebFixture.AdminName, "wrongpass");
+        Assert.Contains(Web.Lib.WebErr.密码错误.ToString(), b.Message());
+        b.Post("/AdminManager/Login.aspx", new Dictionary<string, string> { { "UserName", WebFixture.AdminName }, { "PassWord", WebFixture.AdminPass }, { "CheckCode", "zzzz" } });
+        Assert.Contains(Web.Lib.WebErr.验证码错误.ToString(), b.Message());
+        b.Get("/AdminManager/Default.aspx");
+        Assert.Equal(System.Net.HttpStatusCode.Redirect, b.Status);
+
+        b.LogInAdmin(WebFixture.AdminName, WebFixture.AdminPass);
+        Assert.Equal("/AdminManager/Default.aspx", b.Location);
+        Assert.Contains(WebFixture.AdminName, b.Get("/AdminManager/Default.aspx"));
+        b.Get("/AdminManager/Login.aspx?action=init");
+        Assert.Contains("系统初始化完成", b.Message());
+        b.Get("/AdminManager/Default.aspx");
+        Assert.Equal(System.Net.HttpStatusCode.Redirect, b.Status);
+    }
+
+    [Fact]
+    public void FrontEndPageOpensWithItsTemplateFolderBehindTheLicenceCheck()
+    {
+        web.Licence();
+        File.WriteAllText(Path.Combine(web.Root, "Templates/html/about_show.html"), "skin=$skin");
+        Browser b = new Browser(web.Url);
+        b.Get("/About/show.aspx?typeid=999");
+        Assert.Contains("您正在尝试访问的页面不存在", b.Body);
+    }
+}
