@@ -103,6 +103,29 @@ public class WebFixture : IDisposable
         new Browser(Url).Get("/Licence.test.ashx");
     }
 
+    /// <summary>A Core host (this fixture's Core, MariaDB, the SQL Server stand-in) as the admin's Servers page stores it; returns its id.</summary>
+    public int AddServer(string name)
+    {
+        DbHelperSQL.connectionString = ConnectionString;
+        return new BLL.Servers().Add(new Model.Servers
+        {
+            ServerName = name, ServerIp = "127.0.0.1", ServerPort = Core.Port, ServerPass = CommonLib.Helper.EncryptDES("corepass"), ServerState = true, BindIp = "127.0.0.1",
+            Server_SQLAdmin = "sa", Server_SQLPwd = "Adm1n!", Server_SQLPort = Sql.Port, Server_MySQLAdmin = "idcadmin", Server_MySQLPwd = "idcadmin", Server_MySQLPort = 3306,
+            Server_MailUrl = Core.MailUrl, Server_HostRarMax = 100, Server_HostUnRarMax = 100, Server_OpenRar = true
+        });
+    }
+
+    /// <summary>An active member of the site with a balance (as register and a top-up leave it); returns its id.</summary>
+    public int AddMember(string name, decimal money)
+    {
+        DbHelperSQL.connectionString = ConnectionString;
+        return new BLL.Member().Add(new Model.Member
+        {
+            UserName = name, PassWord = CommonLib.Helper.md5("member123", 32), UserMoney = money, Enabled = true, Activation = true, AgentUserId = 1,
+            Email = name + "@example.com", AddTime = System.DateTime.Now, Name = name, CTCode = "110000", RegIp = "127.0.0.1"
+        });
+    }
+
     /// <summary>Rows of a query on the site's database.</summary>
     public DataRowCollection Rows(string sql)
     {
@@ -196,6 +219,12 @@ public class Browser
         Get("/CheckCode.aspx");
         string code = Get("/CheckCode.test.ashx");
         Post("/AdminManager/Login.aspx", new Dictionary<string, string> { { "UserName", user }, { "PassWord", pass }, { "CheckCode", code } });
+    }
+
+    /// <summary>The member sign-in cookie that /User/Login.aspx leaves (for pages of other jobs).</summary>
+    public void MemberCookie(string name)
+    {
+        Cookies.Add(new Cookie(Web.Lib.CookiesType.User_UserName.ToString(), HttpUtility.UrlEncode(name), "/", "127.0.0.1"));
     }
 
     /// <summary>The captcha of this visitor's session, after fetching the image as a page does.</summary>
