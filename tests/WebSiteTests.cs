@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using Xunit;
 
 /// <summary>Site start: install, SN, admin login, message page, front-end base (issue: web site start).</summary>
@@ -63,7 +62,6 @@ public class WebSiteTests
     public void FrontEndPageOpensWithItsTemplateFolderBehindTheLicenceCheck()
     {
         web.Licence();
-        File.WriteAllText(Path.Combine(web.Root, "Templates/html/about_show.html"), "skin=$skin");
         Browser b = new Browser(web.Url);
         b.Get("/About/show.aspx?typeid=999");
         Assert.Contains("您正在尝试访问的页面不存在", b.Body);
