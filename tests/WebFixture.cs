@@ -151,8 +151,9 @@ public class WebFixture : IDisposable
     }
 }
 
+/// <summary>The tests that use the site or the Web's static data settings run one class at a time; each class starts its own site (IClassFixture&lt;WebFixture&gt;).</summary>
 [CollectionDefinition("web")]
-public class WebCollection : ICollectionFixture<WebFixture>
+public class WebCollection
 {
 }
 

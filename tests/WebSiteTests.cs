@@ -3,7 +3,7 @@ using Xunit;
 
 /// <summary>Site start: install, SN, admin login, message page, front-end base (issue: web site start).</summary>
 [Collection("web")]
-public class WebSiteTests
+public class WebSiteTests : IClassFixture<WebFixture>
 {
     private readonly WebFixture web;
 
