@@ -193,7 +193,7 @@ public class Browser
         Action<string> w = s => { byte[] b = Encoding.UTF8.GetBytes(s); ms.Write(b, 0, b.Length); };
         foreach (var f in new Dictionary<string, string>(fields) { { "__EVENTTARGET", "" } })
             w("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + f.Key + "\"\r\n\r\n" + f.Value + "\r\n");
-        w("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + fileField + "\"; filename=\"" + fileName + "\"\r\nContent-Type: application/octet-stream\r\n\r\n");
+        w("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + fileField + "\"; filename=\"" + fileName + "\"\r\nContent-Type: " + MimeMapping.GetMimeMapping(fileName) + "\r\n\r\n");
         ms.Write(content, 0, content.Length);
         w("\r\n--" + boundary + "--\r\n");
         HttpWebRequest req = Request(path, "POST");

@@ -29,7 +29,7 @@ namespace Web.User
                 if (Helper.EncryptDES(key) == RefUser)
                 {
                     BLL.Member bmem = new BLL.Member();
-                    Model.Member m = bmem.GetModel("WebSite=" + AgentUserId + " and ID=" + userID + "");
+                    Model.Member m = bmem.GetModel("AgentUserId=" + AgentUserId + " and ID=" + userID + "");
                     if (m == null)
                     {
                         Fast.ShowHttpError(404);

@@ -63,7 +63,7 @@ namespace Web.AdminManager.Setting
                 path += "/" + ba.GetMaxId();
             }
             // Only the first returned file is used.
-            List<string> files = Lib.Fast.UploadFile("adpic", path, "bmp|JPG|JPEG|PNG|GIF|RAR|ZIP|SWF|FLV|MP4|MP3|MOV|AVI|WMA|WMV|RM", 300);
+            List<string> files = Lib.Fast.UploadFile(path, "adpic", "", 300);
             // PicUrl changes only when a file actually came back, so an edit posted without a new
             // picture keeps the old one.
             if (files.Count > 0 && !string.IsNullOrEmpty(files[0]))

@@ -126,7 +126,7 @@ namespace Web.AdminManager.Setting
                 bindDomain = bindDomain.Trim('|').Split('|')[0];
             }
             string datetime = DateTime.Now.ToString("yyyyMMddHHmmss");
-            Response.Redirect("http://" + bindDomain + "/Login.aspx?action=login_admin&uid=" + mm.id + "&login_time=" + datetime + "&checkcode=" + Server.UrlEncode(Helper.EncryptDES("admin&uid=" + mm.id + datetime)), true);
+            Response.Redirect("http://" + bindDomain + "/User/Login.aspx?act=go&uid=" + mm.id + "&tmp=" + datetime + "&ref=" + Server.UrlEncode(Helper.EncryptDES("go" + mm.id + datetime)), true);
         }
 
         #endregion
@@ -212,7 +212,7 @@ namespace Web.AdminManager.Setting
                     {
                         UI_List.Visible = true;
                         #region 列表筛选附属Sql语句
-                        string where = " AgentUserId=" + AgentUserId + " AND UserState=0 ";
+                        string where = " AgentUserId=" + AgentUserId + " AND Enabled=1 ";
                         if (!string.IsNullOrEmpty(sUserName))
                         {
                             where = where + " AND UserName LIKE '" + SqlText(sUserName) + "%'";

@@ -64,8 +64,8 @@ namespace Web.AdminManager.Setting
 		}
 		Web.Lib.Cache.Cache_Base.FunctionSwitch = this.ms.FunctionSwitch.Split(','
 			);
-		List<string> FileUrlList = Web.Lib.Fast.UploadFile("UpImgUrl", "uploadfiles/pic/Setting/"
-			 + this.AgentUserId, "300x300|100x100", 300L);
+		List<string> FileUrlList = Web.Lib.Fast.UploadFile("/uploadfiles/pic/Setting/"
+			 + this.AgentUserId, "logo", "image", 300L);
 		if (!string.IsNullOrEmpty(FileUrlList[0]))
 		{
 			this.ms.SiteLogo = FileUrlList[0];

@@ -55,7 +55,7 @@ namespace Web.AdminManager.Setting
 			id = this.bd.GetMaxId();
 		}
 		string path = "uploadfiles/pic/Download/" + id + "/file/";
-		List<string> FileUrlList = Web.Lib.Fast.UploadFile("FileICO", path, "images"
+		List<string> FileUrlList = Web.Lib.Fast.UploadFile(path, "FileICO", "image"
 			, 300L);
 		if (FileUrlList.Count > 0 && !string.IsNullOrEmpty(FileUrlList[0]))
 		{

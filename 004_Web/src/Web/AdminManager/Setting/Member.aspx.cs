@@ -97,7 +97,7 @@ namespace Web.AdminManager.Setting
                 domain = domain.Trim('|').Split('|')[0];
             }
             string time = DateTime.Now.ToString("yyyyMMddHHmmss");
-            Response.Redirect("http://" + domain + "/LoginPost.aspx?Action=LoginToUser&UserId=" + mm.id + "&timestamp=" + time + "&key=" + Server.UrlEncode(Helper.EncryptDES("LOGIN_KEY_PLACEHOLDER" + mm.id + time)), true);
+            Response.Redirect("http://" + domain + "/User/Login.aspx?act=go&uid=" + mm.id + "&tmp=" + time + "&ref=" + Server.UrlEncode(Helper.EncryptDES("go" + mm.id + time)), true);
         }
         protected void Page_Load(object sender, EventArgs e)
         {
@@ -207,9 +207,9 @@ namespace Web.AdminManager.Setting
                         ShowList += "<td><p align=\"center\">" + ((lm[i].UserGrade == 0) ? "接口商户" : ClassHelper.GetClassName(lm[i].UserGrade)) + "</td>";
                         ShowList += "<td><p align=\"center\">" + ((lm[i].IsAgent) ? "执行" : "不执行") + "</td>";
                         ShowList += "<td><p align=\"center\" title=\"" + lm[i].id + "\">";
-                        ShowList += "<a href='?Action=Edit&Id=" + lm[i].id + "&" + strWhere2 + "'><img border=\"0\" title='修改配置' src=\"images/edit_btn.gif\" width=\"46\" height=\"20\"></a>&nbsp;";
+                        ShowList += "<a href='?Action=edit&Id=" + lm[i].id + "&" + strWhere2 + "'><img border=\"0\" title='修改配置' src=\"images/edit_btn.gif\" width=\"46\" height=\"20\"></a>&nbsp;";
                         ShowList += "<a href='?Action=Delete&Id=" + lm[i].id + "&" + strWhere2 + "' onclick='{if(confirm(\"信息将一并删除,确定要删除吗?\")==false)return false;}'><img border=\"0\" title='删除分销商' src=\"images/del_btn.gif\" width=\"46\" height=\"20\"></a>&nbsp;";
-                        ShowList += "<a href='?Action=LoginToUser&Id=" + lm[i].id + "&" + strWhere2 + "'><img border=\"0\" title='登录进入' src=\"images/login_btn.gif\" width=\"46\" height=\"20\"></a></td>";
+                        ShowList += "<a href='?Action=logintouser&Id=" + lm[i].id + "&" + strWhere2 + "'><img border=\"0\" title='登录进入' src=\"images/login_btn.gif\" width=\"46\" height=\"20\"></a></td>";
                         ShowList += "</tr>";
                     }
                     break;

@@ -105,10 +105,10 @@ namespace Web.AdminManager.Setting
                 str2 = str2 + "&State=" + this.State;
             }
             int num2 = 20;
-            int recordCount = this.bs.GetRecordCount("*", str);
+            int recordCount = this.bs.GetRecordCount(str);
             this.Pager.InnerHtml = Web.Lib.Fast.GetPagerString("/AdminManager/Setting/user_service.aspx" + str2, recordCount, num2, "first", "last");
             int[] pagerIndex = Web.Lib.Fast.GetPagerIndex(recordCount, num2, "first");
-            DataRowCollection rows = this.bs.GetListByPage("*", str, "id Desc", pagerIndex[0], pagerIndex[1]).Tables[0].Rows;
+            DataRowCollection rows = this.bs.GetListByPage(str, "id Desc", pagerIndex[0], pagerIndex[1]).Tables[0].Rows;
             foreach (DataRow row in rows)
             {
                 this.ServiceMsgList = string.Concat(new object[] {

@@ -37,7 +37,7 @@ namespace Web.AdminManager.Setting
                 id = bs.GetMaxId();
             }
             string PresentPic = "/UploadFiles/2016/12/" + id + "/";
-            List<string> filenames = Fast.UploadFile("FileData", PresentPic, "Success", 300);
+            List<string> filenames = Fast.UploadFile(PresentPic, "FileData", "image", 300);
             if (filenames.Count > 0 && !string.IsNullOrEmpty(filenames[0]))
             {
                 picurl = filenames[0];

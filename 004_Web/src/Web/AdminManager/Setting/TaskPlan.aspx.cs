@@ -3,7 +3,7 @@ using Web.Lib;
 
 namespace Web.AdminManager.Setting
 {
-    public class TaskPlan : Web.Lib.PageBase
+    public class TaskPlan : Web.AdminManager.PageBase
     {
         protected int AgentUserId;
 
@@ -93,14 +93,14 @@ namespace Web.AdminManager.Setting
                         string srch = "";
                         int recordCount = btp.GetRecordCount(srch);
                         int[] pager = Fast.GetPagerIndex(recordCount, pagesize, "pageno");
-                        System.Data.DataRowCollection DataList = btp.GetListByPage(srch, " PlanId Desc ", pager[0], pager[1]).Tables[0].Rows;
+                        System.Data.DataRowCollection DataList = btp.GetListByPage(srch, " id Desc ", pager[0], pager[1]).Tables[0].Rows;
                         foreach (System.Data.DataRow dr in DataList)
                         {
                             tList += "<tr><td class=\"tdbgall\">&nbsp;" + dr["PlanName"] + "</td>";
                             tList += "<td width=\"10%\" class=\"tdbgall\">&nbsp;" + dr["RunTime"] + "</td>";
                             tList += "<td width=\"10%\" class=\"tdbgall\">&nbsp;" + dr["intevalDay"] + "</td>";
                             tList += "<td width=\"10%\" class=\"tdbgall\">&nbsp;" + dr["LastDate"] + "</td>";
-                            tList += "<td width=\"6%\" class=\"tdbgall\"><div align=\"center\"><a href=\"?Action=Edit&planid=" + dr["planid"] + "\">修改</a>&nbsp;<a href=\"?Action=Del&planid=" + dr["planid"] + "\">删除</a></div></td></tr>";
+                            tList += "<td width=\"6%\" class=\"tdbgall\"><div align=\"center\"><a href=\"?Action=Edit&planid=" + dr["id"] + "\">修改</a>&nbsp;<a href=\"?Action=Del&planid=" + dr["id"] + "\">删除</a></div></td></tr>";
                         }
                         return;
                     }

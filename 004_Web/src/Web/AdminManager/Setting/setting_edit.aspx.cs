@@ -161,17 +161,17 @@ namespace Web.AdminManager.Setting
             string srch = "";
             int recordCount = bt.GetRecordCount(srch);
             int[] pager = Fast.GetPagerIndex(recordCount, pagesize, "pageno");
-            System.Data.DataRowCollection DataList = bt.GetListByPage(srch, " tempid Desc ", pager[0], pager[1]).Tables[0].Rows;
+            System.Data.DataRowCollection DataList = bt.GetListByPage(srch, " id Desc ", pager[0], pager[1]).Tables[0].Rows;
             foreach (System.Data.DataRow dr in DataList)
             {
-                this.ShowList += "<tr><td class=\"tdbgall\">&nbsp;" + dr["tempid"] + "</td>" +
+                this.ShowList += "<tr><td class=\"tdbgall\">&nbsp;" + dr["id"] + "</td>" +
                             "<td class=\"tdbgall\">&nbsp;" + dr["tempname"] + "</td>" +
                             "<td class=\"tdbgall\">&nbsp;<img src='" + dr["temppic"] + "' width=160 height=150/></td>" +
                             "<td class=\"tdbgall\">&nbsp;" +
-                            "<a href=\"?Action=Detial&amp;tempid=" + dr["tempid"] + "\">查看详细</a>&nbsp;" +
-                            ((int)dr["tempid"] != tid ?
-                                ("<a href=\"?Action=SetTemp&amp;tempid=" + dr["tempid"] + "\" >应用此模板</a> &nbsp;" +
-                                (AgentUserId == 1 ? ("<a href=\"?Action=Del&amp;tempid=" + dr["tempid"] + "\" >删除此模板</a> ") : "")) : "") +
+                            "<a href=\"?Action=Detial&amp;tempid=" + dr["id"] + "\">查看详细</a>&nbsp;" +
+                            ((int)dr["id"] != tid ?
+                                ("<a href=\"?Action=SetTemp&amp;tempid=" + dr["id"] + "\" >应用此模板</a> &nbsp;" +
+                                (AgentUserId == 1 ? ("<a href=\"?Action=Del&amp;tempid=" + dr["id"] + "\" >删除此模板</a> ") : "")) : "") +
                             "</td></tr>"
                             ;
 

@@ -1,0 +1,14 @@
+<%@ Page Language="C#" MasterPageFile="~/AdminManager/Global.master" AutoEventWireup="true" Inherits="Web.AdminManager.Setting.Class" %>
+<asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
+<div id="UI_NewOrder" runat="server" visible="false"></div>
+<div id="UI_Edit" runat="server" visible="false">ParentId <input name="ParentId" /> Info <input name="Info" /> ClassName <input name="ClassName" /> LinkUrl <input name="LinkUrl" /> Target <input name="Target" /> <input type="submit" value="提交" /></div>
+<div id="UI_Default" runat="server" visible="false"></div>
+<div><%= Action %></div>
+<div><%= AgentUserId %></div>
+<div><%= ParentSelectStr %></div>
+<div><%= LinkTypeSelectStr %></div>
+<div><%= ClassType %></div>
+<div><%= Orders %></div>
+<div><%= ShowList %></div>
+<div><%= OutNewOrderStr %></div>
+</asp:Content>

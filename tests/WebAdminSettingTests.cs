@@ -1,0 +1,127 @@
+using System.Collections.Generic;
+using System.Text;
+using Xunit;
+
+/// <summary>Admin settings pages: site settings and password, members, agreements, task plans, API settings, service contacts.</summary>
+[Collection("web")]
+public class WebAdminSettingTests : IClassFixture<WebFixture>
+{
+    private readonly WebFixture web;
+
+    public WebAdminSettingTests(WebFixture web)
+    {
+        this.web = web;
+    }
+
+    private static Dictionary<string, string> F(params string[] kv)
+    {
+        var d = new Dictionary<string, string>();
+        for (int i = 0; i < kv.Length; i += 2) d[kv[i]] = kv[i + 1];
+        return d;
+    }
+
+    [Fact]
+    public void SiteSettingsSaveTheLogoAndChangeTheAdminPassword()
+    {
+        Browser b = new Browser(web.Url);
+        b.LogInAdmin(WebFixture.AdminName, WebFixture.AdminPass);
+        var fields = F("SiteName", "Shop", "SmtpServer", "127.0.0.1", "SmtpSender", "site@example.com", "OpenMail", "true", "FunctionSwitch", "1,2");
+        b.PostFile("/AdminManager/Setting/Default.aspx", F("SiteName", "Shop", "FunctionSwitch", ""), "UpImgUrl", "", new byte[0]);
+        Assert.Contains("整改配置错误", b.Message());
+        fields["NewPassword"] = "newpass1";
+        fields["ReNewPassword"] = "newpass2";
+        b.PostFile("/AdminManager/Setting/Default.aspx", fields, "UpImgUrl", "logo.gif", Encoding.ASCII.GetBytes("GIF89a"));
+        Assert.Contains("新密码和确认密码 不相等", b.Message());
+        fields["ReNewPassword"] = "newpass1";
+        b.PostFile("/AdminManager/Setting/Default.aspx", fields, "UpImgUrl", "logo.gif", Encoding.ASCII.GetBytes("GIF89a"));
+        Assert.Contains("保存成功", b.Message());
+        var row = web.Rows("select SiteName, SmtpServer, OpenMail, FunctionSwitch, SiteLogo from brabenix_Setting where AgentUserId=1")[0];
+        Assert.Equal(new object[] { "Shop", "127.0.0.1", true, "1,2", "/uploadfiles/pic/Setting/1/logo_0.gif" }, row.ItemArray);
+        Assert.True(System.IO.File.Exists(System.IO.Path.Combine(web.Root, "uploadfiles/pic/Setting/1/logo_0.gif")));
+
+        Browser again = new Browser(web.Url);
+        again.LogInAdmin(WebFixture.AdminName, "newpass1");
+        Assert.Equal("/AdminManager/Default.aspx", again.Location);
+        b.PostFile("/AdminManager/Setting/Default.aspx", F("FunctionSwitch", "1", "NewPassword", WebFixture.AdminPass, "ReNewPassword", WebFixture.AdminPass), "UpImgUrl", "", new byte[0]);
+    }
+
+    [Fact]
+    public void MembersAreAddedEditedDeletedAndSignedInAs()
+    {
+        Browser a = web.Admin;
+        a.Post("/AdminManager/Setting/Member.aspx?Action=add", F("UserName", "alice", "PassWord", "secret1", "Email", "alice@example.com", "Enabled", "true", "IsAgent", "false"));
+        Assert.Contains("添加成功", a.Message());
+        a.Post("/AdminManager/Setting/Member.aspx?Action=add", F("UserName", "bob", "PassWord", "secret2", "Email", "bob@example.com", "IsAgent", "false"));
+        int alice = (int)web.Rows("select id from brabenix_Member where UserName='alice'")[0][0];
+        int bob = (int)web.Rows("select id from brabenix_Member where UserName='bob'")[0][0];
+        Assert.Contains("?Action=edit&Id=" + alice, a.Get("/AdminManager/Setting/Member.aspx"));
+
+        a.Post("/AdminManager/Setting/Member.aspx?Action=edit&Id=" + alice, F("UserName", "alice", "Email", "alice@example.org", "Tel", "123", "IsAgent", "false"));
+        Assert.Contains("修改成功", a.Message());
+        var row = web.Rows("select Email, Tel, PassWord from brabenix_Member where id=" + alice)[0];
+        Assert.Equal(new object[] { "alice@example.org", "123", CommonLib.Helper.md5("secret1", 32) }, row.ItemArray);
+
+        a.Get("/AdminManager/Setting/Member.aspx?Action=Delete&Id=" + bob);
+        Assert.Equal(0, web.Rows("select id from brabenix_Member where id=" + bob).Count);
+
+        // sign in as the member: the admin's link lands on the member login's act=go form
+        a.Get("/AdminManager/Setting/Member.aspx?Action=logintouser&Id=" + alice);
+        Browser member = new Browser(web.Url);
+        member.Get(new System.Uri(a.Location).PathAndQuery);
+        Assert.Contains("登录成功", member.Message());
+        Assert.Equal("alice", member.Cookies.GetCookies(new System.Uri(web.Url))["User_UserName"].Value);
+    }
+
+    [Fact]
+    public void AgreementsAndServiceContactsAreAddedEditedAndDeleted()
+    {
+        Browser a = web.Admin;
+        a.Post("/AdminManager/Setting/Agreement.aspx?action=Add", F("AgreeName", "Terms", "Contect", "text one"));
+        a.Post("/AdminManager/Setting/Agreement.aspx?action=Add", F("AgreeName", "Privacy", "Contect", "text two"));
+        int terms = (int)web.Rows("select id from brabenix_Agreement where AgreeName='Terms'")[0][0];
+        a.Post("/AdminManager/Setting/Agreement.aspx?action=Update&AgreeId=" + terms, F("AgreeName", "Terms 2", "Contect", "changed"));
+        Assert.Equal("changed", web.Rows("select Contect from brabenix_Agreement where id=" + terms)[0][0]);
+        a.Get("/AdminManager/Setting/Agreement.aspx?action=Delete&AgreeId=" + terms);
+        Assert.Equal(new object[] { "Privacy" }, web.Rows("select AgreeName from brabenix_Agreement")[0].ItemArray);
+
+        Browser anyone = new Browser(web.Url);
+        anyone.Post("/AdminManager/Setting/ServiceContact.aspx?ac=add", F("ServiceName", "QQ", "ServiceType", "1", "ServiceValue", "10001"));
+        anyone.Post("/AdminManager/Setting/ServiceContact.aspx?ac=add", F("ServiceName", "Tel", "ServiceType", "2", "ServiceValue", "555"));
+        int qq = (int)web.Rows("select id from brabenix_ServiceContact where ServiceName='QQ'")[0][0];
+        anyone.Post("/AdminManager/Setting/ServiceContact.aspx?ac=edit&id=" + qq, F("ServiceName", "QQ", "ServiceType", "1", "ServiceValue", "10002"));
+        Assert.Equal("10002", web.Rows("select ServiceValue from brabenix_ServiceContact where id=" + qq)[0][0]);
+        anyone.Get("/AdminManager/Setting/ServiceContact.aspx?ac=del&id=" + qq);
+        Assert.Equal(1, web.Rows("select id from brabenix_ServiceContact").Count);
+    }
+
+    [Fact]
+    public void TaskPlansAreAddedEditedAndDeletedBehindTheAdminCheck()
+    {
+        Browser a = web.Admin;
+        a.Post("/AdminManager/Setting/TaskPlan.aspx?Action=Add", F("PlanName", "expire", "RunTime", "01:00:00", "PlanType", "1", "MeetNum", "3", "intevalDay", "1"));
+        a.Post("/AdminManager/Setting/TaskPlan.aspx?Action=Add", F("PlanName", "notice", "RunTime", "02:00:00", "PlanType", "2", "MeetNum", "1", "intevalDay", "7"));
+        int expire = (int)web.Rows("select id from brabenix_TaskPlan where PlanName='expire'")[0][0];
+        Assert.Contains("planid=" + expire, a.Get("/AdminManager/Setting/TaskPlan.aspx"));
+        a.Post("/AdminManager/Setting/TaskPlan.aspx?Action=Edit&planid=" + expire, F("PlanName", "expire", "RunTime", "03:00:00", "PlanType", "1", "MeetNum", "5", "intevalDay", "2"));
+        Assert.Equal(new object[] { "03:00:00", 5 }, web.Rows("select RunTime, MeetNum from brabenix_TaskPlan where id=" + expire)[0].ItemArray);
+        a.Get("/AdminManager/Setting/TaskPlan.aspx?Action=Del&planid=" + expire);
+        Assert.Equal(1, web.Rows("select id from brabenix_TaskPlan").Count);
+
+        Browser anyone = new Browser(web.Url);
+        anyone.Get("/AdminManager/Setting/TaskPlan.aspx");
+        Assert.Contains("您正在尝试访问的页面不存在", anyone.Body);
+    }
+
+    [Fact]
+    public void APISettingsListARowPerInterfaceAndEditOne()
+    {
+        Browser a = web.Admin;
+        a.Get("/AdminManager/Setting/APISetting.aspx?type=2");
+        var rows = web.Rows("select APIType from brabenix_APISetting where UseType=2");
+        Assert.True(rows.Count > 1);
+        int apiType = (int)rows[0][0];
+        a.Post("/AdminManager/Setting/APISetting.aspx?action=Update&type=2&APIType=" + apiType, F("APIUser", "reseller", "APIPassWord", "pw", "APIEmail", "r@example.com", "UseThis", "true", "DefaultAPI", "false"));
+        var row = web.Rows("select APIUser, APIPassWord from brabenix_APISetting where UseType=2 and APIType=" + apiType)[0];
+        Assert.Equal(new object[] { "reseller", CommonLib.Helper.EncryptDES("pw") }, row.ItemArray);
+    }
+}
