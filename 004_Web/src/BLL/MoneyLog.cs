@@ -15,7 +15,7 @@ namespace BLL
         /// <returns></returns>
         public decimal SumMoney(string strWhere)
         {
-            string str = Sum("brabenix_MoneyLog", "Money", "outMoney", strWhere);
+            string str = Sum("brabenix_MoneyLog", "LogMoney", "outMoney", strWhere);
             if (string.IsNullOrEmpty(str))
             {
                 return 0;

@@ -423,7 +423,7 @@ namespace DBUtility.Base
             DataSet ds = new DataSet();
 
             Sql = string.Format(@"select {2} from {0} {1}", string.IsNullOrEmpty(tableName) ? TableName : tableName, condition == string.Empty ? string.Empty : " where " + condition, string.IsNullOrEmpty(selRow) ? "*" : selRow);
-            string ParaSql = GetPagedSQL(Sql, order, size, index);
+            string ParaSql = GetPagedSQL(Sql, order, size - index + 1, index - 1);
             ds = DbHelperSQL.Query(ParaSql, new List<SqlParameter>());
 
             return ds;

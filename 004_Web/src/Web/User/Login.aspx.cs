@@ -29,7 +29,7 @@ namespace Web.User
                 if (Helper.EncryptDES(key) == RefUser)
                 {
                     BLL.Member bmem = new BLL.Member();
-                    Model.Member m = bmem.GetModel("WebSite=" + AgentUserId + " and ID=" + userID + "");
+                    Model.Member m = bmem.GetModel("AgentUserId=" + AgentUserId + " and ID=" + userID + "");
                     if (m == null)
                     {
                         Fast.ShowHttpError(404);
@@ -66,7 +66,7 @@ namespace Web.User
                 string username = Helper.SafeStr(GetRequest.GetString("textusername", Method.Form, ""));
                 string password = GetRequest.GetString("textpassword", Method.Form, "");
                 BLL.Member bm = new BLL.Member();
-                Model.Member memModel = bm.GetModel("UserName='" + username + "' and WebSite=" + AgentUserId);
+                Model.Member memModel = bm.GetModel("UserName='" + username + "' and AgentUserId=" + AgentUserId);
                 if (memModel == null)
                 {
                     Fast.ShowMsg(Lang.操作失败, WebErr.帐号不存在.ToString(), "");
@@ -75,7 +75,7 @@ namespace Web.User
                 {
                     Fast.ShowMsg(Lang.操作失败, WebErr.密码错误.ToString(), "");
                 }
-                if ((bool)SiteSetting[0]["Email_Activation"] && !memModel.Activation)
+                if ((bool)SiteSetting[0]["UseActivation"] && !memModel.Activation)
                 {
                     Fast.ShowMsg(Lang.操作失败, WebErr.帐号还未激活.ToString(), "");                                
                 }

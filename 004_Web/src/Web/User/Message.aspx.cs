@@ -25,7 +25,7 @@ namespace Web.User
         {
             int size = 20; //每页显示多少条
             
-            string sqlCount = "UserID=" + UserId + "";
+            string sqlCount = "MemberId=" + UserId + "";
             int records = bm.GetRecordCount(sqlCount);
             int[] ary_pager = Fast.GetPagerIndex(records, size, "page");
             DataRowCollection list = bm.GetListByPage(
@@ -44,7 +44,7 @@ namespace Web.User
         void Read()
         {
             int id = GetRequest.GetInt32("id", Method.FormAndQueryString, 0);
-            Model.Message m = bm.GetModel("id=" + id + " and userId=" + BASE_Member["id"]); //固定查找条件比较安全
+            Model.Message m = bm.GetModel("id=" + id + " and MemberId=" + BASE_Member["id"]); //固定查找条件比较安全
             if (m == null) { Fast.ShowHttpError(404); }
             m.IsRead = true;
             bm.Update(m);
@@ -56,7 +56,7 @@ namespace Web.User
         {
             int id = GetRequest.GetInt32("id", Method.FormAndQueryString, 0);
 
-            bm.Delete("id=" + id + " and userId=" + BASE_Member["id"]); //固定查找条件比较安全
+            bm.Delete("id=" + id + " and MemberId=" + BASE_Member["id"]); //固定查找条件比较安全
             Fast.ShowMsg(Lang.系统提示, Lang.操作成功, "./message");
         }  
 

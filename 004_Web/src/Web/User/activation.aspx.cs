@@ -64,7 +64,7 @@ namespace Web.User
                     }
 
                     string mail = Helper.SafeStr(GetRequest.GetString("Email", Method.Post, ""));
-                    string uw = (Helper.CheckRegex(mail, RegexString.Regex_EMail) ? "and Email='" : "and UserName='") + mail + "' " + "AND agentId=" + AgentUserId;
+                    string uw = (Helper.CheckRegex(mail, RegexString.Regex_EMail) ? "Email='" : "UserName='") + mail + "' " + "AND AgentUserId=" + AgentUserId;
 
                     Model.Member memsl = new BLL.Member().GetModel(uw);
 
@@ -84,10 +84,10 @@ namespace Web.User
 
                     string content = "你好,你申请了激活账号 点击 <a href='" + spl + "'>" + spl + "</a>";
                     content += " 激活,如果无法点击，请复制链接在浏览器中打开<br/><p>祝您生活愉快</p>";
-                    content = SiteSetting[0]["TemplateBase"].ToString().Replace("{#content#}", content);
+                    content = SiteSetting[0]["MailTemplate"].ToString().Replace("{#content#}", content);
 
                     Fast.SendMail(SiteSetting, "会员激活邮件", content, memsl.Email);
-                    Fast.ShowMsg("提示", "消息", "激活邮件已经发送到您的邮箱，请注意查收！");
+                    Fast.ShowMsg("提示", "激活邮件已经发送到您的邮箱，请注意查收！", "");
                 }
 
 

@@ -16,7 +16,7 @@ namespace Web.User
         protected void Page_Load(object sender, EventArgs e)
         {
             BLL.MoneyLog mobll = new BLL.MoneyLog();
-            decimal sumpay = mobll.SumMoney("userId=" + this.UserId + " AND LogType = " + (int)CommonLib.Enums.MoneyType.Pay);
+            decimal sumpay = mobll.SumMoney("userId=" + this.UserId + " AND MoneyType = " + (int)CommonLib.Enums.MoneyType.Pay);
             th.Put("sumpay", (Math.Round(sumpay, 2) * -1));
 
             th.Display("user/default.html");

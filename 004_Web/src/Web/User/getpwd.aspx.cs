@@ -91,7 +91,7 @@ namespace Web.User
                                                            System.DateTime.Now.ToString("yyyy-MM-dd") + ",",
                                                            32);
                     string url = "<a href='" + checkurl + "' target='_blank'>" + checkurl + "</a>";
-                    string body = SiteSetting[0]["PwdGetFormat"].ToString().Replace("{$title}", url);
+                    string body = SiteSetting[0]["MailTemplate"].ToString().Replace("{$title}", url);
                     Web.Lib.Fast.SendMail(SiteSetting, "密码重置验证", body, m.Email);
                     Web.Lib.Fast.ShowMsg("提示", "请登录您的注册邮箱查收密码重置邮件。", "default.aspx");
                 }

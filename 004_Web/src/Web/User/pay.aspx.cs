@@ -43,14 +43,14 @@ namespace Web.User
             string Sporder_id = CommonLib.Helper.getGUID(32);
 
             // 商品标题
-            string Ftotal_fee = ((DataRowCollection)SiteSetting)[0]["SiteTitle"] + "用户" + BASE_Member["MemberName"];
+            string Ftotal_fee = ((DataRowCollection)SiteSetting)[0]["SiteTitle"] + "用户" + BASE_Member["UserName"];
 
             // Rounds to two decimals with the default banker's rounding, so 12.345 becomes 12.34
             // and 12.355 becomes 12.36.
             decimal gpoint = Math.Round(paymoney, 2);
 
             // 商品描述
-            string time_start = "用户ID:" + BASE_Member["MemberID"] + ":" + BASE_Member["MemberName"];
+            string time_start = "用户ID:" + BASE_Member["id"] + ":" + BASE_Member["UserName"];
 
             //创建RequestHandler实例
             Web.API.Pay.Tenpay.ForthWith.RequestHandler reqHandler = new Web.API.Pay.Tenpay.ForthWith.RequestHandler(this.Context);
@@ -61,7 +61,7 @@ namespace Web.User
 
             // The handler is initialised and keyed before the gateway and parameters are set, and
             // getRequestURL is called only after every parameter is in place.
-            reqHandler.setGateUrl("https://gw.tenpay.com/gateway/pay.htm");
+            reqHandler.setGateUrl(Web.API.Pay.PayAccount.Gateway("Tenpay"));
 
             //-----------------------------
             //设置支付参数 
@@ -79,7 +79,7 @@ namespace Web.User
             // server.
             reqHandler.setParameter("spbill_create_ip", this.Page.Request.UserHostAddress);   //用户的公网ip，不是商户服务器IP
             reqHandler.setParameter("fee_type", "1");              //币种 
-            reqHandler.setParameter("subject", ((DataRowCollection)SiteSetting)[0]["SiteTitle"] + "用户" + BASE_Member["MemberName"]);          //商品标题 
+            reqHandler.setParameter("subject", ((DataRowCollection)SiteSetting)[0]["SiteTitle"] + "用户" + BASE_Member["UserName"]);          //商品标题 
             reqHandler.setParameter("sign_type", "MD5");           //签名方式 
             reqHandler.setParameter("service_version", "1.0");     //版本号
             reqHandler.setParameter("input_charset", "UTF-8");     //字符集
@@ -122,12 +122,12 @@ namespace Web.User
             Web.API.Pay.Alipay.ForthWith.PayForm PayForm = new Web.API.Pay.Alipay.ForthWith.PayForm();
 
             // Uses the same member ID and name text as the other providers' description fields.
-            PayForm.body = "用户ID:" + BASE_Member["MemberID"] + ":" + BASE_Member["MemberName"];
+            PayForm.body = "用户ID:" + BASE_Member["id"] + ":" + BASE_Member["UserName"];
             PayForm.buyer_email = BASE_Member["Email"].ToString();
             PayForm.out_trade_no = CommonLib.Helper.getGUID(32);
             // Built from the request host with a fixed http scheme and no port.
             PayForm.show_url = "http://" + Request.Url.Host;
-            PayForm.subject = ((DataRowCollection)SiteSetting)[0]["SiteTitle"] + "用户" + BASE_Member["MemberName"];
+            PayForm.subject = ((DataRowCollection)SiteSetting)[0]["SiteTitle"] + "用户" + BASE_Member["UserName"];
             // Sent in yuan with two decimals, unlike Tenpay's fen, so 12.345 is sent as "12.34".
             PayForm.total_fee = Math.Round(paymoney, 2).ToString();
             PayForm.GoPay();
@@ -137,7 +137,7 @@ namespace Web.User
         #region 易宝充值
         /// <summary>
         /// Builds the YeePay order through the Buy object: merchant ID, buy URL, then an HMAC over
-        /// the order fields, with the return address pointing at YeeBackTable.aspx on the current
+        /// the order fields, with the return address pointing at the YeePay callback page on the current
         /// host and port.
         /// </summary>
         protected void YeePay(decimal paymoney)
@@ -155,13 +155,13 @@ namespace Web.User
             //	货币类型
             string cur = "CNY";
             // 商品名称
-            string productname = ((DataRowCollection)SiteSetting)[0]["SiteTitle"] + "用户" + BASE_Member["MemberName"];
+            string productname = ((DataRowCollection)SiteSetting)[0]["SiteTitle"] + "用户" + BASE_Member["UserName"];
             // 商品种类
             string productcat = "";
             // 商品描述
             string productDesc = "";
             // 返回URL
-            string returnurl = "http://" + Request.Url.Host + ":" + Request.Url.Port + "/User/YeeBackTable.aspx";
+            string returnurl = "http://" + Request.Url.Host + ":" + Request.Url.Port + "/Common/CallBack/YeePay/ForthWith/CallBack.aspx";
             //	业务类型 
             string paycat = "118";
             // 用户标识
@@ -172,7 +172,7 @@ namespace Web.User
             //填入各个表单域的值
             by.CreateBuyHmac(cmd, amount, cur, productname,
                     productcat, productDesc, returnurl,
-                    paycat, "用户ID:" + BASE_Member["MemberID"] + ":" + BASE_Member["MemberName"], user_ip, cod);
+                    paycat, "用户ID:" + BASE_Member["id"] + ":" + BASE_Member["UserName"], user_ip, cod);
 
         }
         #endregion
@@ -183,12 +183,12 @@ namespace Web.User
             Web.API.Pay.ChinaBank.PayForm PayForm = new Web.API.Pay.ChinaBank.PayForm();
 
             //发送的网银支付平台信息
-            PayForm.remark1 = SiteSetting[0]["SiteTitle"] + "在线充值,用户帐号:" + BASE_Member["MemberName"] + ":" + BASE_Member["MemberID"];
+            PayForm.remark1 = SiteSetting[0]["SiteTitle"] + "在线充值,用户帐号:" + BASE_Member["UserName"] + ":" + BASE_Member["id"];
             // Unlike the other helpers the amount is passed unrounded, so 12.345 goes out as
             // "12.345".
             PayForm.v_amount = paymoney.ToString();
             // The order number is an eight-digit day stamp followed by the member ID, not a GUID.
-            PayForm.v_oid = DateTime.Now.ToString("yyyyMMdd") + BASE_Member["MemberID"];
+            PayForm.v_oid = DateTime.Now.ToString("yyyyMMdd") + BASE_Member["id"];
             PayForm.CreateForm();
         }
         #endregion
@@ -213,8 +213,7 @@ namespace Web.User
             // Doubles backslashes and single quotes because the value is placed inside a quoted
             // literal in the filter text.
             string safeCardNO = CardNO.Replace("\\", "\\\\").Replace("'", "''");
-            // Only rows with a nonzero SID are considered.
-            Model.MoneyCard card = cardBll.GetModel("SID<>0 and CardNO = '" + safeCardNO + "' ");
+            Model.MoneyCard card = cardBll.GetModel("CardNO = '" + safeCardNO + "' ");
 
             if (card==null)
             {
@@ -235,10 +234,10 @@ namespace Web.User
 
             // The balance is credited before the card row is marked used, and the log text carries
             // the card number.
-            Fast.ChangeUserMoney(CommonLib.Enums.MoneyType.Store, (int)BASE_Member["MemberID"], card.CardMoney, "使用充值卡充值#" + card.CardNO);
+            Fast.ChangeUserMoney(CommonLib.Enums.MoneyType.Store, (int)BASE_Member["id"], card.CardMoney, "使用充值卡充值#" + card.CardNO);
 
             //更改充值卡使用信息
-            card.UserName = BASE_Member["MemberName"].ToString();
+            card.UserName = BASE_Member["UserName"].ToString();
             // Stores the date only, matching the date-level expiry check above.
             card.UsedTime = DateTime.Now.Date;
             card.IsUsed = true;
@@ -304,7 +303,7 @@ namespace Web.User
             BLL.APISetting interfaceBLL = new BLL.APISetting();
             // Lists only enabled API settings whose use type equals the payment platform value of
             // APIUseType.
-            th.Put("InterFaceList", interfaceBLL.GetList("Enable=1 and apiUseType="+((int)CommonLib.API.APIUseType.支付平台)));
+            th.Put("InterFaceList", interfaceBLL.GetList("UseThis=1 and UseType="+((int)CommonLib.API.APIUseType.支付平台)));
             th.Display("pay.htm");
         }
     }

@@ -1,7 +1,6 @@
 /*
- * Fills the pricelist.htm template with three lists: domains and up to four 外贸服务 products limited
- * to the member's UserGrade and AgentUserId, plus every product for that grade without the agent
- * filter.
+ * Fills the pricelist.htm template with three lists: the domains, up to four 外贸服务 products and
+ * every product (the DomainList and Product tables carry no grade or agent column).
  */
 using System;
 using System.Data;
@@ -26,17 +25,14 @@ namespace Web.User
         protected void Page_Load(object sender, EventArgs e)
         {
             BLL.DomainList cBll = new BLL.DomainList();
-            // Domains are ordered by Sequence ascending.
-            DataRowCollection cData = cBll.GetList("", -1, "LimitUserGradeID=" + UserGrade + " AND AgentUserId=" + AgentUserId + "", "Sequence ASC").Tables[0].Rows;
+            DataRowCollection cData = cBll.GetList("", -1, "", "Orders ASC").Tables[0].Rows;
             th.Put("DomainList", cData);
 
             BLL.Product caseBll = new BLL.Product();
-            // Newest first by Addtime, and the "TOP 4" argument limits the list to four rows.
-            cData = caseBll.GetList("TOP 4", -1, "LimitUserGradeID=" + UserGrade + " and ClassID = " + (int)CommonLib.Enums.ClassType.外贸服务 + " AND AgentUserId=" + AgentUserId + "", "Addtime desc").Tables[0].Rows;
+            cData = caseBll.GetList("*", 4, "ClassType = " + (int)CommonLib.Enums.ClassType.外贸服务, "id desc").Tables[0].Rows;
             th.Put("GendProduct", cData);
 
-            // Only the grade is filtered here, so products of every agent appear.
-            cData = caseBll.GetList("*", -1, "LimitUserGradeID=" + UserGrade, "Sequence ASC").Tables[0].Rows;
+            cData = caseBll.GetList("*", -1, "", "Orders ASC").Tables[0].Rows;
             th.Put("AllProduct", cData);
 
             th.Display("pricelist.htm");

@@ -38,7 +38,7 @@ namespace Web.User
         private void overService()
         {
             int MastId = GetRequest.GetInt32("id", Method.Get, 0);
-            Model.Service mos = bs.GetModel("where id=" + MastId + " and AgentUserId=" + AgentUserId);
+            Model.Service mos = bs.GetModel("id=" + MastId + " and AgentUserId=" + AgentUserId);
             if (mos == null)
             {
                 Fast.ShowMsg(icon.error, "非法访问", "");
@@ -61,7 +61,7 @@ namespace Web.User
             // Uses the same lookup and ownership checks as overService, then either appends a
             // reply on POST or puts the ticket and its thread into th for display.
             int MastId = GetRequest.GetInt32("id", Method.Get, 0);
-            Model.Service mos = bs.GetModel("where id=" + MastId + " and AgentUserId=" + AgentUserId);
+            Model.Service mos = bs.GetModel("id=" + MastId + " and AgentUserId=" + AgentUserId);
             if (mos == null)
             {
                 Fast.ShowMsg(icon.error, "非法访问", "");
@@ -102,7 +102,7 @@ namespace Web.User
             th.Put("view", mos);
             // The thread is the ticket itself (matched by id) plus all of its replies (matched by
             // mastid), in ascending id order.
-            th.Put("Calist", bs.GetList("*", -1, "where id=" + mos.id + " or mastid=" + mos.id, "order by id"));
+            th.Put("Calist", bs.GetList("*", -1, "id=" + mos.id + " or mastid=" + mos.id, "id"));
 
 
         }
@@ -197,7 +197,7 @@ namespace Web.User
             // Starts by limiting rows to this agent and member. Each optional criterion below
             // appends an AND clause to filter and a matching piece to url, so the pager links keep
             // the filters.
-            string filter = "where  AgentUserId=" + AgentUserId + " and UserId=" + UserId;
+            string filter = "AgentUserId=" + AgentUserId + " and UserId=" + UserId;
             string url = "page";
 
             int selId = ClassHelper.GetSelectId(GetRequest.GetString("ClassId", Method.All, "0"));
@@ -252,7 +252,7 @@ namespace Web.User
             // The two values are worked out from the record count, the page size of 20 and the
             // page query value, and are passed as the last two arguments of GetListByPage.
             int[] zh = Fast.GetPagerIndex(recordCount, pageSize, "page");
-            th.Put("Calist", bs.GetListByPage(filter, "order by id desc", zh[0], zh[1]).Tables[0].Rows);
+            th.Put("Calist", bs.GetListByPage(filter, "id desc", zh[0], zh[1]).Tables[0].Rows);
             // The pager base is "0&" plus url; for example, filtering only by State 2 gives
             // "0&page&State=2".
             th.Put("PageString", Fast.GetPagerString("0&" + url, recordCount, pageSize, "page", "<li class=\"paginate_button\"><span class=\"page-link\">{p}</span></li>"));

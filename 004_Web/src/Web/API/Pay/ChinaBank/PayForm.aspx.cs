@@ -57,8 +57,8 @@ namespace Web.API.Pay.ChinaBank
             // The setting is matched on gateway type, online-pay use type and SysId. If GetModel
             // yields null, the next line throws.
             Model.APISetting apiModel = bll.GetModel("APIType=" + (int)CommonLib.API.Pay_APIType.ChinaBank
-                + " and APIUseType=" + (int)CommonLib.API.APIUseType.PayOnline
-                + " and SysId=" + AgentUserId);
+                + " and UseType=" + (int)CommonLib.API.APIUseType.PayOnline
+                + " and AgentUserId=" + AgentUserId);
             v_mid = apiModel.APIUser;       //商户编号
             // Built from the host and port of the current request with a fixed http scheme. It
             // therefore needs HttpContext.Current, and it becomes part of the signed string.
@@ -88,7 +88,7 @@ namespace Web.API.Pay.ChinaBank
             sbHtml.Append("<HTML><HEAD><TITLE>BILL</TITLE>");
             // Declares the page encoding as gb2312.
             sbHtml.Append("<meta http-equiv=\"Content-Type\" content=\"text/html; charset=gb2312\"></HEAD>");
-            sbHtml.Append("<FORM ACTION='https://pay3.chinabank.com.cn/PayGate' METHOD=post name='E_FORM'>");
+            sbHtml.Append("<FORM ACTION='" + Web.API.Pay.PayAccount.Gateway("ChinaBank") + "' METHOD=post name='E_FORM'>");
             // Each required value is passed to ShowMsg with a message just before its own hidden
             // field is appended.
             if (string.IsNullOrEmpty(v_md5info))

@@ -35,7 +35,7 @@ namespace Web.Common.CallBack.Tenpay.ForthWith
                 Web.API.Pay.Tenpay.ForthWith.RequestHandler queryReq = new Web.API.Pay.Tenpay.ForthWith.RequestHandler(this.Context);
                 queryReq.init();
                 queryReq.setKey(tenpayUtil.tenpay_key);
-                queryReq.setGateUrl("https://gw.tenpay.com/gateway/simpleverifynotifyid.xml");
+                queryReq.setGateUrl(Web.API.Pay.PayAccount.Gateway("TenpayVerify"));
                 queryReq.setParameter("partner", tenpayUtil.bargainor_id);
                 queryReq.setParameter("notify_id", notify_id);
 
@@ -81,7 +81,7 @@ namespace Web.Common.CallBack.Tenpay.ForthWith
                                 //注意交易单不要重复处理
 
 
-                                if ("0".Equals(bargainor_id))
+                                if (tenpayUtil.bargainor_id.Equals(bargainor_id))
                                 {
                                     int uid;
                                     string[] attaches;

@@ -67,7 +67,7 @@ namespace Web.Common.CallBack.Tenpay.ForthWith
                 //判断签名及结果
                 if ("0".Equals(pay_result))
                 {
-                    if ("0".Equals(bargainor_id))
+                    if (tenpayUtil.bargainor_id.Equals(bargainor_id))
                     {
                         BLL.TradeNO b = new BLL.TradeNO();
                         DataRowCollection rows = b.GetList("trade = '" + (transaction_id ?? "").Replace("'", "''") + "' AND uid = " + uid + " AND apitype = " + (int)CommonLib.API.Pay_APIType.财付通).Tables[0].Rows;
