@@ -200,9 +200,9 @@ namespace Web.User
         protected void PayWithCard()
         {
             string CardNO = GetRequest.GetString("logpwd", CommonLib.Method.Post, "");
-            // IsMatch succeeds when the input contains a run of 30 letters or digits anywhere in
+            // IsMatch succeeds when the input contains a run of 16 letters or digits (the card numbers the admin makes) anywhere in
             // it.
-            Regex reg = new Regex("([a-zA-Z0-9]{30})");
+            Regex reg = new Regex("([a-zA-Z0-9]{16})");
             BLL.MoneyCard cardBll = new BLL.MoneyCard();
 
             if (!reg.IsMatch(CardNO))
