@@ -70,6 +70,8 @@ public class WebMemberTests
         string body = raw.Substring(raw.IndexOf("\r\n\r\n") + 4);
         if (Regex.IsMatch(raw, "Content-Transfer-Encoding: base64", RegexOptions.IgnoreCase))
             return Encoding.UTF8.GetString(Convert.FromBase64String(Regex.Replace(body.Split(new[] { "\r\n\r\n" }, StringSplitOptions.None)[0], "\\s", "")));
+        if (!Regex.IsMatch(raw, "Content-Transfer-Encoding: quoted-printable", RegexOptions.IgnoreCase))
+            return body;
         body = Regex.Replace(body, "=\r\n", "");
         return Encoding.UTF8.GetString(Regex.Replace(body, "=([0-9A-F]{2})|.", m => m.Groups[1].Success ? ((char)Convert.ToByte(m.Groups[1].Value, 16)).ToString() : m.Value, RegexOptions.Singleline).Select(c => (byte)c).ToArray());
     }
