@@ -337,4 +337,29 @@ public class WebMemberTests
         Assert.Single(rows);
         Assert.Equal(new object[] { CommonLib.Helper.EncryptDES("key17b"), "127.0.0.1" }, rows[0].ItemArray);
     }
+
+    [Fact]
+    public void TicketThreadTakesRepliesUntilTheMemberClosesIt()
+    {
+        Browser b = Member("m17ticket", 0);
+        int id = (int)web.Rows("select id from brabenix_Member where UserName='m17ticket'")[0][0];
+        int other = web.AddMember("m17ticket2", 0);
+        // tickets as the page's add action stores them (the add form and the list read the class through hidden strings)
+        int mine = new BLL.Service().Add(new Model.Service { UserId = id, AgentUserId = 1, Title = "工单17", Description = "无法登录17", ClassId = 1, MastId = 0, State = 1, AddTime = DateTime.Now });
+        int theirs = new BLL.Service().Add(new Model.Service { UserId = other, AgentUserId = 1, Title = "别人的工单17", Description = "x", ClassId = 1, MastId = 0, State = 1, AddTime = DateTime.Now });
+
+        Assert.Contains("无法登录17", b.Get("/User/service.aspx?action=info&id=" + mine));
+        b.Get("/User/service.aspx?action=info&id=" + theirs);
+        Assert.Contains("非法访问", b.Message());
+        b.Post("/User/service.aspx?action=info&id=" + mine, F("Description", "补充说明17"));
+        Assert.Contains("发送成功", b.Message());
+        Assert.Contains("补充说明17", b.Get("/User/service.aspx?action=info&id=" + mine));
+
+        b.Get("/User/service.aspx?action=over&id=" + mine);
+        Assert.Contains("操作成功", b.Message());
+        Assert.Equal((int)Web.Lib.ServiceState.已完结, web.Rows("select State from brabenix_Service where id=" + mine)[0][0]);
+        b.Post("/User/service.aspx?action=info&id=" + mine, F("Description", "再补充17"));
+        Assert.Contains("工单已完成", b.Message());
+        Assert.Equal(1, web.Rows("select count(*) from brabenix_Service where MastId=" + mine)[0][0]);
+    }
 }
