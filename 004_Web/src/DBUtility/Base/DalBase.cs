@@ -415,8 +415,8 @@ namespace DBUtility.Base
         /// <param name="selRow">查询行</param>
         /// <param name="condition">条件</param>
         /// <param name="order">排序</param>
-        /// <param name="index">第几页</param>
-        /// <param name="size">每页多少条</param>
+        /// <param name="index">起始行(从1起,同Fast.GetPagerIndex)</param>
+        /// <param name="size">结束行</param>
         /// <returns>记录集</returns>
         public virtual DataSet GetListByPage(string tableName, string selRow, string condition, string order, int index, int size)
         {
