@@ -415,15 +415,15 @@ namespace DBUtility.Base
         /// <param name="selRow">查询行</param>
         /// <param name="condition">条件</param>
         /// <param name="order">排序</param>
-        /// <param name="index">第几页</param>
-        /// <param name="size">每页多少条</param>
+        /// <param name="index">起始行(从1起,同Fast.GetPagerIndex)</param>
+        /// <param name="size">结束行</param>
         /// <returns>记录集</returns>
         public virtual DataSet GetListByPage(string tableName, string selRow, string condition, string order, int index, int size)
         {
             DataSet ds = new DataSet();
 
             Sql = string.Format(@"select {2} from {0} {1}", string.IsNullOrEmpty(tableName) ? TableName : tableName, condition == string.Empty ? string.Empty : " where " + condition, string.IsNullOrEmpty(selRow) ? "*" : selRow);
-            string ParaSql = GetPagedSQL(Sql, order, size, index);
+            string ParaSql = GetPagedSQL(Sql, order, size - index + 1, index - 1);
             ds = DbHelperSQL.Query(ParaSql, new List<SqlParameter>());
 
             return ds;
