@@ -24,6 +24,8 @@ namespace Web.Lib
                 cookie.Expires = expires.Value;
             }
             HttpContext.Current.Response.Cookies.Set(cookie);
+            // ASP.NET on IIS shows a cookie set in the response to the same request; Mono does not
+            HttpContext.Current.Request.Cookies.Set(cookie);
         }
 
         public static string GetCookiesValue(string name)

@@ -18,7 +18,7 @@ namespace Web.manage.MySQL {
         protected void Page_Load(object sender, EventArgs e) {
             string ManageFile = Fast.GetLoginUser(CookiesType.Contrl_MySQLUser.ToString(), Request.Path.ToLower().Replace("/mysql/pwd.aspx", "default.aspx"));
             BLL.MySQLUser bhu = new BLL.MySQLUser();
-            DataRowCollection MySQLUser = bhu.GetList("*", -1, "userno='" + (ManageFile ?? "").Replace("'", "''") + "'", "").Tables[0].Rows;
+            DataRowCollection MySQLUser = bhu.GetList("*", -1, "LoginName='" + (ManageFile ?? "").Replace("'", "''") + "'", "").Tables[0].Rows;
             if (Request.HttpMethod.ToLower() == "post") {
                 string pwd1 = GetRequest.GetString("pwd1", Method.POST, "");
                 string pwd2 = GetRequest.GetString("pwd2", Method.POST, "");
@@ -30,7 +30,8 @@ namespace Web.manage.MySQL {
                 }
                 ActionClass act = ActionClass.MySQL;
                 object oact = ActionMySQL.pwd;
-                var returnmodel = (Fast.SendMsg(act, oact, MySQLUser[0]["ID"] + "|-s|" + MySQLUser[0]["DbUser"] + "|-s|" + Helper.DecryptDES(MySQLUser[0]["DbPWD"].ToString()) + "|-s|" + MySQLUser[0]["Port"] + "|-s|" + pwd1, (int)MySQLUser[0]["ServID"]));
+                Model.Servers server = new BLL.Servers().GetModel((int)MySQLUser[0]["ServerId"]);
+                var returnmodel = (Fast.SendMsg(act, oact, server.Server_MySQLAdmin + "|-s|" + server.Server_MySQLPort + "|-s|" + Helper.DecryptDES(server.Server_MySQLPwd) + "|-s|" + MySQLUser[0]["LoginName"] + "|-s|" + pwd1, (int)MySQLUser[0]["ServerId"]));
                 if (!returnmodel.ReturnState) {
                     Fast.ShowMsg("0", returnmodel.BackInfo.ToString(), "");
                 }

@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using CommonLib;
+using CommonLib.Enums;
+using MySql.Data.MySqlClient;
+using Xunit;
+
+/// <summary>Member's products and the service control panels under /manage/ (issue 18), on services made on the fixture's Core.</summary>
+[Collection("web")]
+public class WebPanelTests
+{
+    private readonly WebFixture web;
+
+    public WebPanelTests(WebFixture web)
+    {
+        this.web = web;
+    }
+
+    private static Dictionary<string, string> Form(params string[] kv)
+    {
+        var d = new Dictionary<string, string>();
+        for (int i = 0; i < kv.Length; i += 2) d[kv[i]] = kv[i + 1];
+        return d;
+    }
+
+    private static string Unique(string prefix)
+    {
+        return prefix + DateTime.Now.Ticks % 1000000;
+    }
+
+    /// <summary>A MySQL database as OrderControl.MySQL makes it: Core creates it on MariaDB, the MySQLUser row keeps it.</summary>
+    private Model.MySQLUser MySQLOrder(string name, string pass)
+    {
+        int server = web.AddServer("mysql-" + name);
+        var servers = new BLL.Servers();
+        Model.Servers s = servers.GetModel(server);
+        s.Server_MySQLDataPath = "/var/lib/mysql";
+        servers.Update(s);
+        Assert.True(web.Core.Send(ActionClass.Mysql, ActionMySQL.CreateDB, name, "idcadmin", "idcadmin", "3306", pass, name).ReturnState);
+        var user = new Model.MySQLUser { LoginName = name, DBName = name, LoginPass = Helper.EncryptDES(pass), db_MaxSize = 50, ServerId = server };
+        user.id = new BLL.MySQLUser().Add(user);
+        return user;
+    }
+
+    private static bool MySQLLogin(string user, string pass)
+    {
+        try
+        {
+            using (var c = new MySqlConnection("server=127.0.0.1;port=3306;user id=" + user + ";pooling=false;password=" + pass + ";database=" + user))
+            {
+                c.Open();
+                return true;
+            }
+        }
+        catch (MySqlException)
+        {
+            return false;
+        }
+    }
+
+    [Fact]
+    public void MySQLPanelLogsInShowsTheSizeAndChangesThePasswordOnMariaDB()
+    {
+        web.Licence();
+        string name = Unique("my");
+        MySQLOrder(name, "pass1");
+        Browser b = new Browser(web.Url);
+        b.Post("/manage/MySQL/default.aspx", Form("username", name, "pwd1", "wrong"));
+        Assert.Contains(Web.Lib.WebErr.PwdErr.ToString(), b.Message());
+        b.Post("/manage/MySQL/default.aspx", Form("username", name, "pwd1", ""));
+        Assert.Contains(Web.Lib.WebErr.PwdEmpty.ToString(), b.Message());
+        b.Post("/manage/MySQL/default.aspx", Form("username", name, "pwd1", "pass1"));
+        Assert.True(b.Location == null, b.Location + (b.Location != null && b.Location.StartsWith("/Common") ? b.Message() : ""));
+        Assert.Contains("DBName: " + name, b.Body);
+        Assert.Matches("dbsz: [0-9.]+", b.Body);
+
+        b.Post("/manage/MySQL/pwd.aspx", Form("pwd1", "pass2", "pwd2", "other"));
+        Assert.Contains(Web.Lib.WebErr.PwdNotSame.ToString(), b.Message());
+        b.Post("/manage/MySQL/pwd.aspx", Form("pwd1", "pass2", "pwd2", "pass2"));
+        Assert.Contains(Web.Lib.WebErr.UpdateOK.ToString(), b.Message());
+        Assert.True(MySQLLogin(name, "pass2"));
+        Assert.False(MySQLLogin(name, "pass1"));
+        Assert.Equal("pass2", Helper.DecryptDES(new BLL.MySQLUser().GetModel("LoginName='" + name + "'").LoginPass));
+
+        b.Get("/manage/MySQL/logout.aspx");
+        Assert.Contains(Web.Lib.WebErr.退出成功.ToString(), b.Message());
+        b.Get("/manage/MySQL/pwd.aspx");
+        Assert.StartsWith("/Common/Msg.aspx", b.Location);
+    }
+}
