@@ -88,4 +88,53 @@ public class WebPanelTests
         b.Get("/manage/MySQL/pwd.aspx");
         Assert.StartsWith("/Common/Msg.aspx", b.Location);
     }
+
+    /// <summary>A host space as OrderControl.Host leaves it: the site folder on Core's host and the HostUser row.</summary>
+    private Model.HostUser HostOrder(string name, string pass)
+    {
+        string folder = Path.Combine(web.Dir, name);
+        Directory.CreateDirectory(Path.Combine(folder, "src"));
+        File.WriteAllText(Path.Combine(folder, "src", "a.txt"), "hello");
+        var user = new Model.HostUser { FtpUser = name, FtpPass = Helper.EncryptDES(pass), HostName = name, UserPath = folder, ServerId = web.AddServer("host-" + name), Domains = name + ".test" };
+        user.id = new BLL.HostUser().Add(user);
+        return user;
+    }
+
+    [Fact]
+    public void HostPanelLogsInZipsAndUnzipsInTheSiteFolderAndLeavesThePasswordToCore()
+    {
+        web.Licence();
+        string name = Unique("h");
+        HostOrder(name, "ftp1");
+        string folder = Path.Combine(web.Dir, name);
+        Browser b = new Browser(web.Url);
+        b.Post("/manage/host/default.aspx", Form("UserName", name, "Password", "wrong"));
+        Assert.Contains("抱歉，密码错误请检查！", b.Message());
+        b.Post("/manage/host/default.aspx", Form("UserName", name, "Password", ""));
+        Assert.Contains("请输入登录密码！", b.Message());
+        b.Post("/manage/host/default.aspx", Form("UserName", name, "Password", "ftp1"));
+        Assert.Contains("HostName: " + name, b.Body);
+
+        b.Post("/manage/host/ftp.aspx?action=RAR", Form("srcFile", "src", "desPath", "site.zip"));
+        Assert.Contains("压缩文件的后缀需要是.bak", b.Message());
+        b.Post("/manage/host/ftp.aspx?action=RAR", Form("srcFile", "src", "desPath", "site.bak"));
+        Assert.Contains("压缩成功", b.Message());
+        Assert.True(File.Exists(Path.Combine(folder, "site.bak")));
+        Directory.CreateDirectory(Path.Combine(folder, "out"));
+        b.Post("/manage/host/ftp.aspx?action=UNRAR", Form("srcFile", "site.bak", "desPath", "out"));
+        Assert.Contains("解压缩成功", b.Message());
+        Assert.Equal("hello", File.ReadAllText(Path.Combine(folder, "out", "a.txt")));
+        b.Post("/manage/host/ftp.aspx?action=UNRAR", Form("srcFile", "../site.bak", "desPath", "out"));
+        Assert.Contains("禁止后退到上层文件", b.Message());
+
+        b.Post("/manage/host/ftp.aspx?action=ChangePWD", Form("Password", "ftp2", "Pwd1", "ftp3"));
+        Assert.Contains("两次输入的密码不符合", b.Message());
+        // Core changes FTP passwords in Serv-U (OleDb), which does not run here: its error is shown and the row keeps the old password
+        b.Post("/manage/host/ftp.aspx?action=ChangePWD", Form("Password", "ftp2", "Pwd1", "ftp2"));
+        Assert.Contains(((int)ErrorCode.RESTPWD_FIAL).ToString(), b.Message());
+        Assert.Equal("ftp1", Helper.DecryptDES(new BLL.HostUser().GetModel("FtpUser='" + name + "'").FtpPass));
+
+        b.Get("/manage/host/logout.aspx");
+        Assert.Contains(Web.Lib.WebErr.退出成功.ToString(), b.Message());
+    }
 }

@@ -16,14 +16,14 @@ namespace Web.manage.host
             if (Request.HttpMethod.ToLower() == "post")
             {
                 string UserName = GetRequest.GetString("UserName", Method.FormOrQueryString, "");
-                string Password = GetRequest.GetString("Password", Method.FormOrQueryString, "Password");
+                string Password = GetRequest.GetString("Password", Method.FormOrQueryString, "");
                 if (!CommonLib.Helper.CheckRegex(UserName, ParameterRegex.UserName))
                     Fast.ShowMsg("登录失败", "FtpUser只能由数字、26个英文字母或者下划线组成的字符串", "");
                 if (string.IsNullOrEmpty(Password))
                     Fast.ShowMsg("登录失败", "请输入登录密码！", "");
                 {
                     BLL.HostUser bll = new BLL.HostUser();
-                    var dr = bll.GetList("*", -1, "FtpUser='" + UserName.Replace("'", "''") + "' Order By ID DESC", "ID").Tables[0].Rows;
+                    var dr = bll.GetList("*", -1, "FtpUser='" + UserName.Replace("'", "''") + "' ", "ID DESC").Tables[0].Rows;
                     if (dr.Count <= 0)
                         Fast.ShowMsg("登录失败", "抱歉，你没有权限登录！", "");
                     if (CommonLib.Helper.DecryptDES((string)dr[0]["FtpPass"]) != Password)
@@ -36,7 +36,7 @@ namespace Web.manage.host
             DataRowCollection dr1;
             {
                 BLL.HostUser bll = new BLL.HostUser();
-                dr1 = bll.GetList("*", -1, "FtpUser='" + user.Replace("'", "''") + "' Order By ID DESC", "ID").Tables[0].Rows;
+                dr1 = bll.GetList("*", -1, "FtpUser='" + user.Replace("'", "''") + "' ", "ID DESC").Tables[0].Rows;
             }
 
             string Action = GetRequest.GetString("action", Method.Query, "");
@@ -44,12 +44,12 @@ namespace Web.manage.host
             ReturnModel model;
             if (Action == "syncFiles")
             {
-                model = Lib.Fast.SendMsg(Enums.ActionClass.Host, Enums.ActionHost.同步文件列表, dr1[0]["ControllerID"].ToString() + ";" + ((int)CommonLib.Enums.AppControlMethod.计划获取文件信息).GetHashCode().ToString(), (CommonLib.ToObj.GetInt32(dr1[0]["ControllerID"].ToString())));
+                model = Lib.Fast.SendMsg(Enums.ActionClass.Host, Enums.ActionHost.同步文件列表, dr1[0]["ServerId"].ToString() + CommonLib.ConfigKeys.ACTION_API_SplitStr + ((int)CommonLib.Enums.AppControlMethod.计划获取文件信息).GetHashCode().ToString(), (CommonLib.ToObj.GetInt32(dr1[0]["ServerId"].ToString())));
                 if (!model.ReturnState) Fast.ShowMsg("同步服务器文件列表错误", "同步服务器文件列表失败！", "");
                 Fast.ShowMsg("同步服务器文件列表错误", "同步服务器文件列表成功！", "");
             }
             ReturnModel model1;
-            model1 = Lib.Fast.SendMsg(Enums.ActionClass.Host, Enums.ActionHost.GetDiskSum, user + "\\", CommonLib.ToObj.GetInt32(dr1[0]["ControllerID"].ToString()));
+            model1 = Lib.Fast.SendMsg(Enums.ActionClass.Host, Enums.ActionHost.GetDiskSum, user + "\\", CommonLib.ToObj.GetInt32(dr1[0]["ServerId"].ToString()));
             th.Put("Model", dr1[0]);
             th.Put("DiskSum", Math.Round(CommonLib.ToObj.GetDecimal((model1.BackInfo).ToString()) / 1024 / 1024, 2).ToString());
             th.Display("ftp.htm");

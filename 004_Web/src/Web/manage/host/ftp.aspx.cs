@@ -32,7 +32,7 @@ namespace Web.manage.host
 
 
             ReturnModel model =
-                Fast.SendMsg(Enums.ActionClass.Host, Enums.ActionHost.修改主控端密码, HostUser[0]["UserName"] + ";" + Pwd, CommonLib.ToObj.GetInt32(HostUser[0]["ControllerID"].ToString()));
+                Fast.SendMsg(Enums.ActionClass.Host, Enums.ActionHost.修改主控端密码, HostUser[0]["FtpUser"] + CommonLib.ConfigKeys.ACTION_API_SplitStr + Pwd, CommonLib.ToObj.GetInt32(HostUser[0]["ServerId"].ToString()));
             if (!model.ReturnState) Fast.ShowMsg("修改失败", model.BackInfo.ToString(), Request.Path.Replace(".aspx", "/"));
 
             Model.HostUser m = BHU.GetModel((int)HostUser[0]["ID"]);
@@ -49,7 +49,7 @@ namespace Web.manage.host
             string srcFile = GetRequest.GetString("srcFile", Method.FormOrQueryString, "");
             string desPath = GetRequest.GetString("desPath", Method.FormOrQueryString, "");
 
-            string pwd = HostUser[0]["FtpPass"].ToString();
+            string pwd = HostUser[0]["UserPath"].ToString();
             srcFile = pwd + "\\" + srcFile.Replace("\\", "\\");
             srcFile = srcFile.Replace("//", "\\").Trim('\\');
             if (srcFile.Contains(".."))
@@ -60,7 +60,7 @@ namespace Web.manage.host
             if (desPath.Contains(".."))
                 Fast.ShowMsg("解压错误", "抱歉,禁止后退到上层文件", "");
 
-            ReturnModel model = Fast.SendMsg(Enums.ActionClass.Host, Enums.ActionHost.解压缩, srcFile + ";" + desPath, (int)HostUser[0]["ControllerID"]);
+            ReturnModel model = Fast.SendMsg(Enums.ActionClass.Host, Enums.ActionHost.解压缩, srcFile + CommonLib.ConfigKeys.ACTION_API_SplitStr + desPath, (int)HostUser[0]["ServerId"]);
             if (!model.ReturnState) Fast.ShowMsg("解压错误", "外围设备错误原因:" + model, "");
             Fast.ShowMsg("操作成功", "解压缩成功！", Request.Path.Replace(".aspx", "/"));
         }
@@ -73,7 +73,7 @@ namespace Web.manage.host
             string srcFile = GetRequest.GetString("srcFile", Method.FormOrQueryString, "");
             string desPath = GetRequest.GetString("desPath", Method.FormOrQueryString, "");
 
-            string pwd = HostUser[0]["FtpPass"].ToString();
+            string pwd = HostUser[0]["UserPath"].ToString();
             srcFile = pwd + "\\" + srcFile.Replace("\\", "\\");
             srcFile = srcFile.Replace("//", "\\").Trim('\\') + "\\";
             if (srcFile.Contains(".."))
@@ -90,7 +90,7 @@ namespace Web.manage.host
                 Fast.ShowMsg("压缩错误", "抱歉,压缩文件的后缀需要是.bak", "");
 
 
-            ReturnModel model = Fast.SendMsg(Enums.ActionClass.Host, Enums.ActionHost.压缩, srcFile + ";" + desPath, (int)HostUser[0]["ControllerID"]);
+            ReturnModel model = Fast.SendMsg(Enums.ActionClass.Host, Enums.ActionHost.压缩, srcFile + CommonLib.ConfigKeys.ACTION_API_SplitStr + desPath, (int)HostUser[0]["ServerId"]);
             if (!model.ReturnState) Fast.ShowMsg("压缩错误", "外围设备错误原因:" + model, "");
             Fast.ShowMsg("操作成功", "压缩成功！", Request.Path.Replace(".aspx", "/"));
         }
@@ -122,7 +122,7 @@ namespace Web.manage.host
             }
 
 
-            ReturnModel model1 = Lib.Fast.SendMsg(Enums.ActionClass.Host, Enums.ActionHost.GetDiskSum, user + "\\", CommonLib.ToObj.GetInt32(dr[0]["ControllerID"].ToString()));
+            ReturnModel model1 = Lib.Fast.SendMsg(Enums.ActionClass.Host, Enums.ActionHost.GetDiskSum, user + "\\", CommonLib.ToObj.GetInt32(dr[0]["ServerId"].ToString()));
 
             th.Put("Model", dr[0]);
             th.Put("DiskSum", Math.Round(CommonLib.ToObj.GetDecimal((model1.BackInfo).ToString()) / 1024 / 1024, 2).ToString());
