@@ -95,7 +95,9 @@ public class WebPanelTests
         string folder = Path.Combine(web.Dir, name);
         Directory.CreateDirectory(Path.Combine(folder, "src"));
         File.WriteAllText(Path.Combine(folder, "src", "a.txt"), "hello");
-        var user = new Model.HostUser { FtpUser = name, FtpPass = Helper.EncryptDES(pass), HostName = name, UserPath = folder, ServerId = web.AddServer("host-" + name), Domains = name + ".test" };
+        Assert.True(web.Core.Send(ActionClass.Create, ActionHost.Host_CreateApp, name, "1000", "0", "5", "0", "0", "0", "0", "03:00", "true", "5", "true", "5", "5", "90", "90", "1", "v4.0", "false").ReturnState);
+        Assert.True(web.Core.Send(ActionClass.Create, ActionHost.Host_CreateSite, name, "0", ":80:" + name + ".test", "index.htm", name, pass, "0", "", folder, name, "").ReturnState);
+        var user = new Model.HostUser { FtpUser = name, FtpPass = Helper.EncryptDES(pass), HostName = name, UserPath = folder, ServerId = web.AddServer("host-" + name), Domains = name + ".test", defaultDOC = "index.htm" };
         user.id = new BLL.HostUser().Add(user);
         return user;
     }
@@ -136,5 +138,23 @@ public class WebPanelTests
 
         b.Get("/manage/host/logout.aspx");
         Assert.Contains(Web.Lib.WebErr.退出成功.ToString(), b.Message());
+    }
+
+    [Fact]
+    public void HostPanelSetsDefaultDocumentsAndErrorPagesOnTheIISSite()
+    {
+        web.Licence();
+        string name = Unique("p");
+        HostOrder(name, "ftp1");
+        Browser b = new Browser(web.Url);
+        b.Post("/manage/host/default.aspx", Form("UserName", name, "Password", "ftp1"));
+        Assert.Contains("defaultDOC: index.htm", b.Get("/manage/host/pageset.aspx"));
+        b.Post("/manage/host/pageset.aspx?pagename=pageset", Form("defaultDOC", "home.htm,index.php", "customErrors", "404.htm"));
+        Assert.Contains("设置成功", b.Message());
+        string config = File.ReadAllText(Path.Combine(web.Dir, name, "web.config"));
+        Assert.Contains("value=\"home.htm\"", config);
+        Assert.Contains("value=\"index.php\"", config);
+        Model.HostUser row = new BLL.HostUser().GetModel("FtpUser='" + name + "'");
+        Assert.Equal(new[] { "home.htm,index.php", "404.htm" }, new[] { row.defaultDOC, row.HttpErrors });
     }
 }

@@ -485,7 +485,7 @@ namespace Core.IIS
                 webconfig = webconfig.Replace(@"\\", @"\");
 
                 XmlLib xmlWLay = new XmlLib(webconfig);
-                XmlNode webNode = xmlWLay.GetNode("configuration/system.webServer/defaultDocument");
+                XmlNode webNode = xmlWLay.GetNode("configuration/system.webServer/defaultDocument/files");
                 XmlNodeList xnlNodes = webNode.ChildNodes;//获取defaultDocument的节点列表
 
                 if (xnlNodes.Count > 0)

@@ -30,20 +30,19 @@ namespace Web.manage.host
             // Backslashes and single quotes are doubled because the user name is spliced straight
             // into the where clause. Only the newest row by id is used after that.
             string safeUser = (user ?? "").Replace("\\", "\\\\").Replace("'", "''");
-            DataRowCollection HostUsers = BHU.GetList("userName='" + safeUser + "' order by id desc limit 1").Tables[0].Rows;
+            DataRowCollection HostUsers = BHU.GetList("FtpUser='" + safeUser + "' order by id desc").Tables[0].Rows;
             if (Request.HttpMethod.ToLower() == "post")
             {
                 Model.HostUser model = BHU.GetModel((int)HostUsers[0]["id"]);
-                // Carets are stripped because the agent message uses them as field separators, for
-                // example user^documents^type.
+                // Carets are stripped, as the agent message once used them as field separators.
                 string bindFromDomain = (CommonLib.GetRequest.GetString("defaultDOC", Method.NoXssPost) ?? "").Replace("^", "");
-                var result = Fast.SendMsg(ActionClass.Update, ActionHost.UpdateHostServerDefaultFile, (string)HostUsers[0]["userName"] + "^" + bindFromDomain + "^" + pageName.GetType().ToString(), (int)HostUsers[0]["VersionId"]);
+                var result = Fast.SendMsg(ActionClass.Update, ActionHost.UpdateHostServerDefaultFile, (string)HostUsers[0]["HostName"] + CommonLib.ConfigKeys.ACTION_API_SplitStr + "defaultDOC" + CommonLib.ConfigKeys.ACTION_API_SplitStr + bindFromDomain + CommonLib.ConfigKeys.ACTION_API_SplitStr + pageName.GetType().ToString(), (int)HostUsers[0]["ServerId"]);
                 if (!result.ReturnState) { Fast.ShowMsg("错误", "代理主机异常：" + result.BackInfo, "");}
                 model.defaultDOC = bindFromDomain;
                 BHU.Update(model);
 
                 string pageerror = (CommonLib.GetRequest.GetString("customErrors", Method.NoXssPost) ?? "").Replace("^", "");
-                var result2 = Fast.SendMsg(ActionClass.Update, ActionHost.UpdateHostServerErrorPage, (string)HostUsers[0]["userName"] + "^" + pageerror + "^" + pageName.GetType(), (int)HostUsers[0]["VersionId"]);
+                var result2 = Fast.SendMsg(ActionClass.Update, ActionHost.UpdateHostServerErrorPage, (string)HostUsers[0]["HostName"] + CommonLib.ConfigKeys.ACTION_API_SplitStr + "HttpErrors" + CommonLib.ConfigKeys.ACTION_API_SplitStr + pageerror + CommonLib.ConfigKeys.ACTION_API_SplitStr + pageName.GetType(), (int)HostUsers[0]["ServerId"]);
                 if (!result2.ReturnState) { Fast.ShowMsg("错误", "代理主机异常：" + result2.BackInfo, ""); }
                 model.HttpErrors = pageerror;
                 BHU.Update(model);
