@@ -157,4 +157,33 @@ public class WebPanelTests
         Model.HostUser row = new BLL.HostUser().GetModel("FtpUser='" + name + "'");
         Assert.Equal(new[] { "home.htm,index.php", "404.htm" }, new[] { row.defaultDOC, row.HttpErrors });
     }
+
+    [Fact]
+    public void PanelChooserLinksEveryControlPanel()
+    {
+        web.Licence();
+        string body = new Browser(web.Url).Get("/manage/default.aspx");
+        foreach (string panel in new[] { "host", "sql", "MySQL", "Mail" }) Assert.Contains("/manage/" + panel + "/default.aspx", body);
+    }
+
+    [Fact]
+    public void OrderListShowsTheMembersOwnOrdersWithinTheDates()
+    {
+        web.Licence();
+        string name = Unique("om");
+        int member = web.AddMember(name, 100), other = web.AddMember(name + "x", 100);
+        var orders = new BLL.Order();
+        orders.Add(new Model.Order { SN = name + "old", OrderName = "host", ClassType = 1, UserId = member, BuyDate = new DateTime(2020, 1, 1), EndDate = new DateTime(2021, 1, 1) });
+        orders.Add(new Model.Order { SN = name + "new", OrderName = "mysql", ClassType = 3, UserId = member, BuyDate = DateTime.Now, EndDate = DateTime.Now.AddYears(1) });
+        orders.Add(new Model.Order { SN = name + "other", OrderName = "host", ClassType = 1, UserId = other, BuyDate = DateTime.Now, EndDate = DateTime.Now.AddYears(1) });
+        Browser b = new Browser(web.Url);
+        b.MemberCookie(name);
+        string body = b.Get("/User/order.aspx");
+        Assert.Contains(name + "old", body);
+        Assert.Contains(name + "new", body);
+        Assert.DoesNotContain(name + "other", body);
+        body = b.Get("/User/order.aspx?day1=2024-01-01");
+        Assert.DoesNotContain(name + "old", body);
+        Assert.Contains(name + "new", body);
+    }
 }

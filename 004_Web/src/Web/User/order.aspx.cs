@@ -29,17 +29,17 @@ namespace Web.User
             }
             if (day1 != DateTime.Parse("1900-1-1"))
             {
-                where = where + " AND DateTime >= #" + day1.ToString("yyyy-MM-dd") + "#";
+                where = where + " AND BuyDate >= '" + day1.ToString("yyyy-MM-dd") + "'";
             }
 
             if (day2 != DateTime.Parse("1900-1-1"))
             {
-                where = where + " AND DateTime <= #" + day2.ToString("yyyy-MM-dd") + "#";
+                where = where + " AND BuyDate <= '" + day2.ToString("yyyy-MM-dd") + "'";
             }
             int size = 20; //每页显示多少条
             int records = bll.GetRecordCount(where);
             int[] ary_pager = Fast.GetPagerIndex(records, size, "page");
-            th.Put("list", bll.GetListByPage(where, "[datetime] desc", ary_pager[0], ary_pager[1]));
+            th.Put("list", bll.GetListByPage(where, "BuyDate desc", ary_pager[0], ary_pager[1]));
             th.Put("pagerString", Fast.GetPagerString("? tuijian=" + tuiJian + "", records, size, "page", null));
             th.Display("Site/User/member_Order.html");
             
