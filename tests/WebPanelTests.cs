@@ -186,4 +186,55 @@ public class WebPanelTests
         Assert.DoesNotContain(name + "old", body);
         Assert.Contains(name + "new", body);
     }
+
+    [Fact]
+    public void MailPanelLogsInAddsAndDeletesMailboxesOnTheMailServer()
+    {
+        web.Licence();
+        string domain = Unique("m") + ".test";
+        // OrderControl.Mail uses the Core host's password as the mail API key: a mail server of its own with that key
+        string url = "http://127.0.0.1:" + CoreFixture.FreePort() + "/";
+        var mailServer = new MailServer.MailApiServer(url, "corepass", Path.Combine(web.Dir, domain + ".json"));
+        mailServer.Start();
+        try
+        {
+            var servers = new BLL.Servers();
+            int server = web.AddServer("mail-" + domain);
+            Model.Servers s = servers.GetModel(server);
+            s.Server_MailUrl = url;
+            servers.Update(s);
+            Assert.True(web.Core.Send(ActionClass.CLASS_MAIL, ActionMail.AddDomain, url, web.Dir, "corepass", domain, "10", "admin@" + domain, "adminpass", "100", "2030-01-01").ReturnState);
+            new BLL.MailUser().Add(new Model.MailUser { Domain = domain, PassWord = Helper.EncryptDES("dompass"), Size = 100, Num = 10, ServerId = server });
+
+            Browser b = new Browser(web.Url);
+            b.Post("/manage/Mail/default.aspx", Form("domain", domain, "password", "wrong"));
+            Assert.Contains("密码错误", b.Message());
+            b.Post("/manage/Mail/default.aspx", Form("domain", domain, "password", ""));
+            Assert.Contains("请输入密码", b.Message());
+            b.Post("/manage/Mail/default.aspx", Form("domain", domain, "password", "dompass"));
+            Assert.Contains("admin@" + domain, b.Body);
+
+            b.Post("/manage/Mail/mailuser.aspx?action=add", Form("to", "bob", "pass", "bobpass", "passrep", "bobpass", "space", "20"));
+            Assert.Contains("创建邮箱成功", b.Message());
+            b.Post("/manage/Mail/mailuser.aspx?action=add", Form("to", "bob", "pass", "bobpass", "passrep", "bobpass", "space", "20"));
+            Assert.Contains("用户已经存在", b.Message());
+            b.Post("/manage/Mail/mailuser.aspx?action=add", Form("to", "eve", "pass", "", "passrep", "", "space", "20"));
+            Assert.Contains("密码不能为空", b.Message());
+            Assert.Contains("bob@" + domain, b.Get("/manage/Mail/default.aspx"));
+
+            b.Get("/manage/Mail/mailuser.aspx?action=del&to=bob@" + domain);
+            Assert.Contains("删除邮箱成功", b.Message());
+            b.Get("/manage/Mail/mailuser.aspx?action=del&to=bob@" + domain);
+            Assert.Contains("该邮箱地址并不存在", b.Message());
+            Assert.DoesNotContain("bob@" + domain, b.Get("/manage/Mail/default.aspx"));
+
+            b.Post("/manage/Mail/pwd.aspx", Form("pwd1", "dompass2", "pwd2", "dompass2"));
+            Assert.Contains(Web.Lib.WebErr.UpdateOK.ToString(), b.Message());
+            Assert.Equal("dompass2", Helper.DecryptDES(new BLL.MailUser().GetModel("Domain='" + domain + "'").PassWord));
+        }
+        finally
+        {
+            mailServer.Stop();
+        }
+    }
 }

@@ -17,14 +17,14 @@ namespace Web.manage.Mail
             if (Request.HttpMethod.ToLower() == "post")
             {
                 string domain = GetRequest.GetString("domain", Method.Post, "");
-                string pwd = GetRequest.GetString("password", Method.Post, "password");
+                string pwd = GetRequest.GetString("password", Method.Post, "");
                 if (!Helper.CheckRegex(domain, RegexString.RegEx_Domain))
                     Fast.ShowMsg("splay", "参数错误", "");
                 if(string.IsNullOrEmpty(pwd))
                     Fast.ShowMsg("splay", "请输入密码", "");
 
                 MailUser bll = new MailUser();
-                var mail = bll.GetList("domain='" + domain.Replace("'", "''") + "' AND state=1").Tables[0].Rows;
+                var mail = bll.GetList("domain='" + domain.Replace("'", "''") + "'").Tables[0].Rows;
                 if (mail.Count <= 0)   
                     Fast.ShowMsg("splay", "域名未授权", "");
 
@@ -37,10 +37,11 @@ namespace Web.manage.Mail
             string standard = Fast.GetLoginUser(CookiesType.Control_MailDomain.ToString(), Request.Path.ToLower().Replace("manage/mail/default.aspx","cms/mail_list.aspx"));
 
             MailUser bll2 = new MailUser();
-            var m = bll2.GetList("D.verify", -1, "email='" + (standard ?? "").Replace("'", "''") + "' AND state=1", "id desc").Tables[0].Rows;
+            var m = bll2.GetList("*", -1, "domain='" + (standard ?? "").Replace("'", "''") + "'", "id desc").Tables[0].Rows;
+            var server = new BLL.Servers().GetModel((int)m[0]["ServerId"]);
 
-            var backInfo = Fast.SendMsg(Enums.ActionClass.GetMailInfo, Enums.ActionMail.Login,
-                m[0]["domain"] + "," + Helper.DecryptDES(m[0]["verify"].ToString()) + "," + standard, ToObj.GetInt32(m[0]["service"].ToString(), 0));
+            var backInfo = Fast.SendMsg(Enums.ActionClass.GetMailInfo, Enums.ActionMail.GetUserInfo,
+                server.Server_MailUrl + ConfigKeys.ACTION_API_SplitStr + Helper.DecryptDES(server.ServerPass) + ConfigKeys.ACTION_API_SplitStr + standard, (int)m[0]["ServerId"]);
             string[] uApi = JsonConvert.DeserializeObject<string[]>(backInfo.BackInfo.ToString());
 
             var localhost = uApi[0].Split(':');

@@ -17,6 +17,7 @@ namespace Web.manage.Mail
     public class mailuser : PageBase
     {
         protected BLL.MailUser BMU = new BLL.MailUser();
+        protected Model.Servers MailServer;
         protected HtmlForm form1;
 
         protected void DelMailUser(DataRowCollection MailUser)
@@ -28,11 +29,11 @@ namespace Web.manage.Mail
             }
             string[] email = to.Split('@');
             string userEmail = email[1].ToLower();
-            if (userEmail != MailUser[0]["MB_Mdate"].ToString().ToLower())
+            if (userEmail != MailUser[0]["Domain"].ToString().ToLower())
             {
                 Fast.ShowMsg("错误", "请加载指定邮箱的账户账户的信息", "");
             }
-            var result = Fast.SendMsg(ActionClass.SendMail, ActionMail.CheckMail,   MailUser[0]["MB_Username"] + "@" + Helper.DecryptDES(MailUser[0]["MB_Password"].ToString()) + "@" + to, (int)MailUser[0]["MB_Port"]);
+            var result = Fast.SendMsg(ActionClass.SendMail, ActionMail.CheckMail, MailServer.Server_MailUrl + ConfigKeys.ACTION_API_SplitStr + Helper.DecryptDES(MailServer.ServerPass) + ConfigKeys.ACTION_API_SplitStr + to, (int)MailUser[0]["ServerId"]);
             if (!result.ReturnState)
             {
                 Fast.ShowMsg("错误", result.BackInfo.ToString(), "");
@@ -42,7 +43,7 @@ namespace Web.manage.Mail
                 Fast.ShowMsg("错误", "该邮箱地址并不存在，请确认邮箱信息", "");
                 return;
             }
-            result = Fast.SendMsg(ActionClass.SendMail, ActionMail.DelMail,  MailUser[0]["MB_Username"] + "@" + Helper.DecryptDES(MailUser[0]["MB_Password"].ToString()) + "@" + to, (int)MailUser[0]["MB_Port"]);
+            result = Fast.SendMsg(ActionClass.SendMail, ActionMail.DelMail,MailServer.Server_MailUrl + ConfigKeys.ACTION_API_SplitStr + Helper.DecryptDES(MailServer.ServerPass) + ConfigKeys.ACTION_API_SplitStr + to, (int)MailUser[0]["ServerId"]);
             if (!result.ReturnState)
             {
                 Fast.ShowMsg("错误", "删除邮箱失败", "");
@@ -59,7 +60,7 @@ namespace Web.manage.Mail
             }
             string[] email = mail.Split('@');
             string userEmail = email[1].ToLower();
-            if (userEmail != MailUser[0]["MB_Mdate"].ToString().ToLower())
+            if (userEmail != MailUser[0]["Domain"].ToString().ToLower())
             {
                 Fast.ShowMsg("错误", "该帐户不属于该域名下的帐户", "");
             }
@@ -74,7 +75,7 @@ namespace Web.manage.Mail
                     {
                         Fast.ShowMsg("错误", "两次密码不一致", "");
                     }
-                    var result1 = Fast.SendMsg(ActionClass.SendMail, ActionMail.ChangePassWord,   MailUser[0]["MB_Username"] + "@" + Helper.DecryptDES(MailUser[0]["MB_Password"].ToString()) + "@" + mail + "@" + newPassWord, ToObj.GetInt32(MailUser[0]["MB_Port"].ToString(), 0));
+                    var result1 = Fast.SendMsg(ActionClass.SendMail, ActionMail.ChangePassWord, MailServer.Server_MailUrl + ConfigKeys.ACTION_API_SplitStr + Helper.DecryptDES(MailServer.ServerPass) + ConfigKeys.ACTION_API_SplitStr + mail + ConfigKeys.ACTION_API_SplitStr + newPassWord, (int)MailUser[0]["ServerId"]);
                     if (!result1.ReturnState)
                     {
                         Fast.ShowMsg("错误", result1.BackInfo.ToString(), "");
@@ -86,7 +87,7 @@ namespace Web.manage.Mail
                     Fast.ShowMsg("错误", "请设置该用户邮箱空间大小", "");
                 }
                 string BackUpEmail = GetRequest.GetString("Backup", Method.Post, "关闭");
-                var result = Fast.SendMsg(ActionClass.SendMail, ActionMail.ChangeQuota,   MailUser[0]["MB_Username"] + "@" + Helper.DecryptDES(MailUser[0]["MB_Password"].ToString()) + "@" + mail + "@" + MQuota + "@" + BackUpEmail, ToObj.GetInt32(MailUser[0]["MB_Port"].ToString(), 0));
+                var result = Fast.SendMsg(ActionClass.SendMail, ActionMail.ChangeQuota, MailServer.Server_MailUrl + ConfigKeys.ACTION_API_SplitStr + Helper.DecryptDES(MailServer.ServerPass) + ConfigKeys.ACTION_API_SplitStr + mail + ConfigKeys.ACTION_API_SplitStr + MQuota + ConfigKeys.ACTION_API_SplitStr + BackUpEmail, (int)MailUser[0]["ServerId"]);
                 if (!result.ReturnState)
                 {
                     Fast.ShowMsg("错误", result.BackInfo.ToString(), "");
@@ -97,9 +98,9 @@ namespace Web.manage.Mail
             {
                 GetInfo(MailUser);
                 context.Put("to", mail);
-                var result = Fast.SendMsg(ActionClass.SendMail, ActionMail.UserName,   MailUser[0]["MB_Username"] + "@" + Helper.DecryptDES(MailUser[0]["MB_Password"].ToString()) + "@" + mail, ToObj.GetInt32(MailUser[0]["MB_Port"].ToString(), 0));
+                var result = Fast.SendMsg(ActionClass.SendMail, ActionMail.UserName, MailServer.Server_MailUrl + ConfigKeys.ACTION_API_SplitStr + Helper.DecryptDES(MailServer.ServerPass) + ConfigKeys.ACTION_API_SplitStr + mail, (int)MailUser[0]["ServerId"]);
                 context.Put("space", result.BackInfo);
-                result = Fast.SendMsg(ActionClass.SendMail, ActionMail.BackUpMail,   MailUser[0]["MB_Username"] + "@" + Helper.DecryptDES(MailUser[0]["MB_Password"].ToString()) + "@" + mail, ToObj.GetInt32(MailUser[0]["MB_Port"].ToString(), 0));
+                result = Fast.SendMsg(ActionClass.SendMail, ActionMail.BackUpMail, MailServer.Server_MailUrl + ConfigKeys.ACTION_API_SplitStr + Helper.DecryptDES(MailServer.ServerPass) + ConfigKeys.ACTION_API_SplitStr + mail, (int)MailUser[0]["ServerId"]);
                 context.Put("Backup", result);
             }
         }
@@ -129,7 +130,7 @@ namespace Web.manage.Mail
                     Fast.ShowMsg("错误", "两次密码不一致", "");
                 }
                 string BackUpEmail = GetRequest.GetString("Backup", Method.Post, "关闭");
-                var result = Fast.SendMsg(ActionClass.SendMail, ActionMail.AddMailUser,   MailUser[0]["MB_Username"] + "@" + Helper.DecryptDES(MailUser[0]["MB_Password"].ToString()) + "@" + to + "@" + "邮箱" + "@" + MailUser[0]["MB_Mdate"] + "@" + pass + "@" + MBSpace, ToObj.GetInt32(MailUser[0]["MB_Port"].ToString(), 0));
+                var result = Fast.SendMsg(ActionClass.SendMail, ActionMail.AddMailUser, MailServer.Server_MailUrl + ConfigKeys.ACTION_API_SplitStr + Helper.DecryptDES(MailServer.ServerPass) + ConfigKeys.ACTION_API_SplitStr + to + "@" + MailUser[0]["Domain"] + ConfigKeys.ACTION_API_SplitStr + pass + ConfigKeys.ACTION_API_SplitStr + MBSpace, (int)MailUser[0]["ServerId"]);
                 if (!result.ReturnState)
                 {
                     Fast.ShowMsg("错误", result.BackInfo.ToString(), "");
@@ -174,7 +175,7 @@ namespace Web.manage.Mail
 
         protected void GetInfo(DataRowCollection MailUser)
         {
-            var result = Fast.SendMsg(ActionClass.SendMail, ActionMail.GetUserInfo,   MailUser[0]["MB_Username"] + "@" + Helper.DecryptDES(MailUser[0]["MB_Password"].ToString()) + "@" + MailUser[0]["MB_Mdate"], ToObj.GetInt32(MailUser[0]["MB_Port"].ToString(), 0));
+            var result = Fast.SendMsg(ActionClass.SendMail, ActionMail.GetUserInfo, MailServer.Server_MailUrl + ConfigKeys.ACTION_API_SplitStr + Helper.DecryptDES(MailServer.ServerPass) + ConfigKeys.ACTION_API_SplitStr + MailUser[0]["Domain"], (int)MailUser[0]["ServerId"]);
             string[] arry = JsonConvert.DeserializeObject<string[]>(result.BackInfo.ToString());
             string[] str1 = arry[0].Split(':');
             string[] str2 = arry[1].Trim(':').Split(':');
@@ -189,7 +190,8 @@ namespace Web.manage.Mail
         protected void Page_Load(object sender, EventArgs e)
         {
             String Login_UserName = Fast.GetLoginUser(Web.Lib.CookiesType.Control_MailDomain.ToString(), Request.Path.ToLower().Replace("manage/domainmanage/mailuser.aspx", ""));
-            DataRowCollection MailUser = BMU.GetList("top(1) *", -1, "MB_Username='" + (Login_UserName ?? "").Replace("'", "''") + "'", "ID asc").Tables[0].Rows;
+            DataRowCollection MailUser = BMU.GetList("top(1) *", -1, "Domain='" + (Login_UserName ?? "").Replace("'", "''") + "'", "ID asc").Tables[0].Rows;
+            MailServer = new BLL.Servers().GetModel((int)MailUser[0]["ServerId"]);
             string action = GetRequest.GetString("action", Method.Get, "");
             context.Put("userinfo", MailUser[0]);
             context.Put("action", action);

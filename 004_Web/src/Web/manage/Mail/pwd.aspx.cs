@@ -19,7 +19,7 @@ namespace Web.manage.Mail {
         protected void Page_Load(object sender, EventArgs e) {
             string ManageFile = Fast.GetLoginUser(CookiesType.Control_MailDomain.ToString(), Request.Path.ToLower().Replace("/mail/pwd.aspx", "default.aspx"));
             BLL.MailUser bhu = new BLL.MailUser();
-            DataRowCollection MailUser = bhu.GetList("", -1, "userName='" + (ManageFile ?? "").Replace("'", "''") + "'", "").Tables[0].Rows;
+            DataRowCollection MailUser = bhu.GetList("", -1, "Domain='" + (ManageFile ?? "").Replace("'", "''") + "'", "").Tables[0].Rows;
             if (Request.HttpMethod.ToLower() == "post") {
                 string pwd1 = GetRequest.GetString("pwd1", Method.POST, "");
                 string pwd2 = GetRequest.GetString("pwd2", Method.POST, "");
