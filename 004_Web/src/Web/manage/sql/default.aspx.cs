@@ -38,7 +38,7 @@ namespace Web.manage.sql
             if (Request.HttpMethod.ToLower() == "post")
             {
                 string user = CommonLib.GetRequest.GetString(Helper.Decode("5L2/55So5ZCN"), Method.Form);
-                string pass = CommonLib.GetRequest.GetString(Helper.Decode("5L9/64Wu3w+B15AB"), Method.Form, Helper.Decode("5L9/64Wu3w+B15AB"));
+                string pass = CommonLib.GetRequest.GetString(Helper.Decode("5L9/64Wu3w+B15AB"), Method.Form, "");
 
 
                 if (!CommonLib.Helper.CheckRegex(user, CommonLib.RegexString.Regex_EnUserName))
@@ -59,7 +59,7 @@ namespace Web.manage.sql
 
                 }
 
-                if (CommonLib.Helper.DecryptDES((string)user_Info[0][Helper.Decode("bG9ncGFzcw==")]) != pass)
+                if (CommonLib.Helper.DecryptDES((string)user_Info[0]["LoginPass"]) != pass)
                 {
                     Fast.ShowMsg(Helper.Decode("6ZSZ6K+v"), Helper.Decode("5L2/55So5ZCN5a+G56CB6ZSZ6K+v77yB"));
                 }
@@ -98,10 +98,11 @@ namespace Web.manage.sql
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected void DefaultAct(DataRowCollection SQL)
         {
-            var result = Fast.SendMsg(ActionClass.SQL, ActionSQL.GetState, SQL[0][Helper.Decode("c3FsaXA=")] + Helper.Decode("OiI=") +
-                                                                         SQL[0][Helper.Decode("c3FscG9ydA==")] + Helper.Decode("OiI=") +
-                                                                         Helper.DecryptDES(SQL[0][Helper.Decode("c3FscGFzcw==")].ToString()) + Helper.Decode("OiI=") +
-                                                                         SQL[0][Helper.Decode("c3FsdXNlcg==")], (int)SQL[0][Helper.Decode("cG9ydA==")]);
+            Model.Servers server = new BLL.Servers().GetModel((int)SQL[0]["ServerId"]);
+            var result = Fast.SendMsg(ActionClass.SQL, ActionSQL.GetState, server.Server_SQLAdmin + ConfigKeys.ACTION_API_SplitStr +
+                                                                         server.Server_SQLPort + ConfigKeys.ACTION_API_SplitStr +
+                                                                         Helper.DecryptDES(server.Server_SQLPwd) + ConfigKeys.ACTION_API_SplitStr +
+                                                                         SQL[0]["DBName"], (int)SQL[0]["ServerId"]);
             if (!result.ReturnState)
             {
                 Fast.ShowMsg(Helper.Decode("6ZSZ6K+v"), result.BackInfo.ToString());
@@ -118,10 +119,11 @@ namespace Web.manage.sql
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected void ClearDBLog(DataRowCollection SQL)
         {
-            var result = Fast.SendMsg(ActionClass.SQL, ActionSQL.ClearDBLog, SQL[0][Helper.Decode("c3FsaXA=")] + Helper.Decode("OiI=") +
-                                                                 SQL[0][Helper.Decode("c3FscG9ydA==")] + Helper.Decode("OiI=") +
-                                                                 Helper.DecryptDES(SQL[0][Helper.Decode("c3FscGFzcw==")].ToString()) + Helper.Decode("OiI=") +
-                                                                 SQL[0][Helper.Decode("c3Fsbmw=")], (int)SQL[0][Helper.Decode("cG9ydA==")]);
+            Model.Servers server = new BLL.Servers().GetModel((int)SQL[0]["ServerId"]);
+            var result = Fast.SendMsg(ActionClass.SQL, ActionSQL.ClearDBLog, server.Server_SQLAdmin + ConfigKeys.ACTION_API_SplitStr +
+                                                                 server.Server_SQLPort + ConfigKeys.ACTION_API_SplitStr +
+                                                                 Helper.DecryptDES(server.Server_SQLPwd) + ConfigKeys.ACTION_API_SplitStr +
+                                                                 SQL[0]["DBName"], (int)SQL[0]["ServerId"]);
 
             if (!result.ReturnState)
             {

@@ -35,11 +35,12 @@ namespace Web.manage.sql
                 }
 
                 #region 修改数据库用户密码
-                CommonLib.ReturnModel result = Fast.SendMsg(ActionClass.SQL, ActionSQL.ChangePwd, model[0][Help.Decode("c3FsaXA=")] + Help.Decode("OiI=") +
-                                                                                                model[0][Help.Decode("c3FscG9ydA==")] + Help.Decode("OiI=") +
-                                                                                                Helper.DecryptDES(model[0][Help.Decode("c3FscGFzcw==")].ToString()) + Help.Decode("OiI=") +
-                                                                                                model[0][Help.Decode("c3FsdXNlcg==")] + Help.Decode("OiI=") +
-                                                                                                password, (int)model[0][Help.Decode("cG9ydA==")]);
+                Model.Servers server = new BLL.Servers().GetModel((int)model[0]["ServerId"]);
+                CommonLib.ReturnModel result = Fast.SendMsg(ActionClass.SQL, ActionSQL.ChangePwd, server.Server_SQLAdmin + CommonLib.ConfigKeys.ACTION_API_SplitStr +
+                                                                                                server.Server_SQLPort + CommonLib.ConfigKeys.ACTION_API_SplitStr +
+                                                                                                Helper.DecryptDES(server.Server_SQLPwd) + CommonLib.ConfigKeys.ACTION_API_SplitStr +
+                                                                                                model[0]["LoginName"] + CommonLib.ConfigKeys.ACTION_API_SplitStr +
+                                                                                                password, (int)model[0]["ServerId"]);
 
                 if (!result.ReturnState)
                 {
