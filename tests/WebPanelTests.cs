@@ -262,7 +262,7 @@ public class WebPanelTests
         Directory.CreateDirectory(files);
         int server = web.AddServer("sql-" + name);
         Assert.True(web.Core.Send(ActionClass.Control, ActionSQL.CreateSQL, "20", name, "2", "5", "Adm1n!", "sa", web.Sql.Port.ToString(), files, "sqpass1", name).ReturnState);
-        new BLL.SQLUser().Add(new Model.SQLUser { LoginName = name, DBName = name, LoginPass = Helper.EncryptDES("sqpass1"), db_MaxSize = 20, lg_MaxSize = 5, ServerId = server });
+        new BLL.SQLUser().Add(new Model.SQLUser { LoginName = name, DBName = name, LoginPass = Helper.EncryptDES("sqpass1"), db_MaxSize = 20, lg_MaxSize = 5, ServerId = server, BackUpDate = DateTime.Now.AddDays(-1) });
         string passField = Helper.Decode("5L9/64Wu3w+B15AB");
 
         Browser b = new Browser(web.Url);
@@ -285,5 +285,13 @@ public class WebPanelTests
         Assert.True(SqlLogin(name, "sqpass2"));
         Assert.False(SqlLogin(name, "sqpass1"));
         Assert.Equal("sqpass2", Helper.DecryptDES(new BLL.SQLUser().GetModel("LoginName='" + name + "'").LoginPass));
+
+        // Core backs up and then opens a Serv-U FTP account on the backup folder (OleDb, not under Mono): its error is shown
+        b.Get("/manage/sql/backup.aspx?act=do");
+        Assert.Contains(((int)ErrorCode.命令参数错误).ToString(), b.Message());
+        Assert.Equal("", new BLL.SQLUser().GetModel("LoginName='" + name + "'").BackUpFtp ?? "");
+
+        b.Get("/manage/sql/logout.aspx");
+        Assert.Contains(Web.Lib.WebErr.退出成功.ToString(), b.Message());
     }
 }

@@ -28,7 +28,8 @@ namespace Web.manage.sql {
             }
             ActionClass act = ActionClass.SQL;
             object oact = ActionSQL.BackUp;
-            var returnmodel = (Fast.SendMsg(act, oact, SQL[0]["DbUser"] + "|-s|" + SQL[0]["DatabaseName"] + "|-s|" + Helper.DecryptDES(SQL[0]["DbPWD"].ToString()) + "|-s|" + SQL[0]["Port"] + "|-s|" + SQL[0]["DataFile"] + "|-s|" + SQL[0]["ServID"] + "|-s|" + (int)SQLBackType.匹配本地备份, (int)SQL[0]["ServID"]));
+            Model.Servers server = new BLL.Servers().GetModel((int)SQL[0]["ServerId"]);
+            var returnmodel = (Fast.SendMsg(act, oact, server.Server_SQLAdmin + "|-s|" + server.Server_SQLPort + "|-s|" + Helper.DecryptDES(server.Server_SQLPwd) + "|-s|" + SQL[0]["SQLEdition"] + "|-s|" + SQL[0]["LoginName"] + "|-s|" + SQL[0]["DBName"] + "|-s|" + (int)SQLBackType.匹配本地备份, (int)SQL[0]["ServerId"]));
             if (!returnmodel.ReturnState) {
                 Fast.ShowMsg("0", returnmodel.BackInfo.ToString(), "");
             }
@@ -40,7 +41,7 @@ namespace Web.manage.sql {
         }
         protected void Page_Load(object sender, EventArgs e) {
             string act = Fast.GetLoginUser(CookiesType.Control_SQLUser.ToString(), Request.Path.ToLower().Replace("/mysql/pwd.aspx", "default.aspx"));
-            DataRowCollection SQL = bhu.GetList("*", -1, "userno='" + (act ?? "").Replace("'", "''") + "'", "").Tables[0].Rows;
+            DataRowCollection SQL = bhu.GetList("*", -1, "LoginName='" + (act ?? "").Replace("'", "''") + "'", "").Tables[0].Rows;
             string action = GetRequest.GetString("act", Method.GET, "");
             th.Put("act", action);
             switch (action) {
