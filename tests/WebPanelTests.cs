@@ -294,4 +294,24 @@ public class WebPanelTests
         b.Get("/manage/sql/logout.aspx");
         Assert.Contains(Web.Lib.WebErr.退出成功.ToString(), b.Message());
     }
+
+    [Fact]
+    public void CommentOnTheMembersOwnOrderIsStoredAndOthersOrdersAreNotFound()
+    {
+        web.Licence();
+        string name = Unique("cm");
+        int member = web.AddMember(name, 100), other = web.AddMember(name + "x", 100);
+        var orders = new BLL.Order();
+        int own = orders.Add(new Model.Order { SN = name + "sn", OrderName = "host", ClassType = 1, ProductId = 7, UserId = member, BuyDate = DateTime.Now, EndDate = DateTime.Now.AddYears(1) });
+        int others = orders.Add(new Model.Order { SN = name + "sn2", OrderName = "host", ClassType = 1, ProductId = 7, UserId = other, BuyDate = DateTime.Now, EndDate = DateTime.Now.AddYears(1) });
+        Browser b = new Browser(web.Url);
+        b.MemberCookie(name);
+        Assert.Contains(name + "sn", b.Get("/User/ProComment.aspx?OID=" + own));
+        b.Post("/User/ProComment.aspx?OID=" + own, Form("CommentContent", "fast & good", "StarNum", "5", "SiteUrl", "javascript:alert(1)"));
+        Assert.Contains("操作成功", b.Message());
+        var row = web.Rows("select CommentContent, StarNum, SiteUrl, ProductId from brabenix_Comment where OrderId=" + own)[0];
+        Assert.Equal(new object[] { "fast &amp; good", 5, "", 7 }, row.ItemArray);
+        b.Get("/User/ProComment.aspx?OID=" + others);
+        Assert.Equal(System.Net.HttpStatusCode.NotFound, b.Status);
+    }
 }

@@ -25,9 +25,8 @@ namespace Web.User
         protected void Page_Load(object sender, EventArgs e)
         {
             int OrderId = CommonLib.GetRequest.GetInt32("OID", CommonLib.Method.Get, 0);
-            // Only orders in state 1 that match the member through Id=UserId are found; a missing
-            // or non-numeric OID becomes 0.
-            Model.Order mo = new BLL.Order().GetModel("Id=" + UserId + " and OrderState=1 and OrderId=" + OrderId);
+            // Only the member's own orders are found; a missing or non-numeric OID becomes 0.
+            Model.Order mo = new BLL.Order().GetModel("UserId=" + UserId + " and id=" + OrderId);
             if (mo == null)
             {
                 Fast.ShowHttpError(404);
