@@ -314,4 +314,31 @@ public class WebPanelTests
         b.Get("/User/ProComment.aspx?OID=" + others);
         Assert.Equal(System.Net.HttpStatusCode.NotFound, b.Status);
     }
+
+    [Fact]
+    public void MyProductsListsTheMembersServicesOfOneClassAndEndingWithinDays()
+    {
+        web.Licence();
+        string name = Unique("pm");
+        int member = web.AddMember(name, 100), other = web.AddMember(name + "x", 100);
+        var orders = new BLL.Order();
+        var mysql = new BLL.MySQLUser();
+        Action<int, string, int> order = (user, db, days) => orders.Add(new Model.Order { SN = db + "sn", OrderName = "mysql", ClassType = 5, UserId = user, BuyDate = DateTime.Now, EndDate = DateTime.Now.AddDays(days),
+            ControlId = mysql.Add(new Model.MySQLUser { LoginName = db, DBName = db, LoginPass = Helper.EncryptDES("x"), ServerId = 1 }) });
+        order(member, name + "a", 5);
+        order(member, name + "b", 300);
+        order(other, name + "c", 5);
+        orders.Add(new Model.Order { SN = name + "hostsn", OrderName = "host", ClassType = 1, UserId = member, ControlId = new BLL.HostUser().Add(new Model.HostUser { HostName = name + "h" }), BuyDate = DateTime.Now, EndDate = DateTime.Now.AddDays(5) });
+        Browser b = new Browser(web.Url);
+        b.MemberCookie(name);
+        string body = b.Get("/User/pro.aspx?Action=5");
+        Assert.Contains(name + "a", body);
+        Assert.Contains(name + "b", body);
+        Assert.DoesNotContain(name + "c", body);
+        Assert.DoesNotContain(name + "hostsn", body);
+        body = b.Get("/User/pro.aspx?Action=5&Days=30");
+        Assert.Contains(name + "a", body);
+        Assert.DoesNotContain(name + "b", body);
+        Assert.Contains(name + "h", b.Get("/User/pro.aspx?Action=1"));
+    }
 }

@@ -842,3 +842,57 @@ create table [brabenix_VPath] (
   [BindDomain] nvarchar(max) null,
   [HostUserId] int null
 )
+-->
+-- User/pro.aspx: a member's products of one class (order joined with its service row)
+create view [View_Card_Check] as
+select o.id as ID, o.UserId as UserID, o.SN, o.OrderName, o.ProductId, o.ControlId, o.BuyDate as AddTime, o.EndDate as EndTime, u.HostName, u.FtpUser, u.Domains as Domain, u.Space, u.ServerId
+from [brabenix_Order] o join [brabenix_HostUser] u on u.id = o.ControlId
+where o.ClassType = 1
+-->
+-- User/pro.aspx: a member's products of one class (order joined with its service row)
+create view [View_Domain_User_Check] as
+select o.id as ID, o.UserId as UserID, o.SN, o.OrderName, o.ProductId, o.ControlId, o.BuyDate as AddTime, o.EndDate as EndTime, u.Domain, u.DomainRoot, u.State
+from [brabenix_Order] o join [brabenix_DomainUser] u on u.id = o.ControlId
+where o.ClassType = 2
+-->
+-- User/pro.aspx: a member's products of one class (order joined with its service row)
+create view [View_Mail_User_Check] as
+select o.id as ID, o.UserId as UserID, o.SN, o.OrderName, o.ProductId, o.ControlId, o.BuyDate as AddTime, o.EndDate as EndTime, u.Domain, u.Size, u.Num, u.ServerId
+from [brabenix_Order] o join [brabenix_MailUser] u on u.id = o.ControlId
+where o.ClassType = 3
+-->
+-- User/pro.aspx: a member's products of one class (order joined with its service row)
+create view [View_MSSQL_Check] as
+select o.id as ID, o.UserId as UserID, o.SN, o.OrderName, o.ProductId, o.ControlId, o.BuyDate as AddTime, o.EndDate as EndTime, u.LoginName as MSSQLUsername, u.DBName, u.db_MaxSize, u.ServerId
+from [brabenix_Order] o join [brabenix_SQLUser] u on u.id = o.ControlId
+where o.ClassType = 4
+-->
+-- User/pro.aspx: a member's products of one class (order joined with its service row)
+create view [View_MySQL_Check] as
+select o.id as ID, o.UserId as UserID, o.SN, o.OrderName, o.ProductId, o.ControlId, o.BuyDate as AddTime, o.EndDate as EndTime, u.LoginName as MSSQLUsername, u.DBName, u.db_MaxSize, u.ServerId
+from [brabenix_Order] o join [brabenix_MySQLUser] u on u.id = o.ControlId
+where o.ClassType = 5
+-->
+-- User/pro.aspx: a member's products of one class (order joined with its service row)
+create view [View_IDC_Rent_Check] as
+select o.id as ID, o.UserId as UserID, o.SN, o.OrderName, o.ProductId, o.ControlId, o.BuyDate as AddTime, o.EndDate as EndTime, u.Ips as SrvIP, u.ServerHome, u.State
+from [brabenix_Order] o join [brabenix_IDC_RentUser] u on u.id = o.ControlId
+where o.ClassType = 7
+-->
+-- User/pro.aspx: a member's products of one class (order joined with its service row)
+create view [View_IDC_TTS_Check] as
+select o.id as ID, o.UserId as UserID, o.SN, o.OrderName, o.ProductId, o.ControlId, o.BuyDate as AddTime, o.EndDate as EndTime, u.Ips as SrvIP, u.ServerHome, u.State
+from [brabenix_Order] o join [brabenix_IDC_TTSUser] u on u.id = o.ControlId
+where o.ClassType = 8
+-->
+-- User/pro.aspx: a member's products of one class (order joined with its service row)
+create view [View_IDC_VPS_Check] as
+select o.id as ID, o.UserId as UserID, o.SN, o.OrderName, o.ProductId, o.ControlId, o.BuyDate as AddTime, o.EndDate as EndTime, u.Ips as SrvIP, u.ServerHome, u.State
+from [brabenix_Order] o join [brabenix_IDC_VPSUser] u on u.id = o.ControlId
+where o.ClassType = 9
+-->
+-- User/pro.aspx: a member's products of one class (order joined with its service row)
+create view [View_Shop_Check] as
+select o.id as ID, o.UserId as UserID, o.SN, o.OrderName, o.ProductId, o.ControlId, o.BuyDate as AddTime, o.EndDate as EndTime, u.Attr as ShopName, u.UserAttr
+from [brabenix_Order] o join [brabenix_ShopUser] u on u.id = o.ControlId
+where o.ClassType = 10

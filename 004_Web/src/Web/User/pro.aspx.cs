@@ -43,11 +43,11 @@ namespace Web.User
 
             if (!string.IsNullOrEmpty(domarr[0]))
             {
-                strWhere += "and b.Domain='" + domarr[0].Replace("'", "''") + "'";
+                strWhere += " and b.Domain='" + domarr[0].Replace("'", "''") + "'";
             }
             if (!string.IsNullOrEmpty(domarr[1]))
             {
-                strWhere += "and b.Domain='" + domarr[1].Replace("'", "''") + "'";
+                strWhere += " and b.Domain='" + domarr[1].Replace("'", "''") + "'";
             }
             RecordCount = domain.GetRecordCount("View_Domain_User_Check", strWhere);
             PageIndex = Fast.GetPagerIndex(RecordCount, PageSize,
@@ -75,7 +75,7 @@ namespace Web.User
             th.Put("Domain", Domain);
             if (!string.IsNullOrEmpty(Domain))
             {
-                strWhere += "and b.Domain='" + Domain.Replace("'", "''") + "'";
+                strWhere += " and b.Domain='" + Domain.Replace("'", "''") + "'";
             }
             RecordCount = vhost.GetRecordCount("View_Card_Check", strWhere);
             PageIndex = Fast.GetPagerIndex(RecordCount, PageSize,
@@ -103,7 +103,7 @@ namespace Web.User
             th.Put("Domain", Domain);
             if (!string.IsNullOrEmpty(Domain))
             {
-                strWhere += "and b.Domain='" + Domain.Replace("'", "''") + "'";
+                strWhere += " and b.Domain='" + Domain.Replace("'", "''") + "'";
             }
             RecordCount = mail.GetRecordCount("View_Mail_User_Check", strWhere);
             PageIndex = Fast.GetPagerIndex(RecordCount, PageSize, "m");
@@ -130,7 +130,7 @@ namespace Web.User
             th.Put("SQLUserName", str);
             if (!string.IsNullOrEmpty(str))
             {
-                strWhere += "and b.MSSQLUsername='" + str.Replace("'", "''") + "'";
+                strWhere += " and b.MSSQLUsername='" + str.Replace("'", "''") + "'";
             }
             RecordCount = sql.GetRecordCount("View_MSSQL_Check", strWhere);
             PageIndex = Fast.GetPagerIndex(RecordCount, PageSize, "m");
@@ -157,7 +157,7 @@ namespace Web.User
             th.Put("SQLUserName", str);
             if (!string.IsNullOrEmpty(str))
             {
-                strWhere += "and b.MSSQLUsername='" + str.Replace("'", "''") + "'";
+                strWhere += " and b.MSSQLUsername='" + str.Replace("'", "''") + "'";
             }
             RecordCount = mysql.GetRecordCount("View_MySQL_Check", strWhere);
             PageIndex = Fast.GetPagerIndex(RecordCount, PageSize, "m");
@@ -184,7 +184,7 @@ namespace Web.User
             th.Put("IP", IP);
             if (!string.IsNullOrEmpty(IP))
             {
-                strWhere += "and b.SrvIP='" + IP.Replace("'", "''") + "'";
+                strWhere += " and b.SrvIP='" + IP.Replace("'", "''") + "'";
             }
             RecordCount = ip.GetRecordCount("View_IDC_Rent_Check", strWhere);
             PageIndex = Fast.GetPagerIndex(RecordCount, PageSize, "m");
@@ -211,7 +211,7 @@ namespace Web.User
             th.Put("IP", IP);
             if (!string.IsNullOrEmpty(IP))
             {
-                strWhere += "and b.SrvIP='" + IP.Replace("'", "''") + "'";
+                strWhere += " and b.SrvIP='" + IP.Replace("'", "''") + "'";
             }
             RecordCount = ip.GetRecordCount("View_IDC_TTS_Check", strWhere);
             PageIndex = Fast.GetPagerIndex(RecordCount, PageSize, "m");
@@ -238,7 +238,7 @@ namespace Web.User
             th.Put("IP", IP);
             if (!string.IsNullOrEmpty(IP))
             {
-                strWhere += "and b.SrvIP='" + IP.Replace("'", "''") + "'";
+                strWhere += " and b.SrvIP='" + IP.Replace("'", "''") + "'";
             }
             RecordCount = ip.GetRecordCount("View_IDC_VPS_Check", strWhere);
             PageIndex = Fast.GetPagerIndex(RecordCount, PageSize, "m");
@@ -260,7 +260,7 @@ namespace Web.User
             th.Put("search", search);
             if (!string.IsNullOrEmpty(search))
             {
-                strWhere += "and b.ShopName like '%" + search.Replace("'", "''") + "'";
+                strWhere += " and b.ShopName like '%" + search.Replace("'", "''") + "'";
             }
             RecordCount = Shop.GetRecordCount("View_Shop_Check", strWhere);
             PageIndex = Fast.GetPagerIndex(RecordCount, PageSize, "m");
@@ -276,27 +276,27 @@ namespace Web.User
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            strWhere += "and UserID=" + UserId;
+            strWhere += "UserID=" + UserId;
             if (sType == (int)CommonLib.Enums.TimeType.AddTime)
             {
                 if (StartTime != DateTime.Parse("1900-1-1"))
                 {
-                    this.strWhere += "and AddTime >= '" + StartTime + "'";
+                    this.strWhere += " and AddTime >= '" + StartTime + "'";
                 }
                 if (EndTime != DateTime.Parse("1900-1-1"))
                 {
-                    this.strWhere += "and AddTime <= '" + EndTime + "'";
+                    this.strWhere += " and AddTime <= '" + EndTime + "'";
                 }
             }
             else if (sType == (int)CommonLib.Enums.TimeType.EndTime)
             {
                 if (StartTime != DateTime.Parse("1900-1-1"))
                 {
-                    this.strWhere += "and EndTime >= '" + StartTime + "'";
+                    this.strWhere += " and EndTime >= '" + StartTime + "'";
                 }
                 if (EndTime != DateTime.Parse("1900-1-1"))
                 {
-                    this.strWhere += "and EndTime <= '" + EndTime + "'";
+                    this.strWhere += " and EndTime <= '" + EndTime + "'";
                 }
             }
 
@@ -311,7 +311,7 @@ namespace Web.User
             CEC = (CommonLib.Enums.ClassType)Enum.Parse(typeof(CommonLib.Enums.ClassType), Action);
             if (Days > 0)
             {
-                strWhere += "AND EndTime <= '" + DateTime.Now.AddDays(Days) + "' AND EndTime >= '" +
+                strWhere += " AND EndTime <= '" + DateTime.Now.AddDays(Days) + "' AND EndTime >= '" +
                     DateTime.Now + "'";
             }
             th.Put("Action", Action);
