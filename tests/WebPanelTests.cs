@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using CommonLib;
 using CommonLib.Enums;
 using MySql.Data.MySqlClient;
@@ -8,13 +9,20 @@ using Xunit;
 
 /// <summary>Member's products and the service control panels under /manage/ (issue 18), on services made on the fixture's Core.</summary>
 [Collection("web")]
-public class WebPanelTests
+public class WebPanelTests : IDisposable
 {
     private readonly WebFixture web;
+    private readonly List<string> mysqlDatabases = new List<string>();
 
     public WebPanelTests(WebFixture web)
     {
         this.web = web;
+    }
+
+    /// <summary>Drops the MariaDB databases a test made (Core counts every schema against its limit).</summary>
+    public void Dispose()
+    {
+        foreach (string db in mysqlDatabases) web.Core.Send(ActionClass.MySQL, ActionMySQL.DelDB, "idcadmin", "3306", "idcadmin", web.Dir, db, db);
     }
 
     private static Dictionary<string, string> Form(params string[] kv)
@@ -37,6 +45,7 @@ public class WebPanelTests
         Model.Servers s = servers.GetModel(server);
         s.Server_MySQLDataPath = "/var/lib/mysql";
         servers.Update(s);
+        mysqlDatabases.Add(name);
         Assert.True(web.Core.Send(ActionClass.Mysql, ActionMySQL.CreateDB, name, "idcadmin", "idcadmin", "3306", pass, name).ReturnState);
         var user = new Model.MySQLUser { LoginName = name, DBName = name, LoginPass = Helper.EncryptDES(pass), db_MaxSize = 50, ServerId = server };
         user.id = new BLL.MySQLUser().Add(user);
@@ -340,5 +349,27 @@ public class WebPanelTests
         Assert.Contains(name + "a", body);
         Assert.DoesNotContain(name + "b", body);
         Assert.Contains(name + "h", b.Get("/User/pro.aspx?Action=1"));
+    }
+
+    [Fact]
+    public void ProductControlOpensThePanelSignedInWithTheServicesLogin()
+    {
+        web.Licence();
+        string name = Unique("pc");
+        int member = web.AddMember(name, 100), agent = (int)web.Rows("select AgentUserId from brabenix_Setting")[0][0];
+        Model.MySQLUser db = MySQLOrder(name, "pcpass");
+        int oid = new BLL.Order().Add(new Model.Order { SN = name + "sn", OrderName = "mysql", ClassType = 5, UserId = member, AgentUserId = agent, ControlId = db.id, BuyDate = DateTime.Now, EndDate = DateTime.Now.AddYears(1) });
+        Browser b = new Browser(web.Url);
+        b.MemberCookie(name);
+        string form = b.Get("/User/procontrol.aspx?OID=" + oid);
+        var fields = System.Text.RegularExpressions.Regex.Matches(form, "name=\"([^\"]*)\" id=\"[^\"]*\" value=\"([^\"]*)\"");
+        Assert.Equal(new[] { "username=" + name, "pwd1=pcpass" }, fields.Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups[1].Value + "=" + m.Groups[2].Value));
+        string action = System.Text.RegularExpressions.Regex.Match(form, "action=\"([^\"]*)\"").Groups[1].Value;
+        Assert.EndsWith("/manage/MySQL/default.aspx", action);
+        b.Post(new Uri(action).AbsolutePath, Form("username", name, "pwd1", "pcpass"));
+        Assert.Contains("DBName: " + name, b.Body);
+
+        b.Get("/User/procontrol.aspx?OID=" + (oid + 1000));
+        Assert.Equal(System.Net.HttpStatusCode.NotFound, b.Status);
     }
 }

@@ -488,7 +488,7 @@ namespace Web.OrderControl
                 return;
             }
             FormModel mymodfrmendr = new FormModel();
-            mymodfrmendr.action = "http://" + HttpContext.Current.Request.Url.Host + ":" + HttpContext.Current.Request.Url.Port + "/Web.ashx";
+            mymodfrmendr.action = "http://" + HttpContext.Current.Request.Url.Host + ":" + HttpContext.Current.Request.Url.Port + "/manage/host/default.aspx";
             mymodfrmendr.FormId = "loginForm";
             mymodfrmendr.method = Method.POST;
             _dataser.Clear();

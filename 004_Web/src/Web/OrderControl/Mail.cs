@@ -59,12 +59,12 @@ namespace Web.OrderControl
             Model.MailUser m = new BLL.MailUser().GetModel(this.OrderModel.ControlId);
             FormModel form = new FormModel
             {
-                action = "FsGoToManager.aspx" + System.Web.HttpContext.Current.Request.Url.Host + ":" + System.Web.HttpContext.Current.Request.Url.Port + "/Manager/",
+                action = "http://" + System.Web.HttpContext.Current.Request.Url.Host + ":" + System.Web.HttpContext.Current.Request.Url.Port + "/manage/Mail/default.aspx",
                 FormId = "FastProvider",
                 method = CommonLib.Method.MethodPost
             };
             pars.Clear();
-            pars.Add("userID", m.Domain);
+            pars.Add("domain", m.Domain);
             pars.Add("password", CommonLib.Helper.DecryptDES(m.PassWord));
             form.Pars = pars;
             Web.Lib.Fast.ShowMsg(Control.GetHTMLForm(form));

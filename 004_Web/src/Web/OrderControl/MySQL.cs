@@ -58,12 +58,12 @@ namespace Web.OrderControl
             var ncpc = new BLL.MySQLUser().GetModel(OrderModel.ControlId);
             var fFormModel = new FormModel();
             fFormModel.action = "http://" + System.Web.HttpContext.Current.Request.Url.Host + ":"
-                    + System.Web.HttpContext.Current.Request.Url.Port + "/demomanage.php";
+                    + System.Web.HttpContext.Current.Request.Url.Port + "/manage/MySQL/default.aspx";
             fFormModel.FormId = "load_to_manage_window";
             fFormModel.method = Method.post;
             pars.Clear();
-            pars.Add("user", ncpc.LoginName);
-            pars.Add("pass", Helper.DecryptDES(ncpc.LoginPass));
+            pars.Add("username", ncpc.LoginName);
+            pars.Add("pwd1", Helper.DecryptDES(ncpc.LoginPass));
             fFormModel.Pars = pars;
             Lib.Fast.ShowMsg(GetHTMLForm(fFormModel));
         }

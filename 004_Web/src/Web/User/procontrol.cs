@@ -1,5 +1,5 @@
 /*
- * Opens the control page for an active order created under the agent user name. Orders of class 5
+ * Opens the control page for an order created under the agent. Orders of class 5
  * or lower go to Helper.GoToManager instead of a template. For other classes the numeric ClassType
  * picks which service user table holds the rented service. The order's ControlId is used as the
  * key to find that row. The first matching row is then rendered with the template for that class.
@@ -22,9 +22,9 @@ namespace Web.User
         protected void Page_Load(object sender, EventArgs e)
         {
             int orderid = CommonLib.GetRequest.GetInt32("OID", CommonLib.Method.Get, 0);
-            // The order must be active (state 1), match the OID query value, and have been created
-            // under the name from BLL.SysApplication.AgentUser().
-            Model.Order mo = new BLL.Order().GetModel("OrderState=1 and OrderId=" + orderid + " and CreateUserName='" + BLL.SysApplication.AgentUser());
+            // The order must match the OID query value and have been created under the agent from
+            // BLL.SysApplication.AgentUser(), as Helper.GoToManager looks it up.
+            Model.Order mo = new BLL.Order().GetModel("id=" + orderid + " and AgentUserId=" + BLL.SysApplication.AgentUser());
             if (mo == null)
             {
                 Fast.ShowHttpError(404);
