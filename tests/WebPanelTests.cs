@@ -141,6 +141,9 @@ public class WebPanelTests : IDisposable
         Assert.Contains("请输入登录密码！", b.Message());
         b.Post("/manage/host/default.aspx", Form("UserName", name, "Password", "ftp1"));
         Assert.Contains("HostName: " + name, b.Body);
+        // Core has no method for the file-list sync the page names: its refusal is the page's failure message
+        b.Get("/manage/host/default.aspx?action=syncFiles");
+        Assert.Contains("同步服务器文件列表失败！", b.Message());
 
         b.Post("/manage/host/ftp.aspx?action=RAR", Form("srcFile", "src", "desPath", "site.zip"));
         Assert.Contains("压缩文件的后缀需要是.bak", b.Message());
