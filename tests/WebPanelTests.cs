@@ -375,4 +375,29 @@ public class WebPanelTests : IDisposable
         b.Get("/User/procontrol.aspx?OID=" + (oid + 1000));
         Assert.Equal(System.Net.HttpStatusCode.NotFound, b.Status);
     }
+
+    [Fact]
+    public void HostPanelInstallsAnExpansionPackFromCoresDefaultSites()
+    {
+        web.Licence();
+        string name = Unique("x"), pack = "pack_" + name;
+        Model.HostUser host = HostOrder(name, "ftp1");
+        Directory.CreateDirectory(Path.Combine(web.Dir, name, "wwwSite"));
+        Directory.CreateDirectory(Path.Combine(CommonLib.Common.GetAppPath(), "DefaultSite", pack));
+        File.WriteAllText(Path.Combine(CommonLib.Common.GetAppPath(), "DefaultSite", pack, "index.htm"), "pack page");
+        int ex = new BLL.DefaultExTemp().Add(new Model.DefaultExTemp { ExName = "blog" + name, ExInfo = "a blog", ExFloder = pack });
+        host = new BLL.HostUser().GetModel(host.id);
+        host.DefaultExIds = ex.ToString();
+        new BLL.HostUser().Update(host);
+
+        Browser b = new Browser(web.Url);
+        b.Post("/manage/host/default.aspx", Form("UserName", name, "Password", "ftp1"));
+        Assert.Contains("blog" + name, b.Get("/manage/host/defaultex.aspx"));
+        b.CheckCode();
+        b.Post("/manage/host/defaultex.aspx", Form("id", ex.ToString(), "CheckCode", "wrong"));
+        Assert.Contains("验证码错误！", b.Message());
+        b.Post("/manage/host/defaultex.aspx", Form("id", ex.ToString(), "CheckCode", b.CheckCode()));
+        Assert.Contains("扩容成功！", b.Message());
+        Assert.Equal("pack page", File.ReadAllText(Path.Combine(web.Dir, name, "wwwSite", "index.htm")));
+    }
 }

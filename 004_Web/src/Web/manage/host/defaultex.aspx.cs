@@ -51,7 +51,7 @@ namespace Web.manage.host
                 if (deft == null)
                     Fast.ShowMsg("扩容失败", "没有扩容模板！", "");
 
-                ReturnModel backmodel = Fast.SendMsg(Enums.ActionClass.Host, Enums.ActionHost.扩容, dr[0]["FtpPass"] + ";" + deft.ExFloder, (int)dr[0]["ControllerID"]);
+                ReturnModel backmodel = Fast.SendMsg(Enums.ActionClass.Host, Enums.ActionHost.扩容, dr[0]["UserPath"] + CommonLib.ConfigKeys.ACTION_API_SplitStr + deft.ExFloder, (int)dr[0]["ServerId"]);
                 if (!backmodel.ReturnState) Fast.ShowMsg("扩容失败", "外围设备错误原因:" + backmodel, "");
                 Fast.ShowMsg("操作成功", "扩容成功！", Request.Path.Replace(".aspx", "/"));
             }
@@ -66,7 +66,7 @@ namespace Web.manage.host
 
         private void dl_PutCapacityList(DataRowCollection dr)
         {
-            th.Put("CapacityList", BEXT.GetList(string.IsNullOrEmpty(dr[0]["SetInnerBoxid"] as string) ? "1=2" : " ID in (" + dr[0]["SetInnerBoxid"] + ")"));
+            th.Put("CapacityList", BEXT.GetList(string.IsNullOrEmpty(dr[0]["DefaultExIds"] as string) ? "1=2" : " ID in (" + dr[0]["DefaultExIds"] + ")"));
         }
     }
 }
