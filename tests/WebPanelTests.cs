@@ -1,0 +1,403 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using CommonLib;
+using CommonLib.Enums;
+using MySql.Data.MySqlClient;
+using Xunit;
+
+/// <summary>Member's products and the service control panels under /manage/ (issue 18), on services made on the fixture's Core.</summary>
+[Collection("web")]
+public class WebPanelTests : IDisposable
+{
+    private readonly WebFixture web;
+    private readonly List<string> mysqlDatabases = new List<string>();
+
+    public WebPanelTests(WebFixture web)
+    {
+        this.web = web;
+    }
+
+    /// <summary>Drops the MariaDB databases a test made (Core counts every schema against its limit).</summary>
+    public void Dispose()
+    {
+        foreach (string db in mysqlDatabases) web.Core.Send(ActionClass.MySQL, ActionMySQL.DelDB, "idcadmin", "3306", "idcadmin", web.Dir, db, db);
+    }
+
+    private static Dictionary<string, string> Form(params string[] kv)
+    {
+        var d = new Dictionary<string, string>();
+        for (int i = 0; i < kv.Length; i += 2) d[kv[i]] = kv[i + 1];
+        return d;
+    }
+
+    private static string Unique(string prefix)
+    {
+        return prefix + DateTime.Now.Ticks % 1000000;
+    }
+
+    /// <summary>A MySQL database as OrderControl.MySQL makes it: Core creates it on MariaDB, the MySQLUser row keeps it.</summary>
+    private Model.MySQLUser MySQLOrder(string name, string pass)
+    {
+        int server = web.AddServer("mysql-" + name);
+        var servers = new BLL.Servers();
+        Model.Servers s = servers.GetModel(server);
+        s.Server_MySQLDataPath = "/var/lib/mysql";
+        servers.Update(s);
+        mysqlDatabases.Add(name);
+        Assert.True(web.Core.Send(ActionClass.Mysql, ActionMySQL.CreateDB, name, "idcadmin", "idcadmin", "3306", pass, name).ReturnState);
+        var user = new Model.MySQLUser { LoginName = name, DBName = name, LoginPass = Helper.EncryptDES(pass), db_MaxSize = 50, ServerId = server };
+        user.id = new BLL.MySQLUser().Add(user);
+        return user;
+    }
+
+    private bool SqlLogin(string user, string pass)
+    {
+        try
+        {
+            using (var c = new System.Data.SqlClient.SqlConnection("Data Source=127.0.0.1," + web.Sql.Port + ";User ID=" + user + ";Password=" + pass + ";Pooling=false"))
+            {
+                c.Open();
+                return true;
+            }
+        }
+        catch (System.Data.SqlClient.SqlException)
+        {
+            return false;
+        }
+    }
+
+    private static bool MySQLLogin(string user, string pass)
+    {
+        try
+        {
+            using (var c = new MySqlConnection("server=127.0.0.1;port=3306;user id=" + user + ";pooling=false;password=" + pass + ";database=" + user))
+            {
+                c.Open();
+                return true;
+            }
+        }
+        catch (MySqlException)
+        {
+            return false;
+        }
+    }
+
+    [Fact]
+    public void MySQLPanelLogsInShowsTheSizeAndChangesThePasswordOnMariaDB()
+    {
+        web.Licence();
+        string name = Unique("my");
+        MySQLOrder(name, "pass1");
+        Browser b = new Browser(web.Url);
+        b.Post("/manage/MySQL/default.aspx", Form("username", name, "pwd1", "wrong"));
+        Assert.Contains(Web.Lib.WebErr.PwdErr.ToString(), b.Message());
+        b.Post("/manage/MySQL/default.aspx", Form("username", name, "pwd1", ""));
+        Assert.Contains(Web.Lib.WebErr.PwdEmpty.ToString(), b.Message());
+        b.Post("/manage/MySQL/default.aspx", Form("username", name, "pwd1", "pass1"));
+        Assert.True(b.Location == null, b.Location + (b.Location != null && b.Location.StartsWith("/Common") ? b.Message() : ""));
+        Assert.Contains("DBName: " + name, b.Body);
+        Assert.Matches("dbsz: [0-9.]+", b.Body);
+
+        b.Post("/manage/MySQL/pwd.aspx", Form("pwd1", "pass2", "pwd2", "other"));
+        Assert.Contains(Web.Lib.WebErr.PwdNotSame.ToString(), b.Message());
+        b.Post("/manage/MySQL/pwd.aspx", Form("pwd1", "pass2", "pwd2", "pass2"));
+        Assert.Contains(Web.Lib.WebErr.UpdateOK.ToString(), b.Message());
+        Assert.True(MySQLLogin(name, "pass2"));
+        Assert.False(MySQLLogin(name, "pass1"));
+        Assert.Equal("pass2", Helper.DecryptDES(new BLL.MySQLUser().GetModel("LoginName='" + name + "'").LoginPass));
+
+        b.Get("/manage/MySQL/logout.aspx");
+        Assert.Contains(Web.Lib.WebErr.退出成功.ToString(), b.Message());
+        b.Get("/manage/MySQL/pwd.aspx");
+        Assert.StartsWith("/Common/Msg.aspx", b.Location);
+    }
+
+    /// <summary>A host space as OrderControl.Host leaves it: the site folder on Core's host and the HostUser row.</summary>
+    private Model.HostUser HostOrder(string name, string pass)
+    {
+        string folder = Path.Combine(web.Dir, name);
+        Directory.CreateDirectory(Path.Combine(folder, "src"));
+        File.WriteAllText(Path.Combine(folder, "src", "a.txt"), "hello");
+        Assert.True(web.Core.Send(ActionClass.Create, ActionHost.Host_CreateApp, name, "1000", "0", "5", "0", "0", "0", "0", "03:00", "true", "5", "true", "5", "5", "90", "90", "1", "v4.0", "false").ReturnState);
+        Assert.True(web.Core.Send(ActionClass.Create, ActionHost.Host_CreateSite, name, "0", ":80:" + name + ".test", "index.htm", name, pass, "0", "", folder, name, "").ReturnState);
+        var user = new Model.HostUser { FtpUser = name, FtpPass = Helper.EncryptDES(pass), HostName = name, UserPath = folder, ServerId = web.AddServer("host-" + name), Domains = name + ".test", defaultDOC = "index.htm" };
+        user.id = new BLL.HostUser().Add(user);
+        return user;
+    }
+
+    [Fact]
+    public void HostPanelLogsInZipsAndUnzipsInTheSiteFolderAndLeavesThePasswordToCore()
+    {
+        web.Licence();
+        string name = Unique("h");
+        HostOrder(name, "ftp1");
+        string folder = Path.Combine(web.Dir, name);
+        Browser b = new Browser(web.Url);
+        b.Post("/manage/host/default.aspx", Form("UserName", name, "Password", "wrong"));
+        Assert.Contains("抱歉，密码错误请检查！", b.Message());
+        b.Post("/manage/host/default.aspx", Form("UserName", name, "Password", ""));
+        Assert.Contains("请输入登录密码！", b.Message());
+        b.Post("/manage/host/default.aspx", Form("UserName", name, "Password", "ftp1"));
+        Assert.Contains("HostName: " + name, b.Body);
+        // Core has no method for the file-list sync the page names: its refusal is the page's failure message
+        b.Get("/manage/host/default.aspx?action=syncFiles");
+        Assert.Contains("同步服务器文件列表失败！", b.Message());
+
+        b.Post("/manage/host/ftp.aspx?action=RAR", Form("srcFile", "src", "desPath", "site.zip"));
+        Assert.Contains("压缩文件的后缀需要是.bak", b.Message());
+        b.Post("/manage/host/ftp.aspx?action=RAR", Form("srcFile", "src", "desPath", "site.bak"));
+        Assert.Contains("压缩成功", b.Message());
+        Assert.True(File.Exists(Path.Combine(folder, "site.bak")));
+        Directory.CreateDirectory(Path.Combine(folder, "out"));
+        b.Post("/manage/host/ftp.aspx?action=UNRAR", Form("srcFile", "site.bak", "desPath", "out"));
+        Assert.Contains("解压缩成功", b.Message());
+        Assert.Equal("hello", File.ReadAllText(Path.Combine(folder, "out", "a.txt")));
+        b.Post("/manage/host/ftp.aspx?action=UNRAR", Form("srcFile", "../site.bak", "desPath", "out"));
+        Assert.Contains("禁止后退到上层文件", b.Message());
+
+        b.Post("/manage/host/ftp.aspx?action=ChangePWD", Form("Password", "ftp2", "Pwd1", "ftp3"));
+        Assert.Contains("两次输入的密码不符合", b.Message());
+        // Core changes FTP passwords in Serv-U (OleDb), which does not run here: its error is shown and the row keeps the old password
+        b.Post("/manage/host/ftp.aspx?action=ChangePWD", Form("Password", "ftp2", "Pwd1", "ftp2"));
+        Assert.Contains(((int)ErrorCode.RESTPWD_FIAL).ToString(), b.Message());
+        Assert.Equal("ftp1", Helper.DecryptDES(new BLL.HostUser().GetModel("FtpUser='" + name + "'").FtpPass));
+
+        b.Get("/manage/host/logout.aspx");
+        Assert.Contains(Web.Lib.WebErr.退出成功.ToString(), b.Message());
+    }
+
+    [Fact]
+    public void HostPanelSetsDefaultDocumentsAndErrorPagesOnTheIISSite()
+    {
+        web.Licence();
+        string name = Unique("p");
+        HostOrder(name, "ftp1");
+        Browser b = new Browser(web.Url);
+        b.Post("/manage/host/default.aspx", Form("UserName", name, "Password", "ftp1"));
+        Assert.Contains("defaultDOC: index.htm", b.Get("/manage/host/pageset.aspx"));
+        b.Post("/manage/host/pageset.aspx?pagename=pageset", Form("defaultDOC", "home.htm,index.php", "customErrors", "404.htm"));
+        Assert.Contains("设置成功", b.Message());
+        string config = File.ReadAllText(Path.Combine(web.Dir, name, "web.config"));
+        Assert.Contains("value=\"home.htm\"", config);
+        Assert.Contains("value=\"index.php\"", config);
+        Model.HostUser row = new BLL.HostUser().GetModel("FtpUser='" + name + "'");
+        Assert.Equal(new[] { "home.htm,index.php", "404.htm" }, new[] { row.defaultDOC, row.HttpErrors });
+    }
+
+    [Fact]
+    public void PanelChooserLinksEveryControlPanel()
+    {
+        web.Licence();
+        string body = new Browser(web.Url).Get("/manage/default.aspx");
+        foreach (string panel in new[] { "host", "sql", "MySQL", "Mail" }) Assert.Contains("/manage/" + panel + "/default.aspx", body);
+    }
+
+    [Fact]
+    public void OrderListShowsTheMembersOwnOrdersWithinTheDates()
+    {
+        web.Licence();
+        string name = Unique("om");
+        int member = web.AddMember(name, 100), other = web.AddMember(name + "x", 100);
+        var orders = new BLL.Order();
+        orders.Add(new Model.Order { SN = name + "old", OrderName = "host", ClassType = 1, UserId = member, BuyDate = new DateTime(2020, 1, 1), EndDate = new DateTime(2021, 1, 1) });
+        orders.Add(new Model.Order { SN = name + "new", OrderName = "mysql", ClassType = 3, UserId = member, BuyDate = DateTime.Now, EndDate = DateTime.Now.AddYears(1) });
+        orders.Add(new Model.Order { SN = name + "other", OrderName = "host", ClassType = 1, UserId = other, BuyDate = DateTime.Now, EndDate = DateTime.Now.AddYears(1) });
+        Browser b = new Browser(web.Url);
+        b.MemberCookie(name);
+        string body = b.Get("/User/order.aspx");
+        Assert.Contains(name + "old", body);
+        Assert.Contains(name + "new", body);
+        Assert.DoesNotContain(name + "other", body);
+        body = b.Get("/User/order.aspx?day1=2024-01-01");
+        Assert.DoesNotContain(name + "old", body);
+        Assert.Contains(name + "new", body);
+    }
+
+    [Fact]
+    public void MailPanelLogsInAddsAndDeletesMailboxesOnTheMailServer()
+    {
+        web.Licence();
+        string domain = Unique("m") + ".test";
+        // OrderControl.Mail uses the Core host's password as the mail API key: a mail server of its own with that key
+        string url = "http://127.0.0.1:" + CoreFixture.FreePort() + "/";
+        var mailServer = new MailServer.MailApiServer(url, "corepass", Path.Combine(web.Dir, domain + ".json"));
+        mailServer.Start();
+        try
+        {
+            var servers = new BLL.Servers();
+            int server = web.AddServer("mail-" + domain);
+            Model.Servers s = servers.GetModel(server);
+            s.Server_MailUrl = url;
+            servers.Update(s);
+            Assert.True(web.Core.Send(ActionClass.CLASS_MAIL, ActionMail.AddDomain, url, web.Dir, "corepass", domain, "10", "admin@" + domain, "adminpass", "100", "2030-01-01").ReturnState);
+            new BLL.MailUser().Add(new Model.MailUser { Domain = domain, PassWord = Helper.EncryptDES("dompass"), Size = 100, Num = 10, ServerId = server });
+
+            Browser b = new Browser(web.Url);
+            b.Post("/manage/Mail/default.aspx", Form("domain", domain, "password", "wrong"));
+            Assert.Contains("密码错误", b.Message());
+            b.Post("/manage/Mail/default.aspx", Form("domain", domain, "password", ""));
+            Assert.Contains("请输入密码", b.Message());
+            b.Post("/manage/Mail/default.aspx", Form("domain", domain, "password", "dompass"));
+            Assert.Contains("admin@" + domain, b.Body);
+
+            b.Post("/manage/Mail/mailuser.aspx?action=add", Form("to", "bob", "pass", "bobpass", "passrep", "bobpass", "space", "20"));
+            Assert.Contains("创建邮箱成功", b.Message());
+            b.Post("/manage/Mail/mailuser.aspx?action=add", Form("to", "bob", "pass", "bobpass", "passrep", "bobpass", "space", "20"));
+            Assert.Contains("用户已经存在", b.Message());
+            b.Post("/manage/Mail/mailuser.aspx?action=add", Form("to", "eve", "pass", "", "passrep", "", "space", "20"));
+            Assert.Contains("密码不能为空", b.Message());
+            Assert.Contains("bob@" + domain, b.Get("/manage/Mail/default.aspx"));
+
+            b.Get("/manage/Mail/mailuser.aspx?action=del&to=bob@" + domain);
+            Assert.Contains("删除邮箱成功", b.Message());
+            b.Get("/manage/Mail/mailuser.aspx?action=del&to=bob@" + domain);
+            Assert.Contains("该邮箱地址并不存在", b.Message());
+            Assert.DoesNotContain("bob@" + domain, b.Get("/manage/Mail/default.aspx"));
+
+            b.Post("/manage/Mail/pwd.aspx", Form("pwd1", "dompass2", "pwd2", "dompass2"));
+            Assert.Contains(Web.Lib.WebErr.UpdateOK.ToString(), b.Message());
+            Assert.Equal("dompass2", Helper.DecryptDES(new BLL.MailUser().GetModel("Domain='" + domain + "'").PassWord));
+        }
+        finally
+        {
+            mailServer.Stop();
+        }
+    }
+
+    [Fact]
+    public void SQLPanelLogsInShowsUsageClearsTheLogAndChangesThePasswordOnTheStandIn()
+    {
+        web.Licence();
+        string name = Unique("sq"), files = Path.Combine(web.Dir, "sqlfiles") + "/";
+        Directory.CreateDirectory(files);
+        int server = web.AddServer("sql-" + name);
+        Assert.True(web.Core.Send(ActionClass.Control, ActionSQL.CreateSQL, "20", name, "2", "5", "Adm1n!", "sa", web.Sql.Port.ToString(), files, "sqpass1", name).ReturnState);
+        new BLL.SQLUser().Add(new Model.SQLUser { LoginName = name, DBName = name, LoginPass = Helper.EncryptDES("sqpass1"), db_MaxSize = 20, lg_MaxSize = 5, ServerId = server, BackUpDate = DateTime.Now.AddDays(-1) });
+        string passField = Helper.Decode("5L9/64Wu3w+B15AB");
+
+        Browser b = new Browser(web.Url);
+        b.Post("/manage/sql/default.aspx", Form("使用名", name, passField, "wrong"));
+        Assert.Contains(Helper.Decode("5L2/55So5ZCN5a+G56CB6ZSZ6K+v77yB"), b.Message());
+        b.Post("/manage/sql/default.aspx", Form("使用名", name, passField, ""));
+        Assert.Contains(Helper.Decode("5L9/64Wu3w+B15AB5LiN6IO95Li656m66aG76ZSu5bCP57yW77yB"), b.Message());
+        b.Post("/manage/sql/default.aspx", Form("使用名", name, passField, "sqpass1"));
+        Assert.True(b.Location == null, b.Location + (b.Location != null && b.Location.StartsWith("/Common") ? b.Message() : ""));
+        Assert.Contains("DBName: " + name, b.Body);
+        Assert.Matches("SqlSize: [0-9.]+", b.Body);
+        b.Get("/manage/sql/default.aspx?F=ClearDBLog");
+        Assert.Contains(Helper.Decode("5pWw5o2u5bqT5riF55CG5oiQ5Yqf77yB"), b.Message());
+
+        string pass2Field = Helper.Decode("5btD6CtK4apJ9J+k9kyP5C+P8hpU");
+        b.Post("/manage/sql/pwd.aspx", Form(passField, "sqpass2", pass2Field, "other"));
+        Assert.Contains(Helper.Decode("5L2/55So5ZKM5bCP57yW5a+G56CB5LiN57u05oyH77yB"), b.Message());
+        b.Post("/manage/sql/pwd.aspx", Form(passField, "sqpass2", pass2Field, "sqpass2"));
+        Assert.Contains(Web.Lib.WebErr.管理员信息修改成功.ToString(), b.Message());
+        Assert.True(SqlLogin(name, "sqpass2"));
+        Assert.False(SqlLogin(name, "sqpass1"));
+        Assert.Equal("sqpass2", Helper.DecryptDES(new BLL.SQLUser().GetModel("LoginName='" + name + "'").LoginPass));
+
+        // Core backs up and then opens a Serv-U FTP account on the backup folder (OleDb, not under Mono): its error is shown
+        b.Get("/manage/sql/backup.aspx?act=do");
+        Assert.Contains(((int)ErrorCode.命令参数错误).ToString(), b.Message());
+        Assert.Equal("", new BLL.SQLUser().GetModel("LoginName='" + name + "'").BackUpFtp ?? "");
+
+        b.Get("/manage/sql/logout.aspx");
+        Assert.Contains(Web.Lib.WebErr.退出成功.ToString(), b.Message());
+    }
+
+    [Fact]
+    public void CommentOnTheMembersOwnOrderIsStoredAndOthersOrdersAreNotFound()
+    {
+        web.Licence();
+        string name = Unique("cm");
+        int member = web.AddMember(name, 100), other = web.AddMember(name + "x", 100);
+        var orders = new BLL.Order();
+        int own = orders.Add(new Model.Order { SN = name + "sn", OrderName = "host", ClassType = 1, ProductId = 7, UserId = member, BuyDate = DateTime.Now, EndDate = DateTime.Now.AddYears(1) });
+        int others = orders.Add(new Model.Order { SN = name + "sn2", OrderName = "host", ClassType = 1, ProductId = 7, UserId = other, BuyDate = DateTime.Now, EndDate = DateTime.Now.AddYears(1) });
+        Browser b = new Browser(web.Url);
+        b.MemberCookie(name);
+        Assert.Contains(name + "sn", b.Get("/User/ProComment.aspx?OID=" + own));
+        b.Post("/User/ProComment.aspx?OID=" + own, Form("CommentContent", "fast & good", "StarNum", "5", "SiteUrl", "javascript:alert(1)"));
+        Assert.Contains("操作成功", b.Message());
+        var row = web.Rows("select CommentContent, StarNum, SiteUrl, ProductId from brabenix_Comment where OrderId=" + own)[0];
+        Assert.Equal(new object[] { "fast &amp; good", 5, "", 7 }, row.ItemArray);
+        b.Get("/User/ProComment.aspx?OID=" + others);
+        Assert.Equal(System.Net.HttpStatusCode.NotFound, b.Status);
+    }
+
+    [Fact]
+    public void MyProductsListsTheMembersServicesOfOneClassAndEndingWithinDays()
+    {
+        web.Licence();
+        string name = Unique("pm");
+        int member = web.AddMember(name, 100), other = web.AddMember(name + "x", 100);
+        var orders = new BLL.Order();
+        var mysql = new BLL.MySQLUser();
+        Action<int, string, int> order = (user, db, days) => orders.Add(new Model.Order { SN = db + "sn", OrderName = "mysql", ClassType = 5, UserId = user, BuyDate = DateTime.Now, EndDate = DateTime.Now.AddDays(days),
+            ControlId = mysql.Add(new Model.MySQLUser { LoginName = db, DBName = db, LoginPass = Helper.EncryptDES("x"), ServerId = 1 }) });
+        order(member, name + "a", 5);
+        order(member, name + "b", 300);
+        order(other, name + "c", 5);
+        orders.Add(new Model.Order { SN = name + "hostsn", OrderName = "host", ClassType = 1, UserId = member, ControlId = new BLL.HostUser().Add(new Model.HostUser { HostName = name + "h" }), BuyDate = DateTime.Now, EndDate = DateTime.Now.AddDays(5) });
+        Browser b = new Browser(web.Url);
+        b.MemberCookie(name);
+        string body = b.Get("/User/pro.aspx?Action=5");
+        Assert.Contains(name + "a", body);
+        Assert.Contains(name + "b", body);
+        Assert.DoesNotContain(name + "c", body);
+        Assert.DoesNotContain(name + "hostsn", body);
+        body = b.Get("/User/pro.aspx?Action=5&Days=30");
+        Assert.Contains(name + "a", body);
+        Assert.DoesNotContain(name + "b", body);
+        Assert.Contains(name + "h", b.Get("/User/pro.aspx?Action=1"));
+    }
+
+    [Fact]
+    public void ProductControlOpensThePanelSignedInWithTheServicesLogin()
+    {
+        web.Licence();
+        string name = Unique("pc");
+        int member = web.AddMember(name, 100), agent = (int)web.Rows("select AgentUserId from brabenix_Setting")[0][0];
+        Model.MySQLUser db = MySQLOrder(name, "pcpass");
+        int oid = new BLL.Order().Add(new Model.Order { SN = name + "sn", OrderName = "mysql", ClassType = 5, UserId = member, AgentUserId = agent, ControlId = db.id, BuyDate = DateTime.Now, EndDate = DateTime.Now.AddYears(1) });
+        Browser b = new Browser(web.Url);
+        b.MemberCookie(name);
+        string form = b.Get("/User/procontrol.aspx?OID=" + oid);
+        var fields = System.Text.RegularExpressions.Regex.Matches(form, "name=\"([^\"]*)\" id=\"[^\"]*\" value=\"([^\"]*)\"");
+        Assert.Equal(new[] { "username=" + name, "pwd1=pcpass" }, fields.Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups[1].Value + "=" + m.Groups[2].Value));
+        string action = System.Text.RegularExpressions.Regex.Match(form, "action=\"([^\"]*)\"").Groups[1].Value;
+        Assert.EndsWith("/manage/MySQL/default.aspx", action);
+        b.Post(new Uri(action).AbsolutePath, Form("username", name, "pwd1", "pcpass"));
+        Assert.Contains("DBName: " + name, b.Body);
+
+        b.Get("/User/procontrol.aspx?OID=" + (oid + 1000));
+        Assert.Equal(System.Net.HttpStatusCode.NotFound, b.Status);
+    }
+
+    [Fact]
+    public void HostPanelInstallsAnExpansionPackFromCoresDefaultSites()
+    {
+        web.Licence();
+        string name = Unique("x"), pack = "pack_" + name;
+        Model.HostUser host = HostOrder(name, "ftp1");
+        Directory.CreateDirectory(Path.Combine(web.Dir, name, "wwwSite"));
+        Directory.CreateDirectory(Path.Combine(CommonLib.Common.GetAppPath(), "DefaultSite", pack));
+        File.WriteAllText(Path.Combine(CommonLib.Common.GetAppPath(), "DefaultSite", pack, "index.htm"), "pack page");
+        int ex = new BLL.DefaultExTemp().Add(new Model.DefaultExTemp { ExName = "blog" + name, ExInfo = "a blog", ExFloder = pack });
+        host = new BLL.HostUser().GetModel(host.id);
+        host.DefaultExIds = ex.ToString();
+        new BLL.HostUser().Update(host);
+
+        Browser b = new Browser(web.Url);
+        b.Post("/manage/host/default.aspx", Form("UserName", name, "Password", "ftp1"));
+        Assert.Contains("blog" + name, b.Get("/manage/host/defaultex.aspx"));
+        b.CheckCode();
+        b.Post("/manage/host/defaultex.aspx", Form("id", ex.ToString(), "CheckCode", "wrong"));
+        Assert.Contains("验证码错误！", b.Message());
+        b.Post("/manage/host/defaultex.aspx", Form("id", ex.ToString(), "CheckCode", b.CheckCode()));
+        Assert.Contains("扩容成功！", b.Message());
+        Assert.Equal("pack page", File.ReadAllText(Path.Combine(web.Dir, name, "wwwSite", "index.htm")));
+    }
+}
