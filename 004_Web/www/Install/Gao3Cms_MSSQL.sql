@@ -842,3 +842,20 @@ create table [brabenix_VPath] (
   [BindDomain] nvarchar(max) null,
   [HostUserId] int null
 )
+-->
+-- Common/ashx/global.ashx: the templates a service range offers (GetSqlTempAboutIds, GetMySqlTempAboutIds, GetMailTempAboutIds, GetHostTempAboutIds)
+create table [Service_Range] (
+  [id] int identity(1,1) primary key,
+  [TempId] int null,
+  [Category] int null,
+  [TempType] int null
+)
+-->
+-- Tools/ReCreateIIS.aspx: the rebuild progress counts
+alter table [brabenix_AppPoolUser] add [HostUserAppId] int null
+-->
+alter table [brabenix_AppPoolUser] add [PoolUserId] int null
+-->
+alter table [brabenix_HostUser] add [HostAppId] int null
+-->
+alter table [brabenix_HostUser] add [HostUserAppId] int null

@@ -79,7 +79,7 @@ namespace Web.Tools
                 BLL.Servers bll2 = new BLL.Servers();
                 foreach (System.Data.DataRow dr in bll2.GetList("").Tables[0].Rows)
                 {
-                    ServersListStr += "<option value=\"" + dr["FID"] + "\">" + dr["ServerName"] + "</option>";
+                    ServersListStr += "<option value=\"" + dr["id"] + "\">" + dr["ServerName"] + "</option>";
                 }
             }
         }
@@ -94,7 +94,7 @@ namespace Web.Tools
             int ServerId = CommonLib.GetRequest.GetInt32("serverid", CommonLib.Method.GET, 0);
             int maxAppPool = CommonLib.GetRequest.GetInt32("maxAppPool", CommonLib.Method.GET, 0);
             BLL.AppPoolUser bllapu = new BLL.AppPoolUser();
-            mapu = bllapu.GetModel("", "serverid = " + ServerId + " and id > " + maxAppPool, " Order By id desc");
+            mapu = bllapu.GetModel("", "serverid = " + ServerId + " and id > " + maxAppPool + " Order By id");
             if (mapu == null)//如果没有主机了则，应该跳到下一页
             {
                 UI_ReCreateAppPool.Visible = false;
@@ -114,25 +114,25 @@ namespace Web.Tools
 
                 //重建应用程序池
                 System.Text.StringBuilder strBuilder = new System.Text.StringBuilder();
-                strBuilder.Append(mapu.AppName).Append("|");			            //AppPoolName
-                strBuilder.Append(mapu.AppPoolQueueLength.ToString()).Append("|");	//AppPoolQueueLength
-                strBuilder.Append(mapu.CPULimit).Append("|");				        //AppPoolCPULimit
-                strBuilder.Append(mapu.CPUResetInterval).Append("|"); 			    //AppPoolCPUResetInterval
-                strBuilder.Append(mapu.CPUAction).Append("|");				        //AppPoolCPUAction
-                strBuilder.Append(mapu.PeriodicRestartMemory).Append("|");			//AppPoolPeriodicRestartMemory
-                strBuilder.Append(mapu.PeriodicRestartPrivateMemory).Append("|");		//AppPoolPeriodicRestartPrivateMemory
-                strBuilder.Append(mapu.PeriodicRestartRequests).Append("|");			//AppPoolPeriodicRestartRequests
-                strBuilder.Append(mapu.PeriodicRestartSchedule).Append("|");			//AppPoolPeriodicRestartSchedule
-                strBuilder.Append(mapu.PingingEnabled).Append("|");			        //AppPoolPingingEnabled
-                strBuilder.Append(mapu.PingInterval).Append("|");			        //AppPoolPingInterval
-                strBuilder.Append(mapu.RapidFailProtection).Append("|");		        //AppPoolRapidFailProtection
-                strBuilder.Append(mapu.RapidFailProtectionInterval).Append("|");		//AppPoolRapidFailProtectionInterval
-                strBuilder.Append(mapu.RapidFailProtectionMaxCrashes).Append("|");		//AppPoolRapidFailProtectionMaxCrashes
-                strBuilder.Append(mapu.ShutdownTimeLimit).Append("|");			    //AppPoolShutdownTimeLimit
-                strBuilder.Append(mapu.StartupTimeLimit).Append("|");            	    //AppPoolStartupTimeLimit
-                strBuilder.Append(10000).Append("|");						            //10000
+                strBuilder.Append(mapu.AppName).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);			            //AppPoolName
+                strBuilder.Append(mapu.AppPoolQueueLength.ToString()).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);	//AppPoolQueueLength
+                strBuilder.Append(mapu.CPULimit).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);				        //AppPoolCPULimit
+                strBuilder.Append(mapu.CPUResetInterval).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr); 			    //AppPoolCPUResetInterval
+                strBuilder.Append(mapu.CPUAction).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);				        //AppPoolCPUAction
+                strBuilder.Append(mapu.PeriodicRestartMemory).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);			//AppPoolPeriodicRestartMemory
+                strBuilder.Append(mapu.PeriodicRestartPrivateMemory).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);		//AppPoolPeriodicRestartPrivateMemory
+                strBuilder.Append(mapu.PeriodicRestartRequests).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);			//AppPoolPeriodicRestartRequests
+                strBuilder.Append(mapu.PeriodicRestartSchedule).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);			//AppPoolPeriodicRestartSchedule
+                strBuilder.Append(mapu.PingingEnabled).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);			        //AppPoolPingingEnabled
+                strBuilder.Append(mapu.PingInterval).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);			        //AppPoolPingInterval
+                strBuilder.Append(mapu.RapidFailProtection).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);		        //AppPoolRapidFailProtection
+                strBuilder.Append(mapu.RapidFailProtectionInterval).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);		//AppPoolRapidFailProtectionInterval
+                strBuilder.Append(mapu.RapidFailProtectionMaxCrashes).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);		//AppPoolRapidFailProtectionMaxCrashes
+                strBuilder.Append(mapu.ShutdownTimeLimit).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);			    //AppPoolShutdownTimeLimit
+                strBuilder.Append(mapu.StartupTimeLimit).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);            	    //AppPoolStartupTimeLimit
+                strBuilder.Append(10000).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);						            //10000
                 CommonLib.Enums.DotNetEdition tmpDotNET = (CommonLib.Enums.DotNetEdition)System.Enum.Parse(typeof(CommonLib.Enums.DotNetEdition), mapu.DotNetEdition.ToString());
-                strBuilder.Append(tmpDotNET == CommonLib.Enums.DotNetEdition.V20 ? "Microsoft.NET 2.0" : "No Managed Code").Append("|"); //AppPoolDotNetEdition
+                strBuilder.Append(tmpDotNET == CommonLib.Enums.DotNetEdition.V20 ? "Microsoft.NET 2.0" : "No Managed Code").Append(CommonLib.ConfigKeys.ACTION_API_SplitStr); //AppPoolDotNetEdition
                 strBuilder.Append(mapu.enable32BitAppOnWin64);				        //AppPoolenable32BitAppOnWin64
                 Fast.SendMsg(CommonLib.Enums.ActionClass.Create, CommonLib.Enums.ActionHost.HostAppPool, strBuilder.ToString(), ServerId);
             }
@@ -153,7 +153,7 @@ namespace Web.Tools
             //创建站点
             int maxHostUser = CommonLib.GetRequest.GetInt32("maxHostUser", CommonLib.Method.GET, 0);
             BLL.HostUser bllhostuser = new BLL.HostUser();
-            mhu = bllhostuser.GetModel("", "serverid = " + ServerId + " and id > " + maxHostUser + "", "");
+            mhu = bllhostuser.GetModel("", "serverid = " + ServerId + " and id > " + maxHostUser + " Order By id");
             if (mhu == null)//如果没有主机了则，应该跳到下一页
             {
                 UI_ReCreateSite.Visible = false;
@@ -183,25 +183,25 @@ namespace Web.Tools
                 
                 //创建站点 ---- 一个用户的初始化，一个用户只有一个站点和一个目录
                 //添加用户 net user MyTestUser MyPassw0rd /add
-                Fast.SendMsg(CommonLib.Enums.ActionClass.Create, CommonLib.Enums.ActionHost.User, "" + mhu.FtpUser + "|" + mhu.FtpUser.ToUpper() + "|/delete", ServerId);
+                Fast.SendMsg(CommonLib.Enums.ActionClass.Create, CommonLib.Enums.ActionHost.User, "" + mhu.FtpUser + CommonLib.ConfigKeys.ACTION_API_SplitStr + mhu.FtpUser.ToUpper() + CommonLib.ConfigKeys.ACTION_API_SplitStr + "/delete", ServerId);
                 Fast.SendMsg(CommonLib.Enums.ActionClass.Create, CommonLib.Enums.ActionHost.Folder, "" + mhu.UserPath + "", ServerId);
-                Fast.SendMsg(CommonLib.Enums.ActionClass.Create, CommonLib.Enums.ActionHost.FolderRight, "" + mhu.UserPath + "" + "|Everyone|" + System.Security.AccessControl.FileSystemRights.FullControl.ToString() + "", ServerId);     //赋权给匿名用户
-                Fast.SendMsg(CommonLib.Enums.ActionClass.Create, CommonLib.Enums.ActionHost.FolderRight, "" + mhu.UserPath + "" + "|" + mhu.FtpUser + "|" + System.Security.AccessControl.FileSystemRights.FullControl.ToString() + "", ServerId);
+                Fast.SendMsg(CommonLib.Enums.ActionClass.Create, CommonLib.Enums.ActionHost.FolderRight, "" + mhu.UserPath + "" + CommonLib.ConfigKeys.ACTION_API_SplitStr + "Everyone" + CommonLib.ConfigKeys.ACTION_API_SplitStr + System.Security.AccessControl.FileSystemRights.FullControl.ToString() + "", ServerId);     //赋权给匿名用户
+                Fast.SendMsg(CommonLib.Enums.ActionClass.Create, CommonLib.Enums.ActionHost.FolderRight, "" + mhu.UserPath + "" + CommonLib.ConfigKeys.ACTION_API_SplitStr + mhu.FtpUser + CommonLib.ConfigKeys.ACTION_API_SplitStr + System.Security.AccessControl.FileSystemRights.FullControl.ToString() + "", ServerId);
                 Fast.SendMsg(CommonLib.Enums.ActionClass.Create, CommonLib.Enums.ActionHost.Folder, "" + mhu.UserPath + "" + "\\log", ServerId);
                 Fast.SendMsg(CommonLib.Enums.ActionClass.Create, CommonLib.Enums.ActionHost.Folder, "" + mhu.UserPath + "" + "\\wwwroot", ServerId);
                 Fast.SendMsg(CommonLib.Enums.ActionClass.Create, CommonLib.Enums.ActionHost.Folder, "" + mhu.UserPath + "" + "\\session", ServerId);
                 System.Text.StringBuilder strBuilder = new System.Text.StringBuilder();
                 //网站名称+绑定信息+启动状态+主目录+应用程序池名称+FTP信息(用户名密码空间大小)+配置信息
-                strBuilder.Append(mhu.HostName).Append("|");
-                strBuilder.Append(mhu.BandWidth).Append("|");
-                strBuilder.Append(mhu.BindIp + ":" + mhu.Port + ":" + mhu.HostName).Append("|");
-                strBuilder.Append(mhu.defaultDOC).Append("|");
-                strBuilder.Append("" + mhu.FtpUser).Append("|");
-                strBuilder.Append("" + mhu.FtpUser.ToUpper() + "").Append("|");
-                strBuilder.Append(mhu.IIS.ToString()).Append("|"); //是否虚拟目录
+                strBuilder.Append(mhu.HostName).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);
+                strBuilder.Append(mhu.BandWidth).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);
+                strBuilder.Append(mhu.BindIp + ":" + mhu.Port + ":" + mhu.HostName).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);
+                strBuilder.Append(mhu.defaultDOC).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);
+                strBuilder.Append("" + mhu.FtpUser).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);
+                strBuilder.Append("" + mhu.FtpUser.ToUpper() + "").Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);
+                strBuilder.Append(mhu.IIS.ToString()).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr); //是否虚拟目录
                 CommonLib.Enums.DotNetEdition v = CommonLib.Enums.DotNetEdition.V11;  //.net 版本 DefaultValue="FFFFFFFFFF"
-                strBuilder.Append(Fast.GetServerScriptMaps(ServerId, mhu.Scriptmaps, ref v).Replace("FFFFFFFFFF", "@EDITION@")).Append("|");  //asp .net 脚本映射
-                strBuilder.Append(mhu.UserPath + "").Append("|");
+                strBuilder.Append(Fast.GetServerScriptMaps(ServerId, mhu.Scriptmaps, ref v).Replace("FFFFFFFFFF", "@EDITION@")).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);  //asp .net 脚本映射
+                strBuilder.Append(mhu.UserPath + "").Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);
                 BLL.AppPoolUser bllapu2 = new BLL.AppPoolUser();
                 Model.AppPoolUser modelapu2 = bllapu2.GetModel(mhu.AppPoolId);
                 string AppPoolName = "DefaultAppPool";   //错误会显示DefaultAppPool;
@@ -209,7 +209,7 @@ namespace Web.Tools
                 {
                     AppPoolName = modelapu2.AppName;
                 }
-                strBuilder.Append(AppPoolName).Append("|");
+                strBuilder.Append(AppPoolName).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);
                 strBuilder.Append(mhu.HttpErrors);//HttpErrors-----1.及参数示例 【0<1-100M_文件空间配额>|2<1-10240M_每天总流量>|3<0-1000M_每日限制流量>|4<0-1024M_并发带宽>|5<0-3_连接超时>】
                 CommonLib.ReturnModel rm = Fast.SendMsg(CommonLib.Enums.ActionClass.Create, CommonLib.Enums.ActionHost.Sites, strBuilder.ToString(), ServerId);
 
@@ -237,29 +237,29 @@ namespace Web.Tools
                 }
                 newbindingDomailName = newbindingDomailName.Trim(',');
 
-                Fast.SendMsg(CommonLib.Enums.ActionClass.Create, CommonLib.Enums.ActionHost.BindingDomain, "" + mhu.HostName + "" + "|" + newbindingDomailName.Replace(",", "*") + "|" + abc.GetType().ToString(), ServerId);
+                Fast.SendMsg(CommonLib.Enums.ActionClass.Create, CommonLib.Enums.ActionHost.BindingDomain, "" + mhu.HostName + "" + CommonLib.ConfigKeys.ACTION_API_SplitStr + newbindingDomailName.Replace(",", "*") + CommonLib.ConfigKeys.ACTION_API_SplitStr + abc.GetType().ToString(), ServerId);
                 //网站MIME信息
-                Fast.SendMsg(CommonLib.Enums.ActionClass.Create, CommonLib.Enums.ActionHost.BindingDomain, "" + mhu.HostName + "" + "|网站MIME|" + mhu.MIME + "", ServerId);
+                Fast.SendMsg(CommonLib.Enums.ActionClass.Create, CommonLib.Enums.ActionHost.BindingDomain, "" + mhu.HostName + "" + CommonLib.ConfigKeys.ACTION_API_SplitStr + "网站MIME" + CommonLib.ConfigKeys.ACTION_API_SplitStr + mhu.MIME + "", ServerId);
                 //ISAPI_CGI回收信息
-                Fast.SendMsg(CommonLib.Enums.ActionClass.Create, CommonLib.Enums.ActionHost.BindingDomain, "" + mhu.HostName + "" + "|网站ISAPI信息|" + mhu.ISAPI + "|" + "".GetType().ToString() + "", ServerId);
+                Fast.SendMsg(CommonLib.Enums.ActionClass.Create, CommonLib.Enums.ActionHost.BindingDomain, "" + mhu.HostName + "" + CommonLib.ConfigKeys.ACTION_API_SplitStr + "网站ISAPI信息" + CommonLib.ConfigKeys.ACTION_API_SplitStr + mhu.ISAPI + CommonLib.ConfigKeys.ACTION_API_SplitStr + "".GetType().ToString() + "", ServerId);
                 //添加一个FtpApi系统用来修改FTP信息
                 System.Text.StringBuilder FtpSpace = new System.Text.StringBuilder();
-                FtpSpace.Append("DOMAND|网站域名").Append("|");
-                FtpSpace.Append("Pass").Append("|");
-                FtpSpace.Append("TAG|资源标识1").Append("|");
-                FtpSpace.Append("VALUE|资源配额").Append("|");
-                FtpSpace.Append(serverModel.Server_FTPFree).Append("|");
-                FtpSpace.Append(mhu.UserPath).Append("|");
-                FtpSpace.Append(hostId).Append("|");
-                FtpSpace.Append("Pass").Append("|");
-                FtpSpace.Append(serverModel.Server_FTPMaxDown).Append("|");
-                FtpSpace.Append(serverModel.Server_FTPMaxUp).Append("|");
-                FtpSpace.Append("站点路径").Append("|");
-                FtpSpace.Append(CommonLib.Helper.DecryptDES(mhu.FtpPass)).Append("|");
-                FtpSpace.Append("Pass").Append("|");
-                FtpSpace.Append(mhu.Space).Append("|");
-                FtpSpace.Append(serverModel.Server_FTPSameip).Append("|");
-                FtpSpace.Append("站点路径").Append("|");
+                FtpSpace.Append("DOMAND|网站域名").Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);
+                FtpSpace.Append("Pass").Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);
+                FtpSpace.Append("TAG|资源标识1").Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);
+                FtpSpace.Append("VALUE|资源配额").Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);
+                FtpSpace.Append(serverModel.Server_FTPFree).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);
+                FtpSpace.Append(mhu.UserPath).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);
+                FtpSpace.Append(hostId).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);
+                FtpSpace.Append("Pass").Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);
+                FtpSpace.Append(serverModel.Server_FTPMaxDown).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);
+                FtpSpace.Append(serverModel.Server_FTPMaxUp).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);
+                FtpSpace.Append("站点路径").Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);
+                FtpSpace.Append(CommonLib.Helper.DecryptDES(mhu.FtpPass)).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);
+                FtpSpace.Append("Pass").Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);
+                FtpSpace.Append(mhu.Space).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);
+                FtpSpace.Append(serverModel.Server_FTPSameip).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);
+                FtpSpace.Append("站点路径").Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);
                 FtpSpace.Append(mhu.FtpUser);
                 Fast.SendMsg(CommonLib.Enums.ActionClass.Create, CommonLib.Enums.ActionHost.FTPAPI, FtpSpace.ToString(), ServerId);
 
@@ -269,17 +269,17 @@ namespace Web.Tools
                 foreach (Model.VPath vpath in modelvpath)
                 {
                     strBuilder = new System.Text.StringBuilder();
-                    strBuilder.Append(vpath.PathName).Append("|");
-                    strBuilder.Append(mhu.BandWidth).Append("|");
-                    strBuilder.Append(mhu.BindIp + ":" + mhu.Port + ":" + vpath.PathName).Append("|");
-                    strBuilder.Append(mhu.defaultDOC).Append("|");
-                    strBuilder.Append("" + mhu.FtpUser + "").Append("|");   //这个用户和密码要貌似是网站创建的那里，才命名比较合理 
-                    strBuilder.Append(CommonLib.Helper.DecryptDES(mhu.FtpPass)).Append("|");    //同上
-                    strBuilder.Append(mhu.IIS.ToString()).Append("|");
+                    strBuilder.Append(vpath.PathName).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);
+                    strBuilder.Append(mhu.BandWidth).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);
+                    strBuilder.Append(mhu.BindIp + ":" + mhu.Port + ":" + vpath.PathName).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);
+                    strBuilder.Append(mhu.defaultDOC).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);
+                    strBuilder.Append("" + mhu.FtpUser + "").Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);   //这个用户和密码要貌似是网站创建的那里，才命名比较合理 
+                    strBuilder.Append(CommonLib.Helper.DecryptDES(mhu.FtpPass)).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);    //同上
+                    strBuilder.Append(mhu.IIS.ToString()).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);
                     CommonLib.Enums.DotNetEdition u = CommonLib.Enums.DotNetEdition.V11;  //.net 版本  DefaultValue="FFFFFFFFFF"
-                    strBuilder.Append(Fast.GetServerScriptMaps(ServerId, mhu.Scriptmaps, ref u).Replace("FFFFFFFFFF", "@EDITION@")).Append("|");  //asp .net 脚本映射
-                    strBuilder.Append((mhu.UserPath + "" + vpath.BindPath.Replace("\\", "\\")).Replace("\\\\", "\\").Trim('\\')).Append("|");  //虚拟目录和网站根目录是在同一个地方
-                    strBuilder.Append(AppPoolName).Append("|");
+                    strBuilder.Append(Fast.GetServerScriptMaps(ServerId, mhu.Scriptmaps, ref u).Replace("FFFFFFFFFF", "@EDITION@")).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);  //asp .net 脚本映射
+                    strBuilder.Append((mhu.UserPath + "" + vpath.BindPath.Replace("\\", "\\")).Replace("\\\\", "\\").Trim('\\')).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);  //虚拟目录和网站根目录是在同一个地方
+                    strBuilder.Append(AppPoolName).Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);
                     strBuilder.Append(mhu.HttpErrors);
                     Fast.SendMsg(CommonLib.Enums.ActionClass.Create, CommonLib.Enums.ActionHost.Sites, strBuilder.ToString(), ServerId);
 
@@ -291,7 +291,7 @@ namespace Web.Tools
                         newbindingDomailName2 += mhu.BindIp + ":" + mhu.Port + ":" + thisbindingDomailName + ",";
                     }
                     newbindingDomailName2 = newbindingDomailName2.Trim(',');
-                    Fast.SendMsg(CommonLib.Enums.ActionClass.Create, CommonLib.Enums.ActionHost.BindingDomain, "" + vpath.PathName + "" + "|" + newbindingDomailName2.Replace(",", "*") + "|" + abc.GetType().ToString(), ServerId);
+                    Fast.SendMsg(CommonLib.Enums.ActionClass.Create, CommonLib.Enums.ActionHost.BindingDomain, "" + vpath.PathName + "" + CommonLib.ConfigKeys.ACTION_API_SplitStr + newbindingDomailName2.Replace(",", "*") + CommonLib.ConfigKeys.ACTION_API_SplitStr + abc.GetType().ToString(), ServerId);
                 }
             }
         }

@@ -18,7 +18,7 @@ namespace Web.Common.ashx {
                     String username = GetRequest.GetString("username", Method.Post);
                     String password = GetRequest.GetString("password", Method.Post);
                     IPEndPoint sendEp = new IPEndPoint(IPAddress.Parse(smtpserver), sendport);
-                    ReturnModel sendMailModel = Fast.SendMsg(ActionClass.Mail, ActionMail.SendMail, password + "," + username + "," + sendmail, sendEp, sendmail);
+                    ReturnModel sendMailModel = Fast.SendMsg(ActionClass.Mail, ActionMail.SendMail, password + ConfigKeys.ACTION_API_SplitStr + username + ConfigKeys.ACTION_API_SplitStr + sendmail, sendEp, sendmail);
                     if (sendMailModel.ReturnState) {
                         context.Response.Write("OK");
                     } else {

@@ -20,7 +20,7 @@ namespace Web.Common.ashx {
                     String serverPassword = GetRequest.GetString("serverPassword", Method.Post);
                     String database = GetRequest.GetString("database", Method.Post, "");
                     Int32 port = GetRequest.GetInt32("port", Method.Post, 3306);
-                    ReturnModel sendMailModel = Fast.SendMsg(ActionClass.GogsMySQL, ActionMySQL.MySqlData, server + "," + port + "," + serverPassword + "," + database, SocketEp, serverUser);
+                    ReturnModel sendMailModel = Fast.SendMsg(ActionClass.GogsMySQL, ActionMySQL.MySqlData, server + ConfigKeys.ACTION_API_SplitStr + port + ConfigKeys.ACTION_API_SplitStr + serverPassword + ConfigKeys.ACTION_API_SplitStr + database, SocketEp, serverUser);
                     if (sendMailModel.ReturnState) {
                         Fast.ShowMsg("OK");
                     } else {

@@ -36,7 +36,7 @@ namespace Web.Common.ashx
             {
                 return;
             }
-            Model.Member memberModel = new BLL.Member().GetModel("where UserName = '" + username + "' and AgentUserId=" + AgentUserId);
+            Model.Member memberModel = new BLL.Member().GetModel("UserName = '" + username + "' and AgentUserId=" + AgentUserId);
             int layer = CommonLib.GetRequest.GetInt32("layer", CommonLib.Method.Get, 1);
             int year = CommonLib.GetRequest.GetInt32("year", CommonLib.Method.Get, 1);
             Model.DomainPrice domainPriceModel = Web.Lib.DomainPriceHelper.GetDomainBuyPrice(domainroot, IsDivde ? (int)CommonLib.Enums.DomainType.分销注册 : (int)CommonLib.Enums.DomainType.直接注册, memberModel.id, layer);
@@ -105,7 +105,7 @@ namespace Web.Common.ashx
                     }
                     else
                     {
-                        List<Model.Product> list = new BLL.Product().GetModelList("order by showrank desc", "where producttype=" + intKey);
+                        List<Model.Product> list = new BLL.Product().GetModelList("ClassType=" + intKey, "Orders desc");
                         for (int i = 0; i < list.Count; i++)
                         {
                             option += "<option value=\"" + list[i].id + "\">" + list[i].ProductName + "</option>";
@@ -132,7 +132,7 @@ namespace Web.Common.ashx
                         Web.Lib.Fast.ShowMsg(ErrMsg + Web.Lib.WebErr.邮箱错误);
                     }
                     Model.Member Member = new BLL.Member().GetModel(Id);
-                    List<Model.Member> member = new BLL.Member().GetModelList(" where Email='" + email.Replace("'", "''") + "' and AgentUserId=" + AgentUserId);
+                    List<Model.Member> member = new BLL.Member().GetModelList("Email='" + email.Replace("'", "''") + "' and AgentUserId=" + AgentUserId);
                     if (UpAction == "修改")
                     {
                         if (member.Count > 0)
@@ -192,7 +192,7 @@ namespace Web.Common.ashx
                         Web.Lib.Fast.ShowMsg(ErrMsg + Web.Lib.WebErr.用户名错误);
                     }
                     Model.Member buyMember = new BLL.Member().GetModel(Id);
-                    List<Model.Member> buymemberlist = new BLL.Member().GetModelList("where UserName='" + buyUserName.Replace("'", "''") + "' and AgentUserId=" + AgentUserId);
+                    List<Model.Member> buymemberlist = new BLL.Member().GetModelList("UserName='" + buyUserName.Replace("'", "''") + "' and AgentUserId=" + AgentUserId);
                     if (UpAction == "修改")
                     {
                         if (buymemberlist.Count > 0)
@@ -255,7 +255,7 @@ namespace Web.Common.ashx
                     {
                         Web.Lib.Fast.ShowMsg("1");
                     }
-                    switch (((string)(rst.BackInfo)))
+                    switch (rst.BackInfo.ToString())
                     {
                         case "Pro":
                             Web.Lib.Fast.ShowMsg("您验证的ID,IP,密码,是中间绑定的主从!请在提供商管理概览处验证连接!");
@@ -270,7 +270,7 @@ namespace Web.Common.ashx
                             Web.Lib.Fast.ShowMsg("您验证的ID,IP,密码,未配置权限,或者非法ID");
                             break;
                         default:
-                            Web.Lib.Fast.ShowMsg(((string)(rst.BackInfo)));
+                            Web.Lib.Fast.ShowMsg(rst.BackInfo.ToString());
                             break;
                     }
                     break;
@@ -288,7 +288,7 @@ namespace Web.Common.ashx
         private void GetServiceData()
         {
             BLL.ServiceContact bll = new BLL.ServiceContact();
-            List<Model.ServiceContact> model = bll.GetModelList("", -1, AgentUserId + "");
+            List<Model.ServiceContact> model = bll.GetModelList("", -1, "AgentUserId=" + AgentUserId);
             HttpContext.Current.Response.Write(Newtonsoft.Json.JsonConvert.SerializeObject(model));//返回数据
             HttpContext.Current.Response.End();
         }
@@ -305,8 +305,8 @@ namespace Web.Common.ashx
                 return;
             }
             BLL.Member bllMember = new BLL.Member();
-            Model.Member MemberModel = bllMember.GetModel("where UserName ='" + uName.Replace("'", "''") + "'");
-            int para = new BLL.Message().GetRecordCount("AgentUserId=30 and IsRead=0 and IsOwn=0 and ((IsAll=1 and UserType=0) or (UserType=2) or (UserType=3 and UserId=" + MemberModel.id + "))");
+            Model.Member MemberModel = bllMember.GetModel("UserName ='" + uName.Replace("'", "''") + "'");
+            int para = new BLL.Message().GetRecordCount("IsRead=0 and MemberId=" + MemberModel.id);
             HttpContext.Current.Response.Write(para);
             HttpContext.Current.Response.End();
         }
@@ -353,7 +353,7 @@ namespace Web.Common.ashx
             int id = CommonLib.GetRequest.GetInt32("classid", CommonLib.Method.Get, 0);
             int selectid = CommonLib.GetRequest.GetInt32("selectid", CommonLib.Method.Get, 0);
             BLL.SqlTemp bllSqlTemp = new BLL.SqlTemp();
-            List<Model.SqlTemp> list = bllSqlTemp.GetModelList("where id in (Select TempId from Service_Range where Category=" + selectid + " and TempType=" + id + ")");
+            List<Model.SqlTemp> list = bllSqlTemp.GetModelList("id in (Select TempId from Service_Range where Category=" + selectid + " and TempType=" + id + ")");
             string option = "";
             int j = 0;
             foreach (Model.SqlTemp model in list)
@@ -380,7 +380,7 @@ namespace Web.Common.ashx
             int id = CommonLib.GetRequest.GetInt32("classid", CommonLib.Method.Get, 0);
             int selectid = CommonLib.GetRequest.GetInt32("selectid", CommonLib.Method.Get, 0);
             BLL.MySqlTemp bllMySqlTemp = new BLL.MySqlTemp();
-            List<Model.MySqlTemp> list = bllMySqlTemp.GetModelList("where id in (Select TempId from Service_Range where Category=" + selectid + " and TempType=" + id + ")");
+            List<Model.MySqlTemp> list = bllMySqlTemp.GetModelList("id in (Select TempId from Service_Range where Category=" + selectid + " and TempType=" + id + ")");
             string option = "";
             int j = 0;
             foreach (Model.MySqlTemp model in list)
@@ -407,7 +407,7 @@ namespace Web.Common.ashx
             int id = CommonLib.GetRequest.GetInt32("classid", CommonLib.Method.Get, 0);
             int selectid = CommonLib.GetRequest.GetInt32("selectid", CommonLib.Method.Get, 0);
             BLL.MailTemp bllMailTemp = new BLL.MailTemp();
-            List<Model.MailTemp> list = bllMailTemp.GetModelList("where id in (Select TempId from Service_Range where Category=" + selectid + " and TempType=" + id + ")");
+            List<Model.MailTemp> list = bllMailTemp.GetModelList("id in (Select TempId from Service_Range where Category=" + selectid + " and TempType=" + id + ")");
             string option = "";
             int j = 0;
             foreach (Model.MailTemp model in list)
@@ -435,7 +435,7 @@ namespace Web.Common.ashx
             int id = CommonLib.GetRequest.GetInt32("classid", CommonLib.Method.Get, 0);
             int selectid = CommonLib.GetRequest.GetInt32("selectid", CommonLib.Method.Get, 0);
             BLL.HostTemp bllOSTemp = new BLL.HostTemp();
-            List<Model.HostTemp> list = bllOSTemp.GetModelList("where OS=" + osInt + " and id in (Select TempId from Service_Range where Category=" + selectid + " and TempType=" + id + ")");
+            List<Model.HostTemp> list = bllOSTemp.GetModelList("OS=" + osInt + " and id in (Select TempId from Service_Range where Category=" + selectid + " and TempType=" + id + ")");
             string option = "";
             int j = 0;
             foreach (Model.HostTemp model in list)
@@ -491,7 +491,7 @@ namespace Web.Common.ashx
         /// </summary>
         private void GetProdcutForm()
         {
-            int id = CommonLib.GetRequest.GetInt32("classid", CommonLib.Method.Get, 0);
+            int id = CommonLib.GetRequest.GetInt32("id", CommonLib.Method.Get, 0);
             string username = CommonLib.GetRequest.GetString("username", CommonLib.Method.Get, "");
             if (!new System.Text.RegularExpressions.Regex(CommonLib.RegexString.Regex_UserName).IsMatch(username))
             {
@@ -525,7 +525,7 @@ namespace Web.Common.ashx
             }
             else
             {
-                priceList = ppModelBLL.GetModelList("where ArtId=" + id + " and AgentUserId=" + useragent + " and PriceType=" + (int)Web.Lib.PriceType.产品 + " and UserGrade=" + member.UserGrade);
+                priceList = ppModelBLL.GetModelList("PriceId=" + id + " and AgentUserId=" + useragent + " and PriceType=" + (int)Web.Lib.PriceType.产品 + " and UserGrade=" + member.UserGrade);
                 foreach (Model.ProductPrice plist in priceList)
                 {
                     if (plist.ArtType == (int)Web.Lib.ArtType.ProductPrice)
@@ -566,7 +566,7 @@ namespace Web.Common.ashx
                                 }
                             }
                             //填充DIY部份
-                            priceList = ppModelBLL.GetModelList("where ArtId=" + vpsModel.id + " and AgentUserId=" + useragent + " and PriceType=" + (int)Web.Lib.PriceType.VPS + " and UserGrade=" + member.UserGrade);
+                            priceList = ppModelBLL.GetModelList("PriceId=" + vpsModel.id + " and AgentUserId=" + useragent + " and PriceType=" + (int)Web.Lib.PriceType.VPS + " and UserGrade=" + member.UserGrade);
                             foreach (Model.ProductPrice plist in priceList)
                             {
                                 if (plist.ArtType == (int)Web.Lib.ArtType.VPSCPUPrice)
@@ -692,7 +692,7 @@ namespace Web.Common.ashx
                         if (hostmodel.Diy)
                         {
                             string cusTemp = Web.Lib.Fast.GetFileString("/Template/buyas/_cuscontent/hostdiy.html");
-                            priceList = ppModelBLL.GetModelList("where ArtId=" + tempValue + " and AgentUserId=" + useragent + " and PriceType=" + (int)Web.Lib.PriceType.服务器 + " and UserGrade=" + member.UserGrade);
+                            priceList = ppModelBLL.GetModelList("PriceId=" + tempValue + " and AgentUserId=" + useragent + " and PriceType=" + (int)Web.Lib.PriceType.服务器 + " and UserGrade=" + member.UserGrade);
                             foreach (Model.ProductPrice plist in priceList)
                             {
                                 if (plist.ArtType == (int)Web.Lib.ArtType.HostSpacePrice)
@@ -806,7 +806,7 @@ namespace Web.Common.ashx
                 Web.Lib.Fast.ShowMsg(ErrMsg + "充值卡号不符合规则");
             }
             BLL.MoneyCard bllMoneyCard = new BLL.MoneyCard();
-            Model.MoneyCard MC = bllMoneyCard.GetModel("where CardNum = '" + CardString.Replace("'", "''") + "'");
+            Model.MoneyCard MC = bllMoneyCard.GetModel("CardNO = '" + CardString.Replace("'", "''") + "'");
             if (MC == null)
             {
                 Web.Lib.Fast.ShowMsg(ErrMsg + "充值卡不存在");

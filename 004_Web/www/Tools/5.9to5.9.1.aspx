@@ -1,0 +1,2 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Web.Tools._5__93to5__94" %>
+<html><body><form id="form1" runat="server"><input type="submit" value="升级" /></form></body></html>

@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using Xunit;
+
+/// <summary>Site helpers and tools: global.ashx, the mail and MySQL checks, the editor handlers, ReCreateIIS, upgrade tools (issue 19).</summary>
+[Collection("web")]
+public class WebToolsTests
+{
+    private readonly WebFixture web;
+
+    public WebToolsTests(WebFixture web)
+    {
+        this.web = web;
+    }
+
+    private string Global(string query)
+    {
+        return new Browser(web.Url).Get("/Common/ashx/global.ashx?action=" + query);
+    }
+
+    /// <summary>
+    /// Runs the body with Core on the edition of the site's SN: Core started without a setup.ini userkey is the Free
+    /// edition while the fixture's SN has no module, and Core reads the edition once at start, as it would from that key.
+    /// </summary>
+    private void WithCoreOnTheSiteEdition(Action body)
+    {
+        PropertyInfo free = typeof(Core.Listeners).GetProperty("IsFree", BindingFlags.NonPublic | BindingFlags.Static);
+        object was = free.GetValue(null);
+        string sn = (string)web.Rows("select SN from brabenix_SystemSN")[0][0];
+        free.SetValue(null, CommonLib.Helper.DecryptDES(sn).Split('|')[2] != "");
+        try { body(); }
+        finally { free.SetValue(null, was); }
+    }
+
+    [Fact]
+    public void GlobalChecksUserNamesEmailsAndMoneyCards()
+    {
+        web.AddMember("gcheck", 0);
+        Assert.Equal("FLAG_TRUE:", Global("Check_UserName&username=gcheck"));
+        Assert.Equal("FLAG_ERROR:" + Web.Lib.WebErr.帐号不存在, Global("Check_UserName&username=nobody19"));
+        Assert.Equal("FLAG_ERROR:" + Web.Lib.WebErr.用户名错误, Global("Check_UserName&username=a"));
+        Assert.Equal("FLAG_ERROR:" + Web.Lib.WebErr.该邮箱已经存在, Global("Check_Email&email=gcheck@example.com"));
+        Assert.Equal("FLAG_TRUE:", Global("Check_Email&email=free19@example.com"));
+        Assert.Equal("FLAG_ERROR:" + Web.Lib.WebErr.邮箱错误, Global("Check_Email&email=bad"));
+        Assert.Equal("FLAG_ERROR:" + Web.Lib.WebErr.该用户名已经存在, Global("Check_BuyUserName&username=gcheck"));
+        Assert.Equal("FLAG_TRUE:", Global("Check_BuyUserName&username=free19"));
+
+        new BLL.MoneyCard().Add(new Model.MoneyCard { CardNO = "CARD000000000019", CardMoney = 50, AddTime = DateTime.Now, ExpireTime = DateTime.Now.AddDays(30), UsedTime = DateTime.Now, AgentUserId = 1 });
+        new BLL.MoneyCard().Add(new Model.MoneyCard { CardNO = "USED000000000019", CardMoney = 50, IsUsed = true, AddTime = DateTime.Now, ExpireTime = DateTime.Now.AddDays(30), UsedTime = DateTime.Now, AgentUserId = 1 });
+        new BLL.MoneyCard().Add(new Model.MoneyCard { CardNO = "OLDC000000000019", CardMoney = 50, AddTime = DateTime.Now, ExpireTime = DateTime.Now.AddDays(-1), UsedTime = DateTime.Now, AgentUserId = 1 });
+        Assert.Equal("FLAG_TRUE:充值卡金额为50.00元", Global("CheckMoneyCard&MoneyKey=CARD000000000019"));
+        Assert.Equal("FLAG_ERROR:充值卡已被使用", Global("CheckMoneyCard&MoneyKey=USED000000000019"));
+        Assert.Equal("FLAG_ERROR:充值卡已过期", Global("CheckMoneyCard&MoneyKey=OLDC000000000019"));
+        Assert.Equal("FLAG_ERROR:充值卡不存在", Global("CheckMoneyCard&MoneyKey=NONE000000000019"));
+        Assert.Equal("FLAG_ERROR:充值卡号不符合规则", Global("CheckMoneyCard&MoneyKey=short"));
+    }
+
+    [Fact]
+    public void GlobalGivesSelectsMessagesAndProductFormsFromDisk()
+    {
+        int server = web.AddServer("sel19");
+        Model.Servers row = new BLL.Servers().GetModel(server);
+        row.BindIp = "10.0.0.1" + Environment.NewLine + "10.0.0.2";
+        new BLL.Servers().Update(row);
+        string ips = Global("GetBindIpSelect&classid=" + server);
+        Assert.Contains("<option value=\"10.0.0.1\">", ips);
+        Assert.Contains("<option value=\"10.0.0.2\">", ips);
+        Assert.Equal("<select name=\"bindip\"><option>不使用IP</option></select>", Global("GetBindIpSelect&classid=0"));
+        Assert.Equal("10.0.0.1<br>10.0.0.2", Global("GetServerIps&id=" + server));
+
+        int temp = new BLL.MySqlTemp().Add(new Model.MySqlTemp { ModelName = "my19" });
+        DBUtility.DbHelperSQL.ExecuteSql("insert into Service_Range (TempId, Category, TempType) values (" + temp + ", 7, 5)");
+        Assert.Equal("<option value=\"" + temp + "\">my19</option>", Global("GetMySqlTempAboutIds&classid=5&selectid=7"));
+        Assert.Equal("<option>请选择相关产品</option>", Global("GetMySqlTempAboutIds&classid=5&selectid=8"));
+
+        int product = new BLL.Product().Add(new Model.Product { ProductName = "duli19", ClassType = (int)CommonLib.Enums.ClassType.独立服务器, TempId = 3 });
+        Assert.Contains("<option value=\"" + product + "\">duli19</option>", Global("Check_Temp&classid=" + (int)CommonLib.Enums.ClassType.独立服务器));
+        int domain = new BLL.DomainList().Add(new Model.DomainList { DomainRoot = "com19", ProductName = "com19" });
+        Assert.Contains("r=\"com19\">com19</option>", Global("Check_Temp&classid=" + (int)CommonLib.Enums.ClassType.域名));
+
+        // product forms: the static form of the class, read from /Template/buyas/static/
+        int member = web.AddMember("form19", 0);
+        new BLL.ProductPrice().Add(new Model.ProductPrice { PriceId = product, AgentUserId = 1, PriceType = (int)Web.Lib.PriceType.产品, ArtType = (int)Web.Lib.ArtType.ProductPrice, UserGrade = 0, MonPrice = 30, ThPrice = 80, HfPrice = 150, YearPrice = 280 });
+        string form = Global("GetProdcutForm&classid=" + (int)CommonLib.Enums.ClassType.独立服务器 + "&id=" + product + "&username=form19");
+        File.WriteAllText("/tmp/p19/form.txt", form);
+        Assert.StartsWith("<form>", form);
+        Assert.DoesNotContain("$$", form);
+        string dform = Global("GetProdcutForm&classid=" + (int)CommonLib.Enums.ClassType.域名 + "&id=" + domain + "&username=form19");
+        File.WriteAllText("/tmp/p19/dform.txt", dform);
+        Assert.Contains("域名 com19", dform);
+        Assert.DoesNotContain("dnsfont", dform);
+        Assert.Equal(Web.Lib.WebErr.帐号不存在.ToString(), Global("GetProdcutForm&classid=12&id=" + product + "&username=nobody19"));
+
+        // messages and the service contacts of the agent
+        new BLL.Message().Add(new Model.Message { MemberId = member, MsgTitle = "t", MsgContent = "c", AddTime = DateTime.Now });
+        new BLL.Message().Add(new Model.Message { MemberId = member, MsgTitle = "t", MsgContent = "c", AddTime = DateTime.Now, IsRead = true });
+        Browser b = new Browser(web.Url);
+        Assert.Equal("2", b.Get("/Common/ashx/global.ashx?action=Open_Minute"));
+        b.MemberCookie("form19");
+        Assert.Equal("1", b.Get("/Common/ashx/global.ashx?action=Open_Minute"));
+        new BLL.ServiceContact().Add(new Model.ServiceContact { AgentUserId = 1, ServiceName = "qq19", ServiceValue = "19" });
+        new BLL.ServiceContact().Add(new Model.ServiceContact { AgentUserId = 2, ServiceName = "other19", ServiceValue = "20" });
+        string contacts = Global("");
+        Assert.Contains("qq19", contacts);
+        Assert.DoesNotContain("other19", contacts);
+    }
+
+    [Fact]
+    public void ConnectionChecksReachCoreTheMailApiAndMariaDB()
+    {
+        WithCoreOnTheSiteEdition(() =>
+        {
+            Assert.Equal("1", Global("Check_IpConn&ip=127.0.0.1&port=" + web.Core.Port + "&psw=corepass"));
+            Assert.Equal(((int)CommonLib.Enums.ErrorCode.密码不正确).ToString(), Global("Check_IpConn&ip=127.0.0.1&port=" + web.Core.Port + "&psw=wrong"));
+            Assert.Equal("IP错误", Global("Check_IpConn&ip=300.1.1.1"));
+
+            // MySQL: the admin account of MariaDB, checked by Core
+            Browser b = new Browser(web.Url);
+            Func<string, string, string> mysql = (user, pwd) => b.Post("/Common/ashx/MySQL.ashx", new Dictionary<string, string> { { "action", "SendData" }, { "serverIp", "127.0.0.1" }, { "serverPort", web.Core.Port.ToString() }, { "serverUser", "corepass" }, { "server", user }, { "port", "3306" }, { "serverPassword", pwd }, { "database", web.Core.Dir } });
+            Assert.Equal("OK", mysql("idcadmin", "idcadmin"));
+            Assert.Equal(((int)CommonLib.Enums.ErrorCode.MySQL_Test_Error).ToString(), mysql("idcadmin", "wrong"));
+
+            // mail: the mail API stand-in, its access key being Core's password here
+            string mailUrl = "http://127.0.0.1:" + CoreFixture.FreePort() + "/";
+            MailServer.MailApiServer api = new MailServer.MailApiServer(mailUrl, "corepass", Path.Combine(web.Core.Dir, "mail19.json"));
+            api.Start();
+            try
+            {
+                Func<string, string, string> mail = (url, pass) => b.Post("/Common/ashx/Mail.ashx", new Dictionary<string, string> { { "action", "SendMail" }, { "serverIp", "127.0.0.1" }, { "serverPort", web.Core.Port.ToString() }, { "serverUser", pass }, { "username", web.Core.Dir + "/" }, { "password", url } });
+                Assert.Equal("OK", mail(mailUrl, "corepass"));
+                Assert.Equal(((int)CommonLib.Enums.ErrorCode.Mail_MailServerErr).ToString(), mail("http://127.0.0.1:1/", "corepass"));
+                Assert.Equal(((int)CommonLib.Enums.ErrorCode.密码不正确).ToString(), mail(mailUrl, "wrong"));
+            }
+            finally { api.Stop(); }
+        });
+    }
+
+    [Fact]
+    public void EditorHandlersUploadFetchAndPreview()
+    {
+        Browser b = new Browser(web.Url);
+        b.PostFile("/Common/Ueditor/net/fileUp.ashx", new Dictionary<string, string>(), "upfile", "a.png", new byte[] { 1, 2, 3 });
+        string url = Regex.Match(b.Body, "\"url\":\"([^\"]*)\"").Groups[1].Value;
+        Assert.Contains("\"state\":\"SUCCESS\"", b.Body);
+        Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(web.Root, url)));
+        b.PostFile("/Common/Ueditor/net/fileUp.ashx", new Dictionary<string, string>(), "upfile", "a.exe", new byte[] { 1 });
+        Assert.Contains("不允许的文件类型", b.Body);
+        b.PostFile("/Common/Ueditor/net/fileUp.ashx", new Dictionary<string, string>(), "upfile", "big.zip", new byte[101 * 1024]);
+        Assert.Contains("文件大小超出限制", b.Body);
+
+        // an image on this machine is fetched into the upload folder
+        File.WriteAllBytes(Path.Combine(web.Root, "remote19.gif"), new byte[] { 71, 73, 70, 56, 57, 97 });
+        b.Get("/Common/Ueditor/net/getRemoteImage.ashx?upfile=" + Uri.EscapeDataString(web.Url + "/remote19.gif" + "ue_separate_ue" + web.Url + "/remote19.txt"));
+        string saved = Regex.Match(b.Body, "'url':'([^']*?)ue_separate_ue").Groups[1].Value;
+        Assert.StartsWith("Web/Common/Ueditor/net/upload/", saved);
+        Assert.Equal(new byte[] { 71, 73, 70, 56, 57, 97 }, File.ReadAllBytes(Path.Combine(web.Root, "Common/Ueditor/net", saved)));
+        Assert.Contains("ue_separate_ueerror", b.Body);
+
+        b.Post("/Common/Ueditor/net/getContent.ashx", new Dictionary<string, string> { { "myEditor", "<p>body19</p>" }, { "Title", "title19" } });
+        Assert.Contains("<p>body19</p>", b.Body);
+        Assert.Contains("title19", b.Body);
+
+        // the video search asks an outside server, which does not answer here
+        b.Post("/Common/Ueditor/net/getMovie.ashx", new Dictionary<string, string> { { "searchKey", "a" }, { "videoType", "1" } });
+        Assert.Equal(System.Net.HttpStatusCode.InternalServerError, b.Status);
+    }
+}
