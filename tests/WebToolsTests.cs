@@ -85,11 +85,9 @@ public class WebToolsTests
         int member = web.AddMember("form19", 0);
         new BLL.ProductPrice().Add(new Model.ProductPrice { PriceId = product, AgentUserId = 1, PriceType = (int)Web.Lib.PriceType.产品, ArtType = (int)Web.Lib.ArtType.ProductPrice, UserGrade = 0, MonPrice = 30, ThPrice = 80, HfPrice = 150, YearPrice = 280 });
         string form = Global("GetProdcutForm&classid=" + (int)CommonLib.Enums.ClassType.独立服务器 + "&id=" + product + "&username=form19");
-        File.WriteAllText("/tmp/p19/form.txt", form);
         Assert.StartsWith("<form>", form);
         Assert.DoesNotContain("$$", form);
         string dform = Global("GetProdcutForm&classid=" + (int)CommonLib.Enums.ClassType.域名 + "&id=" + domain + "&username=form19");
-        File.WriteAllText("/tmp/p19/dform.txt", dform);
         Assert.Contains("域名 com19", dform);
         Assert.DoesNotContain("dnsfont", dform);
         Assert.Equal(Web.Lib.WebErr.帐号不存在.ToString(), Global("GetProdcutForm&classid=12&id=" + product + "&username=nobody19"));
@@ -166,5 +164,73 @@ public class WebToolsTests
         // the video search asks an outside server, which does not answer here
         b.Post("/Common/Ueditor/net/getMovie.ashx", new Dictionary<string, string> { { "searchKey", "a" }, { "videoType", "1" } });
         Assert.Equal(System.Net.HttpStatusCode.InternalServerError, b.Status);
+    }
+
+    [Fact]
+    public void ReCreateIISRebuildsThePoolsAndSitesOfAServerOnCore()
+    {
+        int server = web.AddServer("iis19");
+        foreach (string pool in new[] { "pool19a", "pool19b" })
+            new BLL.AppPoolUser().Add(new Model.AppPoolUser { ServerId = server, AppName = pool, AppPoolQueueLength = 1000, CPUResetInterval = 5, PingingEnabled = true, PingInterval = 30, RapidFailProtection = true, RapidFailProtectionInterval = 5, RapidFailProtectionMaxCrashes = 5, ShutdownTimeLimit = 90, StartupTimeLimit = 90, PeriodicRestartSchedule = "", DotNetEdition = 2, enable32BitAppOnWin64 = true });
+        string userPath = Path.Combine(web.Core.Dir, "site19");
+        new BLL.HostUser().Add(new Model.HostUser { ServerId = server, HostName = "site19.test", BindIp = "127.0.0.1", Port = 8119, defaultDOC = "index.html", FtpUser = "ftp19", FtpPass = CommonLib.Helper.EncryptDES("ftppass"), UserPath = userPath, Domains = "www.site19.test", Scriptmaps = "", HttpErrors = "", MIME = "", ISAPI = "" });
+
+        Browser b = new Browser(web.Url);
+        b.Get("/Tools/ReCreateIIS.aspx");
+        Assert.Equal("/Tools/ReCreateIIS.aspx?action=Login", b.Location);
+        string code = b.CheckCode();
+        b.Post("/Tools/ReCreateIIS.aspx?action=Login", new Dictionary<string, string> { { "username", WebFixture.AdminName }, { "userpwd", "wrong" }, { "CheckCode", code } });
+        Assert.Contains("登陆失败", b.Message());
+        b.Post("/Tools/ReCreateIIS.aspx?action=Login", new Dictionary<string, string> { { "username", WebFixture.AdminName }, { "userpwd", WebFixture.AdminPass }, { "CheckCode", "zzzz" } });
+        Assert.Contains("验证码错误", b.Message());
+        b.Post("/Tools/ReCreateIIS.aspx?action=Login", new Dictionary<string, string> { { "username", WebFixture.AdminName }, { "userpwd", WebFixture.AdminPass }, { "CheckCode", b.CheckCode() } });
+        Assert.Contains("<option value=\"" + server + "\">iis19</option>", b.Get("/Tools/ReCreateIIS.aspx"));
+        b.Post("/Tools/ReCreateIIS.aspx", new Dictionary<string, string> { { "serverid", server.ToString() } });
+        Assert.Equal("ReCreateIIS.aspx?action=CreateApp&ServerId=" + server, b.Location.Substring(b.Location.LastIndexOf('/') + 1));
+
+        WithCoreOnTheSiteEdition(() => Rebuild(b, server));
+        string iis = File.ReadAllText(Path.Combine(web.Core.Dir, "applicationHost.xml"));
+
+        Assert.Contains("pool19a", iis);
+        Assert.Contains("pool19b", iis);
+        Assert.Contains("site19.test", iis);
+        Assert.True(Directory.Exists(Path.Combine(userPath, "wwwroot")));
+        Assert.Contains("netsh http add urlacl url=http://+:8119/ user=\"ftp19\"", File.ReadAllText(Directory.GetFiles(Path.Combine(web.Root, "cache"), "*.bat")[0]));
+
+        // without the tool's own login every action goes back to the login
+        Browser other = new Browser(web.Url);
+        other.Get("/Tools/ReCreateIIS.aspx?action=CreateApp&ServerId=" + server);
+        Assert.Equal("/Tools/ReCreateIIS.aspx?action=Login", other.Location);
+    }
+
+    /// <summary>Follows the tool's refreshes as a browser does: the app pools, then the sites of the server.</summary>
+    private void Rebuild(Browser b, int server)
+    {
+        // one row per refresh: the page sends one pool (then one site) to Core and refreshes to the next
+        int rows = 0;
+        for (string next = "/Tools/ReCreateIIS.aspx?action=CreateApp&ServerId=" + server; next != null; rows++)
+        {
+            Match refresh = Regex.Match(b.Get(next), "URL=(ReCreateIIS.aspx[^\"]*)\"");
+            next = refresh.Success ? "/Tools/" + refresh.Groups[1].Value : null;
+        }
+        Assert.Equal(3, rows);
+        Assert.Contains("应用程序池重建完毕", b.Body);
+        b.Get("/Tools/ReCreateIIS.aspx?action=CreateSite&ServerId=" + server);
+        Assert.Contains("site19.test", b.Body);
+        b.Get("/Tools/" + Regex.Match(b.Body, "URL=(ReCreateIIS.aspx[^\"]*)\"").Groups[1].Value);
+        Assert.Contains("资源分配不足.bat", b.Body);
+    }
+
+    [Fact]
+    public void UpgradeToolsOpenAndTheImportRefusesAGet()
+    {
+        Browser b = new Browser(web.Url);
+        Assert.Contains("操作行为不合法", b.Get("/Tools/5_7to5_8.aspx"));
+        foreach (string page in new[] { "5.9to5.9.1", "5.9Update", "20140704_TO_20140707" })
+        {
+            b.Get("/Tools/" + page + ".aspx");
+            Assert.Equal(System.Net.HttpStatusCode.OK, b.Status);
+            Assert.Contains("__VIEWSTATE", b.Body);
+        }
     }
 }

@@ -454,7 +454,7 @@ namespace Core.BLL
             else
             {
                 string way = Core.IIS.IISHelper.CreateNewWebSite(site);
-                string[] wayA = way.Split(':');
+                string[] wayA = way.Split('|');
                 if (wayA[0] != "error")
                 {
                     Re.ReturnState = true;

@@ -19,7 +19,7 @@ namespace BLL
         public string GetSelectList(string SelectName, int utype)
         {
             string Str = "";
-            List<Model.APISetting> list = this.GetModelList("Dtype=" + utype);
+            List<Model.APISetting> list = this.GetModelList("UseType=" + utype);
             Str += "<select name='" + SelectName + "' id='" + SelectName + "'><option value=''>请选择</option>";
             foreach (Model.APISetting model in list)
             {
