@@ -92,6 +92,11 @@ public class WebToolsTests
         Assert.DoesNotContain("dnsfont", dform);
         Assert.Equal(Web.Lib.WebErr.帐号不存在.ToString(), Global("GetProdcutForm&classid=12&id=" + product + "&username=nobody19"));
 
+        // domain price: first year plus the renewal price of each further year, at the member's grade
+        new BLL.DomainPrice().Add(new Model.DomainPrice { DomainRoot = "com19", DomainType = (int)CommonLib.Enums.DomainType.分销注册, APIType = 1, UserGrade = 0, AgentUserId = 1, Price = 60, UpdatePrice = 55 });
+        Assert.Equal("170.00", Global("GetDomainRegMoney&domainroot=com19&isday=True&username=form19&layer=1&year=3"));
+        Assert.Equal("", Global("GetDomainRegMoney&domainroot=-bad-&username=form19"));
+
         // messages and the service contacts of the agent
         new BLL.Message().Add(new Model.Message { MemberId = member, MsgTitle = "t", MsgContent = "c", AddTime = DateTime.Now });
         new BLL.Message().Add(new Model.Message { MemberId = member, MsgTitle = "t", MsgContent = "c", AddTime = DateTime.Now, IsRead = true });
@@ -222,7 +227,7 @@ public class WebToolsTests
     }
 
     [Fact]
-    public void UpgradeToolsOpenAndTheImportRefusesAGet()
+    public void UpgradeToolsOpenAndStopAtTheirAbsentSources()
     {
         Browser b = new Browser(web.Url);
         Assert.Contains("操作行为不合法", b.Get("/Tools/5_7to5_8.aspx"));
@@ -232,5 +237,13 @@ public class WebToolsTests
             Assert.Equal(System.Net.HttpStatusCode.OK, b.Status);
             Assert.Contains("__VIEWSTATE", b.Body);
         }
+        // the sources the upgrades read are absent here: each stops at the first (the 5.7 import is not posted:
+        // Mono has no OleDb, and the fastcgi server goes down after that request)
+        b.Post("/Tools/5.9to5.9.1.aspx", new Dictionary<string, string>());
+        Assert.Contains("Res5.3.5.9to5.9.1.txt", b.Body);
+        b.Post("/Tools/5.9Update.aspx", new Dictionary<string, string>());
+        Assert.Contains("T_NavSortMain", b.Body);
+        b.Post("/Tools/20140704_TO_20140707.aspx", new Dictionary<string, string>());
+        Assert.Contains("tb_Sites", b.Body);
     }
 }
