@@ -896,3 +896,20 @@ create view [View_Shop_Check] as
 select o.id as ID, o.UserId as UserID, o.SN, o.OrderName, o.ProductId, o.ControlId, o.BuyDate as AddTime, o.EndDate as EndTime, u.Attr as ShopName, u.UserAttr
 from [brabenix_Order] o join [brabenix_ShopUser] u on u.id = o.ControlId
 where o.ClassType = 10
+-->
+-- Common/ashx/global.ashx: the templates a service range offers (GetSqlTempAboutIds, GetMySqlTempAboutIds, GetMailTempAboutIds, GetHostTempAboutIds)
+create table [Service_Range] (
+  [id] int identity(1,1) primary key,
+  [TempId] int null,
+  [Category] int null,
+  [TempType] int null
+)
+-->
+-- Tools/ReCreateIIS.aspx: the rebuild progress counts
+alter table [brabenix_AppPoolUser] add [HostUserAppId] int null
+-->
+alter table [brabenix_AppPoolUser] add [PoolUserId] int null
+-->
+alter table [brabenix_HostUser] add [HostAppId] int null
+-->
+alter table [brabenix_HostUser] add [HostUserAppId] int null
