@@ -11,7 +11,7 @@ using Xunit;
 
 /// <summary>Member account and money (issue 17): log in, activation, password, profile, balance, payments, messages.</summary>
 [Collection("web")]
-public class WebMemberTests
+public class WebMemberTests : IClassFixture<WebFixture>
 {
     private const string TenpayPartner = "1900000109", TenpayKey = "tenpaykey17", YeeMer = "10001126856", YeeKey = "yeekey17";
     private static Payment.PaymentServer pay;

@@ -9,7 +9,7 @@ using Xunit;
 
 /// <summary>Member's products and the service control panels under /manage/ (issue 18), on services made on the fixture's Core.</summary>
 [Collection("web")]
-public class WebPanelTests : IDisposable
+public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
 {
     private readonly WebFixture web;
     private readonly List<string> mysqlDatabases = new List<string>();

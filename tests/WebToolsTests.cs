@@ -7,7 +7,7 @@ using Xunit;
 
 /// <summary>Site helpers and tools: global.ashx, the mail and MySQL checks, the editor handlers, ReCreateIIS, upgrade tools (issue 19).</summary>
 [Collection("web")]
-public class WebToolsTests
+public class WebToolsTests : IClassFixture<WebFixture>
 {
     private readonly WebFixture web;
 
