@@ -124,4 +124,21 @@ public class WebAdminSettingTests : IClassFixture<WebFixture>
         var row = web.Rows("select APIUser, APIPassWord from brabenix_APISetting where UseType=2 and APIType=" + apiType)[0];
         Assert.Equal(new object[] { "reseller", CommonLib.Helper.EncryptDES("pw") }, row.ItemArray);
     }
+
+    [Fact]
+    public void MessagesAndMailGoToEveryMemberOnePerRequest()
+    {
+        web.AddMember("carol", 0);
+        web.AddMember("dave", 0);
+        Browser a = web.Admin;
+        a.PostFile("/AdminManager/Setting/Default.aspx", F("FunctionSwitch", "1", "SmtpServer", "127.0.0.1", "SmtpSender", "site@example.com", "OpenMail", "true"), "UpImgUrl", "", new byte[0]);
+        a.Post("/AdminManager/Setting/SendMsg.aspx?Action=SendMessage", F("SendMsgTarget", "1", "SendMail", "true", "Title", "", "MsgContent", "x"));
+        Assert.Contains("标题不能为空", a.Message());
+        a.Post("/AdminManager/Setting/SendMsg.aspx?Action=SendMessage", F("SendMsgTarget", "1", "SendMail", "true", "Title", "Notice", "MsgContent", "Maintenance tonight"));
+        string start = a.Location;
+        for (int i = 0; i < 5 && (i == 0 || a.Location == null); i++) a.Get(start);
+        Assert.Contains("信息发送已经结束", a.Message());
+        Assert.Equal(2, (int)web.Rows("select count(*) from brabenix_Message m join brabenix_Member u on u.id = m.MemberId where m.MsgTitle='Notice' and u.UserName in ('carol','dave')")[0][0]);
+        Assert.Equal(2, System.Linq.Enumerable.Count(web.Mails(), m => m.Contains("Maintenance tonight")));
+    }
 }

@@ -89,7 +89,7 @@ namespace DBUtility.Base
             List<T> lstModel = new List<T>();
 
 
-            Sql = string.Format(@"select top 1 * from {0} {1}", string.IsNullOrEmpty(tableName) ? TableName : tableName, string.IsNullOrEmpty(condition) ? "" : " where " + condition);
+            Sql = string.Format(@"select top 1 * from {0} {1}", string.IsNullOrEmpty(tableName) ? TableName : tableName, string.IsNullOrEmpty(condition) ? "" : " where " + AndFirst(condition));
 
 
             lstModel = DbHelperSQL.QueryList<T>(Sql, new List<SqlParameter>());
@@ -113,7 +113,7 @@ namespace DBUtility.Base
 
             List<T> lstModel = new List<T>();
 
-            Sql = string.Format(@"select top 1 * from {0} {1} order by {2} desc", string.IsNullOrEmpty(tableName) ? TableName : tableName, string.IsNullOrEmpty(condition) ? "" : " where " + condition,OrderBy);
+            Sql = string.Format(@"select top 1 * from {0} {1} order by {2}", string.IsNullOrEmpty(tableName) ? TableName : tableName, string.IsNullOrEmpty(condition) ? "" : " where " + AndFirst(condition),OrderBy);
 
             lstModel = DbHelperSQL.QueryList<T>(Sql, new List<SqlParameter>());
             if (lstModel == null || lstModel.Count == 0)
@@ -371,6 +371,13 @@ namespace DBUtility.Base
             return DbHelperSQL.Query(Sql, new List<SqlParameter>());
         }
         /// <summary>
+        /// 以and开头的条件前补1=1
+        /// </summary>
+        private static string AndFirst(string condition)
+        {
+            return condition.TrimStart().StartsWith("and ", StringComparison.OrdinalIgnoreCase) ? "1=1 " + condition : condition;
+        }
+        /// <summary>
         /// 按查询列 + 行数 + 条件 + 排序查询DataSet;条件可带where或以and开头,排序可带order by
         /// </summary>
         public DataSet GetList(string selRow, int topNum, string condition, string order)
@@ -403,7 +410,7 @@ namespace DBUtility.Base
         /// <returns></returns>
         public virtual int GetRecordCount(string tableName, string condition)
         {
-            string sqlString = string.Format(@"select count(1) from {0} {1}", string.IsNullOrEmpty(tableName) ? TableName : tableName, condition == string.Empty ? string.Empty : " where " + condition);
+            string sqlString = string.Format(@"select count(1) from {0} {1}", string.IsNullOrEmpty(tableName) ? TableName : tableName, condition == string.Empty ? string.Empty : " where " + AndFirst(condition));
             return Convert.ToInt32(DbHelperSQL.GetSingle(sqlString, new List<SqlParameter>()));
         }
 

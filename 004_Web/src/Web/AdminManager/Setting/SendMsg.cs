@@ -102,10 +102,10 @@ namespace Web.AdminManager.Setting
                 switch ((CommonLib.Enums.SendMsgTarget)Enum.Parse(typeof(CommonLib.Enums.SendMsgTarget),model.SendMsgTarget.ToString()))
                 {
                     case CommonLib.Enums.SendMsgTarget.有效会员:
-                        model.AllUserNum = bm.GetRecordCount("AND Effective=1 AND AgentUserId=" + AgentUserId);
+                        model.AllUserNum = bm.GetRecordCount("AND Enabled=1 AND AgentUserId=" + AgentUserId);
                         break;
                     case CommonLib.Enums.SendMsgTarget.无效会员:
-                        model.AllUserNum = bm.GetRecordCount("AND Effective=0 AND AgentUserId=" + AgentUserId);
+                        model.AllUserNum = bm.GetRecordCount("AND Enabled=0 AND AgentUserId=" + AgentUserId);
                         break;
                     case CommonLib.Enums.SendMsgTarget.指定会员用户名:
                         model.AllUserNum = bm.GetRecordCount("AND UserName='" + (model.ReciveUserName ?? "").Replace("'", "''") + "'");
@@ -116,7 +116,7 @@ namespace Web.AdminManager.Setting
                 }
                 
                 int id=msgsender.Add(model);
-                Response.Redirect("?action=Start&id="+id+"",true);
+                Response.Redirect(Request.Path + "?action=Start&id="+id+"",true);
             }
             else
             {
@@ -149,11 +149,11 @@ namespace Web.AdminManager.Setting
             switch ((CommonLib.Enums.SendMsgTarget)Enum.Parse(typeof(CommonLib.Enums.SendMsgTarget), model.SendMsgTarget.ToString()))
             {
                 case CommonLib.Enums.SendMsgTarget.有效会员:
-                    condition = " AND id>" + model.LastMaxMemberId + " AND Effective=1 AND AgentUserId=" + AgentUserId;
+                    condition = " AND id>" + model.LastMaxMemberId + " AND Enabled=1 AND AgentUserId=" + AgentUserId;
                     model_member = mem.GetModel("", condition, "id ASC");
                     break;
                 case CommonLib.Enums.SendMsgTarget.无效会员:
-                    condition = " AND id>" + model.LastMaxMemberId + " AND Effective=0 AND AgentUserId=" + AgentUserId;
+                    condition = " AND id>" + model.LastMaxMemberId + " AND Enabled=0 AND AgentUserId=" + AgentUserId;
                     model_member = mem.GetModel("", condition, "id ASC");
                     break;
                 case CommonLib.Enums.SendMsgTarget.指定会员用户名:
