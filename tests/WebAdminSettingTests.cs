@@ -141,4 +141,17 @@ public class WebAdminSettingTests : IClassFixture<WebFixture>
         Assert.Equal(2, (int)web.Rows("select count(*) from brabenix_Message m join brabenix_Member u on u.id = m.MemberId where m.MsgTitle='Notice' and u.UserName in ('carol','dave')")[0][0]);
         Assert.Equal(2, System.Linq.Enumerable.Count(web.Mails(), m => m.Contains("Maintenance tonight")));
     }
+
+    [Fact]
+    public void SystemArticlesGetARowPerTypeAndAreEdited()
+    {
+        Browser a = web.Admin;
+        a.Get("/AdminManager/Setting/SysArticle.aspx");
+        int types = System.Enum.GetNames(typeof(CommonLib.Enums.SysArticleType)).Length;
+        Assert.Equal(types, (int)web.Rows("select count(*) from brabenix_SysArticle where AgentUserId=1")[0][0]);
+        int type = (int)web.Rows("select SysArticleType from brabenix_SysArticle")[0][0];
+        a.Post("/AdminManager/Setting/SysArticle.aspx?ac=edit&id=" + type, F("ArtContent", "About us"));
+        Assert.Contains("系统文章成功修改", a.Message());
+        Assert.Equal("About us", web.Rows("select ArtContent from brabenix_SysArticle where SysArticleType=" + type)[0][0]);
+    }
 }
