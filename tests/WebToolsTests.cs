@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -25,16 +24,6 @@ public class WebToolsTests : IClassFixture<WebFixture>
     /// Runs the body with Core on the edition of the site's SN: Core started without a setup.ini userkey is the Free
     /// edition while the fixture's SN has no module, and Core reads the edition once at start, as it would from that key.
     /// </summary>
-    private void WithCoreOnTheSiteEdition(Action body)
-    {
-        PropertyInfo free = typeof(Core.Listeners).GetProperty("IsFree", BindingFlags.NonPublic | BindingFlags.Static);
-        object was = free.GetValue(null);
-        string sn = (string)web.Rows("select SN from brabenix_SystemSN")[0][0];
-        free.SetValue(null, CommonLib.Helper.DecryptDES(sn).Split('|')[2] != "");
-        try { body(); }
-        finally { free.SetValue(null, was); }
-    }
-
     [Fact]
     public void GlobalChecksUserNamesEmailsAndMoneyCards()
     {
@@ -114,31 +103,28 @@ public class WebToolsTests : IClassFixture<WebFixture>
     [Fact]
     public void ConnectionChecksReachCoreTheMailApiAndMariaDB()
     {
-        WithCoreOnTheSiteEdition(() =>
+        Assert.Equal("1", Global("Check_IpConn&ip=127.0.0.1&port=" + web.Core.Port + "&psw=corepass"));
+        Assert.Equal(((int)CommonLib.Enums.ErrorCode.密码不正确).ToString(), Global("Check_IpConn&ip=127.0.0.1&port=" + web.Core.Port + "&psw=wrong"));
+        Assert.Equal("IP错误", Global("Check_IpConn&ip=300.1.1.1"));
+
+        // MySQL: the admin account of MariaDB, checked by Core
+        Browser b = new Browser(web.Url);
+        Func<string, string, string> mysql = (user, pwd) => b.Post("/Common/ashx/MySQL.ashx", new Dictionary<string, string> { { "action", "SendData" }, { "serverIp", "127.0.0.1" }, { "serverPort", web.Core.Port.ToString() }, { "serverUser", "corepass" }, { "server", user }, { "port", "3306" }, { "serverPassword", pwd }, { "database", web.Core.Dir } });
+        Assert.Equal("OK", mysql("idcadmin", "idcadmin"));
+        Assert.Equal(((int)CommonLib.Enums.ErrorCode.MySQL_Test_Error).ToString(), mysql("idcadmin", "wrong"));
+
+        // mail: the mail API stand-in, its access key being Core's password here
+        string mailUrl = "http://127.0.0.1:" + CoreFixture.FreePort() + "/";
+        MailServer.MailApiServer api = new MailServer.MailApiServer(mailUrl, "corepass", Path.Combine(web.Core.Dir, "mail19.json"));
+        api.Start();
+        try
         {
-            Assert.Equal("1", Global("Check_IpConn&ip=127.0.0.1&port=" + web.Core.Port + "&psw=corepass"));
-            Assert.Equal(((int)CommonLib.Enums.ErrorCode.密码不正确).ToString(), Global("Check_IpConn&ip=127.0.0.1&port=" + web.Core.Port + "&psw=wrong"));
-            Assert.Equal("IP错误", Global("Check_IpConn&ip=300.1.1.1"));
-
-            // MySQL: the admin account of MariaDB, checked by Core
-            Browser b = new Browser(web.Url);
-            Func<string, string, string> mysql = (user, pwd) => b.Post("/Common/ashx/MySQL.ashx", new Dictionary<string, string> { { "action", "SendData" }, { "serverIp", "127.0.0.1" }, { "serverPort", web.Core.Port.ToString() }, { "serverUser", "corepass" }, { "server", user }, { "port", "3306" }, { "serverPassword", pwd }, { "database", web.Core.Dir } });
-            Assert.Equal("OK", mysql("idcadmin", "idcadmin"));
-            Assert.Equal(((int)CommonLib.Enums.ErrorCode.MySQL_Test_Error).ToString(), mysql("idcadmin", "wrong"));
-
-            // mail: the mail API stand-in, its access key being Core's password here
-            string mailUrl = "http://127.0.0.1:" + CoreFixture.FreePort() + "/";
-            MailServer.MailApiServer api = new MailServer.MailApiServer(mailUrl, "corepass", Path.Combine(web.Core.Dir, "mail19.json"));
-            api.Start();
-            try
-            {
-                Func<string, string, string> mail = (url, pass) => b.Post("/Common/ashx/Mail.ashx", new Dictionary<string, string> { { "action", "SendMail" }, { "serverIp", "127.0.0.1" }, { "serverPort", web.Core.Port.ToString() }, { "serverUser", pass }, { "username", web.Core.Dir + "/" }, { "password", url } });
-                Assert.Equal("OK", mail(mailUrl, "corepass"));
-                Assert.Equal(((int)CommonLib.Enums.ErrorCode.Mail_MailServerErr).ToString(), mail("http://127.0.0.1:1/", "corepass"));
-                Assert.Equal(((int)CommonLib.Enums.ErrorCode.密码不正确).ToString(), mail(mailUrl, "wrong"));
-            }
-            finally { api.Stop(); }
-        });
+            Func<string, string, string> mail = (url, pass) => b.Post("/Common/ashx/Mail.ashx", new Dictionary<string, string> { { "action", "SendMail" }, { "serverIp", "127.0.0.1" }, { "serverPort", web.Core.Port.ToString() }, { "serverUser", pass }, { "username", web.Core.Dir + "/" }, { "password", url } });
+            Assert.Equal("OK", mail(mailUrl, "corepass"));
+            Assert.Equal(((int)CommonLib.Enums.ErrorCode.Mail_MailServerErr).ToString(), mail("http://127.0.0.1:1/", "corepass"));
+            Assert.Equal(((int)CommonLib.Enums.ErrorCode.密码不正确).ToString(), mail(mailUrl, "wrong"));
+        }
+        finally { api.Stop(); }
     }
 
     [Fact]
@@ -193,7 +179,7 @@ public class WebToolsTests : IClassFixture<WebFixture>
         b.Post("/Tools/ReCreateIIS.aspx", new Dictionary<string, string> { { "serverid", server.ToString() } });
         Assert.Equal("ReCreateIIS.aspx?action=CreateApp&ServerId=" + server, b.Location.Substring(b.Location.LastIndexOf('/') + 1));
 
-        WithCoreOnTheSiteEdition(() => Rebuild(b, server));
+        Rebuild(b, server);
         string iis = File.ReadAllText(Path.Combine(web.Core.Dir, "applicationHost.xml"));
 
         Assert.Contains("pool19a", iis);
