@@ -139,7 +139,8 @@ public class WebAdminSettingTests : IClassFixture<WebFixture>
         for (int i = 0; i < 5 && (i == 0 || a.Location == null); i++) a.Get(start);
         Assert.Contains("信息发送已经结束", a.Message());
         Assert.Equal(2, (int)web.Rows("select count(*) from brabenix_Message m join brabenix_Member u on u.id = m.MemberId where m.MsgTitle='Notice' and u.UserName in ('carol','dave')")[0][0]);
-        Assert.Equal(2, System.Linq.Enumerable.Count(web.Mails(), m => m.Contains("Maintenance tonight")));
+        foreach (string to in new[] { "carol@example.com", "dave@example.com" })
+            Assert.Single(web.Mails(), m => m.Contains("Maintenance tonight") && m.Contains(to));
     }
 
     [Fact]
