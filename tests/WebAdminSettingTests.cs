@@ -155,4 +155,21 @@ public class WebAdminSettingTests : IClassFixture<WebFixture>
         Assert.Contains("系统文章成功修改", a.Message());
         Assert.Equal("About us", web.Rows("select ArtContent from brabenix_SysArticle where SysArticleType=" + type)[0][0]);
     }
+
+    [Fact]
+    public void AdsOfTheSiteTemplateAreAddedWithTheirPictureEditedAndDeleted()
+    {
+        Browser a = web.Admin;
+        int place = (int)web.Rows("select top 1 id from brabenix_AdPlace order by id")[0][0];
+        a.PostFile("/AdminManager/Setting/Ad.aspx?Action=Add&AdPlaceId=" + place, F("AdInfo", "Banner", "Link", "http://127.0.0.1/"), "adpic", "b.gif", Encoding.ASCII.GetBytes("GIF89a"));
+        Assert.Contains("增加成功", a.Message());
+        a.PostFile("/AdminManager/Setting/Ad.aspx?Action=Add&AdPlaceId=" + place, F("AdInfo", "Second", "Link", "http://127.0.0.1/2"), "adpic", "", new byte[0]);
+        var ad = web.Rows("select id, PicUrl from brabenix_Ad where AdInfo='Banner'")[0];
+        Assert.True(System.IO.File.Exists(System.IO.Path.Combine(web.Root, ((string)ad["PicUrl"]).TrimStart('/'))));
+        Assert.Contains("Second", a.Get("/AdminManager/Setting/Ad.aspx?AdPlaceId=" + place));
+        a.PostFile("/AdminManager/Setting/Ad.aspx?Action=Edit&AdPlaceId=" + place + "&Id=" + ad["id"], F("AdInfo", "Banner 2", "Link", "http://127.0.0.1/"), "adpic", "", new byte[0]);
+        Assert.Equal(new object[] { "Banner 2", ad["PicUrl"] }, web.Rows("select AdInfo, PicUrl from brabenix_Ad where id=" + ad["id"])[0].ItemArray);
+        a.Get("/AdminManager/Setting/Ad.aspx?Action=Del&AdPlaceId=" + place + "&Id=" + ad["id"]);
+        Assert.Equal(new object[] { "Second" }, web.Rows("select AdInfo from brabenix_Ad")[0].ItemArray);
+    }
 }
