@@ -172,4 +172,26 @@ public class WebAdminSettingTests : IClassFixture<WebFixture>
         a.Get("/AdminManager/Setting/Ad.aspx?Action=Del&AdPlaceId=" + place + "&Id=" + ad["id"]);
         Assert.Equal(new object[] { "Second" }, web.Rows("select AdInfo from brabenix_Ad")[0].ItemArray);
     }
+
+    [Fact]
+    public void SiteTemplatesAreAddedFromTheirAdSettingAppliedAndDeleted()
+    {
+        string folder = System.IO.Path.Combine(web.Root, "Templates/blue");
+        System.IO.Directory.CreateDirectory(folder);
+        System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "ad_setting.ini"), "name=Blue\nplacelist=Top@1@825x100@0,Side@2@200x200@1\n");
+        Browser a = web.Admin;
+        a.Post("/AdminManager/Setting/setting_edit.aspx?Action=Add", F("tempname", "missing"));
+        Assert.Contains("模板不存在", a.Message());
+        a.Post("/AdminManager/Setting/setting_edit.aspx?Action=Add", F("tempname", "blue"));
+        Assert.Contains("添加成功", a.Message());
+        int blue = (int)web.Rows("select id from brabenix_Template where FloderName='blue'")[0][0];
+        Assert.Equal(new object[] { "Top", "825x100", false, "Side", "200x200", true },
+            System.Linq.Enumerable.ToArray(System.Linq.Enumerable.SelectMany(System.Linq.Enumerable.Cast<System.Data.DataRow>(web.Rows("select PlaceName, PicSizeInfo, IsPlural from brabenix_AdPlace where TemplateId=" + blue + " order by PlaceIndex")), r => r.ItemArray)));
+        a.Get("/AdminManager/Setting/setting_edit.aspx?Action=SetTemp&tempid=" + blue);
+        Assert.Equal(blue, web.Rows("select TemplateId from brabenix_Setting where AgentUserId=1")[0][0]);
+        a.Get("/AdminManager/Setting/setting_edit.aspx?Action=SetTemp&tempid=1");
+        a.Get("/AdminManager/Setting/setting_edit.aspx?Action=Del&tempid=" + blue);
+        Assert.Equal(0, web.Rows("select id from brabenix_AdPlace where TemplateId=" + blue).Count);
+        Assert.Equal(0, web.Rows("select id from brabenix_Template where id=" + blue).Count);
+    }
 }

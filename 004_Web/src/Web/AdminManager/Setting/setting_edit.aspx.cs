@@ -61,7 +61,7 @@ namespace Web.AdminManager.Setting
                 {
                     Fast.ShowMsg("错误", "模板名称为空", "");
                 }
-                string FloderPath = Server.MapPath("/template/" + FloderName);
+                string FloderPath = Server.MapPath("/Templates/" + FloderName);
                 if (Directory.Exists(FloderPath) == false)
                 {
                     Fast.ShowMsg("错误", "模板不存在:" + FloderName, "");
@@ -100,7 +100,7 @@ namespace Web.AdminManager.Setting
 
                     }
                 }
-                t.TempPic = "/template/" + FloderName + "/preview.jpg";
+                t.TempPic = "/Templates/" + FloderName + "/preview.jpg";
                 t.FloderName = FloderName;
                 int _TempID = bt.Add(t);
                 BLL.AdPlace BAP = new BLL.AdPlace();
@@ -148,7 +148,7 @@ namespace Web.AdminManager.Setting
                 Fast.ShowHttpError(404);
             }
             int TempID = CommonLib.GetRequest.GetInt32("tempid", Method.Get, 0);
-            new BLL.Ad().Delete("TemplateID="+TempID+" and AgentUserId=1");
+            new BLL.Ad().Delete("AdPlaceId in (select id from brabenix_AdPlace where TemplateId="+TempID+") and AgentUserId=1");
             new BLL.AdPlace().Delete("TemplateID=" + TempID);
             bt.Delete(TempID);
             Fast.ShowMsg("成功", "删除成功", Request.Path);
