@@ -194,4 +194,26 @@ public class WebAdminSettingTests : IClassFixture<WebFixture>
         Assert.Equal(0, web.Rows("select id from brabenix_AdPlace where TemplateId=" + blue).Count);
         Assert.Equal(0, web.Rows("select id from brabenix_Template where id=" + blue).Count);
     }
+
+    [Fact]
+    public void ClassTreeGetsRootsAndChildrenEditsAndDeletes()
+    {
+        Browser a = web.Admin;
+        a.Post("/AdminManager/Setting/Class.aspx?Action=NewReParentId", F("ClassName", "News", "ParentId", "0", "Info", "", "LinkUrl", "", "Target", "0"));
+        Assert.Contains("成功", a.Message());
+        int news = (int)web.Rows("select id from brabenix_AllClass where ClassName='News'")[0][0];
+        a.Post("/AdminManager/Setting/Class.aspx?Action=NewReParentId", F("ClassName", "Notices", "ParentId", news.ToString(), "Info", "", "LinkUrl", "", "Target", "0"));
+        a.Post("/AdminManager/Setting/Class.aspx?Action=NewReParentId", F("ClassName", "Events", "ParentId", news.ToString(), "Info", "", "LinkUrl", "", "Target", "0"));
+        var child = web.Rows("select id, ParentId, ParentStr, Depth, RootId from brabenix_AllClass where ClassName='Notices'")[0];
+        Assert.Equal(new object[] { news, news.ToString(), 1 }, new[] { child["ParentId"], child["ParentStr"], child["Depth"] });
+        Assert.Equal(web.Rows("select RootId from brabenix_AllClass where id=" + news)[0][0], child["RootId"]);
+        a.Get("/AdminManager/Setting/Class.aspx?Action=Del&Id=" + news);
+        Assert.Contains("请删除分类下子类", a.Body);
+
+        a.Post("/AdminManager/Setting/Class.aspx?Action=Edit&Id=" + child["id"], F("ClassName", "Notices 2", "ParentId", news.ToString(), "Info", "", "LinkUrl", "", "Target", "0"));
+        Assert.Equal("Notices 2", web.Rows("select ClassName from brabenix_AllClass where id=" + child["id"])[0][0]);
+        a.Get("/AdminManager/Setting/Class.aspx?Action=Del&Id=" + child["id"]);
+        Assert.Equal(0, web.Rows("select id from brabenix_AllClass where id=" + child["id"]).Count);
+        Assert.Equal(1, web.Rows("select id from brabenix_AllClass where ClassName='Events'").Count);
+    }
 }

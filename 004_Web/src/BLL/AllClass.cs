@@ -3,6 +3,7 @@ using System.Web;
 using CommonLib;
 using DBUtility.Base;
 using System.Data.OracleClient;
+using System.Text.RegularExpressions;
 namespace BLL
 {
 	public  class AllClass : DBUtility.Base.BllBase<DAL.AllClass, Model.AllClass>
@@ -28,6 +29,23 @@ namespace BLL
                 list.Add(newmodel);
             }
             return list;
+        }
+
+        /// <summary>
+        /// 条件也可以是整条"Select 列 From AllClass Where … Order By …"语句,按其条件和排序取整行
+        /// </summary>
+        private static readonly Regex FullSelect = new Regex(@"^\s*select\s.*?\sfrom\s+AllClass\b\s*(where\s+(?<w>.*?))?\s*(order\s+by\s+(?<o>.*))?$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+
+        public override List<Model.AllClass> GetModelList(string condition)
+        {
+            Match m = FullSelect.Match(condition ?? "");
+            return m.Success ? GetModelList("", 0, m.Groups["w"].Value, m.Groups["o"].Value) : base.GetModelList(condition);
+        }
+
+        public override int GetRecordCount(string condition)
+        {
+            Match m = FullSelect.Match(condition ?? "");
+            return base.GetRecordCount(m.Success ? m.Groups["w"].Value : condition);
         }
 
 

@@ -66,10 +66,11 @@ namespace Web.AdminManager.Setting
                 TmpModelList = bac.GetModelList("ParentId=" + ModelList[i].id);
                 for (int j = 0; j < TmpModelList.Count; j++)
                 {
-                    TmpModelList[j].Child = hsChild;
                     TmpModelList[j].Orders = Orders;
                     bac.Update(TmpModelList[j]);
                 }
+                ModelList[i].Child = hsChild;
+                bac.Update(ModelList[i]);
 
                 Orders++;
                 CheckAndFixClass(System.Convert.ToInt32(ModelList[i].id));
