@@ -27,6 +27,8 @@ public class WebFixture : IDisposable
     public readonly string Root;
     public readonly string Url;
     public readonly string MailDir;
+    /// <summary>Port the site's payment gateway settings point at (the payment stand-in a test starts).</summary>
+    public readonly int PayPort = CoreFixture.FreePort();
     public readonly SqlServerStandIn.Server Sql;
     public readonly Smtp.SmtpServer Smtp;
     public readonly Browser Admin;
@@ -47,7 +49,7 @@ public class WebFixture : IDisposable
         DbHelperSQL.connectionString = ConnectionString = "Data Source=127.0.0.1," + Sql.Port + ";Initial Catalog=web;User ID=sa;Password=Adm1n!";
         string config = File.ReadAllText(Path.Combine(Root, "Web.config"));
         config = Regex.Replace(config, "connectionString=\"[^\"]*\"", "connectionString=\"" + DbHelperSQL.connectionString + "\"");
-        config = config.Replace("key=\"SmtpPort\" value=\"2525\"", "key=\"SmtpPort\" value=\"" + Smtp.Port + "\"");
+        config = config.Replace("key=\"SmtpPort\" value=\"2525\"", "key=\"SmtpPort\" value=\"" + Smtp.Port + "\"").Replace("127.0.0.1:8092/", "127.0.0.1:" + PayPort + "/");
         File.WriteAllText(Path.Combine(Root, "Web.config"), config);
         File.WriteAllText(Path.Combine(Root, "CheckCode.test.ashx"), "<%@ WebHandler Language=\"C#\" Class=\"TestCheckCode\" %>\n"
             + "public class TestCheckCode : System.Web.IHttpHandler, System.Web.SessionState.IRequiresSessionState {\n"

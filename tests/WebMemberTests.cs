@@ -23,7 +23,7 @@ public class WebMemberTests : IClassFixture<WebFixture>
         web.Rows("select 1");
         lock (typeof(WebMemberTests))
         {
-            if (pay == null || !File.ReadAllText(Path.Combine(web.Root, "Web.config")).Contains(":" + pay.Port + "/"))
+            if (pay == null || pay.Port != web.PayPort)
             {
                 // the shop's mail account and payment accounts as the admin's settings pages store them
                 DBUtility.DbHelperSQL.ExecuteSql("update brabenix_Setting set OpenMail=1, SmtpServer='127.0.0.1', SmtpUserName='shop@example.com', SmtpSender='shop@example.com', SmtpPass='"
@@ -32,12 +32,8 @@ public class WebMemberTests : IClassFixture<WebFixture>
                 AddApi(CommonLib.API.Pay_APIType.易宝支付, YeeMer, YeeKey);
                 AddApi(CommonLib.API.Pay_APIType.支付宝, "2088000000000001", "alikey17");
                 AddApi(CommonLib.API.Pay_APIType.网银在线, "22294531", "cbkey17");
-                pay = new Payment.PaymentServer(CoreFixture.FreePort(), TenpayKey);
+                pay = new Payment.PaymentServer(web.PayPort, TenpayKey);
                 pay.Start();
-                // the gateways' addresses point at the stand-in (the site restarts and drops its caches)
-                string config = Path.Combine(web.Root, "Web.config");
-                File.WriteAllText(config, Regex.Replace(File.ReadAllText(config), "127\\.0\\.0\\.1:[0-9]+/(alipay|yeepay|chinabank|tenpay)", "127.0.0.1:" + pay.Port + "/$1"));
-                System.Threading.Thread.Sleep(3000);
             }
         }
         web.Licence();
