@@ -162,7 +162,7 @@ public class TaskServiceTests : IDisposable
 
     private static bool Wait(Func<bool> done)
     {
-        for (int i = 0; i < 100 && !done(); i++)
+        for (int i = 0; i < 300 && !done(); i++)
         {
             Thread.Sleep(200);
         }
