@@ -20,9 +20,9 @@ namespace BLL
     public class ProductPrice_Attr
     {
         public const string _table = CommonLib.Configs.TablePrefix + "ProductPrice", _AgentUserId = "AgentUserId", _PriceType = "PriceType",
-            _ProductId = "ProductId", _ProductGrade = "ProductGrade", _TimeType = "TimeType";
+            _ProductId = "PriceId", _ProductGrade = "UserGrade", _TimeType = "PriceType";
     }
-    public class ProductType_Attr { public const string _table = CommonLib.Configs.TablePrefix + "ProductType", _Id = "id", _Name = "Name"; }
+    public class ProductType_Attr { public const string _table = CommonLib.Configs.TablePrefix + "AllClass", _Id = "id", _Name = "ClassName"; }
     public class Servers_Attr { public const string _Id = "id"; }
     public class SiteSetting_Attr { public const string MailTemp = "MailTemplate", MailReceiveAddress = "AdminMail"; }
 }

@@ -376,6 +376,9 @@ namespace DBUtility.Base
         public DataSet GetList(string selRow, int topNum, string condition, string order)
         {
             string where = (condition ?? "").Trim();
+            // pages that give the whole statement (select … from …) instead of a condition
+            if (where.StartsWith("select ", StringComparison.OrdinalIgnoreCase))
+                return DbHelperSQL.Query(where);
             if (where.StartsWith("and ", StringComparison.OrdinalIgnoreCase))
                 where = "where 1=1 " + where;
             else if (where.Length > 0 && !where.StartsWith("where ", StringComparison.OrdinalIgnoreCase))

@@ -21,9 +21,9 @@ namespace Web.Lib
         /// </summary>
         public static void SendMail(DataRowCollection Setting, string MailTitle, string MailContent, string Mail)
         {
-            if ((bool)Setting[0]["IsEnable"])
+            if ((bool)Setting[0]["OpenMail"])
             {
-                CommonLib.MailHelper.SendMail(MailTitle, MailContent, Mail, Setting[0]["Email"].ToString(), CommonLib.Helper.DecryptDES(Setting[0]["EmailPassWord"].ToString()), Setting[0]["SmtpServer"].ToString(), Setting[0]["SmtpServer"].ToString());
+                CommonLib.MailHelper.SendMail(MailTitle, MailContent, Mail, Setting[0]["SmtpUserName"].ToString(), CommonLib.Helper.DecryptDES(Setting[0]["SmtpPass"].ToString()), Setting[0]["SmtpSender"].ToString(), Setting[0]["SmtpServer"].ToString());
             }
         }
 
@@ -311,7 +311,7 @@ namespace Web.Lib
             if (m != null && memM != null)
             {
                 BLL.ProductPrice bllProductPrice = new BLL.ProductPrice();
-                List<Model.ProductPrice> lProPrice = bllProductPrice.GetModelList("ArtType=" + ((int)ArtType.ProductPrice) + "and RelationId=" + ProductId + " and AgentUserId =" + memM.AgentUserId + " and PriceType=" + ((int)PriceType.产品) + " and UserGrade=" + memM.UserGrade + " and PlaceId=" + PlaceId);
+                List<Model.ProductPrice> lProPrice = bllProductPrice.GetModelList("ArtType=" + ((int)ArtType.ProductPrice) + " and PriceId=" + ProductId + " and AgentUserId =" + memM.AgentUserId + " and PriceType=" + ((int)PriceType.产品) + " and UserGrade=" + memM.UserGrade + " and PlaceId=" + PlaceId);
                 realPrice = new Model.ProductPrice();
                 if (lProPrice.Count > 0)
                 {
@@ -328,7 +328,7 @@ namespace Web.Lib
                             List<Model.ProductPrice> LRef = new List<Model.ProductPrice>();
                             if (MVPS.Diy)
                             {
-                                List<Model.ProductPrice> LPlacePrice = bllProPrice.GetModelList("RelationId=" + PlaceId + " and AgentUserId=" + memM.AgentUserId + " and PriceType=" + ((int)PriceType.机房) + " and UserGrade=" + memM.UserGrade + "");//机房价格
+                                List<Model.ProductPrice> LPlacePrice = bllProPrice.GetModelList("PriceId=" + PlaceId + " and AgentUserId=" + memM.AgentUserId + " and PriceType=" + ((int)PriceType.机房) + " and UserGrade=" + memM.UserGrade + "");//机房价格
                                 foreach (Model.ProductPrice m1 in LPlacePrice)
                                 {
                                     if (m1.ArtType == (int)ArtType.IPPrice)
@@ -344,7 +344,7 @@ namespace Web.Lib
                                         LRef.Add(bllProPrice.CountModel(m1, DiyPar[2], "1"));
                                     }
                                 }
-                                List<Model.ProductPrice> L = bllProPrice.GetModelList("RelationId=" + m.TempId + " and AgentUserId=" + memM.AgentUserId + " and PriceType=" + ((int)PriceType.VPS) + " and UserGrade=" + memM.UserGrade + "");
+                                List<Model.ProductPrice> L = bllProPrice.GetModelList("PriceId=" + m.TempId + " and AgentUserId=" + memM.AgentUserId + " and PriceType=" + ((int)PriceType.VPS) + " and UserGrade=" + memM.UserGrade + "");
                                 foreach (Model.ProductPrice m1 in L)
                                 {
                                     if (m1.ArtType == (int)ArtType.VPSDDRPrice)
@@ -374,7 +374,7 @@ namespace Web.Lib
                             List<Model.ProductPrice> LRef = new List<Model.ProductPrice>();
                             if (MTTS.Diy)
                             {
-                                List<Model.ProductPrice> LPlacePrice = bllProPrice.GetModelList("RelationId=" + PlaceId + " and AgentUserId=" + memM.AgentUserId + " and PriceType=" + ((int)PriceType.机房) + " and UserGrade=" + memM.UserGrade + "");//机房价格
+                                List<Model.ProductPrice> LPlacePrice = bllProPrice.GetModelList("PriceId=" + PlaceId + " and AgentUserId=" + memM.AgentUserId + " and PriceType=" + ((int)PriceType.机房) + " and UserGrade=" + memM.UserGrade + "");//机房价格
                                 foreach (Model.ProductPrice m1 in LPlacePrice)
                                 {
                                     if (m1.ArtType == (int)ArtType.IPPrice)
@@ -404,7 +404,7 @@ namespace Web.Lib
                             List<Model.ProductPrice> LRef = new List<Model.ProductPrice>();
                             if (MRent.Diy)
                             {
-                                List<Model.ProductPrice> LPlacePrice = bllProPrice.GetModelList("RelationId=" + PlaceId + " and AgentUserId=" + memM.AgentUserId + " and PriceType=" + ((int)PriceType.机房) + " and UserGrade=" + memM.UserGrade + "");//机房价格
+                                List<Model.ProductPrice> LPlacePrice = bllProPrice.GetModelList("PriceId=" + PlaceId + " and AgentUserId=" + memM.AgentUserId + " and PriceType=" + ((int)PriceType.机房) + " and UserGrade=" + memM.UserGrade + "");//机房价格
                                 foreach (Model.ProductPrice m1 in LPlacePrice)
                                 {
                                     if (m1.ArtType == (int)ArtType.IPPrice)
@@ -434,7 +434,7 @@ namespace Web.Lib
                             List<Model.ProductPrice> LRef = new List<Model.ProductPrice>();
                             if (MMysql.Diy)
                             {
-                                List<Model.ProductPrice> LPlacePrice = bllProPrice.GetModelList("RelationId=" + m.TempId + " and AgentUserId=" + memM.AgentUserId + " and PriceType=" + ((int)PriceType.服务器) + " and UserGrade=" + memM.UserGrade + "");
+                                List<Model.ProductPrice> LPlacePrice = bllProPrice.GetModelList("PriceId=" + m.TempId + " and AgentUserId=" + memM.AgentUserId + " and PriceType=" + ((int)PriceType.服务器) + " and UserGrade=" + memM.UserGrade + "");
                                 foreach (Model.ProductPrice m1 in LPlacePrice)
                                 {
                                     if (m1.ArtType == (int)ArtType.HostSpacePrice)
@@ -457,7 +457,7 @@ namespace Web.Lib
                             List<Model.ProductPrice> LRef = new List<Model.ProductPrice>();
                             if (MSql.Diy)
                             {
-                                List<Model.ProductPrice> LPlacePrice = bllProPrice.GetModelList("RelationId=" + m.TempId + " and AgentUserId=" + memM.AgentUserId + " and PriceType=" + ((int)PriceType.服务器) + " and UserGrade=" + memM.UserGrade + "");
+                                List<Model.ProductPrice> LPlacePrice = bllProPrice.GetModelList("PriceId=" + m.TempId + " and AgentUserId=" + memM.AgentUserId + " and PriceType=" + ((int)PriceType.服务器) + " and UserGrade=" + memM.UserGrade + "");
                                 foreach (Model.ProductPrice m1 in LPlacePrice)
                                 {
                                     if (m1.ArtType == (int)ArtType.HostSpacePrice)
@@ -481,7 +481,7 @@ namespace Web.Lib
                             List<Model.ProductPrice> LRef = new List<Model.ProductPrice>();
                             if (MMail.Diy)
                             {
-                                List<Model.ProductPrice> LPlacePrice = bllProPrice.GetModelList("RelationId=" + m.TempId + " and AgentUserId=" + memM.AgentUserId + " and PriceType=" + ((int)PriceType.服务器) + " and UserGrade=" + memM.UserGrade + "");
+                                List<Model.ProductPrice> LPlacePrice = bllProPrice.GetModelList("PriceId=" + m.TempId + " and AgentUserId=" + memM.AgentUserId + " and PriceType=" + ((int)PriceType.服务器) + " and UserGrade=" + memM.UserGrade + "");
                                 foreach (Model.ProductPrice m1 in LPlacePrice)
                                 {
                                     if (m1.ArtType == (int)ArtType.MailNumPrice)
@@ -508,7 +508,7 @@ namespace Web.Lib
                             List<Model.ProductPrice> LRef = new List<Model.ProductPrice>();
                             if (MHost.Diy)
                             {
-                                List<Model.ProductPrice> LPlacePrice = bllProPrice.GetModelList("RelationId=" + m.TempId + " and AgentUserId=" + memM.AgentUserId + " and PriceType=" + ((int)PriceType.服务器) + " and UserGrade=" + memM.UserGrade + "");
+                                List<Model.ProductPrice> LPlacePrice = bllProPrice.GetModelList("PriceId=" + m.TempId + " and AgentUserId=" + memM.AgentUserId + " and PriceType=" + ((int)PriceType.服务器) + " and UserGrade=" + memM.UserGrade + "");
                                 foreach (Model.ProductPrice m1 in LPlacePrice)
                                 {
                                     if (m1.ArtType == (int)ArtType.HostIISPrice)
@@ -614,7 +614,7 @@ namespace Web.Lib
             {
                 #region 服务器
                 case CommonLib.Enums.ClassType.SqlServer:
-                    Strwhere = Strwhere + " and RelationId=" + mo.PlaceId + " and PriceType=" + ((int)PriceType.服务器).ToString() + "";
+                    Strwhere = Strwhere + " and PriceId=" + mo.PlaceId + " and PriceType=" + ((int)PriceType.服务器).ToString() + "";
                     LPlacePrice = bllPP.GetModelList(Strwhere);
                     foreach (Model.ProductPrice m1 in LPlacePrice)
                     {
@@ -628,7 +628,7 @@ namespace Web.Lib
                 #endregion
                 #region MySql
                 case CommonLib.Enums.ClassType.MySql:
-                    Strwhere = Strwhere + " and RelationId=" + mo.PlaceId + " and PriceType=" + ((int)PriceType.服务器).ToString() + "";
+                    Strwhere = Strwhere + " and PriceId=" + mo.PlaceId + " and PriceType=" + ((int)PriceType.服务器).ToString() + "";
                     LPlacePrice = bllPP.GetModelList(Strwhere);
                     foreach (Model.ProductPrice m1 in LPlacePrice)
                     {
@@ -641,8 +641,8 @@ namespace Web.Lib
                 #endregion
                 #region VPS
                 case CommonLib.Enums.ClassType.VPS:
-                    Strwhere = Strwhere + " and ((RelationId=" + mo.PlaceId + " and PriceType=" + ((int)PriceType.机房).ToString() + ")";
-                    Strwhere = Strwhere + " or (RelationId=" + m.TempId + " and PriceType=" + ((int)PriceType.VPS).ToString() + "))";
+                    Strwhere = Strwhere + " and ((PriceId=" + mo.PlaceId + " and PriceType=" + ((int)PriceType.机房).ToString() + ")";
+                    Strwhere = Strwhere + " or (PriceId=" + m.TempId + " and PriceType=" + ((int)PriceType.VPS).ToString() + "))";
                     LPlacePrice = bllPP.GetModelList(Strwhere);
                     foreach (Model.ProductPrice m1 in LPlacePrice)
                     {
@@ -675,7 +675,7 @@ namespace Web.Lib
                 #endregion
                 #region TTS
                 case CommonLib.Enums.ClassType.TTS:
-                    Strwhere = Strwhere + " and RelationId=" + mo.PlaceId + " and PriceType=" + ((int)PriceType.机房).ToString() + "";
+                    Strwhere = Strwhere + " and PriceId=" + mo.PlaceId + " and PriceType=" + ((int)PriceType.机房).ToString() + "";
                     LPlacePrice = bllPP.GetModelList(Strwhere);
                     foreach (Model.ProductPrice m1 in LPlacePrice)
                     {
@@ -696,7 +696,7 @@ namespace Web.Lib
                 #endregion
                 #region 租用机
                 case CommonLib.Enums.ClassType.Rent:
-                    Strwhere = Strwhere + " and RelationId=" + mo.PlaceId + " and PriceType=" + ((int)PriceType.机房).ToString() + "";
+                    Strwhere = Strwhere + " and PriceId=" + mo.PlaceId + " and PriceType=" + ((int)PriceType.机房).ToString() + "";
                     LPlacePrice = bllPP.GetModelList(Strwhere);
                     foreach (Model.ProductPrice m1 in LPlacePrice)
                     {
@@ -717,7 +717,7 @@ namespace Web.Lib
                 #endregion
                 #region 邮局
                 case CommonLib.Enums.ClassType.Mail:
-                    Strwhere = Strwhere + " and RelationId=" + mo.PlaceId + " and PriceType=" + ((int)PriceType.服务器).ToString() + "";
+                    Strwhere = Strwhere + " and PriceId=" + mo.PlaceId + " and PriceType=" + ((int)PriceType.服务器).ToString() + "";
                     LPlacePrice = bllPP.GetModelList(Strwhere);
                     foreach (Model.ProductPrice m1 in LPlacePrice)
                     {
@@ -734,7 +734,7 @@ namespace Web.Lib
                 #endregion
                 #region 虚拟主机
                 case CommonLib.Enums.ClassType.Host:
-                    Strwhere = Strwhere + " and RelationId=" + mo.PlaceId + " and PriceType=" + ((int)PriceType.服务器).ToString() + "";
+                    Strwhere = Strwhere + " and PriceId=" + mo.PlaceId + " and PriceType=" + ((int)PriceType.服务器).ToString() + "";
                     LPlacePrice = bllPP.GetModelList(Strwhere);
                     foreach (Model.ProductPrice m1 in LPlacePrice)
                     {

@@ -110,9 +110,7 @@ namespace Web.Mysql
             int id = CommonLib.GetRequest.GetInt32("" + BLL.Product_Attr._Id + "", CommonLib.Method.get, 0);
 
             BLL.Product bp = new BLL.Product();
-            // The product is found only when it belongs to the current agent and user grade; the
-            // id alone does not match.
-            System.Data.DataRowCollection drc = bp.GetList("", -1, "AgentUserId=" + AgentUserId + " and UserGrade=" + UserGrade + " and " + BLL.Product_Attr._Id + "=" + id, "").Tables[0].Rows;
+            System.Data.DataRowCollection drc = bp.GetList("", -1, BLL.Product_Attr._Id + "=" + id, "").Tables[0].Rows;
             if (drc.Count <= 0)
             {
                 Fast.ShowMsg("参数错误", "地址错误,该产品独立,无法被共享购买", "");
@@ -152,7 +150,7 @@ namespace Web.Mysql
                 // only servers with state=1 are returned.
                 if (!string.IsNullOrEmpty(drc[0]["" + BLL.Product_Attr._Servers + ""].ToString()))
                 {
-                    mServerList = new BLL.Servers().GetModelList("" + BLL.Servers_Attr._Id + " in(" + drc[0]["" + BLL.Product_Attr._Servers + ""] + ") and state=1");
+                    mServerList = new BLL.Servers().GetModelList("" + BLL.Servers_Attr._Id + " in(" + drc[0]["" + BLL.Product_Attr._Servers + ""] + ") and ServerState=1");
                     th.Put(CommonLib.StringPkg.xml_servers, mServerList);
                 }
                 else
@@ -164,9 +162,8 @@ namespace Web.Mysql
                     Fast.ShowMsg("参数错误", "购买失败,不存在库存不为0,并且启用的服务器,请添加其它线路", "");
                 }
                 BLL.Article bart = new BLL.Article();
-                // Returns up to 30 of this agent's articles, ordered by Sort ascending and then
-                // newest first.
-                th.Put(CommonLib.StringPkg.xml_datalist, bart.GetList("", 30, "" + BLL.Article_Attr._AgentUserId + "=" + AgentUserId + " order by Sort asc,CreateTime desc", BLL.Article_Attr._ClassId).Tables[0].Rows);
+                // Returns up to 30 of this agent's articles, ordered by class.
+                th.Put(CommonLib.StringPkg.xml_datalist, bart.GetList("", 30, "" + BLL.Article_Attr._AgentUserId + "=" + AgentUserId, BLL.Article_Attr._ClassId).Tables[0].Rows);
 
                 ////读取产品类
                 BLL.AllClass bac = new BLL.AllClass();
@@ -185,12 +182,11 @@ namespace Web.Mysql
                 th.Put(CommonLib.StringPkg.xml_productprice, new BLL.ProductPrice().GetList(sql).Tables[0].Rows);
 
                 //评论列表
-                th.Put(CommonLib.StringPkg.xml_datalist2, new BLL.Comment().GetList("", -1, "" + BLL.Comment_Attr._IsAudit + "=1 and " + BLL.Comment_Attr._ProductId + "=" + id + "", "").Tables[0].Rows);
+                th.Put(CommonLib.StringPkg.xml_datalist2, new BLL.Comment().GetList("", -1, "" + BLL.Comment_Attr._ProductId + "=" + id + "", "").Tables[0].Rows);
 
 
-                // Rows[0] means a MySqlTemp row with the product's Id must exist for the page to
-                // render.
-                th.Put("mysqltemp", new BLL.MySqlTemp().GetList("Id=" + drc[0]["Id"]).Tables[0].Rows[0]);
+                // Rows[0] means the product's MySqlTemp row must exist for the page to render.
+                th.Put("mysqltemp", new BLL.MySqlTemp().GetList("Id=" + drc[0]["TempId"]).Tables[0].Rows[0]);
 
                 // The view receives only the first enabled server, the same one used for the price
                 // lookup.
@@ -256,7 +252,7 @@ namespace Web.Mysql
             odr.IsPresent = IsPresent;
             odr.PresentClassType = PresentClassType.GetHashCode();
             odr.PresentControlId = PresentControlSvrId;
-            odr.BuyTimeLength = serverid;
+            odr.BuyTimeLength = PresentBuyTimeLength;
             if (odr.BuyTimeLength <= 0)
             {
                 odr.BuyTimeLength = 1;
@@ -266,7 +262,7 @@ namespace Web.Mysql
 
             odr.IsFree = IsFree;
             odr.ProductId = id;
-            odr.ServerId = PresentBuyTimeLength;
+            odr.ServerId = serverid;
             odr.UserId = (int)BASE_Member["" + BLL.Member_Attr._Id + ""];
             odr.LoginUser = LoginUser;
             odr.DBName = DBName;

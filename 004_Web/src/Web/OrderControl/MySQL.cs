@@ -185,7 +185,7 @@ namespace Web.OrderControl
             sendString.Append(items.Server_MySQLPort + ",");
             sendString.Append(LoginPass + ",");
             sendString.Append(LoginUser);
-            var result = Web.Lib.Fast.SendMsg(Enums.ActionClass.Mysql, Enums.ActionMySQL.CreateDB, sendString.ToString(), ServerId);
+            var result = Web.Lib.Fast.SendMsg(Enums.ActionClass.Mysql, Enums.ActionMySQL.CreateDB, sendString.ToString().Replace(",", ConfigKeys.ACTION_API_SplitStr), ServerId);
             if (!result.ReturnState) return result;
 
             fnewcn.db_MaxSize = newValue;

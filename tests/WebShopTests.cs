@@ -1,0 +1,75 @@
+using System.Collections.Generic;
+using System.Linq;
+using MySql.Data.MySqlClient;
+using Xunit;
+
+/// <summary>Public catalogue and ordering of each product through Core (issue 16).</summary>
+[Collection("web")]
+public class WebShopTests : IClassFixture<WebFixture>
+{
+    private readonly WebFixture web;
+
+    public WebShopTests(WebFixture web)
+    {
+        this.web = web;
+        // Core's setup.ini holds no user key (a free Core): the site's SN is typed with the free module, as Core's version check needs
+        web.Admin.Post("/Tools/setup.aspx", new Dictionary<string, string> { { "member", "tester" }, { "date", "2030-01-01" }, { "module", "1" } });
+        // the mail settings as the admin's settings page leaves them
+        DBUtility.DbHelperSQL.ExecuteSql("update brabenix_Setting set SmtpServer='127.0.0.1', SmtpSender='shop@example.com', SmtpUserName='shop', AdminMail='admin@example.com'");
+    }
+
+    /// <summary>A product as the admin catalogue stores it, sold on one server, with its month and year price for grade 0.</summary>
+    private int AddProduct(CommonLib.Enums.ClassType type, int tempId, int serverId, decimal month, decimal year)
+    {
+        DBUtility.DbHelperSQL.connectionString = web.ConnectionString;
+        int id = new BLL.Product().Add(new Model.Product { ProductName = type + " product", ClassType = (int)type, ClassId = 1, TempId = tempId, PlaceIds = serverId.ToString(), ProductSN = "PI1" });
+        new BLL.ProductPrice().Add(new Model.ProductPrice { PriceId = id, PlaceId = serverId, UserGrade = 0, AgentUserId = 1, ArtType = (int)Web.Lib.ArtType.ProductPrice, PriceType = (int)Web.Lib.PriceType.产品, MonPrice = month, YearPrice = year });
+        return id;
+    }
+
+    private Browser Member(string name, decimal money)
+    {
+        web.Licence();
+        web.AddMember(name, money);
+        Browser b = new Browser(web.Url);
+        b.MemberCookie(name);
+        return b;
+    }
+
+    private decimal Money(string name)
+    {
+        return (decimal)web.Rows("select UserMoney from brabenix_Member where UserName='" + name + "'")[0][0];
+    }
+
+    [Fact]
+    public void MySQLOrderCreatesTheDatabaseOnMariaDBAndChargesTheBalance()
+    {
+        int server = web.AddServer("mysql host");
+        DBUtility.DbHelperSQL.connectionString = web.ConnectionString;
+        int temp = new BLL.MySqlTemp().Add(new Model.MySqlTemp { ModelName = "mysql 100M", db_MaxSize = 100 });
+        int product = AddProduct(CommonLib.Enums.ClassType.MySQL, temp, server, 10, 100);
+        Browser b = Member("mysqlbuyer", 50);
+        b.Get("/Mysql/show.aspx?id=" + product);
+        System.IO.File.WriteAllText("/tmp/i16.html", b.Body);
+        Assert.Contains("mysql 100M", b.Body);
+        string db = "shopdb" + System.DateTime.Now.Ticks % 1000000, user = "u" + db;
+        var order = new Dictionary<string, string> { { "LoginUser", user }, { "LoginPass", "pass123" }, { "XieYi", "pass123" }, { "DBName", db }, { "IsOK", "true" }, { "ServerId", server.ToString() }, { "Time", "1" }, { "DateType", "1" } };
+        b.Post("/Mysql/show.aspx?id=" + product, order);
+        System.IO.File.WriteAllText("/tmp/i16.html", b.Body);
+        string m = b.Message(); System.IO.File.WriteAllText("/tmp/i16.msg", m);
+        Assert.Contains("挂载成功", m);
+        using (var c = new MySqlConnection("server=127.0.0.1;Port=3306;UID=" + user + ";password=pass123;database=" + db)) c.Open();
+        var row = web.Rows("select m.DBName, m.ServerId, o.ClassType, o.UserId from brabenix_MySQLUser m join brabenix_Order o on o.ControlId = m.id and o.ClassType = 5 where m.LoginName='" + user + "'")[0];
+        Assert.Equal(new object[] { db, server, 5 }, row.ItemArray.Take(3).ToArray());
+        Assert.Equal(40m, Money("mysqlbuyer"));
+        Assert.True(web.Mails().Any(x => x.Contains("mysqlbuyer@example.com")));
+        // the same database name again is refused, and a year costs more than the balance left
+        order["LoginUser"] = user + "b";
+        b.Post("/Mysql/show.aspx?id=" + product, order);
+        Assert.Contains("该数据库已存在", b.Message());
+        order["DBName"] = db + "b"; order["DateType"] = "4";
+        b.Post("/Mysql/show.aspx?id=" + product, order);
+        Assert.Contains("订单错误", b.Message());
+        Assert.Equal(40m, Money("mysqlbuyer"));
+    }
+}
