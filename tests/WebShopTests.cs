@@ -72,4 +72,36 @@ public class WebShopTests : IClassFixture<WebFixture>
         Assert.Contains("订单错误", b.Message());
         Assert.Equal(40m, Money("mysqlbuyer"));
     }
+
+    [Fact]
+    public void SQLServerOrderCreatesTheDatabaseAndLoginOnTheStandIn()
+    {
+        int server = web.AddServer("sql host");
+        string files = System.IO.Path.Combine(web.Dir, "sqlfiles") + "/";
+        System.IO.Directory.CreateDirectory(files);
+        DBUtility.DbHelperSQL.connectionString = web.ConnectionString;
+        int temp = new BLL.SqlTemp().Add(new Model.SqlTemp { ModelName = "mssql 50M", db_MaxSize = 50, lg_MaxSize = 10, SQLFilePath = files });
+        int product = AddProduct(CommonLib.Enums.ClassType.SQL, temp, server, 8, 80);
+        Browser b = Member("sqlbuyer", 20);
+        b.Get("/SQL/show.aspx?id=" + product);
+        System.IO.File.WriteAllText("/tmp/i16.html", b.Body);
+        Assert.Contains("mssql 50M", b.Body);
+        string db = "sqldb" + System.DateTime.Now.Ticks % 1000000;
+        var order = new Dictionary<string, string> { { "dataLogin", db }, { "dataPass", "pass123" }, { "dataPass2", "pass123" }, { "dataBaseName", db }, { "AcceptAgreement", "true" }, { "BuyTimeLength", "1" }, { "ServerId", server.ToString() }, { "DateType", "1" } };
+        b.Post("/SQL/show.aspx?id=" + product, order);
+        System.IO.File.WriteAllText("/tmp/i16.html", b.Body);
+        string m = b.Message(); System.IO.File.WriteAllText("/tmp/i16.msg", m);
+        Assert.Contains("您的SQL数据库云服务申请已提交", m);
+        using (var c = new System.Data.SqlClient.SqlConnection("Data Source=127.0.0.1," + web.Sql.Port + ";Initial Catalog=" + db + ";User ID=" + db + ";Password=pass123")) c.Open();
+        Assert.Equal(1, web.Rows("select count(*) from brabenix_SQLUser s join brabenix_Order o on o.ControlId = s.id and o.ClassType = 4 where s.DBName='" + db + "' and s.ServerId=" + server)[0][0]);
+        Assert.Equal(12m, Money("sqlbuyer"));
+        // no agreement ticked; then a second month costs more than the balance left
+        order["AcceptAgreement"] = "false";
+        b.Post("/SQL/show.aspx?id=" + product, order);
+        Assert.Contains("请您先阅读并同意", b.Message());
+        order["AcceptAgreement"] = "true"; order["dataLogin"] = order["dataBaseName"] = db + "b"; order["BuyTimeLength"] = "2";
+        b.Post("/SQL/show.aspx?id=" + product, order);
+        Assert.Contains("订单提交失败", b.Message());
+        Assert.Equal(12m, Money("sqlbuyer"));
+    }
 }

@@ -93,7 +93,7 @@ namespace Web.SQL
             }
             int id = CommonLib.GetRequest.GetInt32("id", CommonLib.Method.Get, 0);
             BLL.Product bpro = new BLL.Product();
-            DataRowCollection ProData = bpro.GetList("", -1, "userid=" + AgentUserId + " and State=1 and ProClassType=0 and UserGrade=" + UserGrade + " and id=" + id, "").Tables[0].Rows;
+            DataRowCollection ProData = bpro.GetList("", -1, "id=" + id, "").Tables[0].Rows;
             if (ProData.Count <= 0)
             {
                 Fast.ShowMsg("WebErr", "此产品不存在或未上架", "");
@@ -121,9 +121,9 @@ namespace Web.SQL
             if (HttpContext.Current.Request.HttpMethod.ToLower() != "post")
             {
                 List<Model.Servers> Servers = null;
-                if (!string.IsNullOrEmpty(ProData[0]["HostServers"].ToString()))
+                if (!string.IsNullOrEmpty(ProData[0]["PlaceIds"].ToString()))
                 {
-                    Servers = new BLL.Servers().GetModelList(" where id in (" + ProData[0]["HostServers"] + ")");
+                    Servers = new BLL.Servers().GetModelList("id in (" + ProData[0]["PlaceIds"] + ")");
                     th.Put("Servers", Servers);
                 }
                 else
@@ -134,18 +134,18 @@ namespace Web.SQL
                 {
                     Fast.ShowMsg("WebErr", "当前SQL数据库和当前服务器节点之间未建立对接配置。", "");
                 }
-                th.Put("arts", (new BLL.Article()).GetList("", 30, "userid=" + AgentUserId + " and classid in (3)", "xuhao asc").Tables[0].Rows);
+                th.Put("arts", (new BLL.Article()).GetList("", 30, "AgentUserId=" + AgentUserId + " and classid in (3)", "AddTime desc").Tables[0].Rows);
                 BLL.AllClass bac = new BLL.AllClass();
                 AllClass ac = bac.GetModel((int)ProData[0]["classid"]);
                 th.Put("classinfo", ac);
                 th.Put("hotclass", bac.GetList("ClassType=" + ((int)CommonLib.Enums.ClassType.SQL数据库).GetHashCode()).Tables[0].Rows);
                 ///获取产品价格
-                string PriceQc = "ControlId=" + Servers[0].Id;
-                PriceQc += " and classid=" + (int)PriceType.服务器;
-                PriceQc += " and Wsum=" + UserGrade + " and UserId=" + AgentUserId;
+                string PriceQc = "PriceId=" + Servers[0].Id;
+                PriceQc += " and PriceType=" + (int)PriceType.服务器;
+                PriceQc += " and UserGrade=" + UserGrade + " and AgentUserId=" + AgentUserId;
                 th.Put("pricelist", (new BLL.ProductPrice()).GetList(PriceQc).Tables[0].Rows);
-                th.Put("commentdata", (new BLL.Comment()).GetList("sqlbuy", -1, " and ProId=" + id, "").Tables[0].Rows);
-                th.Put("sqltempinfo", (new BLL.SqlTemp()).GetList(" where id=" + ProData[0]["id"]).Tables[0].Rows[0]);
+                th.Put("commentdata", (new BLL.Comment()).GetList("", -1, " and ProductId=" + id, "").Tables[0].Rows);
+                th.Put("sqltempinfo", (new BLL.SqlTemp()).GetList(" where id=" + ProData[0]["TempId"]).Tables[0].Rows[0]);
                 th.Put("Servers", Servers[0]);
                 th.Display("sql/show.html");
             }
@@ -217,7 +217,7 @@ namespace Web.SQL
                 string sqlout = "您的数据登录账号为：" + HttpUtility.HtmlEncode(dataLogin) + "<br>您的数据库名称为：" + HttpUtility.HtmlEncode(dataBaseName) + "<br>数据库登录密码为：" + HttpUtility.HtmlEncode(dataPass);
                 sqlout = SiteSetting[0]["MailTemplate"].ToString().Replace("{$mailinfo}", sqlout);
                 Fast.SendMail(SiteSetting, "Sql数据库服务申请", sqlout, BASE_Member["email"].ToString());
-                Fast.SendMail(SiteSetting, "Sql数据库服务申请", sqlout, SiteSetting[0]["Contact"].ToString());
+                Fast.SendMail(SiteSetting, "Sql数据库服务申请", sqlout, SiteSetting[0]["AdminMail"].ToString());
                 Fast.ShowMsg("!success", "您的SQL数据库云服务申请已提交，请稍后", "/UserInfo/default.aspx/Mysql%E6%95%B0%E6%8D%AE%E5%BA%93");
                 #endregion
             }
