@@ -104,4 +104,41 @@ public class WebShopTests : IClassFixture<WebFixture>
         Assert.Contains("订单提交失败", b.Message());
         Assert.Equal(12m, Money("sqlbuyer"));
     }
+
+    [Fact]
+    public void MailOrderCreatesTheDomainOnTheMailServer()
+    {
+        int server = web.AddServer("mail host");
+        // the mail server of that host, whose API key is the host's password
+        string url = "http://127.0.0.1:" + CoreFixture.FreePort() + "/", store = System.IO.Path.Combine(web.Dir, "mailhost.json");
+        var mail = new MailServer.MailApiServer(url, "corepass", store);
+        mail.Start();
+        try
+        {
+            DBUtility.DbHelperSQL.ExecuteSql("update brabenix_Servers set Server_MailUrl='" + url + "', Server_MailSetupPath='" + web.Dir + "' where id=" + server);
+            int temp = new BLL.MailTemp().Add(new Model.MailTemp { ModelName = "mail 5 users", mxUser = 5, mxSize = 100 });
+            int product = AddProduct(CommonLib.Enums.ClassType.邮局, temp, server, 5, 50);
+            Browser b = Member("mailbuyer", 30);
+            b.Get("/Mail/show.aspx?Id=" + product);
+            System.IO.File.WriteAllText("/tmp/i16.html", b.Body);
+            Assert.Contains("mail 5 users", b.Body);
+            string domain = "corp" + System.DateTime.Now.Ticks % 1000000 + ".test";
+            var order = new Dictionary<string, string> { { "MailUser", "boss" }, { "domain", domain }, { "Password", "pass123" }, { "conpwd", "pass123" }, { "agreement", "true" }, { "BuyTimeLength", "2" }, { "ServerId", server.ToString() }, { "DateType", "1" } };
+            b.Post("/Mail/show.aspx?Id=" + product, order);
+            System.IO.File.WriteAllText("/tmp/i16.html", b.Body);
+            string m = b.Message(); System.IO.File.WriteAllText("/tmp/i16.msg", m);
+            Assert.Contains("订购成功", m);
+            Assert.Contains(domain, System.IO.File.ReadAllText(store));
+            Assert.Equal(1, web.Rows("select count(*) from brabenix_MailUser u join brabenix_Order o on o.ControlId = u.id and o.ClassType = 3 where u.Domain='" + domain + "' and u.Num=5")[0][0]);
+            Assert.Equal(20m, Money("mailbuyer"));
+            // the same domain again is refused
+            b.Post("/Mail/show.aspx?Id=" + product, order);
+            Assert.Contains("企业邮箱域名不能重复", b.Message());
+            Assert.Equal(20m, Money("mailbuyer"));
+        }
+        finally
+        {
+            mail.Stop();
+        }
+    }
 }

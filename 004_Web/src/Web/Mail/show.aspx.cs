@@ -74,7 +74,7 @@ namespace Web.Mail
 
             int i_ProductId = CommonLib.GetRequest.GetInt32("Id", CommonLib.Method.get, 0);
             BLL.Product bp = new BLL.Product();
-            DataRowCollection drMySQL = bp.GetList("", -1, "AgentUserId=" + AgentUserId + " and UserGrade=" + UserGrade + " and Id=" + i_ProductId, CommonLib.RegexString.Regex_Order_DESC).Tables[0].Rows;
+            DataRowCollection drMySQL = bp.GetList("", -1, "Id=" + i_ProductId, CommonLib.RegexString.Regex_Order_DESC).Tables[0].Rows;
             if (drMySQL.Count <= 0)
             {
                 Fast.ShowMsg("非法操作", "", "");
@@ -106,9 +106,9 @@ namespace Web.Mail
             if (Request.HttpMethod.ToLower() != "post")
             {
                 List<Model.Servers> lsServer = null;
-                if (!string.IsNullOrEmpty(drMySQL[0]["NeedServer"].ToString()))
+                if (!string.IsNullOrEmpty(drMySQL[0]["PlaceIds"].ToString()))
                 {
-                    lsServer = new BLL.Servers().GetModelList("Id in(" + drMySQL[0]["NeedServer"] + ")");
+                    lsServer = new BLL.Servers().GetModelList("Id in(" + drMySQL[0]["PlaceIds"] + ")");
                     th.Put("ServerList", lsServer);
                 }
                 else
@@ -122,23 +122,23 @@ namespace Web.Mail
 
                 //加载资讯
                 BLL.Article ba = new BLL.Article();
-                th.Put("article", ba.GetList("", 30, "AgentUserId=" + AgentUserId + " and (AddUser is null or AddUser=0)", "Id desc").Tables[0].Rows);
+                th.Put("article", ba.GetList("", 30, "AgentUserId=" + AgentUserId, "Id desc").Tables[0].Rows);
                 //加载分类
                 BLL.AllClass bac = new BLL.AllClass();
                 Model.AllClass tmpModel = bac.GetModel((int)drMySQL[0]["ClassId"]);
                 th.Put("prductClass", tmpModel);
                 th.Put("AllClass", bac.GetList("ClassType=" + ((int)CommonLib.Enums.ClassType.独立主机).GetHashCode()).Tables[0].Rows);
 
-                string sql = "Select * from tbProductPrice";
-                sql += " where <ProductId><" + lsServer[0].Id;
-                sql += " and <ClassType><" + ((int)Web.Lib.PriceType.服务器).GetHashCode();
-                sql += " and <PriceUserGrade><" + UserGrade + ">";
-                sql += " and <PriceAgent><" + AgentUserId;
+                string sql = "Select * from " + BLL.ProductPrice_Attr._table;
+                sql += " where PriceId=" + lsServer[0].Id;
+                sql += " and PriceType=" + ((int)Web.Lib.PriceType.服务器).GetHashCode();
+                sql += " and UserGrade=" + UserGrade;
+                sql += " and AgentUserId=" + AgentUserId;
                 th.Put("price", new BLL.ProductPrice().GetList(sql).Tables[0].Rows);
 
-                th.Put("CommnetList", new BLL.Comment().GetList("*", -1, "CommnetContentId=" + i_ProductId, "").Tables[0].Rows);
+                th.Put("CommnetList", new BLL.Comment().GetList("*", -1, "ProductId=" + i_ProductId, "").Tables[0].Rows);
 
-                th.Put("mailtemp", new BLL.MailTemp().GetList("Id=" + drMySQL[0]["Id"]).Tables[0].Rows[0]);
+                th.Put("mailtemp", new BLL.MailTemp().GetList("Id=" + drMySQL[0]["TempId"]).Tables[0].Rows[0]);
 
                 th.Put("ServerModel", lsServer[0]);
                 th.Display("mail/show.html");
@@ -247,10 +247,10 @@ namespace Web.Mail
 
             //发送邮件信息
             string cont = "您订购邮箱产品信息如下：<br>邮箱域名：" + Domain + "，邮箱密码为：" + Password;
-            cont = SiteSetting[0]["MailMsg"].ToString().Replace("&#60;COMT&#62;", cont);
+            cont = SiteSetting[0]["MailTemplate"].ToString().Replace("&#60;COMT&#62;", cont);
 
-            Fast.SendMail(SiteSetting, "邮箱服务开通", cont, BASE_Member["UserEmail"].ToString());
-            Fast.SendMail(SiteSetting, "邮箱服务开通", cont, SiteSetting[0]["Email"].ToString());
+            Fast.SendMail(SiteSetting, "邮箱服务开通", cont, BASE_Member["Email"].ToString());
+            Fast.SendMail(SiteSetting, "邮箱服务开通", cont, SiteSetting[0]["AdminMail"].ToString());
 
             Fast.ShowMsg("恭喜您，订购成功！", "/Products/Detail/Info-mysql.aspx?Id=" + iMailNum, "点击进入邮箱管理");
         }

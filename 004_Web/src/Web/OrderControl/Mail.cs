@@ -198,7 +198,7 @@ namespace Web.OrderControl
             sb.Append(temp.mxSize);
             sb.Append("|");
             sb.Append(SellDate.ToString("yyyy-MM-dd"));
-            CommonLib.ReturnModel serverback = Web.Lib.Fast.SendMsg(CommonLib.Enums.ActionClass.CLASS_MAIL, CommonLib.Enums.ActionMail.AddDomain, sb.ToString(), ServerId);
+            CommonLib.ReturnModel serverback = Web.Lib.Fast.SendMsg(CommonLib.Enums.ActionClass.CLASS_MAIL, CommonLib.Enums.ActionMail.AddDomain, sb.ToString().Replace("|", CommonLib.ConfigKeys.ACTION_API_SplitStr), ServerId);
             if (!serverback.ReturnState)//服务器增加失败
             {
                 return serverback;
