@@ -141,4 +141,22 @@ public class WebShopTests : IClassFixture<WebFixture>
             mail.Stop();
         }
     }
+
+    [Fact]
+    public void HostOrderRefusedByCoreLeavesNoHostAndChargesNothing()
+    {
+        int server = web.AddServer("web host");
+        DBUtility.DbHelperSQL.connectionString = web.ConnectionString;
+        int pool = new BLL.AppPoolTemp().Add(new Model.AppPoolTemp());
+        int temp = new BLL.HostTemp().Add(new Model.HostTemp { ModelName = "host 1G", AppPoolTempId = pool, Space = 1000, UserPath = web.Dir, ScriptMaps = "", Port = 80, defaultDOC = "index.htm" });
+        int product = AddProduct(CommonLib.Enums.ClassType.虚拟主机, temp, server, 10, 100);
+        Browser b = Member("hostbuyer", 50);
+        var order = new Dictionary<string, string> { { "ftpuser", "hostu1" }, { "bindname", "example.com" }, { "ftppass", "pass123" }, { "ftppass2", "pass123" }, { "isagree", "true" }, { "buytime", "1" }, { "serverid", server.ToString() }, { "bindip", "127.0.0.1" }, { "datetype", "1" } };
+        b.Post("/Host/show.aspx?id=" + product, order);
+        System.IO.File.WriteAllText("/tmp/i16.html", b.Body);
+        string m = b.Message(); System.IO.File.WriteAllText("/tmp/i16.msg", m);
+        Assert.Contains("对不起购买失败", m);
+        Assert.Equal(0, web.Rows("select count(*) from brabenix_HostUser where FtpUser='hostu1'")[0][0]);
+        Assert.Equal(50m, Money("hostbuyer"));
+    }
 }

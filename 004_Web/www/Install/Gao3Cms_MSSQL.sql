@@ -842,3 +842,9 @@ create table [brabenix_VPath] (
   [BindDomain] nvarchar(max) null,
   [HostUserId] int null
 )
+-->
+-- OrderControl/Host.cs ClearHost: delete from FtpUser where FtpUser=…
+create table [FtpUser] (
+  [id] int identity(1,1) primary key,
+  [FtpUser] nvarchar(max) null
+)
