@@ -159,4 +159,20 @@ public class WebShopTests : IClassFixture<WebFixture>
         Assert.Equal(0, web.Rows("select count(*) from brabenix_HostUser where FtpUser='hostu1'")[0][0]);
         Assert.Equal(50m, Money("hostbuyer"));
     }
+
+    [Fact]
+    public void AgreementPageShowsTheAgreementAndListsTheOthers()
+    {
+        web.Licence();
+        DBUtility.DbHelperSQL.connectionString = web.ConnectionString;
+        int id = new BLL.Agreement().Add(new Model.Agreement { AgreeName = "hosting terms", Contect = "no spam", AgentUserId = 1 });
+        new BLL.Agreement().Add(new Model.Agreement { AgreeName = "mail terms", Contect = "x", AgentUserId = 1 });
+        Browser b = new Browser(web.Url);
+        b.Get("/Agreement/show.aspx?id=" + id);
+        System.IO.File.WriteAllText("/tmp/i16.html", b.Body);
+        Assert.Contains("no spam", b.Body);
+        Assert.Contains("mail terms", b.Body);
+        b.Get("/Agreement/show.aspx?id=99999");
+        Assert.DoesNotContain("no spam", b.Body);
+    }
 }

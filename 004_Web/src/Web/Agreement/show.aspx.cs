@@ -23,7 +23,7 @@ namespace Web.Agreement
             }
             th.Put("me", me);
 
-            List<Model.Agreement> melist = ble.GetModelList("islook=1 and agentuserid=" + AgentUserId);
+            List<Model.Agreement> melist = ble.GetModelList("agentuserid=" + AgentUserId);
             th.Put("melist", melist);
 
             th.Display("Public/Agreement/details.html");
