@@ -913,3 +913,9 @@ alter table [brabenix_AppPoolUser] add [PoolUserId] int null
 alter table [brabenix_HostUser] add [HostAppId] int null
 -->
 alter table [brabenix_HostUser] add [HostUserAppId] int null
+-->
+-- OrderControl/Host.cs ClearHost: delete from FtpUser where FtpUser=…
+create table [FtpUser] (
+  [id] int identity(1,1) primary key,
+  [FtpUser] nvarchar(max) null
+)

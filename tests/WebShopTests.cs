@@ -1,0 +1,178 @@
+using System.Collections.Generic;
+using System.Linq;
+using MySql.Data.MySqlClient;
+using Xunit;
+
+/// <summary>Public catalogue and ordering of each product through Core (issue 16).</summary>
+[Collection("web")]
+public class WebShopTests : IClassFixture<WebFixture>
+{
+    private readonly WebFixture web;
+
+    public WebShopTests(WebFixture web)
+    {
+        this.web = web;
+        // Core's setup.ini holds no user key (a free Core): the site's SN is typed with the free module, as Core's version check needs
+        web.Admin.Post("/Tools/setup.aspx", new Dictionary<string, string> { { "member", "tester" }, { "date", "2030-01-01" }, { "module", "1" } });
+        // the mail settings as the admin's settings page leaves them
+        DBUtility.DbHelperSQL.ExecuteSql("update brabenix_Setting set SmtpServer='127.0.0.1', SmtpSender='shop@example.com', SmtpUserName='shop', AdminMail='admin@example.com'");
+    }
+
+    /// <summary>A product as the admin catalogue stores it, sold on one server, with its month and year price for grade 0.</summary>
+    private int AddProduct(CommonLib.Enums.ClassType type, int tempId, int serverId, decimal month, decimal year)
+    {
+        DBUtility.DbHelperSQL.connectionString = web.ConnectionString;
+        int id = new BLL.Product().Add(new Model.Product { ProductName = type + " product", ClassType = (int)type, ClassId = 1, TempId = tempId, PlaceIds = serverId.ToString(), ProductSN = "PI1" });
+        new BLL.ProductPrice().Add(new Model.ProductPrice { PriceId = id, PlaceId = serverId, UserGrade = 0, AgentUserId = 1, ArtType = (int)Web.Lib.ArtType.ProductPrice, PriceType = (int)Web.Lib.PriceType.产品, MonPrice = month, YearPrice = year });
+        return id;
+    }
+
+    private Browser Member(string name, decimal money)
+    {
+        web.Licence();
+        web.AddMember(name, money);
+        Browser b = new Browser(web.Url);
+        b.MemberCookie(name);
+        return b;
+    }
+
+    private decimal Money(string name)
+    {
+        return (decimal)web.Rows("select UserMoney from brabenix_Member where UserName='" + name + "'")[0][0];
+    }
+
+    [Fact]
+    public void MySQLOrderCreatesTheDatabaseOnMariaDBAndChargesTheBalance()
+    {
+        int server = web.AddServer("mysql host");
+        DBUtility.DbHelperSQL.connectionString = web.ConnectionString;
+        int temp = new BLL.MySqlTemp().Add(new Model.MySqlTemp { ModelName = "mysql 100M", db_MaxSize = 100 });
+        int product = AddProduct(CommonLib.Enums.ClassType.MySQL, temp, server, 10, 100);
+        Browser b = Member("mysqlbuyer", 50);
+        b.Get("/Mysql/show.aspx?id=" + product);
+        System.IO.File.WriteAllText("/tmp/i16.html", b.Body);
+        Assert.Contains("mysql 100M", b.Body);
+        string db = "shopdb" + System.DateTime.Now.Ticks % 1000000, user = "u" + db;
+        var order = new Dictionary<string, string> { { "LoginUser", user }, { "LoginPass", "pass123" }, { "XieYi", "pass123" }, { "DBName", db }, { "IsOK", "true" }, { "ServerId", server.ToString() }, { "Time", "1" }, { "DateType", "1" } };
+        b.Post("/Mysql/show.aspx?id=" + product, order);
+        System.IO.File.WriteAllText("/tmp/i16.html", b.Body);
+        string m = b.Message(); System.IO.File.WriteAllText("/tmp/i16.msg", m);
+        Assert.Contains("挂载成功", m);
+        using (var c = new MySqlConnection("server=127.0.0.1;Port=3306;UID=" + user + ";password=pass123;database=" + db)) c.Open();
+        var row = web.Rows("select m.DBName, m.ServerId, o.ClassType, o.UserId from brabenix_MySQLUser m join brabenix_Order o on o.ControlId = m.id and o.ClassType = 5 where m.LoginName='" + user + "'")[0];
+        Assert.Equal(new object[] { db, server, 5 }, row.ItemArray.Take(3).ToArray());
+        Assert.Equal(40m, Money("mysqlbuyer"));
+        Assert.True(web.Mails().Any(x => x.Contains("mysqlbuyer@example.com")));
+        // the same database name again is refused, and a year costs more than the balance left
+        order["LoginUser"] = user + "b";
+        b.Post("/Mysql/show.aspx?id=" + product, order);
+        Assert.Contains("该数据库已存在", b.Message());
+        order["DBName"] = db + "b"; order["DateType"] = "4";
+        b.Post("/Mysql/show.aspx?id=" + product, order);
+        Assert.Contains("订单错误", b.Message());
+        Assert.Equal(40m, Money("mysqlbuyer"));
+    }
+
+    [Fact]
+    public void SQLServerOrderCreatesTheDatabaseAndLoginOnTheStandIn()
+    {
+        int server = web.AddServer("sql host");
+        string files = System.IO.Path.Combine(web.Dir, "sqlfiles") + "/";
+        System.IO.Directory.CreateDirectory(files);
+        DBUtility.DbHelperSQL.connectionString = web.ConnectionString;
+        int temp = new BLL.SqlTemp().Add(new Model.SqlTemp { ModelName = "mssql 50M", db_MaxSize = 50, lg_MaxSize = 10, SQLFilePath = files });
+        int product = AddProduct(CommonLib.Enums.ClassType.SQL, temp, server, 8, 80);
+        Browser b = Member("sqlbuyer", 20);
+        b.Get("/SQL/show.aspx?id=" + product);
+        System.IO.File.WriteAllText("/tmp/i16.html", b.Body);
+        Assert.Contains("mssql 50M", b.Body);
+        string db = "sqldb" + System.DateTime.Now.Ticks % 1000000;
+        var order = new Dictionary<string, string> { { "dataLogin", db }, { "dataPass", "pass123" }, { "dataPass2", "pass123" }, { "dataBaseName", db }, { "AcceptAgreement", "true" }, { "BuyTimeLength", "1" }, { "ServerId", server.ToString() }, { "DateType", "1" } };
+        b.Post("/SQL/show.aspx?id=" + product, order);
+        System.IO.File.WriteAllText("/tmp/i16.html", b.Body);
+        string m = b.Message(); System.IO.File.WriteAllText("/tmp/i16.msg", m);
+        Assert.Contains("您的SQL数据库云服务申请已提交", m);
+        using (var c = new System.Data.SqlClient.SqlConnection("Data Source=127.0.0.1," + web.Sql.Port + ";Initial Catalog=" + db + ";User ID=" + db + ";Password=pass123")) c.Open();
+        Assert.Equal(1, web.Rows("select count(*) from brabenix_SQLUser s join brabenix_Order o on o.ControlId = s.id and o.ClassType = 4 where s.DBName='" + db + "' and s.ServerId=" + server)[0][0]);
+        Assert.Equal(12m, Money("sqlbuyer"));
+        // no agreement ticked; then a second month costs more than the balance left
+        order["AcceptAgreement"] = "false";
+        b.Post("/SQL/show.aspx?id=" + product, order);
+        Assert.Contains("请您先阅读并同意", b.Message());
+        order["AcceptAgreement"] = "true"; order["dataLogin"] = order["dataBaseName"] = db + "b"; order["BuyTimeLength"] = "2";
+        b.Post("/SQL/show.aspx?id=" + product, order);
+        Assert.Contains("订单提交失败", b.Message());
+        Assert.Equal(12m, Money("sqlbuyer"));
+    }
+
+    [Fact]
+    public void MailOrderCreatesTheDomainOnTheMailServer()
+    {
+        int server = web.AddServer("mail host");
+        // the mail server of that host, whose API key is the host's password
+        string url = "http://127.0.0.1:" + CoreFixture.FreePort() + "/", store = System.IO.Path.Combine(web.Dir, "mailhost.json");
+        var mail = new MailServer.MailApiServer(url, "corepass", store);
+        mail.Start();
+        try
+        {
+            DBUtility.DbHelperSQL.ExecuteSql("update brabenix_Servers set Server_MailUrl='" + url + "', Server_MailSetupPath='" + web.Dir + "' where id=" + server);
+            int temp = new BLL.MailTemp().Add(new Model.MailTemp { ModelName = "mail 5 users", mxUser = 5, mxSize = 100 });
+            int product = AddProduct(CommonLib.Enums.ClassType.邮局, temp, server, 5, 50);
+            Browser b = Member("mailbuyer", 30);
+            b.Get("/Mail/show.aspx?Id=" + product);
+            System.IO.File.WriteAllText("/tmp/i16.html", b.Body);
+            Assert.Contains("mail 5 users", b.Body);
+            string domain = "corp" + System.DateTime.Now.Ticks % 1000000 + ".test";
+            var order = new Dictionary<string, string> { { "MailUser", "boss" }, { "domain", domain }, { "Password", "pass123" }, { "conpwd", "pass123" }, { "agreement", "true" }, { "BuyTimeLength", "2" }, { "ServerId", server.ToString() }, { "DateType", "1" } };
+            b.Post("/Mail/show.aspx?Id=" + product, order);
+            System.IO.File.WriteAllText("/tmp/i16.html", b.Body);
+            string m = b.Message(); System.IO.File.WriteAllText("/tmp/i16.msg", m);
+            Assert.Contains("订购成功", m);
+            Assert.Contains(domain, System.IO.File.ReadAllText(store));
+            Assert.Equal(1, web.Rows("select count(*) from brabenix_MailUser u join brabenix_Order o on o.ControlId = u.id and o.ClassType = 3 where u.Domain='" + domain + "' and u.Num=5")[0][0]);
+            Assert.Equal(20m, Money("mailbuyer"));
+            // the same domain again is refused
+            b.Post("/Mail/show.aspx?Id=" + product, order);
+            Assert.Contains("企业邮箱域名不能重复", b.Message());
+            Assert.Equal(20m, Money("mailbuyer"));
+        }
+        finally
+        {
+            mail.Stop();
+        }
+    }
+
+    [Fact]
+    public void HostOrderRefusedByCoreLeavesNoHostAndChargesNothing()
+    {
+        int server = web.AddServer("web host");
+        DBUtility.DbHelperSQL.connectionString = web.ConnectionString;
+        int pool = new BLL.AppPoolTemp().Add(new Model.AppPoolTemp());
+        int temp = new BLL.HostTemp().Add(new Model.HostTemp { ModelName = "host 1G", AppPoolTempId = pool, Space = 1000, UserPath = web.Dir, ScriptMaps = "", Port = 80, defaultDOC = "index.htm" });
+        int product = AddProduct(CommonLib.Enums.ClassType.虚拟主机, temp, server, 10, 100);
+        Browser b = Member("hostbuyer", 50);
+        var order = new Dictionary<string, string> { { "ftpuser", "hostu1" }, { "bindname", "example.com" }, { "ftppass", "pass123" }, { "ftppass2", "pass123" }, { "isagree", "true" }, { "buytime", "1" }, { "serverid", server.ToString() }, { "bindip", "127.0.0.1" }, { "datetype", "1" } };
+        b.Post("/Host/show.aspx?id=" + product, order);
+        System.IO.File.WriteAllText("/tmp/i16.html", b.Body);
+        string m = b.Message(); System.IO.File.WriteAllText("/tmp/i16.msg", m);
+        Assert.Contains("对不起购买失败", m);
+        Assert.Equal(0, web.Rows("select count(*) from brabenix_HostUser where FtpUser='hostu1'")[0][0]);
+        Assert.Equal(50m, Money("hostbuyer"));
+    }
+
+    [Fact]
+    public void AgreementPageShowsTheAgreementAndListsTheOthers()
+    {
+        web.Licence();
+        DBUtility.DbHelperSQL.connectionString = web.ConnectionString;
+        int id = new BLL.Agreement().Add(new Model.Agreement { AgreeName = "hosting terms", Contect = "no spam", AgentUserId = 1 });
+        new BLL.Agreement().Add(new Model.Agreement { AgreeName = "mail terms", Contect = "x", AgentUserId = 1 });
+        Browser b = new Browser(web.Url);
+        b.Get("/Agreement/show.aspx?id=" + id);
+        System.IO.File.WriteAllText("/tmp/i16.html", b.Body);
+        Assert.Contains("no spam", b.Body);
+        Assert.Contains("mail terms", b.Body);
+        b.Get("/Agreement/show.aspx?id=99999");
+        Assert.DoesNotContain("no spam", b.Body);
+    }
+}
