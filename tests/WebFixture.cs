@@ -67,10 +67,12 @@ public class WebFixture : IDisposable
         File.WriteAllText(Path.Combine(Dir, "nginx.conf"), nginx);
         Start("fastcgi-mono-server4", "/applications=/:" + Root + " /socket=tcp:127.0.0.1:" + fcgiPort);
         Start("nginx", "-p " + Dir + " -c nginx.conf");
-        for (int i = 0; i < 100; i++)
+        for (int i = 0; i < 300; i++)
         {
-            try { new Browser(Url).Get("/CheckCode.aspx"); break; }
-            catch (WebException) { System.Threading.Thread.Sleep(200); }
+            Browser first = new Browser(Url);
+            try { first.Get("/CheckCode.aspx"); if (first.Status == HttpStatusCode.OK) break; }
+            catch (WebException) { }
+            System.Threading.Thread.Sleep(200);
         }
         Admin = new Browser(Url);
         Admin.Post("/Install/default.aspx", new Dictionary<string, string>());
