@@ -154,6 +154,10 @@ public class WebAdminSettingTests : IClassFixture<WebFixture>
         a.Post("/AdminManager/Setting/SysArticle.aspx?ac=edit&id=" + type, F("ArtContent", "About us"));
         Assert.Contains("系统文章成功修改", a.Message());
         Assert.Equal("About us", web.Rows("select ArtContent from brabenix_SysArticle where SysArticleType=" + type)[0][0]);
+        // the front-end page shows it
+        web.Licence();
+        int id = (int)web.Rows("select id from brabenix_SysArticle where SysArticleType=" + type)[0][0];
+        Assert.Contains("About us", new Browser(web.Url).Get("/About/show.aspx?typeid=" + id));
     }
 
     [Fact]
