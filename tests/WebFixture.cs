@@ -74,7 +74,7 @@ public class WebFixture : IDisposable
         Admin.Post("/Install/default.aspx", new Dictionary<string, string>());
         Admin.Post("/Install/default.aspx?Action=Step2", new Dictionary<string, string>());
         Admin.Post("/Install/default.aspx?Action=Step3", new Dictionary<string, string> { { "UserName", AdminName }, { "pwd", AdminPass }, { "pwd2", AdminPass } });
-        Admin.Post("/Tools/setup.aspx", new Dictionary<string, string> { { "member", "tester" }, { "date", "2030-01-01" }, { "module", "" } });
+        Admin.Post("/Tools/setup.aspx", new Dictionary<string, string> { { "member", "tester" }, { "date", "2030-01-01" }, { "module", "1" } });
         Admin.LogInAdmin(AdminName, AdminPass);
     }
 

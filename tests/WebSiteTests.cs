@@ -36,7 +36,7 @@ public class WebSiteTests
         string[] parts = CommonLib.Helper.DecryptDES(sn).Split('|');
         Assert.Equal("tester", parts[0]);
         Assert.Equal("2030-01-01", CommonLib.Helper.DecryptDES(CommonLib.Helper.Base64StringToString(parts[1])));
-        Assert.Equal("", parts[2]);
+        Assert.Equal("1", parts[2]);
     }
 
     [Fact]

@@ -842,3 +842,44 @@ create table [brabenix_VPath] (
   [BindDomain] nvarchar(max) null,
   [HostUserId] int null
 )
+-->
+-- AdminManager/Product/Orders.aspx lists: orders with the member's name and the columns of each product type
+create view [v_AdminOrder] as
+select o.[id], o.[SN] as [sn], m.[UserName], o.[OrderName], '' as [Url], null as [Money], o.[BuyDate] as [StartDate], o.[BuyDate], o.[EndDate], o.[UserId], o.[ClassType]
+from [brabenix_Order] o left join [brabenix_Member] m on m.[id] = o.[UserId]
+-->
+create view [v_AdminOrder_MySQL] as
+select o.[id], o.[SN] as [sn], m.[UserName], o.[OrderName], '' as [Url], null as [Money], o.[BuyDate] as [StartDate], o.[BuyDate], o.[EndDate], o.[UserId], u.DBName
+from [brabenix_Order] o left join [brabenix_Member] m on m.[id] = o.[UserId] join [brabenix_MySQLUser] u on u.[id] = o.[ControlId] where o.[ClassType] = 5
+-->
+create view [v_AdminOrder_SQL] as
+select o.[id], o.[SN] as [sn], m.[UserName], o.[OrderName], '' as [Url], null as [Money], o.[BuyDate] as [StartDate], o.[BuyDate], o.[EndDate], o.[UserId], u.DBName
+from [brabenix_Order] o left join [brabenix_Member] m on m.[id] = o.[UserId] join [brabenix_SQLUser] u on u.[id] = o.[ControlId] where o.[ClassType] = 4
+-->
+create view [v_AdminOrder_VPS] as
+select o.[id], o.[SN] as [sn], m.[UserName], o.[OrderName], '' as [Url], null as [Money], o.[BuyDate] as [StartDate], o.[BuyDate], o.[EndDate], o.[UserId], u.Ips as IP
+from [brabenix_Order] o left join [brabenix_Member] m on m.[id] = o.[UserId] join [brabenix_IDC_VPSUser] u on u.[id] = o.[ControlId] where o.[ClassType] = 9
+-->
+create view [v_AdminOrder_TTS] as
+select o.[id], o.[SN] as [sn], m.[UserName], o.[OrderName], '' as [Url], null as [Money], o.[BuyDate] as [StartDate], o.[BuyDate], o.[EndDate], o.[UserId], u.Ips as IP
+from [brabenix_Order] o left join [brabenix_Member] m on m.[id] = o.[UserId] join [brabenix_IDC_TTSUser] u on u.[id] = o.[ControlId] where o.[ClassType] = 8
+-->
+create view [v_AdminOrder_Rent] as
+select o.[id], o.[SN] as [sn], m.[UserName], o.[OrderName], '' as [Url], null as [Money], o.[BuyDate] as [StartDate], o.[BuyDate], o.[EndDate], o.[UserId], u.Ips as IP
+from [brabenix_Order] o left join [brabenix_Member] m on m.[id] = o.[UserId] join [brabenix_IDC_RentUser] u on u.[id] = o.[ControlId] where o.[ClassType] = 7
+-->
+create view [v_AdminOrder_Host] as
+select o.[id], o.[SN] as [sn], m.[UserName], o.[OrderName], '' as [Url], null as [Money], o.[BuyDate] as [StartDate], o.[BuyDate], o.[EndDate], o.[UserId], u.HostName
+from [brabenix_Order] o left join [brabenix_Member] m on m.[id] = o.[UserId] join [brabenix_HostUser] u on u.[id] = o.[ControlId] where o.[ClassType] = 1
+-->
+create view [v_AdminOrder_Mail] as
+select o.[id], o.[SN] as [sn], m.[UserName], o.[OrderName], '' as [Url], null as [Money], o.[BuyDate] as [StartDate], o.[BuyDate], o.[EndDate], o.[UserId], u.Domain
+from [brabenix_Order] o left join [brabenix_Member] m on m.[id] = o.[UserId] join [brabenix_MailUser] u on u.[id] = o.[ControlId] where o.[ClassType] = 3
+-->
+create view [v_AdminOrder_Domain] as
+select o.[id], o.[SN] as [sn], m.[UserName], o.[OrderName], '' as [Url], null as [Money], o.[BuyDate] as [StartDate], o.[BuyDate], o.[EndDate], o.[UserId], u.Domain, u.DomainRoot, u.State
+from [brabenix_Order] o left join [brabenix_Member] m on m.[id] = o.[UserId] join [brabenix_DomainUser] u on u.[id] = o.[ControlId] where o.[ClassType] = 2
+-->
+create view [v_AdminOrder_Shop] as
+select o.[id], o.[SN] as [sn], m.[UserName], o.[OrderName], '' as [Url], null as [Money], o.[BuyDate] as [StartDate], o.[BuyDate], o.[EndDate], o.[UserId], u.Memo
+from [brabenix_Order] o left join [brabenix_Member] m on m.[id] = o.[UserId] join [brabenix_ShopUser] u on u.[id] = o.[ControlId] where o.[ClassType] = 10

@@ -185,17 +185,20 @@ namespace DBUtility.Base
         #endregion
 
         #region 返回分页列表
+        /// <summary>
+        /// Rows startrow..endrow (1-based, as Fast.GetPagerIndex gives them); the DAL takes the rows skipped and the page size
+        /// </summary>
         public virtual DataSet GetListByPage(string tableName, string selRow, string condition, string order, int startrow, int endrow)
         {
-            return dal.GetListByPage(tableName, selRow, condition, order, startrow, endrow);
+            return dal.GetListByPage(tableName, selRow, condition, order, startrow - 1, endrow - startrow + 1);
         }
         public virtual DataSet GetListByPage(string tableName, string condition, string order, int startrow, int endrow)
         {
-            return dal.GetListByPage(tableName, "", condition, order, startrow, endrow);
+            return GetListByPage(tableName, "", condition, order, startrow, endrow);
         }
         public virtual DataSet GetListByPage(string condition, string order, int startrow, int endrow)
         {
-            return dal.GetListByPage("", "", condition, order, startrow, endrow);
+            return GetListByPage("", "", condition, order, startrow, endrow);
         }
         #endregion
 

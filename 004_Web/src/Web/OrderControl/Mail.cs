@@ -247,9 +247,9 @@ namespace Web.OrderControl
             Model.Servers server = new BLL.Servers().GetModel(m.ServerId);
             StringBuilder sb = new StringBuilder();
             sb.Append(server.Server_MailUrl);
-            sb.Append("|");
+            sb.Append(ConfigKeys.ACTION_API_SplitStr);
             sb.Append(CommonLib.Helper.DecryptDES(server.ServerPass));
-            sb.Append("|");
+            sb.Append(ConfigKeys.ACTION_API_SplitStr);
             sb.Append(m.Domain);
             Web.Lib.Fast.SendMsg(CommonLib.Enums.ActionClass.CLASS_MAIL, CommonLib.Enums.ActionMail.DelDomain, sb.ToString(), m.ServerId);
             new BLL.MailUser().Delete(this.OrderModel.ControlId);

@@ -225,11 +225,11 @@ namespace Web.OrderControl
             {
                 var fServer = new BLL.Servers().GetModel(ModelPro.ServerId);
                 StringBuilder sendString = new StringBuilder();
-                sendString.Append(fServer.Server_MySQLAdmin + ",");
-                sendString.Append(fServer.Server_MySQLPort + ",");
-                sendString.Append(Helper.DecryptDES(fServer.Server_MySQLPwd) + ",");
-                sendString.Append(fServer.Server_MySQLDataPath + ",");
-                sendString.Append(ModelPro.LoginName + ",");
+                sendString.Append(fServer.Server_MySQLAdmin + ConfigKeys.ACTION_API_SplitStr);
+                sendString.Append(fServer.Server_MySQLPort + ConfigKeys.ACTION_API_SplitStr);
+                sendString.Append(Helper.DecryptDES(fServer.Server_MySQLPwd) + ConfigKeys.ACTION_API_SplitStr);
+                sendString.Append(fServer.Server_MySQLDataPath + ConfigKeys.ACTION_API_SplitStr);
+                sendString.Append(ModelPro.LoginName + ConfigKeys.ACTION_API_SplitStr);
                 sendString.Append(ModelPro.DBName);
                 Web.Lib.Fast.SendMsg(Enums.ActionClass.Mysql, Enums.ActionMySQL.DelDB, sendString.ToString(), ModelPro.ServerId);
                 new BLL.MySQLUser().Delete(OrderModel.ControlId);

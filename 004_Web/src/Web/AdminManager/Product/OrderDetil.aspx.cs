@@ -114,7 +114,7 @@ namespace Web.AdminManager.Product
                 }
             }
 
-            sql = "id=" + id;
+            sql = "id=" + mo.ControlId;
             if (AgentUserId != 1) sql += " And UserId in(" + AgentIds + ")";
             switch (ct)
             {

@@ -169,9 +169,9 @@ namespace Web.AdminManager.Product
 		{
 			BLL.MySQLUser bll = new BLL.MySQLUser();
 			#region 拼接查询条件
-			string sqlwhere = " where ";
+			string sqlwhere = "1=1";
 			if (AgentUserId != 1)
-				sqlwhere += " userid in(" + AgentIds + ")";
+				sqlwhere += " and userid in(" + AgentIds + ")";
 			if (!string.IsNullOrEmpty(SSN))
 				sqlwhere += " and sn='" + SSN + "'";
 			if (!string.IsNullOrEmpty(SEndTime))
@@ -184,11 +184,11 @@ namespace Web.AdminManager.Product
 			if (SIsEndDate)
 				sqlwhere += " and enddate<='" + DateTime.Now.ToString("yyyy-MM-dd") + "'"; ;
 			#endregion
-			int count = bll.GetRecordCount("1=1", sqlwhere);
+			int count = bll.GetRecordCount("v_AdminOrder_MySQL", sqlwhere);
 			int[] indexs = Web.Lib.Fast.GetPagerIndex(count, PageSize, "page");
 			string nowUrl = "?classtype=" + sClassType + "&ssn=" + SSN + "&susername=" + susername + "&SEndTime=" + SEndTime + "&SIsEndDate=" + (SIsEndDate ? "true" : "");
 			Pager.InnerHtml = Web.Lib.Fast.GetPagerString(nowUrl, count, PageSize, "page", "");
-			DataSet ds = bll.GetListByPage("1=1", sqlwhere, " order by id desc ", indexs[0], indexs[1]);
+			DataSet ds = bll.GetListByPage("v_AdminOrder_MySQL", sqlwhere, "id desc", indexs[0], indexs[1]);
 			TheadString = @"<th style='width: 100px;'>ID</th>
 					<th>属主</th>
 					<th>数据库所在主机</th>
@@ -217,7 +217,7 @@ namespace Web.AdminManager.Product
 		{
 			BLL.SQLUser bll = new BLL.SQLUser();
 			#region 拼接查询条件
-			string sqlwhere = " where ";
+			string sqlwhere = "1=1";
 			if (AgentUserId != 1)
 				sqlwhere += " and userid in(" + AgentIds + ")";
 			if (!string.IsNullOrEmpty(SSN))
@@ -232,11 +232,11 @@ namespace Web.AdminManager.Product
 			if (SIsEndDate)
 				sqlwhere += " and enddate<='" + DateTime.Now.ToString("yyyy-MM-dd") + "'"; ;
 			#endregion
-			int count = bll.GetRecordCount("1=1", sqlwhere);
+			int count = bll.GetRecordCount("v_AdminOrder_SQL", sqlwhere);
 			int[] indexs = Web.Lib.Fast.GetPagerIndex(count, PageSize, "page");
 			string nowUrl = "?classtype=" + sClassType + "&ssn=" + SSN + "&susername=" + susername + "&SEndTime=" + SEndTime + "&SIsEndDate=" + (SIsEndDate ? "true" : "");
 			Pager.InnerHtml = Web.Lib.Fast.GetPagerString(nowUrl, count, PageSize, "page", "");
-			DataSet ds = bll.GetListByPage("1=1", sqlwhere, " order by id desc ", indexs[0], indexs[1]);
+			DataSet ds = bll.GetListByPage("v_AdminOrder_SQL", sqlwhere, "id desc", indexs[0], indexs[1]);
 			TheadString = @"<th style='width: 100px;'>ID</th>
 					<th>属主</th>
 					<th>所在主机</th>
@@ -265,7 +265,7 @@ namespace Web.AdminManager.Product
 		{
 			BLL.IDC_VPSUser bll = new BLL.IDC_VPSUser();
 			#region 拼接查询条件
-			string sqlwhere = " where ";
+			string sqlwhere = "1=1";
 			if (AgentUserId != 1)
 				sqlwhere += " and userid in(" + AgentIds + ")";
 			if (!string.IsNullOrEmpty(SSN))
@@ -280,11 +280,11 @@ namespace Web.AdminManager.Product
 			if (SIsEndDate)
 				sqlwhere += " and enddate<='" + DateTime.Now.ToString("yyyy-MM-dd") + "'"; ;
 			#endregion
-			int count = bll.GetRecordCount("1=1", sqlwhere);
+			int count = bll.GetRecordCount("v_AdminOrder_VPS", sqlwhere);
 			int[] indexs = Web.Lib.Fast.GetPagerIndex(count, PageSize, "page");
 			string nowUrl = "?classtype=" + sClassType + "&ssn=" + SSN + "&susername=" + susername + "&SEndTime=" + SEndTime + "&SIsEndDate=" + (SIsEndDate ? "true" : "");
 			Pager.InnerHtml = Web.Lib.Fast.GetPagerString(nowUrl, count, PageSize, "page", "");
-			DataSet ds = bll.GetListByPage("1=1", sqlwhere, " order by id desc ", indexs[0], indexs[1]);
+			DataSet ds = bll.GetListByPage("v_AdminOrder_VPS", sqlwhere, "id desc", indexs[0], indexs[1]);
 			TheadString = @"<th style='width: 100px;'>ID</th>
 					<th>属主</th>
 					<th>所在主机</th>
@@ -314,7 +314,7 @@ namespace Web.AdminManager.Product
 		{
 			BLL.IDC_TTSUser bll = new BLL.IDC_TTSUser();
 			#region 拼接查询条件
-			string sqlwhere = " where ";
+			string sqlwhere = "1=1";
 			if (AgentUserId != 1)
 				sqlwhere += " and userid in(" + AgentIds + ")";
 			if (!string.IsNullOrEmpty(SSN))
@@ -329,11 +329,11 @@ namespace Web.AdminManager.Product
 			if (SIsEndDate)
 				sqlwhere += " and enddate<='" + DateTime.Now.ToString("yyyy-MM-dd") + "'"; ;
 			#endregion
-			int count = bll.GetRecordCount("1=1", sqlwhere);
+			int count = bll.GetRecordCount("v_AdminOrder_TTS", sqlwhere);
 			int[] indexs = Web.Lib.Fast.GetPagerIndex(count, PageSize, "page");
 			string nowUrl = "?classtype=" + sClassType + "&ssn=" + SSN + "&susername=" + susername + "&SEndTime=" + SEndTime + "&SIsEndDate=" + (SIsEndDate ? "true" : "");
 			Pager.InnerHtml = Web.Lib.Fast.GetPagerString(nowUrl, count, PageSize, "page", "");
-			DataSet ds = bll.GetListByPage("1=1", sqlwhere, " order by id desc ", indexs[0], indexs[1]);
+			DataSet ds = bll.GetListByPage("v_AdminOrder_TTS", sqlwhere, "id desc", indexs[0], indexs[1]);
 			TheadString = @"<th style='width: 100px;'>ID</th>
 					<th>属主</th>
 					<th>所在主机</th>
@@ -362,7 +362,7 @@ namespace Web.AdminManager.Product
 		{
 			BLL.IDC_RentUser bll = new BLL.IDC_RentUser();
 			#region 拼接查询条件
-			string sqlwhere = " where ";
+			string sqlwhere = "1=1";
 			if (AgentUserId != 1)
 				sqlwhere += " and userid in(" + AgentIds + ")";
 			if (!string.IsNullOrEmpty(SSN))
@@ -377,11 +377,11 @@ namespace Web.AdminManager.Product
 			if (SIsEndDate)
 				sqlwhere += " and enddate<='" + DateTime.Now.ToString("yyyy-MM-dd") + "'"; ;
 			#endregion
-			int count = bll.GetRecordCount("1=1", sqlwhere);
+			int count = bll.GetRecordCount("v_AdminOrder_Rent", sqlwhere);
 			int[] indexs = Web.Lib.Fast.GetPagerIndex(count, PageSize, "page");
 			string nowUrl = "?classtype=" + sClassType + "&ssn=" + SSN + "&susername=" + susername + "&SEndTime=" + SEndTime + "&SIsEndDate=" + (SIsEndDate ? "true" : "");
 			Pager.InnerHtml = Web.Lib.Fast.GetPagerString(nowUrl, count, PageSize, "page", "");
-			DataSet ds = bll.GetListByPage("1=1", sqlwhere, " order by id desc ", indexs[0], indexs[1]);
+			DataSet ds = bll.GetListByPage("v_AdminOrder_Rent", sqlwhere, "id desc", indexs[0], indexs[1]);
 			TheadString = @"<th style='width: 100px;'>ID</th>
 					<th>属主</th>
 					<th>所在主机</th>
@@ -411,7 +411,7 @@ namespace Web.AdminManager.Product
 		{
 			BLL.HostUser bll = new BLL.HostUser();
 			#region 拼接查询条件
-			string sqlwhere = " where ";
+			string sqlwhere = "1=1";
 			if (AgentUserId != 1)
 				sqlwhere += " and userid in(" + AgentIds + ")";
 			if (!string.IsNullOrEmpty(SSN))
@@ -426,11 +426,11 @@ namespace Web.AdminManager.Product
 			if (SIsEndDate)
 				sqlwhere += " and enddate<='" + DateTime.Now.ToString("yyyy-MM-dd") + "'"; ;
 			#endregion
-			int count = bll.GetRecordCount("1=1", sqlwhere);
+			int count = bll.GetRecordCount("v_AdminOrder_Host", sqlwhere);
 			int[] indexs = Web.Lib.Fast.GetPagerIndex(count, PageSize, "page");
 			string nowUrl = "?classtype=" + sClassType + "&ssn=" + SSN + "&susername=" + susername + "&SEndTime=" + SEndTime + "&SIsEndDate=" + (SIsEndDate ? "true" : "");
 			Pager.InnerHtml = Web.Lib.Fast.GetPagerString(nowUrl, count, PageSize, "page", "");
-			DataSet ds = bll.GetListByPage("1=1", sqlwhere, " order by id desc ", indexs[0], indexs[1]);
+			DataSet ds = bll.GetListByPage("v_AdminOrder_Host", sqlwhere, "id desc", indexs[0], indexs[1]);
 			TheadString = @"<th style='width: 100px;'>ID</th>
 					<th>属主</th>
 					<th>所在主机</th>
@@ -460,7 +460,7 @@ namespace Web.AdminManager.Product
 		{
 			BLL.MailUser bll = new BLL.MailUser();
 			#region 拼接查询条件
-			string sqlwhere = " where ";
+			string sqlwhere = "1=1";
 			if (AgentUserId != 1)
 				sqlwhere += " and userid in(" + AgentIds + ")"; //属主代理商编号  
 			if (!string.IsNullOrEmpty(SSN))
@@ -476,11 +476,11 @@ namespace Web.AdminManager.Product
 			if (SIsEndDate)
 				sqlwhere += " and enddate<='" + DateTime.Now.ToString("yyyy-MM-dd") + "'"; ;
 			#endregion
-			int count = bll.GetRecordCount("1=1", sqlwhere);
+			int count = bll.GetRecordCount("v_AdminOrder_Mail", sqlwhere);
 			int[] indexs = Web.Lib.Fast.GetPagerIndex(count, PageSize, "page");
 			string nowUrl = "?classtype=" + sClassType + "&ssn=" + SSN + "&susername=" + susername + "&SEndTime=" + SEndTime + "&SIsEndDate=" + (SIsEndDate ? "true" : "");
 			Pager.InnerHtml = Web.Lib.Fast.GetPagerString(nowUrl, count, PageSize, "page", "");
-			DataSet ds = bll.GetListByPage("1=1", sqlwhere, " order by id desc ", indexs[0], indexs[1]);
+			DataSet ds = bll.GetListByPage("v_AdminOrder_Mail", sqlwhere, "id desc", indexs[0], indexs[1]);
 			TheadString = @"<th style='width: 100px;'>ID</th>
 					<th>属主</th>
 					<th>主机</th>
@@ -509,7 +509,7 @@ namespace Web.AdminManager.Product
 		{
 			BLL.DomainUser bll = new BLL.DomainUser();
 			#region 拼接查询条件
-			string sqlwhere = " where ";
+			string sqlwhere = "1=1";
 			if (AgentUserId != 1)
 				sqlwhere += " and userid in(" + AgentIds + ")"; //属主代理商编号  
 			if (!string.IsNullOrEmpty(SSN))
@@ -524,11 +524,11 @@ namespace Web.AdminManager.Product
 			if (SIsEndDate)
 				sqlwhere += " and enddate<='" + DateTime.Now.ToString("yyyy-MM-dd") + "'"; ;
 			#endregion
-			int count = bll.GetRecordCount("1=1", sqlwhere);
+			int count = bll.GetRecordCount("v_AdminOrder_Domain", sqlwhere);
 			int[] indexs = Web.Lib.Fast.GetPagerIndex(count, PageSize, "page");
 			string nowUrl = "?classtype=" + sClassType + "&ssn=" + SSN + "&susername=" + susername + "&SEndTime=" + SEndTime + "&SIsEndDate=" + (SIsEndDate ? "true" : "");
 			Pager.InnerHtml = Web.Lib.Fast.GetPagerString(nowUrl, count, PageSize, "page", "");
-			DataSet ds = bll.GetListByPage("1=1", sqlwhere, " order by id desc ", indexs[0], indexs[1]);
+			DataSet ds = bll.GetListByPage("v_AdminOrder_Domain", sqlwhere, "id desc", indexs[0], indexs[1]);
 			TheadString = @"<th style='width: 100px;'>ID</th>
 					<th>属主</th>
 					<th>域名</th>
@@ -562,7 +562,7 @@ namespace Web.AdminManager.Product
 		{
 			BLL.ShopUser bll = new BLL.ShopUser();
 			#region 拼接查询条件
-			string sqlwhere = " where ";
+			string sqlwhere = "1=1";
 			if (AgentUserId != 1)
 				sqlwhere += " and userid in(" + AgentIds + ")"; //属主代理商编号  
 			if (!string.IsNullOrEmpty(SSN))
@@ -575,11 +575,11 @@ namespace Web.AdminManager.Product
 			if (SIsEndDate)
 				sqlwhere += " and enddate<='" + DateTime.Now.ToString("yyyy-MM-dd") + "'";
 			#endregion
-			int count = bll.GetRecordCount("1=1", sqlwhere);
+			int count = bll.GetRecordCount("v_AdminOrder_Shop", sqlwhere);
 			int[] indexs = Web.Lib.Fast.GetPagerIndex(count, PageSize, "page");
 			string nowUrl = "?classtype=" + sClassType + "&ssn=" + SSN + "&susername=" + susername + "&SEndTime=" + SEndTime + "&SIsEndDate=" + (SIsEndDate ? "true" : "");
 			Pager.InnerHtml = Web.Lib.Fast.GetPagerString(nowUrl, count, PageSize, "page", "");
-			DataSet ds = bll.GetListByPage("1=1", sqlwhere, " order by id desc ", indexs[0], indexs[1]);
+			DataSet ds = bll.GetListByPage("v_AdminOrder_Shop", sqlwhere, "id desc", indexs[0], indexs[1]);
 			TheadString = @"<th style='width: 100px;'>ID</th>
 					<th>属主</th>
 					<th>购买日</th>
@@ -614,7 +614,7 @@ namespace Web.AdminManager.Product
 		{
 			BLL.Order bll = new BLL.Order();
 			#region 拼接查询条件
-			string sqlwhere = " where ";
+			string sqlwhere = "1=1";
 			if (AgentUserId != 1)
 				sqlwhere += " and userid in(" + AgentIds + ")"; //属主代理商编号  
 			if (!string.IsNullOrEmpty(SSN))
@@ -627,11 +627,11 @@ namespace Web.AdminManager.Product
 			if (SIsEndDate)
 				sqlwhere += " and enddate<='" + DateTime.Now.ToString("yyyy-MM-dd") + "'"; ;
 			#endregion
-			int count = bll.GetRecordCount("1=1", sqlwhere);
+			int count = bll.GetRecordCount("v_AdminOrder", sqlwhere);
 			int[] indexs = Web.Lib.Fast.GetPagerIndex(count, PageSize, "page");
 			string nowUrl = "?classtype=" + sClassType + "&ssn=" + SSN + "&susername=" + susername + "&SEndTime=" + SEndTime + "&SIsEndDate=" + (SIsEndDate ? "true" : "");
 			Pager.InnerHtml = Web.Lib.Fast.GetPagerString(nowUrl, count, PageSize, "page", "");
-			DataSet ds = bll.GetListByPage("1=1", sqlwhere, " order by id desc ", indexs[0], indexs[1]);
+			DataSet ds = bll.GetListByPage("v_AdminOrder", sqlwhere, "id desc", indexs[0], indexs[1]);
 			TheadString = @"<th style='width: 100px;'>ID</th>
 					<th>属主</th>
 					<th>购买日</th>

@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using CommonLib.Enums;
+using DBUtility;
+using MySql.Data.MySqlClient;
+using Xunit;
+
+/// <summary>
+/// Admin pages under /AdminManager/Product/ that look after what members bought (issue 13): orders,
+/// IDC order detail, renewals, domain-binding approval, transfer-in requests.
+/// </summary>
+[Collection("web")]
+public class WebAdminOrderTests
+{
+    private readonly WebFixture web;
+
+    public WebAdminOrderTests(WebFixture web)
+    {
+        this.web = web;
+        DbHelperSQL.connectionString = web.ConnectionString;
+    }
+
+    /// <summary>A Core host of the fixture with the MySQL data path, mail URL and key its servers page would hold.</summary>
+    private int Server(string name)
+    {
+        int id = web.AddServer(name);
+        Model.Servers s = new BLL.Servers().GetModel(id);
+        s.Server_MySQLDataPath = web.Core.Dir;
+        new BLL.Servers().Update(s);
+        return id;
+    }
+
+    /// <summary>A MySQL order as MySQL.CreateOrder leaves it: the database on Core's MariaDB, a MySQLUser row and its Order.</summary>
+    private Model.Order MySqlOrder(int member, string db)
+    {
+        int server = Server("s" + db);
+        var created = web.Core.Send(ActionClass.Mysql, ActionMySQL.CreateDB, db, "idcadmin", "idcadmin", "3306", "pass1", "u" + db);
+        Assert.True(created.ReturnState, created.BackInfo + "");
+        int controlId = new BLL.MySQLUser().Add(new Model.MySQLUser { DBName = db, LoginName = "u" + db, LoginPass = CommonLib.Helper.EncryptDES("pass1"), ServerId = server, db_MaxSize = 10 });
+        return AddOrder(member, (int)ClassType.MySQL, controlId, db);
+    }
+
+    private Model.Order AddOrder(int member, int classType, int controlId, string name)
+    {
+        Model.Order o = new Model.Order
+        {
+            SN = "sn" + name, OrderName = name, ClassType = classType, UserId = member, BuyDate = DateTime.Today, EndDate = DateTime.Today.AddMonths(1),
+            AgentUserId = 1, ControlId = controlId, IsDate = true, DiyPar = "0", PlaceId = 0, ProductId = 0
+        };
+        o.id = new BLL.Order().Add(o);
+        return o;
+    }
+
+    private static bool MySqlLogin(string user, string db)
+    {
+        try
+        {
+            using (MySqlConnection c = new MySqlConnection("server=127.0.0.1;port=3306;user id=" + user + ";pooling=false;password=pass1;database=" + db)) { c.Open(); return true; }
+        }
+        catch (MySqlException) { return false; }
+    }
+
+    [Fact]
+    public void OrdersListEditAndDeleteThroughCore()
+    {
+        int alice = web.AddMember("ordalice", 0), bob = web.AddMember("ordbob", 0);
+        string db = "ord" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        Model.Order o = MySqlOrder(alice, db);
+
+        string all = web.Admin.Get("/AdminManager/Product/Orders.aspx");
+        Assert.Contains("sn" + db, all);
+        Assert.Contains("ordalice", all);
+        Assert.Contains(db, web.Admin.Get("/AdminManager/Product/Orders.aspx?classtype=5&susername=ordalice"));
+        Assert.DoesNotContain("sn" + db, web.Admin.Get("/AdminManager/Product/Orders.aspx?classtype=5&susername=ordbob"));
+
+        // edit: dates and owner; an unknown owner is refused
+        web.Admin.Post("/AdminManager/Product/Orders.aspx?action=edit&id=" + o.id, new Dictionary<string, string> { { "startdate", "2026-01-02" }, { "isdate", "true" }, { "enddate", "2027-03-04" }, { "username", "nobody" } });
+        Assert.Contains("没有此代理商帐户", web.Admin.Message());
+        web.Admin.Post("/AdminManager/Product/Orders.aspx?action=edit&id=" + o.id, new Dictionary<string, string> { { "startdate", "2026-01-02" }, { "isdate", "true" }, { "enddate", "2027-03-04" }, { "username", "ordbob" } });
+        Assert.Contains("修改完成", web.Admin.Message());
+        Model.Order edited = new BLL.Order().GetModel(o.id);
+        Assert.Equal(new object[] { bob, new DateTime(2027, 3, 4), true }, new object[] { edited.UserId, edited.EndDate, edited.CanUpdate });
+
+        // delete: Core drops the database on MariaDB, the rows go
+        Assert.True(MySqlLogin("u" + db, db));
+        web.Admin.Get("/AdminManager/Product/Orders.aspx?action=del&id=" + o.id);
+        Assert.Contains("操作成功", web.Admin.Message());
+        Assert.False(MySqlLogin("u" + db, db));
+        Assert.Null(new BLL.Order().GetModel(o.id));
+        Assert.Null(new BLL.MySQLUser().GetModel(o.ControlId));
+        web.Admin.Get("/AdminManager/Product/Orders.aspx?action=del&id=" + o.id);
+        Assert.Contains("没有此订单", web.Admin.Message());
+    }
+}
