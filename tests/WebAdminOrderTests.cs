@@ -91,4 +91,41 @@ public class WebAdminOrderTests
         web.Admin.Get("/AdminManager/Product/Orders.aspx?action=del&id=" + o.id);
         Assert.Contains("没有此订单", web.Admin.Message());
     }
+
+    /// <summary>A transfer-in as /User/intodomain.aspx leaves it: the domain, its order and renewal row, the request.</summary>
+    private int TransferIn(int member, string name)
+    {
+        int du = new BLL.DomainUser().Add(new Model.DomainUser { Domain = name, DomainRoot = ".com", DomainType = (int)DomainType.NET, State = (int)OrderState.防止他人注册, APIType = 1, AddDate = DateTime.Now, RegDate = DateTime.Now });
+        Model.Order o = AddOrder(member, (int)ClassType.Domain, du, name + ".com");
+        new BLL.OrderRenew().Add(new Model.OrderRenew { OrderSN = o.SN, SN = "r" + o.SN, BuyTime = 1, DateType = 1, Success = true, AddDate = DateTime.Now, OKDate = DateTime.Now, Msg = "" });
+        return new BLL.DomainInto().Add(new Model.DomainInto { UserId = member, DomainName = name + ".com", IntoPassword = "code", AddTime = DateTime.Now, LastTime = DateTime.Now, IntoState = (int)DomainIntoState.待处理, APIType = 1, Remark = "" });
+    }
+
+    [Fact]
+    public void TransferInStateIsSetAndStateFiveRefundsTheMemberAndMailsThem()
+    {
+        DbHelperSQL.ExecuteSql("update brabenix_Setting set OpenMail=1, SmtpServer='127.0.0.1', SmtpUserName='idc@example.com', SmtpPass='', SmtpSender='idc@example.com'");
+        int carol = web.AddMember("intocarol", 0);
+        new BLL.DomainPrice().Add(new Model.DomainPrice { APIType = 1, Price = 50, UpdatePrice = 30, UserGrade = 0, DomainRoot = ".com", AgentUserId = 1, DomainType = (int)DomainType.NET });
+        int a = TransferIn(carol, "intoa" + Guid.NewGuid().ToString("N").Substring(0, 6)), b = TransferIn(carol, "intob" + Guid.NewGuid().ToString("N").Substring(0, 6));
+        Model.DomainInto ma = new BLL.DomainInto().GetModel(a), mb = new BLL.DomainInto().GetModel(b);
+
+        string list = web.Admin.Get("/AdminManager/Product/DomainInto.aspx");
+        Assert.Contains(ma.DomainName, list);
+        Assert.Contains(mb.DomainName, list);
+        Assert.Contains(ma.DomainName, web.Admin.Get("/AdminManager/Product/DomainInto.aspx?Action=Info&id=" + a));
+
+        web.Admin.Post("/AdminManager/Product/DomainInto.aspx?Action=Info&id=" + a, new Dictionary<string, string> { { "IntoState", "3" }, { "Remark", "at the registry" } });
+        Assert.Contains("转入状态修改成功", web.Admin.Message());
+        ma = new BLL.DomainInto().GetModel(a);
+        Assert.Equal("3 at the registry", ma.IntoState + " " + ma.Remark);
+        Assert.Contains(web.Mails(), m => m.Contains("intocarol@example.com"));
+
+        // state 5: the domain, its order and renewal go and the member gets the renewal price back
+        web.Admin.Post("/AdminManager/Product/DomainInto.aspx?Action=Info&id=" + b, new Dictionary<string, string> { { "IntoState", "5" }, { "Remark", "refused" } });
+        Assert.Contains("转入状态修改成功", web.Admin.Message());
+        Assert.Equal(30m, new BLL.Member().GetModel(carol).UserMoney);
+        Assert.Equal(0, web.Rows("select count(*) from brabenix_Order where OrderName='" + mb.DomainName + "'")[0][0]);
+        Assert.Equal(0, web.Rows("select count(*) from brabenix_DomainUser where Domain='" + mb.DomainName.Replace(".com", "") + "'")[0][0]);
+    }
 }

@@ -31,12 +31,12 @@ namespace Web.AdminManager.Product
         private void DefaultAction()
         {
             UI_List.Visible = true;
-            string sql = "[State] <> 8";
+            string sql = "[IntoState] <> 8";
             if (AgentUserId != 1) sql += " And UserId in(" + AgentIds + ")";
             int PageSize = 20;
             int RecordCount = bdi.GetRecordCount(sql);
             int[] _rst = Web.Lib.Fast.GetPagerIndex(RecordCount, PageSize, "Page");
-            intoList = bdi.GetListByPage("*", sql, "id desc", _rst[0], _rst[1]).Tables[0].Rows;
+            intoList = bdi.GetListByPage("", sql, "id desc", _rst[0], _rst[1]).Tables[0].Rows;
             this.Pager.InnerHtml = Fast.GetPagerString("*", RecordCount, PageSize, "Page", "id");
         }
         private void Info()
@@ -56,11 +56,11 @@ namespace Web.AdminManager.Product
                 if (model.IntoState == 5)//退款归还转入域名
                 {
                     BLL.DomainUser bduser = new BLL.DomainUser();
-                    Model.DomainUser domain_user_model = bduser.GetModel("Host='" + SqlText(_Domain[0]) + "' And [Name]='" + SqlText(_Domain[1]) + "'");
+                    Model.DomainUser domain_user_model = bduser.GetModel("Domain='" + SqlText(_Domain[0]) + "' And DomainRoot='" + SqlText(_Domain[1]) + "'");
                     BLL.Order bordert = new BLL.Order();
                     Model.Order order_model = bordert.GetModel("[ClassType]=" + (int)ClassType.Domain + " And ControlId=" + domain_user_model.id);
                     BLL.OrderRenew bobe = new BLL.OrderRenew();
-                    Model.OrderRenew me = bobe.GetModel("SN='" + order_model.SN + "'");
+                    Model.OrderRenew me = bobe.GetModel("OrderSN='" + order_model.SN + "'");
                     Lib.DomainPriceHelper.TakeBackReNewMoney(model.DomainName, domain_user_model.DomainType, 1, model.UserId, model.APIType, me.SN);
                     bduser.Delete(domain_user_model.id);
                     bordert.Delete(order_model.id);
