@@ -128,4 +128,21 @@ public class WebAdminOrderTests
         Assert.Equal(0, web.Rows("select count(*) from brabenix_Order where OrderName='" + mb.DomainName + "'")[0][0]);
         Assert.Equal(0, web.Rows("select count(*) from brabenix_DomainUser where Domain='" + mb.DomainName.Replace(".com", "") + "'")[0][0]);
     }
+
+    [Fact]
+    public void IdcOrderDetailStoresTheDeliveredServer()
+    {
+        int dave = web.AddMember("idcdave", 0);
+        int tts = new BLL.IDC_TTSUser().Add(new Model.IDC_TTSUser { BW = 10, Ips = "", Box = "1U", Memo = "", State = 0, OKDate = DateTime.Now });
+        Model.Order o = AddOrder(dave, (int)ClassType.TTS, tts, "idc" + Guid.NewGuid().ToString("N").Substring(0, 6));
+        Assert.Contains("1U", web.Admin.Get("/AdminManager/Product/OrderDetil.aspx?id=" + o.id));
+        web.Admin.Post("/AdminManager/Product/OrderDetil.aspx?id=" + o.id, new Dictionary<string, string> { { "Box", "2U" }, { "BW", "100" }, { "Ips", "10.0.0.5" }, { "IpNum", "1" }, { "Flow", "500" }, { "Memo", "racked" }, { "State", "1" }, { "OKDate", "2026-05-06" } });
+        Assert.Contains("修改成功", web.Admin.Message());
+        Model.IDC_TTSUser m = new BLL.IDC_TTSUser().GetModel(tts);
+        Assert.Equal("2U 100 10.0.0.5 racked 1 2026-05-06", m.Box + " " + m.BW + " " + m.Ips + " " + m.Memo + " " + m.State + " " + m.OKDate.ToString("yyyy-MM-dd"));
+        // an order that is not an IDC server has no detail page
+        Model.Order other = AddOrder(dave, (int)ClassType.MySQL, 0, "notidc" + Guid.NewGuid().ToString("N").Substring(0, 6));
+        web.Admin.Get("/AdminManager/Product/OrderDetil.aspx?id=" + other.id);
+        Assert.Equal(System.Net.HttpStatusCode.NotFound, web.Admin.Status);
+    }
 }
