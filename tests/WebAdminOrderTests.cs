@@ -145,4 +145,23 @@ public class WebAdminOrderTests
         web.Admin.Get("/AdminManager/Product/OrderDetil.aspx?id=" + other.id);
         Assert.Equal(System.Net.HttpStatusCode.NotFound, web.Admin.Status);
     }
+
+    [Fact]
+    public void DomainBindingQueueListsDeletesAndRefusesAMissingSite()
+    {
+        string d = Guid.NewGuid().ToString("N").Substring(0, 6);
+        var q = new BLL.HostDomainBindVerify();
+        int keep = q.Add(new Model.HostDomainBindVerify { BindDomain = "a" + d + ".test", BindType = 2, PlaceId = 999999, AddTime = DateTime.Now, BindPath = "" });
+        int drop = q.Add(new Model.HostDomainBindVerify { BindDomain = "b" + d + ".test", BindType = 1, PlaceId = 999999, AddTime = DateTime.Now, BindPath = "" });
+        string list = web.Admin.Get("/AdminManager/Product/DomainBindVerify.aspx");
+        Assert.Contains("a" + d + ".test", list);
+        Assert.Contains("b" + d + ".test", list);
+        web.Admin.Get("/AdminManager/Product/DomainBindVerify.aspx?Action=Del&id=" + drop);
+        Assert.Contains("操作已完成", web.Admin.Message());
+        Assert.Null(q.GetModel(drop));
+        // a sub-site domain whose sub-site is gone is refused and stays queued
+        web.Admin.Get("/AdminManager/Product/DomainBindVerify.aspx?Action=Pass&id=" + keep);
+        Assert.Contains("绑定出错", web.Admin.Message());
+        Assert.NotNull(q.GetModel(keep));
+    }
 }

@@ -28,7 +28,7 @@ namespace Web.AdminManager.Product
                 VerifyList += @"<tr class='list'>
 			<td align='center'>" + System.Web.HttpUtility.HtmlEncode(drr["BindDomain"].ToString()) + @"</td>
 			<td align='center'>" + (HostBindType)Enum.Parse(typeof(HostBindType), drr["BindType"].ToString()) + @"</td>
-			<td align='center'>" + ((DateTime)drr["createtime"]).ToString("yyyy-MM-dd HH:mm:ss") + @"</span></td>
+			<td align='center'>" + ((DateTime)drr["AddTime"]).ToString("yyyy-MM-dd HH:mm:ss") + @"</span></td>
 			<td align='center'>
                 <a href='?id=" + drr["Id"] + @"&Action=Pass' class='bluebtn'>通过</a>
                 <a href='?id=" + drr["Id"] + @"&Action=Del' class='redbtn'>移除</a>
