@@ -164,4 +164,34 @@ public class WebAdminOrderTests
         Assert.Contains("绑定出错", web.Admin.Message());
         Assert.NotNull(q.GetModel(keep));
     }
+
+    [Fact]
+    public void RenewalsListViewAndApproveExtendsTheOrder()
+    {
+        int erin = web.AddMember("renerin", 0);
+        string d = Guid.NewGuid().ToString("N").Substring(0, 6);
+        Model.Order a = AddOrder(erin, (int)ClassType.MySQL, 0, "rena" + d), b = AddOrder(erin, (int)ClassType.TTS, 0, "renb" + d);
+        int ra = new BLL.OrderRenew().Add(new Model.OrderRenew { OrderSN = a.SN, SN = "r" + a.SN, BuyTime = 1, DateType = 1, Success = false, AddDate = DateTime.Now, OKDate = DateTime.Now, Msg = "" });
+        int rb = new BLL.OrderRenew().Add(new Model.OrderRenew { OrderSN = b.SN, SN = "r" + b.SN, BuyTime = 1, DateType = 1, Success = false, AddDate = DateTime.Now, OKDate = DateTime.Now, Msg = "" });
+
+        string list = web.Admin.Get("/AdminManager/Product/ReNewOrders.aspx"); 
+        Assert.Contains(a.SN, list);
+        Assert.Contains(b.SN, list);
+        string info = web.Admin.Get("/AdminManager/Product/ReNewOrders.aspx?action=info&id=" + ra);
+        Assert.Contains(a.SN, info);
+
+        // approved by hand with the new end date
+        web.Admin.Post("/AdminManager/Product/ReNewOrders.aspx?action=save&id=" + ra, new Dictionary<string, string> { { "Success", "1" }, { "SuccessDate", "2028-01-01" } });
+        Assert.Contains("订单已处理", web.Admin.Message());
+        Assert.Equal(new DateTime(2028, 1, 1), new BLL.Order().GetModel(a.id).EndDate);
+        Assert.True(new BLL.OrderRenew().GetModel(ra).Success);
+        web.Admin.Post("/AdminManager/Product/ReNewOrders.aspx?action=save&id=" + ra, new Dictionary<string, string>());
+        Assert.Contains("订单已经处理", web.Admin.Message());
+
+        // approved through the order type's Renew (an IDC server renews at once): the order runs one more month
+        web.Admin.Post("/AdminManager/Product/ReNewOrders.aspx?action=save&id=" + rb, new Dictionary<string, string>());
+        Assert.Contains("订单已处理", web.Admin.Message());
+        Assert.Equal(b.EndDate.AddMonths(1), new BLL.Order().GetModel(b.id).EndDate);
+        Assert.Equal("True 续费成功", new BLL.OrderRenew().GetModel(rb).Success + " " + new BLL.OrderRenew().GetModel(rb).Msg);
+    }
 }

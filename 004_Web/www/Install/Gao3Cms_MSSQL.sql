@@ -883,3 +883,12 @@ from [brabenix_Order] o left join [brabenix_Member] m on m.[id] = o.[UserId] joi
 create view [v_AdminOrder_Shop] as
 select o.[id], o.[SN] as [sn], m.[UserName], o.[OrderName], '' as [Url], null as [Money], o.[BuyDate] as [StartDate], o.[BuyDate], o.[EndDate], o.[UserId], u.Memo
 from [brabenix_Order] o left join [brabenix_Member] m on m.[id] = o.[UserId] join [brabenix_ShopUser] u on u.[id] = o.[ControlId] where o.[ClassType] = 10
+-->
+-- AdminManager/Product/ReNewOrders.aspx: t_order (orders by their SN; none is marked deleted)
+create view [t_order] as
+select [id] as [ID], [SN] as [OrderSN], 0 as [Deleted], [UserId], [ClassType], [EndDate] from [brabenix_Order]
+-->
+-- AdminManager/Product/ReNewOrders.aspx: t_OrderRenew (renewals with their order's type and member; a renewal row is paid, 3 once done)
+create view [t_OrderRenew] as
+select r.[id], r.[SN], r.[OrderSN], r.[BuyTime], r.[DateType], r.[Success], r.[Msg], r.[OKDate], r.[AddDate] as [DateTime], o.[ClassType], m.[UserName], case when r.[Success] = 1 then 3 else 2 end as [Status]
+from [brabenix_OrderRenew] r left join [brabenix_Order] o on o.[SN] = r.[OrderSN] left join [brabenix_Member] m on m.[id] = o.[UserId]

@@ -8,7 +8,7 @@ namespace Web.AdminManager.Product
     using Web.Lib;
     using Web.OrderControl;
 
-    public class ReNewOrders : PageBase
+    public class ReNewOrders : Web.AdminManager.PageBase
     {
         protected string OrderListString = "";
         protected int AgentUserId = SysApplication.AgentUser();
@@ -49,10 +49,10 @@ namespace Web.AdminManager.Product
             {
                 whereString = whereString + " OrderSN in (select OrderSN from t_order where UserId in (" + this.AgentIds + ")) and ";
             }
-            int recordCount = this.bor.GetRecordCount("t_OrderRenew", whereString);
+            int recordCount = this.bor.GetRecordCount("t_OrderRenew", whereString + "1=1");
             this.PagerString = Fast.GetPagerString("t_OrderRenew", recordCount, 10, "ID", "DateTime");
             int[] pagerIndex = Fast.GetPagerIndex(recordCount, 10, "ID");
-            System.Data.DataRowCollection rows = this.bor.GetListByPage("t_OrderRenew", whereString, "ID asc", pagerIndex[0], pagerIndex[1]).Tables[0].Rows;
+            System.Data.DataRowCollection rows = this.bor.GetListByPage("t_OrderRenew", whereString + "1=1", "ID asc", pagerIndex[0], pagerIndex[1]).Tables[0].Rows;
             foreach (System.Data.DataRow row in rows)
             {
                 string statusText = "";
@@ -75,7 +75,7 @@ namespace Web.AdminManager.Product
                         break;
                 }
                 object orderListString = this.OrderListString;
-                this.OrderListString = string.Concat(new object[] { orderListString, "<tr CurSN='", row["OrderSN"], "</td><td>", row["OrderSN"], "</td><td>", row["BuyTime"], "</td><td>", string.IsNullOrEmpty(row["ClassType"].ToString()) ? "" : Enum.Parse(typeof(ClassType), row["ClassType"].ToString()).ToString(), "</td><td>", ((DateTime) row["DateTime"]).ToString(), "</td><td>", ((bool) row["Success"]) ? "<font color=#007eff>已处理</font>" : "<font color=red>待处理", "</td><td>", row["UserName"], statusText, "</td><td><a class=ZKB_EditHots href=/product/renew.aspx?action=Info&id=", row["id"], ">详细</a></td></tr>" });
+                this.OrderListString = string.Concat(new object[] { orderListString, "<tr CurSN='", row["OrderSN"], "</td><td>", row["OrderSN"], "</td><td>", row["BuyTime"], "</td><td>", string.IsNullOrEmpty(row["ClassType"].ToString()) ? "" : Enum.Parse(typeof(ClassType), row["ClassType"].ToString()).ToString(), "</td><td>", ((DateTime) row["DateTime"]).ToString(), "</td><td>", ((bool) row["Success"]) ? "<font color=#007eff>已处理</font>" : "<font color=red>待处理", "</td><td>", row["UserName"], statusText, "</td><td><a class=ZKB_EditHots href=?action=info&id=", row["id"], ">详细</a></td></tr>" });
             }
         }
 
@@ -88,7 +88,7 @@ namespace Web.AdminManager.Product
                 whereString = whereString + " OrderSN in (select OrderSN from t_order where UserId in (" + this.AgentIds + ")) and ";
             }
             int id = CommonLib.GetRequest.GetInt32("id", CommonLib.Method.GET, 0);
-            whereString = whereString + "SN=" + id;
+            whereString = whereString + "id=" + id;
             this.mor = this.bor.GetList("*", -1, whereString, "ID asc").Tables[0].Rows;
             if (this.mor.Count <= 0)
             {
@@ -104,13 +104,13 @@ namespace Web.AdminManager.Product
                 whereString = whereString + " OrderSN in (select OrderSN from t_order where UserId in (" + this.AgentIds + ")) and ";
             }
             int id = CommonLib.GetRequest.GetInt32("id", CommonLib.Method.GET, 0);
-            whereString = whereString + "SN=" + id;
+            whereString = whereString + "id=" + id;
             Model.OrderRenew model = this.bor.GetModel(whereString);
             if (model == null)
             {
                 Fast.ShowMsg("操作失败", "参数错误", "");
             }
-            int success = CommonLib.GetRequest.GetInt32("Success", CommonLib.Method.POST, 1);
+            int success = CommonLib.GetRequest.GetInt32("Success", CommonLib.Method.POST, 0);
             BLL.Order bll = new BLL.Order();
             Model.Order mOrderModel = bll.GetModel("ID in (select max(ID) from t_order where OrderSN=" + SqlLiteral(model.OrderSN) + ")");
             if (success == 1)
