@@ -194,4 +194,55 @@ public class WebAdminOrderTests
         Assert.Equal(b.EndDate.AddMonths(1), new BLL.Order().GetModel(b.id).EndDate);
         Assert.Equal("True 续费成功", new BLL.OrderRenew().GetModel(rb).Success + " " + new BLL.OrderRenew().GetModel(rb).Msg);
     }
+
+    [Fact]
+    public void DeleteRunsTheSqlServerAndMailHandlersOnCore()
+    {
+        int fay = web.AddMember("delfay", 0);
+        string d = Guid.NewGuid().ToString("N").Substring(0, 6);
+        int server = Server("del" + d);
+        // SQL Server: database and login on the SQL Server stand-in as SQL.CreateOrder asks Core for them
+        string files = System.IO.Path.Combine(web.Dir, "sqlfiles" + d) + "/";
+        System.IO.Directory.CreateDirectory(files);
+        Assert.True(web.Core.Send(ActionClass.Control, ActionSQL.CreateSQL, "20", "db" + d, "2", "5", "Adm1n!", "sa", web.Sql.Port.ToString(), files, "p1", "l" + d).ReturnState);
+        int sqlUser = new BLL.SQLUser().Add(new Model.SQLUser { DBName = "db" + d, LoginName = "l" + d, LoginPass = CommonLib.Helper.EncryptDES("p1"), ServerId = server });
+        Model.Order sql = AddOrder(fay, (int)ClassType.SQL, sqlUser, "sql" + d);
+        // mail: the domain on a mail server whose key is the Core host's password, as OrderControl.Mail sends it
+        string url = "http://127.0.0.1:" + CoreFixture.FreePort() + "/";
+        var mail = new MailServer.MailApiServer(url, "corepass", System.IO.Path.Combine(web.Dir, d + ".json"));
+        mail.Start();
+        try
+        {
+            Model.Servers s = new BLL.Servers().GetModel(server);
+            s.Server_MailUrl = url;
+            new BLL.Servers().Update(s);
+            Assert.True(web.Core.Send(ActionClass.CLASS_MAIL, ActionMail.AddDomain, url, web.Dir, "corepass", d + ".test", "10", "admin@" + d + ".test", "adminpass", "100", "2030-01-01").ReturnState);
+            int mailUser = new BLL.MailUser().Add(new Model.MailUser { Domain = d + ".test", PassWord = CommonLib.Helper.EncryptDES("dompass"), Size = 100, Num = 10, ServerId = server });
+            Model.Order mo = AddOrder(fay, (int)ClassType.Mail, mailUser, "mail" + d);
+
+            Assert.True(SqlLogin("l" + d, "p1"));
+            web.Admin.Get("/AdminManager/Product/Orders.aspx?action=del&id=" + sql.id);
+            Assert.Contains("操作成功", web.Admin.Message());
+            Assert.False(SqlLogin("l" + d, "p1"));
+            Assert.Null(new BLL.SQLUser().GetModel(sqlUser));
+            web.Admin.Get("/AdminManager/Product/Orders.aspx?action=del&id=" + mo.id);
+            Assert.Contains("操作成功", web.Admin.Message());
+            Assert.False(web.Core.Send(ActionClass.Mail, ActionMail.DelDomain, url, "corepass", d + ".test").ReturnState);
+            Assert.Null(new BLL.MailUser().GetModel(mailUser));
+            Assert.Equal(0, web.Rows("select count(*) from brabenix_Order where id in (" + sql.id + "," + mo.id + ")")[0][0]);
+        }
+        finally
+        {
+            mail.Stop();
+        }
+    }
+
+    private bool SqlLogin(string user, string pass)
+    {
+        try
+        {
+            using (var c = new System.Data.SqlClient.SqlConnection("Data Source=127.0.0.1," + web.Sql.Port + ";User ID=" + user + ";Password=" + pass + ";Pooling=false")) { c.Open(); return true; }
+        }
+        catch (System.Data.SqlClient.SqlException) { return false; }
+    }
 }
