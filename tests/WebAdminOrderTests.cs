@@ -73,6 +73,11 @@ public class WebAdminOrderTests
         Assert.Contains(db, web.Admin.Get("/AdminManager/Product/Orders.aspx?classtype=5&susername=ordalice"));
         Assert.DoesNotContain("sn" + db, web.Admin.Get("/AdminManager/Product/Orders.aspx?classtype=5&susername=ordbob"));
 
+        // manage link: the MySQL handler hands the browser a sign-in form with the database login
+        string manage = web.Admin.Get("/AdminManager/Product/Orders.aspx?action=control&id=" + o.id);
+        Assert.Contains("load_to_manage_window", manage);
+        Assert.Contains("u" + db, manage);
+
         // edit: dates and owner; an unknown owner is refused
         web.Admin.Post("/AdminManager/Product/Orders.aspx?action=edit&id=" + o.id, new Dictionary<string, string> { { "startdate", "2026-01-02" }, { "isdate", "true" }, { "enddate", "2027-03-04" }, { "username", "nobody" } });
         Assert.Contains("没有此代理商帐户", web.Admin.Message());
