@@ -919,3 +919,53 @@ create table [FtpUser] (
   [id] int identity(1,1) primary key,
   [FtpUser] nvarchar(max) null
 )
+-->
+-- AdminManager/Product/Orders.aspx lists: orders with the member's name and the columns of each product type
+create view [v_AdminOrder] as
+select o.[id], o.[SN] as [sn], m.[UserName], o.[OrderName], '' as [Url], null as [Money], o.[BuyDate] as [StartDate], o.[BuyDate], o.[EndDate], o.[UserId], o.[ClassType]
+from [brabenix_Order] o left join [brabenix_Member] m on m.[id] = o.[UserId]
+-->
+create view [v_AdminOrder_MySQL] as
+select o.[id], o.[SN] as [sn], m.[UserName], o.[OrderName], '' as [Url], null as [Money], o.[BuyDate] as [StartDate], o.[BuyDate], o.[EndDate], o.[UserId], u.DBName
+from [brabenix_Order] o left join [brabenix_Member] m on m.[id] = o.[UserId] join [brabenix_MySQLUser] u on u.[id] = o.[ControlId] where o.[ClassType] = 5
+-->
+create view [v_AdminOrder_SQL] as
+select o.[id], o.[SN] as [sn], m.[UserName], o.[OrderName], '' as [Url], null as [Money], o.[BuyDate] as [StartDate], o.[BuyDate], o.[EndDate], o.[UserId], u.DBName
+from [brabenix_Order] o left join [brabenix_Member] m on m.[id] = o.[UserId] join [brabenix_SQLUser] u on u.[id] = o.[ControlId] where o.[ClassType] = 4
+-->
+create view [v_AdminOrder_VPS] as
+select o.[id], o.[SN] as [sn], m.[UserName], o.[OrderName], '' as [Url], null as [Money], o.[BuyDate] as [StartDate], o.[BuyDate], o.[EndDate], o.[UserId], u.Ips as IP
+from [brabenix_Order] o left join [brabenix_Member] m on m.[id] = o.[UserId] join [brabenix_IDC_VPSUser] u on u.[id] = o.[ControlId] where o.[ClassType] = 9
+-->
+create view [v_AdminOrder_TTS] as
+select o.[id], o.[SN] as [sn], m.[UserName], o.[OrderName], '' as [Url], null as [Money], o.[BuyDate] as [StartDate], o.[BuyDate], o.[EndDate], o.[UserId], u.Ips as IP
+from [brabenix_Order] o left join [brabenix_Member] m on m.[id] = o.[UserId] join [brabenix_IDC_TTSUser] u on u.[id] = o.[ControlId] where o.[ClassType] = 8
+-->
+create view [v_AdminOrder_Rent] as
+select o.[id], o.[SN] as [sn], m.[UserName], o.[OrderName], '' as [Url], null as [Money], o.[BuyDate] as [StartDate], o.[BuyDate], o.[EndDate], o.[UserId], u.Ips as IP
+from [brabenix_Order] o left join [brabenix_Member] m on m.[id] = o.[UserId] join [brabenix_IDC_RentUser] u on u.[id] = o.[ControlId] where o.[ClassType] = 7
+-->
+create view [v_AdminOrder_Host] as
+select o.[id], o.[SN] as [sn], m.[UserName], o.[OrderName], '' as [Url], null as [Money], o.[BuyDate] as [StartDate], o.[BuyDate], o.[EndDate], o.[UserId], u.HostName
+from [brabenix_Order] o left join [brabenix_Member] m on m.[id] = o.[UserId] join [brabenix_HostUser] u on u.[id] = o.[ControlId] where o.[ClassType] = 1
+-->
+create view [v_AdminOrder_Mail] as
+select o.[id], o.[SN] as [sn], m.[UserName], o.[OrderName], '' as [Url], null as [Money], o.[BuyDate] as [StartDate], o.[BuyDate], o.[EndDate], o.[UserId], u.Domain
+from [brabenix_Order] o left join [brabenix_Member] m on m.[id] = o.[UserId] join [brabenix_MailUser] u on u.[id] = o.[ControlId] where o.[ClassType] = 3
+-->
+create view [v_AdminOrder_Domain] as
+select o.[id], o.[SN] as [sn], m.[UserName], o.[OrderName], '' as [Url], null as [Money], o.[BuyDate] as [StartDate], o.[BuyDate], o.[EndDate], o.[UserId], u.Domain, u.DomainRoot, u.State
+from [brabenix_Order] o left join [brabenix_Member] m on m.[id] = o.[UserId] join [brabenix_DomainUser] u on u.[id] = o.[ControlId] where o.[ClassType] = 2
+-->
+create view [v_AdminOrder_Shop] as
+select o.[id], o.[SN] as [sn], m.[UserName], o.[OrderName], '' as [Url], null as [Money], o.[BuyDate] as [StartDate], o.[BuyDate], o.[EndDate], o.[UserId], u.Memo
+from [brabenix_Order] o left join [brabenix_Member] m on m.[id] = o.[UserId] join [brabenix_ShopUser] u on u.[id] = o.[ControlId] where o.[ClassType] = 10
+-->
+-- AdminManager/Product/ReNewOrders.aspx: t_order (orders by their SN; none is marked deleted)
+create view [t_order] as
+select [id] as [ID], [SN] as [OrderSN], 0 as [Deleted], [UserId], [ClassType], [EndDate] from [brabenix_Order]
+-->
+-- AdminManager/Product/ReNewOrders.aspx: t_OrderRenew (renewals with their order's type and member; a renewal row is paid, 3 once done)
+create view [t_OrderRenew] as
+select r.[id], r.[SN], r.[OrderSN], r.[BuyTime], r.[DateType], r.[Success], r.[Msg], r.[OKDate], r.[AddDate] as [DateTime], o.[ClassType], m.[UserName], case when r.[Success] = 1 then 3 else 2 end as [Status]
+from [brabenix_OrderRenew] r left join [brabenix_Order] o on o.[SN] = r.[OrderSN] left join [brabenix_Member] m on m.[id] = o.[UserId]
