@@ -60,13 +60,13 @@ namespace Web.AdminManager.IDC
             string BindUserGrade = "";
             foreach (Model.AllClass ac in llc)
             {
-                // An existing row whose id equals the grade id is reused and updated; otherwise a
+                // An existing row for this grade is reused and updated; otherwise a
                 // fresh row is added for the grade.
                 bool IsInDB = false;
                 Model.ProductPrice ppp = new Model.ProductPrice();
                 foreach (Model.ProductPrice p in lmp)
                 {
-                    if (p.id == ac.id)
+                    if (p.UserGrade == ac.id)
                     {
                         ppp = p;
                         IsInDB = true;

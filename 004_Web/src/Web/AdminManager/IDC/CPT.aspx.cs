@@ -54,9 +54,9 @@ namespace Web.AdminManager.IDC
                 Model.ProductPrice ppp = new Model.ProductPrice();
                 foreach (Model.ProductPrice p in lmp)
                 {
-                    // A row whose id equals the grade id is taken as already stored and updated in
+                    // A row for this grade is taken as already stored and updated in
                     // place.
-                    if (p.id == ac.id)
+                    if (p.UserGrade == ac.id)
                     {
                         ppp = p;
                         IsInDB = true;

@@ -19,7 +19,7 @@ using System.Text;
 
 namespace Web.AdminManager.IDC
 {
-    public class DDR : Web.Lib.PageBase
+    public class DDR : PageBase
     {
         /// <summary>
         /// Table rows built only in the default list branch; stays null for every other action.
@@ -68,7 +68,7 @@ namespace Web.AdminManager.IDC
         {
             lmp = GetLMPP(Id, at);
             // When this returns no grades, nothing is written and the cleanup below is skipped.
-            List<Model.AllClass> lac = new BLL.AllClass().GetModelList("Cid=" + AgentUserId + " and ClassType=" + ((CommonLib.Enums.ClassType)(-5)).GetHashCode(), true);
+            List<Model.AllClass> lac = new BLL.AllClass().GetModelList("AgentUserId=" + AgentUserId + " and ClassType=" + ((CommonLib.Enums.ClassType)(-5)).GetHashCode(), true);
             // Comma-separated ids of the rows kept by this call, used to delete the rest.
             string chek = "";
             foreach (Model.AllClass a in lac)
@@ -77,7 +77,7 @@ namespace Web.AdminManager.IDC
                 Model.ProductPrice pp = new Model.ProductPrice();
                 foreach (Model.ProductPrice p in lmp)
                 {
-                    if (p.id == a.id)
+                    if (p.UserGrade == a.id)
                     {
                         pp = p;
                         isedit = true;

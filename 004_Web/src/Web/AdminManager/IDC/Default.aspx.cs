@@ -75,7 +75,7 @@ namespace Web.AdminManager.IDC
                 Model.ProductPrice pp = new Model.ProductPrice();
                 foreach (Model.ProductPrice p in lmp)
                 {
-                    if (p.id == cc.id)
+                    if (p.UserGrade == cc.id)
                     {
                         pp = p;
                         updateType = true;
@@ -208,7 +208,7 @@ namespace Web.AdminManager.IDC
                     else
                     {
                         UI_List.Visible = true;
-                        List<Model.IDC_ServerHome> l = new BLL.IDC_ServerHome().GetModelList("", -1, "", "OrderNetType");
+                        List<Model.IDC_ServerHome> l = new BLL.IDC_ServerHome().GetModelList("", -1, "", "Orders");
                         for (int i = 0; i < l.Count; i++)
                         {
                             ShowList += "<tr class=\"row1\" >";

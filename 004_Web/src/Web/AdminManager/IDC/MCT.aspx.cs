@@ -59,7 +59,7 @@ namespace Web.AdminManager.IDC
                 Model.ProductPrice pp = new Model.ProductPrice();
                 foreach (Model.ProductPrice p in lmp)
                 {
-                    if (p.id == cc.id)
+                    if (p.UserGrade == cc.id)
                     {
                         pp = p;
                         updateType = true;

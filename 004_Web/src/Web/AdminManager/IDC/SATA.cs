@@ -48,7 +48,7 @@ namespace Web.AdminManager.IDC
         {
             lmp = GetLMPP(Id, at);
             //遍历全部等级
-            List<Model.AllClass> lac = new BLL.AllClass().GetModelList("NodeId=" + AgentUserId + " and NodeType=" + (int)CommonLib.Enums.ClassType.代理等级, true);             
+            List<Model.AllClass> lac = new BLL.AllClass().GetModelList("AgentUserId=" + AgentUserId + " and ClassType=" + (int)CommonLib.Enums.ClassType.代理等级, true);             
             string ids = "";
             foreach (Model.AllClass ac in lac)
             {
@@ -57,7 +57,7 @@ namespace Web.AdminManager.IDC
                 //已存在则修改
                 foreach (Model.ProductPrice mp in lmp)
                 {
-                    if (mp.id == ac.id)
+                    if (mp.UserGrade == ac.id)
                     {
                         mpp = mp;
                         IsUpData = true;
@@ -88,7 +88,7 @@ namespace Web.AdminManager.IDC
             ids = ids.TrimEnd(',');
             if (!string.IsNullOrEmpty(ids))
             {
-                lmp = new BLL.ProductPrice().GetModelList("PriceType=" + (int)at + " and PriceId=" + Id + " and AgentUserId=" + AgentUserId + " and PriceType=" + (int)Lib.PriceType.硬盘 + " and UserGrade not in(" + ids + ")");
+                lmp = new BLL.ProductPrice().GetModelList("ArtType=" + (int)at + " and PriceId=" + Id + " and AgentUserId=" + AgentUserId + " and PriceType=" + (int)Lib.PriceType.硬盘 + " and id not in(" + ids + ")");
                 //删除无策略的代理等级
                 foreach (Model.ProductPrice mp in lmp)
                 {
@@ -100,7 +100,7 @@ namespace Web.AdminManager.IDC
         //获取实列
         protected List<Model.ProductPrice> GetLMPP(int Id, ArtType at)//传主键进来
         {
-            return bpp.GetModelList("PriceType=" + (int)at + " and PriceId=" + Id + " and AgentUserId=" + AgentUserId + " and PriceType=" + (int)Lib.PriceType.硬盘);
+            return bpp.GetModelList("ArtType=" + (int)at + " and PriceId=" + Id + " and AgentUserId=" + AgentUserId + " and PriceType=" + (int)Lib.PriceType.硬盘);
 
         }
         protected void Page_Load(object sender, EventArgs e)

@@ -84,15 +84,14 @@ namespace Web.AdminManager.IDC
                     break;
                 default:
                     UI_List.Visible = true;
-                    var dt = new BLL.IDC_TTS().GetList("", -1, "", "CID").Tables[0].Rows;
+                    var dt = new BLL.IDC_TTS().GetList("", -1, "", "id").Tables[0].Rows;
 
                     for (int i = 0; i < dt.Count; i++)
                     {
                         ShowList += "<tr>";
                         ShowList += "<td>" + HttpUtility.HtmlEncode(dt[i]["TTSName"]) + "</td>";
-                        // Shows Remarks in the second column, or CID when Remarks is empty.
-                        // Example: Remarks "" and CID 4 shows 4.
-                        ShowList += "<td>" + HttpUtility.HtmlEncode(string.IsNullOrEmpty(dt[i]["Remarks"].ToString()) ? dt[i]["CID"] : dt[i]["Remarks"]) + "</td>";
+                        // Shows Memo in the second column, or id when Memo is empty.
+                        ShowList += "<td>" + HttpUtility.HtmlEncode(string.IsNullOrEmpty(dt[i]["Memo"].ToString()) ? dt[i]["id"] : dt[i]["Memo"]) + "</td>";
                         // The row id goes unencoded into the page's Edit(id) and DelItem(id)
                         // script calls. Those calls lead back here with a different Action.
                         ShowList += "<td><a href ='javascript:Edit(" + dt[i]["id"] + ")'><i class='fa fa-edit'></i>"+L.编辑+"</a> | <a href ='javascript:DelItem(" + dt[i]["id"] + ")'><i class='fa fa-remove'></i>"+L.删除+"</a></td>";

@@ -70,7 +70,7 @@ namespace Web.AdminManager.IDC
                 var mpp = new Model.ProductPrice();
                 foreach (var items2 in lmp)
                 {
-                    if (items2.id == items.id)
+                    if (items2.UserGrade == items.id)
                     {
                         mpp = items2;
                         isUpdate = true;
@@ -107,7 +107,7 @@ namespace Web.AdminManager.IDC
                 // Re-queries this VPS's rows of the same ArtType that were not kept, and deletes
                 // each one. This removes prices left from grades that no longer exist.
                 lmp =
-                    new BLL.ProductPrice().GetModelList(" and ArtType=" + at.GetHashCode() + " and PriceId=" + Id +
+                    new BLL.ProductPrice().GetModelList("ArtType=" + at.GetHashCode() + " and PriceId=" + Id +
                                                     " and AgentUserId=" + AgentUserId +
                                                     " and PriceType=" + PriceType.VPS.GetHashCode() +
                                                     " and id not in (" + sids_id + ")");
@@ -122,7 +122,7 @@ namespace Web.AdminManager.IDC
         protected List<Model.ProductPrice> GetLMPP(int Id, ArtType at)
         {
             return
-                bpp.GetModelList(" and ArtType=" + at.GetHashCode() + " and PriceId=" + Id +
+                bpp.GetModelList("ArtType=" + at.GetHashCode() + " and PriceId=" + Id +
                                  " and AgentUserId=" + AgentUserId +
                                  " and PriceType=" + PriceType.VPS.GetHashCode());
         }
@@ -173,7 +173,7 @@ namespace Web.AdminManager.IDC
                     break;
                 default:
                     UI_List.Visible = true;
-                    var dt = new BLL.IDC_VPS().GetList("", -1, "", "CID").Tables[0].Rows;
+                    var dt = new BLL.IDC_VPS().GetList("", -1, "", "id").Tables[0].Rows;
                     for (int i = 0; i < dt.Count; i++)
                     {
                         ShowList += "<tr>";

@@ -191,7 +191,7 @@ namespace Web.AdminManager.Product
             {
                 strWhere += " and ClassType=" + clstype;
                 #region 修改排序
-                List<Model.Product> prls = bp.GetModelList(" * ", -1, strWhere, " order by Orders asc");
+                List<Model.Product> prls = bp.GetModelList("", -1, strWhere, "Orders asc");
 
                 for (int i = 0; i < prls.Count; i++)
                 {
@@ -204,7 +204,7 @@ namespace Web.AdminManager.Product
             }
             UI_List.Visible = true;
             strWhere += " and ClassType=" + clstype;
-            List<Model.Product> lp = bp.GetModelList(" * ", -1, strWhere, " order by id desc");
+            List<Model.Product> lp = bp.GetModelList("", -1, strWhere, "id desc");
             for (int i = 0; i < lp.Count; i++)
             {
                 ShowList += "<tr>";

@@ -7,7 +7,7 @@ namespace Web.AdminManager.Servers
     using Model;
     using Web.Lib;
 
-    public class AppPoolTemp : PageBase
+    public class AppPoolTemp : Web.AdminManager.PageBase
     {
         protected string ShowList = "";
         protected string Action = CommonLib.GetRequest.GetString("action", Method.GET, "");
@@ -26,12 +26,12 @@ namespace Web.AdminManager.Servers
             this.mapm.PeriodicRestartMemory = CommonLib.GetRequest.GetInt32("PeriodicRestartMemory", Method.POST, 0x200);
             this.mapm.PeriodicRestartPrivateMemory = CommonLib.GetRequest.GetInt32("PeriodicRestartPrivateMemory", Method.POST, 0x200);
             this.mapm.PeriodicRestartRequests = CommonLib.GetRequest.GetInt32("PeriodicRestartRequests", Method.POST, 0x88b8);
-            this.mapm.PeriodicRestartSchedule = CommonLib.GetRequest.GetString("", Method.POST, "");
+            this.mapm.PeriodicRestartSchedule = CommonLib.GetRequest.GetString("PeriodicRestartSchedule", Method.POST, "");
             this.mapm.PingingEnabled = bool.Parse(CommonLib.GetRequest.GetString("PingingEnabled", Method.POST, "false"));
             this.mapm.PingInterval = CommonLib.GetRequest.GetInt32("PingInterval", Method.POST, 30);
             this.mapm.RapidFailProtection = bool.Parse(CommonLib.GetRequest.GetString("RapidFailProtection", Method.POST, "false"));
             this.mapm.RapidFailProtectionInterval = CommonLib.GetRequest.GetInt32("RapidFailProtectionInterval", Method.POST, 5);
-            this.mapm.RapidFailProtectionMaxCrashes = CommonLib.GetRequest.GetInt32("", Method.POST, 5);
+            this.mapm.RapidFailProtectionMaxCrashes = CommonLib.GetRequest.GetInt32("RapidFailProtectionMaxCrashes", Method.POST, 5);
             this.mapm.ShutdownTimeLimit = CommonLib.GetRequest.GetInt32("ShutdownTimeLimit", Method.POST, 90);
             this.mapm.StartupTimeLimit = CommonLib.GetRequest.GetInt32("StartupTimeLimit", Method.POST, 90);
             this.mapm.enable32BitAppOnWin64 = true;

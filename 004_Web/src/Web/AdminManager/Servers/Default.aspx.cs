@@ -35,7 +35,7 @@ namespace Web.AdminManager.Servers
             string[] extension = Request.Params.GetValues("Extension[]")    , tfVerbs = Request.Params.GetValues("tfVerbs[]"), ExtensionScriptProcessor = Request.Params.GetValues("ExtensionScriptProcessor[]");
             string maxid = "";
 
-            if (extension.Length <= 0)
+            if (extension == null || extension.Length <= 0)
             {
                 Fast.ShowMsg("", "未选任何脚本映射!", Request.Path);
             }
@@ -103,7 +103,7 @@ namespace Web.AdminManager.Servers
         protected void BindProductPrice(int Id, ArtType at)
         {
             lmp = GetLMPP(Id, at);
-            List<Model.AllClass> lac = new BLL.AllClass().GetModelList("ClassType=" + AgentUserId + " and ParentId=" + (int)CommonLib.Enums.ClassType.产品类型, true);
+            List<Model.AllClass> lac = new BLL.AllClass().GetModelList("AgentUserId=" + AgentUserId + " and ClassType=" + (int)CommonLib.Enums.ClassType.UserGrade, true);
             string maxid = "";
             foreach (Model.AllClass li in lac)
             {
@@ -111,7 +111,7 @@ namespace Web.AdminManager.Servers
                 Model.ProductPrice mpp = new Model.ProductPrice();
                 foreach (Model.ProductPrice li1 in lmp)
                 {
-                    if (li1.id == li.id)
+                    if (li1.UserGrade == li.id)
                     {
                         mpp = li1;
                         check = true;
@@ -242,7 +242,7 @@ namespace Web.AdminManager.Servers
             }
 
             UI_Default.Visible = true;
-            List<Model.Servers> l = (new BLL.Servers()).GetModelList("", -1, "", "OrderId asc");
+            List<Model.Servers> l = (new BLL.Servers()).GetModelList("", -1, "", "Orders asc");
             for (int _ci = 0; _ci < l.Count; _ci++)
             {
                 ShowList += "<tr class=\"tr\">";

@@ -168,7 +168,7 @@ namespace Web.AdminManager.Servers
             {
                 // The redirect target is made by lowercasing the current path and swapping the
                 // host plan page path for the app pool page path.
-                Lib.Fast.ShowMsg("错误", "请先<a href='/admin/servers/apppooltemp.aspx?action=add'>添加应用服务器模板</a>", Request.Path.ToLower().Replace("/admin/servers/hosttemp.aspx", "/admin/servers/apppooltemp.aspx"));
+                Lib.Fast.ShowMsg("错误", "请先<a href='/adminmanager/servers/apppooltemp.aspx?action=add'>添加应用服务器模板</a>", Request.Path.ToLower().Replace("/adminmanager/servers/hosttemp.aspx", "/adminmanager/servers/apppooltemp.aspx"));
             }
             for (int i = 0; i < apt.Count; i++)
             {

@@ -1,0 +1,5 @@
+<%@ Page Language="C#" MasterPageFile="~/AdminManager/Global.master" AutoEventWireup="true" Inherits="Web.AdminManager.IDC.Rent" %>
+<asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
+<div id="UI_List" runat="server" visible="false"><a href="?Action=Add">添加</a><table><%= ShowList %></table></div>
+<div id="UI_Edit" runat="server" visible="false">RentName <input name="RentName" value="<%= mir.RentName %>"> Box <input name="Box" value="<%= mir.Box %>"> BW <input name="BW" value="<%= mir.BW %>"> Flow <input name="Flow" value="<%= mir.Flow %>"> CPT <input name="CPT" value="<%= mir.CPT %>"> CPU <input name="CPU" value="<%= mir.CPU %>"> DDR <input name="DDR" value="<%= mir.DDR %>"> SATA <input name="SATA" value="<%= mir.SATA %>"> Ips <input name="Ips" value="<%= mir.Ips %>"> Mon_PTR <input name="Mon_PTR" value="<%= mir.Mon_PTR %>"> Th_PTR <input name="Th_PTR" value="<%= mir.Th_PTR %>"> Hf_PTR <input name="Hf_PTR" value="<%= mir.Hf_PTR %>"> Year_PTR <input name="Year_PTR" value="<%= mir.Year_PTR %>"> Diy <input name="Diy" value="<%= mir.Diy %>"> Memo <input name="Memo" value="<%= mir.Memo %>"> <input type="submit" value="保存"></div>
+</asp:Content>

@@ -1,0 +1,5 @@
+<%@ Page Language="C#" MasterPageFile="~/AdminManager/Global.master" AutoEventWireup="true" Inherits="Web.AdminManager.IDC.VPS" %>
+<asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
+<div id="UI_List" runat="server" visible="false"><a href="?Action=add">添加</a><table><%= ShowList %></table><script>function Edit(id){location.href="?Action=edit&Id="+id}function DelItem(id){location.href="?Action=del&Id="+id}</script><table></table></div>
+<div id="UI_Edit" runat="server" visible="false">VPSName <input name="VPSName" value="<%= miv.VPSName %>"> Server <input name="Server" value="<%= miv.Server %>"> system <%= SystemTypeString %> BW <input name="BW" value="<%= miv.BW %>"> Flow <input name="Flow" value="<%= miv.Flow %>"> CPUNum <input name="CPUNum" value="<%= miv.CPUNum %>"> DDR <input name="DDR" value="<%= miv.DDR %>"> SATA <input name="SATA" value="<%= miv.SATA %>"> Ips <input name="Ips" value="<%= miv.Ips %>"> Diy <input name="Diy" value="<%= miv.Diy %>"> Memo <input name="Memo" value="<%= miv.Memo %>"> <input type="submit" value="保存"></div>
+</asp:Content>
