@@ -842,3 +842,8 @@ create table [brabenix_VPath] (
   [BindDomain] nvarchar(max) null,
   [HostUserId] int null
 )
+-->
+-- Finance/List.aspx (admin money log): tb_MoneyLog over brabenix_MoneyLog; RMoney the change, BMoney the balance after it, bllType 3 the log the list shows
+create view [tb_MoneyLog] as
+select l.[id], 3 as [bllType], l.[LogMoney] as [RMoney], l.[NowMoney] as [BMoney], m.[UserName], l.[Info] as [info], l.[AddTime], l.[AgentUserId]
+from [brabenix_MoneyLog] l left join [brabenix_Member] m on m.[id] = l.[UserId]

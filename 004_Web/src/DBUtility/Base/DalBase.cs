@@ -455,8 +455,8 @@ namespace DBUtility.Base
         /// </summary>
         /// <param name="unPagedSQL">未分页的查询语句</param>
         /// <param name="orderExpression">排序</param>
-        /// <param name="pageSize">每页多少条</param>
-        /// <param name="pageIndex">起始行</param>
+        /// <param name="pageSize">结束行(Fast.GetPagerIndex 的第二个值)</param>
+        /// <param name="pageIndex">起始行(从1起)</param>
         /// <returns>分页SQL</returns>   
         public static string GetPagedSQL(string unPagedSQL, string orderExpression, int pageSize, int pageIndex)
         {
@@ -473,7 +473,7 @@ WITH OrderedTasks AS
    SELECT ROW_NUMBER() OVER(ORDER BY {0}) as ROWINDEX,count(*) over() as _TotalCount, *
 FROM ({1}) as t1)
 SELECT * FROM OrderedTasks
-WHERE ROWINDEX between {2}+1 and {2}+{3}";
+WHERE ROWINDEX between {2} and {3}";
             return string.Format(PagedSQL, orderExpression, unPagedSQL, startRowIndex, maximumRows);
         }        
 

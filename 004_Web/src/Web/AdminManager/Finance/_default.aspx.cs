@@ -30,7 +30,7 @@ namespace Web.AdminManager.Finance
                    Web.Lib.Fast.ShowMsg("错误", "请检查参数是否完整", "");
                }
                BLL.Member Bll_User = new BLL.Member();
-               Model.Member Model_User = Bll_User.GetModel("uname='" + (UserName ?? "").Replace("'", "''") + "' and agentuserid=" + AgentUserId);
+               Model.Member Model_User = Bll_User.GetModel("UserName='" + (UserName ?? "").Replace("'", "''") + "' and agentuserid=" + AgentUserId);
                if (Model_User == null)
                {
                    Web.Lib.Fast.ShowMsg("错误", "没有找到用户名为" + UserName + "的客户", "");

@@ -1,0 +1,195 @@
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+/// <summary>Admin pages that build what the site sells: money, IDC rooms, parts and products, servers, templates, shop templates.</summary>
+[Collection("web")]
+public class WebAdminCatalogueTests
+{
+    private readonly WebFixture web;
+
+    public WebAdminCatalogueTests(WebFixture web)
+    {
+        this.web = web;
+    }
+
+    private static Dictionary<string, string> F(params string[] kv)
+    {
+        var d = new Dictionary<string, string>();
+        for (int i = 0; i < kv.Length; i += 2) d[kv[i]] = kv[i + 1];
+        return d;
+    }
+
+    private object One(string sql)
+    {
+        var rows = web.Rows(sql);
+        return rows.Count == 0 ? null : rows[0][0];
+    }
+
+    /// <summary>A member grade of agent 1 (as Setting/Class leaves it); returns its id.</summary>
+    private int Grade()
+    {
+        web.Rows("select 1");
+        DBUtility.DbHelperSQL.ExecuteSql("insert into brabenix_AllClass (AgentUserId, ClassType, ClassName, Orders, ParentId, Depth) values (1, -5, 'grade', 1, 0, 0)");
+        return System.Convert.ToInt32(One("select max(id) from brabenix_AllClass where ClassType=-5"));
+    }
+
+    /// <summary>Posts an add, then an edit of the first of two, then deletes the second; returns the kept id.</summary>
+    private int Crud(string page, string table, string nameField, string column, string act, string add, string edit, string del, string idName, Dictionary<string, string> extra = null)
+    {
+        Browser b = web.Admin;
+        var form = new Dictionary<string, string>(extra ?? new Dictionary<string, string>());
+        form[nameField] = page + "-one";
+        b.Post(page + "?" + act + "=" + add, form);
+        Assert.Equal(System.Net.HttpStatusCode.Redirect, b.Status);
+        form[nameField] = page + "-two";
+        b.Post(page + "?" + act + "=" + add, form);
+        int one = System.Convert.ToInt32(One("select id from " + table + " where " + column + "='" + page + "-one'"));
+        int two = System.Convert.ToInt32(One("select id from " + table + " where " + column + "='" + page + "-two'"));
+        Assert.Contains(page + "-one", b.Get(page));
+        Assert.Contains("name=\"" + nameField + "\"", b.Get(page + "?" + act + "=" + edit + "&" + idName + "=" + one));
+        form[nameField] = page + "-edited";
+        b.Post(page + "?" + act + "=" + edit + "&" + idName + "=" + one, form);
+        Assert.Equal(page + "-edited", One("select " + column + " from " + table + " where id=" + one));
+        b.Get(page + "?" + act + "=" + del + "&" + idName + "=" + two);
+        Assert.Null(One("select id from " + table + " where id=" + two));
+        return one;
+    }
+
+    [Fact]
+    public void FinanceChangesABalanceListsTheLogAndMakesMoneyCards()
+    {
+        Browser b = web.Admin;
+        int uid = web.AddMember("fin1", 10);
+        b.Post("/AdminManager/Finance/default.aspx", F("username", "fin1", "money", "5", "pay", "2", "remark", "gift"));
+        Assert.Contains("数据增加余额操作成功", b.Message());
+        b.Post("/AdminManager/Finance/default.aspx", F("username", "fin1", "money", "3", "pay", "1", "remark", "fee"));
+        Assert.Equal(12m, One("select UserMoney from brabenix_Member where id=" + uid));
+        Assert.Equal(2, web.Rows("select id from brabenix_MoneyLog where UserId=" + uid).Count);
+        b.Post("/AdminManager/Finance/default.aspx", F("username", "fin1", "money", "5", "pay", "2", "remark", ""));
+        Assert.Contains("请检查参数是否完整", b.Message());
+
+        string list = b.Post("/AdminManager/Finance/List.aspx?UserName=fin1", F("sType", "1"));
+        Assert.Contains("gift", list);
+        Assert.DoesNotContain("fee", list);
+
+        b.Post("/AdminManager/Finance/MoneyCard.aspx?action=gadd", F("CardMoney", "50", "CardNum", "2", "ExpireTime", "2030-01-01"));
+        b.Message();
+        var cards = web.Rows("select id, CardNO from brabenix_MoneyCard where CardMoney=50");
+        Assert.Equal(2, cards.Count);
+        Assert.Contains((string)cards[0][1], b.Get("/AdminManager/Finance/MoneyCard.aspx?action=info&Id=" + cards[0][0]));
+        Assert.Contains((string)cards[1][1], b.Get("/AdminManager/Finance/MoneyCard.aspx"));
+        b.Get("/AdminManager/Finance/MoneyCard.aspx?action=del&Id=" + cards[1][0]);
+        Assert.Contains("删除成功", b.Message());
+        Assert.Equal(1, web.Rows("select id from brabenix_MoneyCard where CardMoney=50").Count);
+    }
+
+    [Fact]
+    public void IdcRoomKeepsOnePriceRowPerGradeAcrossSaves()
+    {
+        int g = Grade();
+        var prices = F("NetType", "BGP", "IPPriceMonPrice" + g, "7", "BWPriceMonPrice" + g, "8", "FlowPriceMonPrice" + g, "9");
+        int room = Crud("/AdminManager/IDC/Default.aspx", "brabenix_IDC_ServerHome", "HomeName", "HomeName", "action", "add", "edit", "delete", "id", prices);
+        string rows = "select id from brabenix_ProductPrice where PriceType=" + (int)Web.Lib.PriceType.机房 + " and PriceId=" + room + " and UserGrade=" + g;
+        var before = web.Rows(rows).Cast<System.Data.DataRow>().Select(r => r[0]).ToList();
+        Assert.Equal(3, before.Count);
+        prices["HomeName"] = "again";
+        prices["IPPriceMonPrice" + g] = "70";
+        web.Admin.Post("/AdminManager/IDC/Default.aspx?action=edit&id=" + room, prices);
+        Assert.Equal(before, web.Rows(rows).Cast<System.Data.DataRow>().Select(r => r[0]).ToList());
+        Assert.Equal(70m, One(rows.Replace("select id", "select MonPrice") + " and ArtType=1"));
+    }
+
+    [Fact]
+    public void IdcPartsSaveTheirPricePerGrade()
+    {
+        int g = Grade();
+        var pages = new[]
+        {
+            new[] { "BOX", "BoxName", "BOXPrice_AryMonPrice_", "Action", "Add", "Edit", "Del", "ID" },
+            new[] { "CPT", "CPTName", "CPTPrice_AryMonPrice_", "Action", "Add", "Edit", "Del", "ID" },
+            new[] { "CPU", "CPUName", "CPUPrice_Mon_", "Action", "Add", "Edit", "Delete", "id" },
+            new[] { "DDR", "DDRName", "DDRPrice_Mon_", "Action", "Add", "Edit", "Delete", "id" },
+            new[] { "MCT", "MCTName", "MCTPriceMonPrice", "action", "add", "edit", "delete", "id" },
+            new[] { "SATA", "SATAName", "SATAPriceMon_", "Action", "Add", "Edit", "Delete", "Id" },
+        };
+        foreach (var p in pages)
+        {
+            int id = Crud("/AdminManager/IDC/" + p[0] + ".aspx", "brabenix_IDC_" + p[0], p[1], p[1], p[3], p[4], p[5], p[6], p[7], F(p[2] + g, "12"));
+            Assert.Equal(12m, One("select MonPrice from brabenix_ProductPrice where PriceId=" + id + " and UserGrade=" + g + " and ArtType=" + (int)System.Enum.Parse(typeof(Web.Lib.ArtType), p[0] + "Price")));
+        }
+    }
+
+    [Fact]
+    public void IdcProductsRentColocationAndVps()
+    {
+        int g = Grade();
+        Crud("/AdminManager/IDC/Rent.aspx", "brabenix_IDC_Rent", "RentName", "RentName", "Action", "Add", "Edit", "Delete", "Id", F("Box", "1", "Diy", "True"));
+        Crud("/AdminManager/IDC/TTS.aspx", "brabenix_IDC_TTS", "TTSName", "TTSName", "Action", "add", "edit", "del", "Id", F("MCT", "1", "Memo", "m"));
+        int vps = Crud("/AdminManager/IDC/VPS.aspx", "brabenix_IDC_VPS", "VPSName", "VPSName", "Action", "add", "edit", "del", "Id", F("system", "1", "VPSCPUPrice[1]" + g, "4"));
+        Assert.Equal(4m, One("select MonPrice from brabenix_ProductPrice where PriceId=" + vps + " and UserGrade=" + g + " and ArtType=" + (int)Web.Lib.ArtType.VPSCPUPrice));
+    }
+
+    [Fact]
+    public void ServerAddedOnThePageReachesCore()
+    {
+        var form = F("ServerIp", "127.0.0.1", "ServerPort", web.Core.Port.ToString(), "ServerPass", "corepass", "ServerState", "启用", "BindIp", "127.0.0.1",
+            "Extension[]", ".php", "ExtensionScriptProcessor[]", "php-cgi", "tfVerbs[]", "GET,POST");
+        int id = Crud("/AdminManager/Servers/Default.aspx", "brabenix_Servers", "ServerName", "ServerName", "Action", "Add", "Edit", "Delete", "Id", form);
+        Assert.Equal("corepass", CommonLib.Helper.DecryptDES((string)One("select ServerPass from brabenix_Servers where id=" + id)));
+        Assert.Equal("php-cgi", One("select ScriptProcessor from brabenix_ScriptMaps where ServerId=" + id + " and Extension='.php'"));
+        form.Remove("Extension[]");
+        web.Admin.Post("/AdminManager/Servers/Default.aspx?Action=Add", form);
+        Assert.Contains("未选任何脚本映射", web.Admin.Message());
+    }
+
+    [Fact]
+    public void ProductTemplatesAddEditDelete()
+    {
+        Crud("/AdminManager/Servers/MailTemp.aspx", "brabenix_MailTemp", "ModelName", "ModelName", "Action", "Add", "Edit", "Del", "Id");
+        Crud("/AdminManager/Servers/MySqlTemp.aspx", "brabenix_MySqlTemp", "ModelName", "ModelName", "Action", "Add", "Edit", "Del", "Id");
+        Crud("/AdminManager/Setting/SqlTemp.aspx", "brabenix_SqlTemp", "hint1", "ModelName", "Action", "Add", "Edit", "DEL", "id");
+        Crud("/AdminManager/Servers/DefaultExTemp.aspx", "brabenix_DefaultExTemp", "ExName", "ExName", "action", "add", "show", "del", "id");
+        Crud("/AdminManager/Servers/AppPoolTemp.aspx", "brabenix_AppPoolTemp", "ModelName", "ModelName", "action", "add", "edit", "del", "id");
+        Crud("/AdminManager/Servers/HostTemp.aspx", "brabenix_HostTemp", "ModelName", "ModelName", "action", "add", "show", "del", "id", F("Space", "100", "DefaultExTempId", ""));
+    }
+
+    [Fact]
+    public void ShopTemplateStoresProductAndUserAttributes()
+    {
+        int id = Crud("/AdminManager/Shop/Default.aspx", "brabenix_ShopTemp", "ModelName", "TempName", "Action", "add", "edit", "del", "id",
+            F("Proname", "colour", "Provalue", "red", "Acctype", "qq", "Accvalue", "", "AccTypename", "", "GivesID", "False"));
+        Assert.Contains("colour", (string)One("select Attr from brabenix_ShopTemp where id=" + id));
+        Assert.Contains("value=\"red\"", web.Admin.Get("/AdminManager/Shop/Default.aspx?Action=edit&id=" + id));
+    }
+
+    [Fact]
+    public void ProductPageAsksForAColumnListsAndDeletes()
+    {
+        Browser b = web.Admin;
+        b.PostFile("/AdminManager/Product/Default.aspx?Action=Add&clsType=1", F("sys_productname", "p1", "ClassId", ""), "FacePic", "", new byte[0]);
+        Assert.Contains("您必须选择一个正确的栏目", b.Message());
+        web.Rows("select 1");
+        DBUtility.DbHelperSQL.ExecuteSql("insert into brabenix_Product (ProductName, ClassType, FacePic) values ('catalogued', 1, '')");
+        int id = System.Convert.ToInt32(One("select id from brabenix_Product where ProductName='catalogued'"));
+        Assert.Contains("catalogued", b.Get("/AdminManager/Product/Default.aspx?clsType=1"));
+        b.Get("/AdminManager/Product/Default.aspx?Action=del&clsType=1&Id=" + id);
+        Assert.Contains("删除产品信息成功", b.Message());
+        Assert.Null(One("select id from brabenix_Product where id=" + id));
+    }
+
+    [Fact]
+    public void OtherAgentsCannotChangeBaseRecords()
+    {
+        web.Rows("select 1");
+        DBUtility.DbHelperSQL.ExecuteSql("insert into brabenix_Setting (AgentUserId, BindDomain) values (2, 'localhost')");
+        Browser agent = new Browser(web.Url.Replace("127.0.0.1", "localhost"));
+        agent.Cookies.Add(new System.Net.Cookie(Web.Lib.CookiesType.Admin_User.ToString(), "agent2", "/", "localhost"));
+        web.Admin.Post("/AdminManager/IDC/BOX.aspx?Action=Add", F("BoxName", "ownerbox"));
+        agent.Post("/AdminManager/IDC/BOX.aspx?Action=Add", F("BoxName", "agentbox"));
+        Assert.Null(One("select id from brabenix_IDC_Box where BoxName='agentbox'"));
+        string list = agent.Get("/AdminManager/IDC/BOX.aspx");
+        Assert.Contains("ownerbox", list);
+        Assert.DoesNotContain("Action=Del", list);
+    }
+}
