@@ -74,7 +74,7 @@ public class WebAdminCatalogueTests
         Assert.DoesNotContain("fee", list);
 
         b.Post("/AdminManager/Finance/MoneyCard.aspx?action=gadd", F("CardMoney", "50", "CardNum", "2", "ExpireTime", "2030-01-01"));
-        b.Message();
+        Assert.Contains("操作成功", b.Message());
         var cards = web.Rows("select id, CardNO from brabenix_MoneyCard where CardMoney=50");
         Assert.Equal(2, cards.Count);
         Assert.Contains((string)cards[0][1], b.Get("/AdminManager/Finance/MoneyCard.aspx?action=info&Id=" + cards[0][0]));

@@ -59,8 +59,8 @@ namespace Tests
             DataRowCollection top = bll.GetList("MsgTitle", 1, "and MemberId=7", "id").Tables[0].Rows;
             Assert.Equal("changed", Assert.Single(top.Cast<DataRow>())["MsgTitle"]);
 
-            // second page of one row each, newest first
-            DataTable page = bll.GetListByPage("MemberId=7", "id desc", 1, 1).Tables[0];
+            // rows 2 to 2 (first and last row, as Fast.GetPagerIndex gives them), newest first
+            DataTable page = bll.GetListByPage("MemberId=7", "id desc", 2, 2).Tables[0];
             Assert.Equal(id1, Convert.ToInt32(Assert.Single(page.Rows.Cast<DataRow>())["id"]));
             Assert.Equal(2, Convert.ToInt32(page.Rows[0]["_TotalCount"]));
 

@@ -51,7 +51,7 @@ namespace Web.AdminManager.Finance
                             mmc.AgentUserId = AgentUserId;
                             bmc.Add(mmc);
                         }
-                        Web.Lib.Fast.ShowMsg("操作成功", "gadd", Request.Path);
+                        Web.Lib.Fast.ShowMsg("操作成功", "操作成功", Request.Path);
                     }
 
                     return;

@@ -46,7 +46,7 @@ namespace Web.AdminManager.Finance
                }
                else
                {
-                   Fast.ShowMsg("成功", "在增加余额操作的过程中发生了错误：" + Remark, Request.Path);
+                   Fast.ShowMsg("错误", "在增加余额操作的过程中发生了错误：" + Remark, Request.Path);
                }
            }
         }
