@@ -969,3 +969,8 @@ select [id] as [ID], [SN] as [OrderSN], 0 as [Deleted], [UserId], [ClassType], [
 create view [t_OrderRenew] as
 select r.[id], r.[SN], r.[OrderSN], r.[BuyTime], r.[DateType], r.[Success], r.[Msg], r.[OKDate], r.[AddDate] as [DateTime], o.[ClassType], m.[UserName], case when r.[Success] = 1 then 3 else 2 end as [Status]
 from [brabenix_OrderRenew] r left join [brabenix_Order] o on o.[SN] = r.[OrderSN] left join [brabenix_Member] m on m.[id] = o.[UserId]
+-->
+-- Finance/List.aspx (admin money log): tb_MoneyLog over brabenix_MoneyLog; RMoney the change, BMoney the balance after it, bllType 3 the log the list shows
+create view [tb_MoneyLog] as
+select l.[id], 3 as [bllType], l.[LogMoney] as [RMoney], l.[NowMoney] as [BMoney], m.[UserName], l.[Info] as [info], l.[AddTime], l.[AgentUserId]
+from [brabenix_MoneyLog] l left join [brabenix_Member] m on m.[id] = l.[UserId]
