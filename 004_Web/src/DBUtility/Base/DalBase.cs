@@ -445,8 +445,8 @@ namespace DBUtility.Base
         /// <param name="selRow">查询行</param>
         /// <param name="condition">条件</param>
         /// <param name="order">排序</param>
-        /// <param name="index">第几页</param>
-        /// <param name="size">每页多少条</param>
+        /// <param name="index">起始行(从1起,同Fast.GetPagerIndex)</param>
+        /// <param name="size">结束行</param>
         /// <returns>List</returns>
         public virtual List<T> GetModelListByCondition(string tablename, string selRow, string condition, string order, int index, int size)
         {
@@ -454,7 +454,7 @@ namespace DBUtility.Base
 
             Sql = string.Format(@"select {2} from {0} {1}", string.IsNullOrEmpty(tablename) ? TableName : tablename, condition == string.Empty ? string.Empty : " where " + condition, string.IsNullOrEmpty(selRow) ? "*" : selRow);
 
-            string ParaSql = GetPagedSQL(Sql, order, size, index);
+            string ParaSql = GetPagedSQL(Sql, order, size - index + 1, index - 1);
             lstModel = DbHelperSQL.QueryList<T>(ParaSql, null);
 
 
