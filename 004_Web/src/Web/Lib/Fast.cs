@@ -62,7 +62,7 @@ namespace Web.Lib
         /// <param name="Pars">参数</param>
         public static string GetSign(NameValueCollection Pars)
         {
-            string key = "123";
+            string key = "SIGN_KEY_PLACEHOLDER";
             byte[] byteKey = System.Text.Encoding.UTF8.GetBytes(key);
             List<string> LPars = new List<string>();
             foreach (string Par in Pars)

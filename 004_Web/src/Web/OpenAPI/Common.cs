@@ -107,10 +107,10 @@ namespace Web.OpenAPI
                 ret.BackInfo = APIError.签名不能为空.ToString();
                 Fast.ShowMsg(ret);
             }
-            BLL.Member bmb = new BLL.Member();
-            // Only members with IsOpen=1 qualify, and the stored AppKey is decrypted with
-            // Helper.DecryptDES before it becomes the HMAC key.
-            DataRowCollection drc = bmb.GetList("" + BLL.Member_Attr._Id + "," + BLL.Member_Attr._AppKey + "", -1, "" + BLL.Member_Attr._Id + "=" + ToObj.GetInt32(cid, 0)+ " and " + BLL.Member_Attr._IsOpen+ "=1", "").Tables[0].Rows;
+            BLL.AgentUserAPI bmb = new BLL.AgentUserAPI();
+            // The partner's key is the one set on User/AgentControlPanel (AgentUserAPI of the member); the stored
+            // AppKey is decrypted with Helper.DecryptDES before it becomes the HMAC key.
+            DataRowCollection drc = bmb.GetList("MemberId as " + BLL.Member_Attr._Id + "," + BLL.Member_Attr._AppKey + "", -1, "MemberId=" + ToObj.GetInt32(cid, 0), "").Tables[0].Rows;
             if (drc.Count <= 0)
             {
                 ret.ReturnState = false;

@@ -28,9 +28,7 @@ namespace Web.API.Domain
         /// <returns></returns>
         private static Sender GetSender(int ApiType)
         {
-            // The xinnet sender is the fallback. Enum.Parse accepts any numeric string, so an
-            // APIType with no named member parses without error, matches no case and keeps xinnet.
-            Sender s = new xinnet();
+            Sender s = null;
             switch ((CommonLib.API.Pro_APIType)Enum.Parse(typeof(CommonLib.API.Pro_APIType), ApiType.ToString()))
             {
                 case CommonLib.API.Pro_APIType.NETCN:
@@ -83,8 +81,7 @@ namespace Web.API.Domain
         /// <returns></returns>
         public static CommonLib.ReturnModel ChangeProductKey(Model.DomainUser mdu, string newpass)
         {
-            Sender s = new xinnet();
-            s = GetSender(mdu.APIType);
+            Sender s = GetSender(mdu.APIType);
             // The record is saved with the new code, DES-encrypted, before the registrar sender
             // runs, so the stored value changes even if the registrar call then fails.
             mdu.PassWord = Helper.EncryptDES(newpass);
@@ -101,7 +98,7 @@ namespace Web.API.Domain
         public static CommonLib.ReturnModel GetProductKey(int OrderId)
         {
             CommonLib.ReturnModel rm = new CommonLib.ReturnModel();
-            Sender s = new xinnet();
+            Sender s;
             Model.Order mo = new BLL.Order().GetModel(OrderId);
             // A missing order, or a missing domain record below, returns ReturnState false with a
             // message, and the registrar is never called.
@@ -132,21 +129,21 @@ namespace Web.API.Domain
         public static CommonLib.ReturnModel Renew(Model.OrderRenew MOR)
         {
             CommonLib.ReturnModel rm = new CommonLib.ReturnModel();
-            Sender s = new xinnet();
+            Sender s;
             // The order is looked up by serial number, with single quotes doubled inside the SQL
             // text. A null OrderSN becomes an empty string through the + "" step.
-            Model.Order mo = new BLL.Order().GetModel("ordersn='" + (MOR.OrderSN + "").Replace("'", "''") + "'");
+            Model.Order mo = new BLL.Order().GetModel("SN='" + (MOR.OrderSN + "").Replace("'", "''") + "'");
             if (mo == null)
             {
                 rm.BackInfo = "找不到这个域名订单";
-                rm.ReturnState = true;
+                rm.ReturnState = false;
                 return rm;
             }
             Model.DomainUser mdu = new BLL.DomainUser().GetModel(mo.ControlId);
             if (mdu == null)
             {
                 rm.BackInfo = "找不到这个域名信息";
-                rm.ReturnState = true;
+                rm.ReturnState = false;
                 return rm;
             }
 
@@ -161,7 +158,7 @@ namespace Web.API.Domain
         public static CommonLib.ReturnModel GoToManage(int OrderId)
         {
             CommonLib.ReturnModel rm = new CommonLib.ReturnModel();
-            Sender s = new xinnet();
+            Sender s;
             Model.Order mo = new BLL.Order().GetModel(OrderId);
             if (mo == null)
             {
@@ -189,8 +186,7 @@ namespace Web.API.Domain
         {
             // Unlike the other entries, this one does no lookup: the caller supplies the
             // DomainUser and receives the sender's bool result.
-            Sender s = new xinnet();
-            s = GetSender(mdu.APIType);
+            Sender s = GetSender(mdu.APIType);
             s.mdu = mdu;
             return s.Register();
         }

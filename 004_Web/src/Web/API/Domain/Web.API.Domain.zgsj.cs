@@ -15,10 +15,10 @@ public class zgsj : Sender
         Model.APISetting api;
         public zgsj()
         {
-            APIUrl = "http://zgsj2.enom.com/enom-wholesale/Api/enomAPI?";
-            APIUrl2 = "http://zgsj2.enom.com/enom-wholesale/Api/raapi?";
+            APIUrl = System.Configuration.ConfigurationManager.AppSettings["Registrar.zgsj"] + "enomAPI?";
+            APIUrl2 = System.Configuration.ConfigurationManager.AppSettings["Registrar.zgsj"] + "raapi?";
             api = new Model.APISetting();
-            api = new BLL.APISetting().GetModel("status = 0 and Set_APIType = " + CommonLib.API.Pro_APIType.chinatopdomains.GetHashCode() + " and APIUseType = " + APIUseType);
+            api = new BLL.APISetting().GetModel("APIType = " + CommonLib.API.Pro_APIType.chinatopdomains.GetHashCode() + " and UseType = " + APIUseType);
         }
         private string GetzgsjMd5(string username, string password, string action, string checktime)
         {
@@ -35,14 +35,14 @@ public class zgsj : Sender
                 nv.Add("command", "check");
                 nv.Add("username", username);
                 nv.Add("checktime", time);
-                nv.Add("md5string", GetzgsjMd5(username, Helper.DecryptDES(string.IsNullOrEmpty(api.APIUser) ? "YOUR_API_PASSWORD" : Helper.DecryptDES(api.APIPassWord)), "check", time));
+                nv.Add("md5string", GetzgsjMd5(username, string.IsNullOrEmpty(api.APIUser) ? "YOUR_API_PASSWORD" : Helper.DecryptDES(api.APIPassWord), "check", time));
                 nv.Add("sld", Domainname + Root);
                 string str = Helper.GetHTML(APIUrl, nv, Method.GET, Encoding.Default);
                 if (!string.IsNullOrEmpty(str))
                 {
                     string regstr = Helper.strCut(str, "<ErrCount>", "</ErrCount>", 2);
                     string tst = Helper.strCut(str, "<AuthInfo1>", "</AuthInfo1>", 2);
-                    Back.Add(Domainname + Root + (bool.Parse(regstr) ? "|1|" : "|0|"), tst == "1" ? "0" : "normal");
+                    Back.Add(Domainname + Root + (regstr == "0" ? "|1|" : "|0|"), (regstr == "0" && tst == "1").ToString());
                 }
             }
             return Back;
@@ -128,7 +128,7 @@ public class zgsj : Sender
             if (regstr == "0")
             {
                 BLL.Order or = new BLL.Order();
-                Model.Order model = or.GetModel(" b.P_DataID=" + mdu.id + " and b.P_Class=" + CommonLib.Enums.ClassType.Domain.GetHashCode());
+                Model.Order model = or.GetModel("ControlId=" + mdu.id + " and ClassType=" + CommonLib.Enums.ClassType.Domain.GetHashCode());
                 model.EndDate = DateTime.Now.AddYears(mdu.BuyTime);
                 or.Update(model);
                 mdu.RegDate = System.DateTime.Now;
@@ -169,7 +169,7 @@ public class zgsj : Sender
             if (regstr == "0")
             {
                 BLL.Order or = new BLL.Order();
-                Model.Order model = or.GetModel(" b.P_DataID=" + mdu.id + " and b.P_Class=" + CommonLib.Enums.ClassType.Domain.GetHashCode());
+                Model.Order model = or.GetModel("ControlId=" + mdu.id + " and ClassType=" + CommonLib.Enums.ClassType.Domain.GetHashCode());
                 model.EndDate = model.EndDate.AddYears(MOR.BuyTime);
                 or.Update(model);
                 Back.ReturnState = true;
@@ -220,7 +220,7 @@ public class zgsj : Sender
             authkey2 = Helper.strCut(str, "<AuthInfo1>", "</AuthInfo1>", 2);
             mdu.PassWord = Helper.EncryptDES(authkey);
             BLL.Order or = new BLL.Order();
-            Model.Order model = or.GetModel(" b.P_DataID=" + mdu.id + " and b.P_Class=" + CommonLib.Enums.ClassType.Domain.GetHashCode());
+            Model.Order model = or.GetModel("ControlId=" + mdu.id + " and ClassType=" + CommonLib.Enums.ClassType.Domain.GetHashCode());
             model.EndDate = ToObj.GetDateTime(authkey2, model.EndDate);
             or.Update(model);
             new BLL.DomainUser().Update(mdu);

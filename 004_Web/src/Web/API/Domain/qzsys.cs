@@ -18,8 +18,8 @@ namespace Web.API.Domain
         public qzsys()
         {
             api = new Model.APISetting();
-            APIUrl = @"http://y.qzsys.cn";
-            api = new BLL.APISetting().GetModel("add!=null and APIType=" + (int)CommonLib.API.Pro_APIType.EnCompany.GetHashCode() + " and APIUseType=" + APIUseType + "");
+            APIUrl = System.Configuration.ConfigurationManager.AppSettings["Registrar.qzsys"];
+            api = new BLL.APISetting().GetModel("APIType=" + (int)CommonLib.API.Pro_APIType.EnCompany.GetHashCode() + " and UseType=" + APIUseType + "");
         }
 
         public string GetSign(string AppKey, NameValueCollection Pars)
@@ -167,7 +167,7 @@ namespace Web.API.Domain
             ReturnModel back = new ReturnModel();
             if (rm.ReturnState)
             {
-                Model.Order model = new BLL.Order().GetModel("OrderMasterID=" + mdu.id + " and ClassType=" + (int)CommonLib.Enums.ClassType.Domain.GetHashCode());
+                Model.Order model = new BLL.Order().GetModel("ControlId=" + mdu.id + " and ClassType=" + (int)CommonLib.Enums.ClassType.Domain.GetHashCode());
                 model.EndDate = model.EndDate.AddYears(MOR.BuyTime);
                 new BLL.Order().Update(model);
                 back.ReturnState = true;
@@ -205,7 +205,7 @@ namespace Web.API.Domain
             endtime = backStr[1];
 
             mdu.PassWord = Helper.EncryptDES(pass);
-            Model.Order model = new BLL.Order().GetModel("OrderMasterID=" + mdu.id + " and ClassType=" + (int)CommonLib.Enums.ClassType.Domain.GetHashCode());
+            Model.Order model = new BLL.Order().GetModel("ControlId=" + mdu.id + " and ClassType=" + (int)CommonLib.Enums.ClassType.Domain.GetHashCode());
             model.EndDate = ToObj.GetDateTime(endtime, model.EndDate);
             new BLL.Order().Update(model);
             new BLL.DomainUser().Update(mdu);

@@ -25,7 +25,7 @@ namespace Web.CommAPI.SYS
                 Fast.ShowMsg(rm);
             }
             string password = GetRequest.GetString("Pass", Method.GetAndPost, "");
-            Model.HostUser model = new BLL.HostUser().GetModel(userName);
+            Model.HostUser model = new BLL.HostUser().GetModel("HostName='" + userName.Replace("'", "''") + "'");
             if (model == null)
             {
                 rm.ReturnState = false;
@@ -44,6 +44,7 @@ namespace Web.CommAPI.SYS
             int stopType = GetRequest.GetInt32("stopType", Method.GetAndPost, 0);
             Model.HostUser model = new BLL.HostUser().GetModel("HostName='" + userName.Replace("'", "''") + "'");
             ReturnModel rm = Fast.SendMsg(Enums.ActionClass.HostSrc, Enums.ActionHost.stopHost, model.HostName + "," + stopType, model.ServerId);
+            Fast.ShowMsg(rm);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

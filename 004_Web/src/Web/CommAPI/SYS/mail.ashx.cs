@@ -24,7 +24,7 @@ namespace Web.CommAPI.SYS
                 rm.BackInfo = "time err";
                 Fast.ShowMsg(rm);
             }
-            System.Data.DataRowCollection drc = new BLL.MailUser().GetList("SELECT * FROM MailUser where id=" + id).Tables[0].Rows;
+            System.Data.DataRowCollection drc = new BLL.MailUser().GetList("id=" + id).Tables[0].Rows;
             if (drc.Count <= 0)
             {
                 rm.ReturnState = false;
@@ -32,9 +32,9 @@ namespace Web.CommAPI.SYS
                 Fast.ShowMsg(rm);
             }
             System.Text.StringBuilder data = new System.Text.StringBuilder();
-            data.Append(drc[0]["MailDomain"]);
+            data.Append(drc[0]["Domain"]);
             data.Append(",");
-            data.Append(CommonLib.Helper.DecryptDES(drc[0]["UserName"].ToString()));
+            data.Append(CommonLib.Helper.DecryptDES(drc[0]["PassWord"].ToString()));
             data.Append(",");
             data.Append(drc[0]["ServerId"]);
             data.Append(",");

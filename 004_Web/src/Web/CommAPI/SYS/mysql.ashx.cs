@@ -16,7 +16,7 @@ namespace Web.CommAPI.SYS
         private void DelAccess()
         {
             string userName = GetRequest.GetString("UserName", Method.GetAndPost, "");
-            System.Data.DataRowCollection drc = new BLL.MySQLUser().GetList("15034", -1, "UserName='" + userName.Replace("'", "''") + "'", "").Tables[0].Rows;
+            System.Data.DataRowCollection drc = new BLL.MySQLUser().GetList("*", -1, "UserName='" + userName.Replace("'", "''") + "'", "").Tables[0].Rows;
             Fast.SendMsg(Enums.ActionClass.MySQLSrc,
                 Enums.ActionMySQL.DeleteHost,
                 drc[0]["HostIP"] + "," +
@@ -30,7 +30,7 @@ namespace Web.CommAPI.SYS
         private void SetACL()
         {
             string userName = GetRequest.GetString("UserName", Method.GetAndPost, "");
-            System.Data.DataRowCollection drc = new BLL.SQLUser().GetList("15034", -1, "UserName='" + userName.Replace("'", "''") + "'", "").Tables[0].Rows;
+            System.Data.DataRowCollection drc = new BLL.SQLUser().GetList("*", -1, "UserName='" + userName.Replace("'", "''") + "'", "").Tables[0].Rows;
             ReturnModel rm = Fast.SendMsg(Enums.ActionClass.MySQLSrc,
                 Enums.ActionMySQL.SetHostACL,
                 drc[0]["HostIP"] + "," +
@@ -45,7 +45,7 @@ namespace Web.CommAPI.SYS
         private void GetUsedSpace()
         {
             string dbName = GetRequest.GetString("DbName", Method.GetAndPost, "");
-            System.Data.DataRowCollection drc = new BLL.SQLUser().GetList("15034", -1, "DbName='" + dbName.Replace("'", "''") + "'", "").Tables[0].Rows;
+            System.Data.DataRowCollection drc = new BLL.SQLUser().GetList("*", -1, "DbName='" + dbName.Replace("'", "''") + "'", "").Tables[0].Rows;
             ReturnModel rm = Fast.SendMsg(Enums.ActionClass.MySQLSrc,
                 Enums.ActionMySQL.GetUsedSpace,
                 drc[0]["HostIP"] + "," +

@@ -17,6 +17,7 @@ namespace Web.CommAPI.SYS
         {
             int orderId = GetRequest.GetInt32("Id", Method.GetAndPost, 0);
             Web.OrderControl.Helper.DelOrder(orderId);
+            Fast.ShowMsg(new ReturnModel { ReturnState = true, BackInfo = orderId });
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

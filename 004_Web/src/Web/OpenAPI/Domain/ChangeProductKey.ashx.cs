@@ -28,7 +28,7 @@ namespace Web.OpenAPI.Domain
                 Lib.Fast.ShowMsg(ret);
             }
             BLL.DomainUser bdu = new BLL.DomainUser();
-            System.Data.DataRowCollection drc = bdu.GetList("" + BLL.DomainUser_Attr._Attr + "", -1, "" + BLL.DomainUser_Attr._UserId + "=" + OpenId + " and " + BLL.DomainUser_Attr._tldomain + "='" + (pre ?? "").Replace("'", "''") + "' and " + BLL.DomainUser_Attr._Odomain + "='" + (top ?? "").Replace("'", "''") + "' and " + BLL.DomainUser_Attr._IsEnable + "=1", "").Tables[0].Rows;
+            System.Data.DataRowCollection drc = new BLL.Order().GetList("ControlId as " + BLL.DomainUser_Attr._Id + ", " + BLL.DomainUser_Attr._ClassType, -1, "UserId=" + OpenId + " and ClassType=" + (int)CommonLib.Enums.ClassType.Domain + " and ControlId in (select id from " + CommonLib.Configs.TablePrefix + "DomainUser where Domain='" + (pre ?? "").Replace("'", "''") + "' and DomainRoot='" + (top ?? "").Replace("'", "''") + "')", "").Tables[0].Rows;
             if (drc.Count <= 0)
             {
                 ret.ReturnState = false;

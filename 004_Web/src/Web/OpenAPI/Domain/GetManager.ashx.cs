@@ -24,7 +24,7 @@ namespace Web.OpenAPI.Domain
                 Fast.ShowMsg(ret);
             }
             BLL.DomainUser Domain_UserBLL = new BLL.DomainUser();
-            System.Data.DataRowCollection Domain_UserRows = Domain_UserBLL.GetList(" top 1 * ", -1, " and Domain_UserName = '" + SqlText(OpenId) + "' and Domain_UserDomain ='" + SqlText(DomainName) + "' and Domain_UserExten ='" + SqlText(DomainExten) + "'", "").Tables[0].Rows;
+            System.Data.DataRowCollection Domain_UserRows = new BLL.Order().GetList("id as Domain_UserOrderID, EndDate as Domain_UserExprisedTime", 1, "UserId = " + OpenId + " and ClassType = " + (int)CommonLib.Enums.ClassType.Domain + " and ControlId in (select id from " + CommonLib.Configs.TablePrefix + "DomainUser where Domain ='" + SqlText(DomainName) + "' and DomainRoot ='" + SqlText(DomainExten) + "')", "").Tables[0].Rows;
             if (Domain_UserRows.Count <= 0)
             {
 

@@ -1,0 +1,142 @@
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Net;
+using System.Text.RegularExpressions;
+using System.Web;
+using Newtonsoft.Json.Linq;
+using DBUtility;
+using Xunit;
+
+/// <summary>CommAPI handlers (001's signed calls), OpenAPI domain handlers (partners) and the registrar clients through the registrar stand-in (issues 14, 15).</summary>
+[Collection("web")]
+public class WebDomainApiTests
+{
+    private static Registrar.RegistrarServer registrar;
+    private readonly WebFixture web;
+
+    public WebDomainApiTests(WebFixture web)
+    {
+        this.web = web;
+        lock (typeof(WebDomainApiTests))
+        {
+            if (registrar == null)
+            {
+                registrar = new Registrar.RegistrarServer(0, Path.Combine(web.Dir, "registrar.txt"));
+                registrar.Start();
+                string file = Path.Combine(web.Root, "Web.config");
+                File.WriteAllText(file, File.ReadAllText(file).Replace("127.0.0.1:8095", "127.0.0.1:" + registrar.Port));
+                DbHelperSQL.connectionString = web.ConnectionString;
+                new BLL.APISetting().Add(new Model.APISetting { APIType = 5, UseType = 2, AgentUserId = 1, APIUser = "zgsjuser", APIPassWord = CommonLib.Helper.EncryptDES("zgsjpass"), UseThis = true });
+                new BLL.APISetting().Add(new Model.APISetting { APIType = 4, UseType = 2, AgentUserId = 1, APIUser = "qzuser", APIPassWord = CommonLib.Helper.EncryptDES("qzpass"), UseThis = true });
+            }
+        }
+    }
+
+    private static JObject Json(string body)
+    {
+        return JObject.Parse(body);
+    }
+
+    /// <summary>GET as 001 QzTaskPlanService calls the CommAPI: query signed with FastLib.GetSign.</summary>
+    private string CommApi(string path, NameValueCollection pars, string sign = null)
+    {
+        pars.Add("sign", sign ?? QzTaskPlanService.Helper.FastLib.GetSign(pars));
+        return new Browser(web.Url).Get(path + "?" + CommonLib.Helper.NameValueCollectionToString(pars));
+    }
+
+    /// <summary>POST as a partner calls the OpenAPI: every field signed with the partner's AppKey.</summary>
+    private string OpenApi(string path, int member, string appKey, NameValueCollection pars)
+    {
+        pars.Add("cid", "P" + member);
+        var hmac = new System.Security.Cryptography.HMACSHA1(System.Text.Encoding.UTF8.GetBytes(appKey));
+        var list = new List<string>();
+        foreach (string k in pars) list.Add(k + pars[k]);
+        list.Sort();
+        pars.Add("sign", System.BitConverter.ToString(hmac.ComputeHash(System.Text.Encoding.UTF8.GetBytes(string.Concat(list)))).Replace("-", ""));
+        var fields = new Dictionary<string, string>();
+        foreach (string k in pars) fields[k] = pars[k];
+        return new Browser(web.Url).Post(path, fields);
+    }
+
+    /// <summary>A domain order as registering leaves it: DomainUser, Order of the member, and the registrar's record.</summary>
+    private int DomainOrder(int member, string name, string root, int apiType)
+    {
+        int du = new BLL.DomainUser().Add(new Model.DomainUser { Domain = name, DomainRoot = root, APIType = apiType, BuyTime = 1, PassWord = CommonLib.Helper.EncryptDES("first1"), AddDate = System.DateTime.Now, RegDate = System.DateTime.Now });
+        int order = new BLL.Order().Add(new Model.Order { SN = "S" + du, OrderName = name + root, ClassType = (int)CommonLib.Enums.ClassType.Domain, UserId = member, AgentUserId = 1, ControlId = du, BuyDate = System.DateTime.Now, EndDate = System.DateTime.Now.AddYears(1) });
+        if (apiType == 5) new WebClient().DownloadString("http://127.0.0.1:" + registrar.Port + "/zgsj/raapi?command=Purchase&NumYears=1&ownerpass=first1&sld=" + name + root);
+        else new WebClient().DownloadString("http://127.0.0.1:" + registrar.Port + "/qzsys/partner/domains/create?years=1&domainname=" + name + "&extension=" + root);
+        return order;
+    }
+
+    [Fact]
+    public void CommApiHandlersAnswerSignedCallsAndRefuseAWrongSign()
+    {
+        int server = web.AddServer("commapi");
+        int host = new BLL.HostUser().Add(new Model.HostUser { HostName = "cahost", FtpUser = "cahost", UserPath = Path.Combine(web.Dir, "cahost"), ServerId = server, Space = 100 });
+        Directory.CreateDirectory(Path.Combine(web.Dir, "cahost"));
+
+        JObject bad = Json(CommApi("/CommAPI/SYS/Host.ashx", new NameValueCollection { { "Action", "getSpace" }, { "HostName", "cahost" } }, "0000"));
+        Assert.False((bool)bad["ReturnState"]);
+        foreach (var call in new[] {
+            new NameValueCollection { { "Action", "getSpace" }, { "HostName", "cahost" }, { "Pass", "x" } },
+            new NameValueCollection { { "Action", "stopHost" }, { "HostName", "cahost" }, { "stopType", "1" } },
+            new NameValueCollection { { "Action", "setWwwRoot" }, { "Id", host.ToString() }, { "stopType", "0" } } })
+        {
+            JObject r = Json(CommApi("/CommAPI/SYS/Host.ashx", call));
+            Assert.NotNull(r["ReturnState"]);
+        }
+        // unknown action: refused
+        Assert.False((bool)Json(CommApi("/CommAPI/SYS/Host.ashx", new NameValueCollection { { "Action", "nothing" } }))["ReturnState"]);
+
+        // order.ashx deletes the order and its domain record
+        int member = web.AddMember("commapiorder", 0);
+        int order = DomainOrder(member, "caorder", ".com", 5);
+        Assert.True((bool)Json(CommApi("/CommAPI/SYS/order.ashx", new NameValueCollection { { "Action", "DelOrder" }, { "Id", order.ToString() } }))["ReturnState"]);
+        Assert.Equal(0, web.Rows("select count(*) from brabenix_Order where id=" + order)[0][0]);
+        Assert.Equal(0, web.Rows("select count(*) from brabenix_DomainUser where Domain='caorder'")[0][0]);
+
+        // vendor message feed answers empty; menu cookie set then read back
+        Assert.Equal("", new Browser(web.Url).Get("/CommAPI/SYS/softmsg.ashx"));
+        Browser b = new Browser(web.Url);
+        b.Post("/CommAPI/SYS/ManagerMenuCookie.ashx?Action=set", new Dictionary<string, string> { { "postMenuarr", "1,2,3" } });
+        Assert.Contains("1,2,3", b.Get("/CommAPI/SYS/ManagerMenuCookie.ashx?Action=get"));
+    }
+
+    [Fact]
+    public void OpenApiDomainHandlersWorkForASignedPartnerAndRefuseBadCalls()
+    {
+        int member = web.AddMember("partner1", 500);
+        new BLL.AgentUserAPI().Add(new Model.AgentUserAPI { MemberId = member, AppKey = CommonLib.Helper.EncryptDES("partnerkey"), IpList = "" });
+        int order = DomainOrder(member, "openapi1", ".com", 5);
+        DomainOrder(member, "openapi2", ".net", 4);
+
+        // refusals: wrong sign, missing cid
+        Assert.Equal("签名错误", (string)Json(OpenApi("/OpenAPI/Domain/GetProductKey.ashx", member, "wrongkey", new NameValueCollection { { "DomainName", "openapi1" }, { "DomainExten", ".com" } }))["BackInfo"]);
+        Assert.Equal("合作者Id不能为空", (string)Json(new Browser(web.Url).Post("/OpenAPI/Domain/GetProductKey.ashx", new Dictionary<string, string> { { "sign", "x" } }))["BackInfo"]);
+
+        // product key of each client family
+        JObject key = Json(OpenApi("/OpenAPI/Domain/GetProductKey.ashx", member, "partnerkey", new NameValueCollection { { "DomainName", "openapi1" }, { "DomainExten", ".com" } }));
+        Assert.True((bool)key["ReturnState"]);
+        Assert.Equal("first1", (string)key["BackInfo"][0]);
+        JObject key2 = Json(OpenApi("/OpenAPI/Domain/GetProductKey.ashx", member, "partnerkey", new NameValueCollection { { "DomainName", "openapi2" }, { "DomainExten", ".net" } }));
+        Assert.True((bool)key2["ReturnState"]);
+        Assert.Equal(registrar.Domains["openapi2.net"][0], (string)key2["BackInfo"][0]);
+
+        // change the key at the registrar
+        JObject ch = Json(OpenApi("/OpenAPI/Domain/ChangeProductKey.ashx", member, "partnerkey", new NameValueCollection { { "tlddom", "openapi1" }, { "odomain", ".com" }, { "ProductKey", "second2" } }));
+        Assert.True((bool)ch["ReturnState"]);
+        Assert.Equal("second2", registrar.Domains["openapi1.com"][0]);
+
+        // manage link
+        JObject man = Json(OpenApi("/OpenAPI/Domain/GetManager.ashx", member, "partnerkey", new NameValueCollection { { "DomainName", "openapi1" }, { "DomainExten", ".com" } }));
+        Assert.Contains("/manage?domain=openapi1.com", (string)man["BackInfo"]["openurl"]);
+
+        // check: taken, free
+        JObject chk = Json(OpenApi("/OpenAPI/Domain/Check.ashx", member, "partnerkey", new NameValueCollection { { "DomainName", "openapi1" }, { "DomainExten", ".com,.org" } }));
+        Assert.Equal(new[] { "N", "Y" }, new[] { (string)chk["BackInfo"][0]["Free"], (string)chk["BackInfo"][1]["Free"] });
+
+        // a domain of another member is not found
+        Assert.False((bool)Json(OpenApi("/OpenAPI/Domain/GetProductKey.ashx", member, "partnerkey", new NameValueCollection { { "DomainName", "nosuch" }, { "DomainExten", ".com" } }))["ReturnState"]);
+    }
+}
