@@ -35,7 +35,7 @@ public class WebDomainApiTests
 
     private static JObject Json(string body)
     {
-        return JObject.Parse(body);
+        try { return JObject.Parse(body); } catch (Newtonsoft.Json.JsonException) { throw new System.Exception(Regex.Match(body, "class=\"exceptionMessage\">[\\s\\S]{0,1000}").Value + Regex.Match(body, "at Web[\\s\\S]{0,800}").Value + body.Substring(0, System.Math.Min(body.Length, 300))); }
     }
 
     /// <summary>GET as 001 QzTaskPlanService calls the CommAPI: query signed with FastLib.GetSign.</summary>
@@ -45,7 +45,7 @@ public class WebDomainApiTests
         return new Browser(web.Url).Get(path + "?" + CommonLib.Helper.NameValueCollectionToString(pars));
     }
 
-    /// <summary>POST as a partner calls the OpenAPI: every field signed with the partner's AppKey.</summary>
+    /// <summary>GET as a partner calls the OpenAPI: every field signed with the partner's AppKey.</summary>
     private string OpenApi(string path, int member, string appKey, NameValueCollection pars)
     {
         pars.Add("cid", "P" + member);
@@ -54,9 +54,7 @@ public class WebDomainApiTests
         foreach (string k in pars) list.Add(k + pars[k]);
         list.Sort();
         pars.Add("sign", System.BitConverter.ToString(hmac.ComputeHash(System.Text.Encoding.UTF8.GetBytes(string.Concat(list)))).Replace("-", ""));
-        var fields = new Dictionary<string, string>();
-        foreach (string k in pars) fields[k] = pars[k];
-        return new Browser(web.Url).Post(path, fields);
+        return new Browser(web.Url).Get(path + "?" + CommonLib.Helper.NameValueCollectionToString(pars));
     }
 
     /// <summary>A domain order as registering leaves it: DomainUser, Order of the member, and the registrar's record.</summary>
@@ -113,19 +111,19 @@ public class WebDomainApiTests
 
         // refusals: wrong sign, missing cid
         Assert.Equal("签名错误", (string)Json(OpenApi("/OpenAPI/Domain/GetProductKey.ashx", member, "wrongkey", new NameValueCollection { { "DomainName", "openapi1" }, { "DomainExten", ".com" } }))["BackInfo"]);
-        Assert.Equal("合作者Id不能为空", (string)Json(new Browser(web.Url).Post("/OpenAPI/Domain/GetProductKey.ashx", new Dictionary<string, string> { { "sign", "x" } }))["BackInfo"]);
+        Assert.Equal("合作者Id不能为空", (string)Json(new Browser(web.Url).Get("/OpenAPI/Domain/GetProductKey.ashx?sign=x"))["BackInfo"]);
 
         // product key of each client family
         JObject key = Json(OpenApi("/OpenAPI/Domain/GetProductKey.ashx", member, "partnerkey", new NameValueCollection { { "DomainName", "openapi1" }, { "DomainExten", ".com" } }));
-        Assert.True((bool)key["ReturnState"]);
+        Assert.True((bool)key["ReturnState"], key.ToString());
         Assert.Equal("first1", (string)key["BackInfo"][0]);
         JObject key2 = Json(OpenApi("/OpenAPI/Domain/GetProductKey.ashx", member, "partnerkey", new NameValueCollection { { "DomainName", "openapi2" }, { "DomainExten", ".net" } }));
-        Assert.True((bool)key2["ReturnState"]);
+        Assert.True((bool)key2["ReturnState"], key2.ToString());
         Assert.Equal(registrar.Domains["openapi2.net"][0], (string)key2["BackInfo"][0]);
 
         // change the key at the registrar
         JObject ch = Json(OpenApi("/OpenAPI/Domain/ChangeProductKey.ashx", member, "partnerkey", new NameValueCollection { { "tlddom", "openapi1" }, { "odomain", ".com" }, { "ProductKey", "second2" } }));
-        Assert.True((bool)ch["ReturnState"]);
+        Assert.True((bool)ch["ReturnState"], ch.ToString());
         Assert.Equal("second2", registrar.Domains["openapi1.com"][0]);
 
         // manage link

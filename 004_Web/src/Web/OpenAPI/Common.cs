@@ -82,6 +82,7 @@ namespace Web.OpenAPI
 
 
         //验证签名
+        // In the constructor Response.End completes the request without aborting the thread, so each refusal returns.
         private bool CheckSign()
         {
             // cid carries one leading character before the member id; for example, cid=P123 looks
@@ -92,12 +93,14 @@ namespace Web.OpenAPI
                 ret.ReturnState = false;
                 ret.BackInfo = APIError.合作者Id不能为空.ToString();
                 Fast.ShowMsg(ret);
+                return false;
             }
             if (cid.Length < 2)
             {
                 ret.ReturnState = false;
                 ret.BackInfo = APIError.合作者Id不能为空.ToString();
                 Fast.ShowMsg(ret);
+                return false;
             }
             cid=cid.Substring(1, cid.Length - 1);
             string Sign = Pars["sign"];
@@ -106,6 +109,7 @@ namespace Web.OpenAPI
                 ret.ReturnState = false;
                 ret.BackInfo = APIError.签名不能为空.ToString();
                 Fast.ShowMsg(ret);
+                return false;
             }
             BLL.AgentUserAPI bmb = new BLL.AgentUserAPI();
             // The partner's key is the one set on User/AgentControlPanel (AgentUserAPI of the member); the stored
@@ -116,12 +120,14 @@ namespace Web.OpenAPI
                 ret.ReturnState = false;
                 ret.BackInfo = APIError.合作者Id不正确.ToString();
                 Fast.ShowMsg(ret);
+                return false;
             }
             if (string.IsNullOrEmpty(drc[0][BLL.Member_Attr._AppKey].ToString()))
             {
                 ret.ReturnState = false;
                 ret.BackInfo = APIError.AppKey未设置.ToString();
                 Fast.ShowMsg(ret);
+                return false;
             }
             // The comparison is exact and case-sensitive, so the client must send the uppercase
             // hex form.
@@ -130,6 +136,7 @@ namespace Web.OpenAPI
                 ret.ReturnState = false;
                 ret.BackInfo = APIError.签名错误.ToString();
                 Fast.ShowMsg(ret);
+                return false;
             }
             // OpenId is set only after every check; handlers use it to limit data to this partner.
             OpenId = (int)drc[0][BLL.Member_Attr._Id];
