@@ -28,7 +28,7 @@ public class WebDomainApiTests
                 File.WriteAllText(file, File.ReadAllText(file).Replace("127.0.0.1:8095", "127.0.0.1:" + registrar.Port));
                 DbHelperSQL.connectionString = web.ConnectionString;
                 new BLL.APISetting().Add(new Model.APISetting { APIType = 5, UseType = 2, AgentUserId = 1, APIUser = "zgsjuser", APIPassWord = CommonLib.Helper.EncryptDES("zgsjpass"), UseThis = true });
-                new BLL.APISetting().Add(new Model.APISetting { APIType = 4, UseType = 2, AgentUserId = 1, APIUser = "qzuser", APIPassWord = CommonLib.Helper.EncryptDES("qzpass"), UseThis = true });
+                new BLL.APISetting().Add(new Model.APISetting { APIType = 4, UseType = 2, AgentUserId = 1, APIUser = "qzuser", APIPassWord = CommonLib.Helper.EncryptDES("qzpass"), UseThis = true, DefaultAPI = true });
             }
         }
     }
@@ -136,5 +136,31 @@ public class WebDomainApiTests
 
         // a domain of another member is not found
         Assert.False((bool)Json(OpenApi("/OpenAPI/Domain/GetProductKey.ashx", member, "partnerkey", new NameValueCollection { { "DomainName", "nosuch" }, { "DomainExten", ".com" } }))["ReturnState"]);
+    }
+
+    [Fact]
+    public void OpenApiRegisterChargesTheBalanceAndRenewExtends()
+    {
+        int member = web.AddMember("partner2", 100);
+        new BLL.AgentUserAPI().Add(new Model.AgentUserAPI { MemberId = member, AppKey = CommonLib.Helper.EncryptDES("key2"), IpList = "" });
+        new BLL.DomainPrice().Add(new Model.DomainPrice { APIType = 4, Price = 30, UpdatePrice = 20, UserGrade = 0, DomainRoot = ".com", AgentUserId = 1, DomainType = (int)CommonLib.Enums.DomainType.实名 });
+        var reg = new NameValueCollection { { "Domain", "openreg" }, { "DomainRoot", ".com" }, { "BuyTime", "1" }, { "uname1", "单位" }, { "uname2", "Unit Co" }, { "rname1", "张三" }, { "rname2", "Zhang San" },
+            { "uaddr1", "1 Road" }, { "uaddr2", "一路" }, { "uemail", "z@example.com" }, { "location", "bj" }, { "uname3", "danwei" }, { "uname4", "DW" }, { "ufaxn", "123456" }, { "uteln", "123456" },
+            { "CTCode", "110000" }, { "AppState", "yes" }, { "ust", "CN" }, { "uzip", "100000" } };
+        JObject r = Json(OpenApi("/OpenAPI/Domain/Register.ashx", member, "key2", new NameValueCollection(reg)));
+        Assert.True((bool)r["ReturnState"], r.ToString());
+        Assert.True(registrar.Domains.ContainsKey("openreg.com"));
+        Assert.Equal(70m, (decimal)web.Rows("select UserMoney from brabenix_Member where id=" + member)[0][0]);
+        // the same domain again, and a register with a missing field: refused
+        Assert.Equal("订单已经存在", (string)Json(OpenApi("/OpenAPI/Domain/Register.ashx", member, "key2", new NameValueCollection(reg)))["BackInfo"]);
+        reg.Remove("uemail");
+        reg["Domain"] = "openreg2";
+        Assert.Equal("注册人email地址不能为空", (string)Json(OpenApi("/OpenAPI/Domain/Register.ashx", member, "key2", reg))["BackInfo"]);
+
+        string expiry = registrar.Domains["openreg.com"][1];
+        JObject renew = Json(OpenApi("/OpenAPI/Domain/DomainRenew.ashx", member, "key2", new NameValueCollection { { "DomainName", "openreg" }, { "DomainExten", ".com" }, { "DomainYear", "2" } }));
+        Assert.True((bool)renew["ReturnState"], renew.ToString());
+        Assert.Equal(System.DateTime.Parse(expiry).AddYears(2).ToString("yyyy-MM-dd"), registrar.Domains["openreg.com"][1]);
+        Assert.Equal(30m, (decimal)web.Rows("select UserMoney from brabenix_Member where id=" + member)[0][0]);
     }
 }

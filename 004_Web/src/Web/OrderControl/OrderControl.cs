@@ -311,7 +311,7 @@ namespace Web.OrderControl
 
         public override CommonLib.ReturnModel Renew()
         {
-            Model.OrderRenew orm = new BLL.OrderRenew().GetModel("SN=" + ReNewSN + " and IsRenew=0");
+            Model.OrderRenew orm = new BLL.OrderRenew().GetModel("SN='" + ReNewSN + "' and Success=0");
             string Msg = "";
             if (API.Domain.DomainHelper.Renew(orm).ReturnState)
             {

@@ -407,9 +407,9 @@ namespace Web.OpenAPI.Domain
             }
 
             BLL.APISetting api=new BLL.APISetting();
-            // The provider setting is the domain-use APISetting whose OrderID is 0. Its APIType is
+            // The provider setting is the default domain-use APISetting. Its APIType is
             // copied onto the record and also passed to the price check and the charge.
-            Model.APISetting setModel = api.GetModel(" UseType="+APIUseType.域名.GetHashCode()+" and OrderID= 0" );
+            Model.APISetting setModel = api.GetModel(" UseType="+APIUseType.域名.GetHashCode()+" and DefaultAPI= 1" );
             if (setModel==null)
             {
                 ret.BackInfo = APIError.服务商未配置接口.ToString();
