@@ -163,4 +163,34 @@ public class WebDomainApiTests
         Assert.Equal(System.DateTime.Parse(expiry).AddYears(2).ToString("yyyy-MM-dd"), registrar.Domains["openreg.com"][1]);
         Assert.Equal(30m, (decimal)web.Rows("select UserMoney from brabenix_Member where id=" + member)[0][0]);
     }
+
+    [Fact]
+    public void MemberFetchesTheDomainKeyAndChangesThePassword()
+    {
+        web.Licence();
+        int member = web.AddMember("domowner", 0);
+        int zg = DomainOrder(member, "userkey1", ".com", 5), qz = DomainOrder(member, "userkey2", ".net", 4);
+        int other = DomainOrder(web.AddMember("domother", 0), "userkey3", ".com", 5);
+        Browser b = new Browser(web.Url);
+        b.MemberCookie("domowner");
+
+        // the key from each registrar is fetched and stored
+        foreach (int order in new[] { zg, qz })
+        {
+            b.Get("/User/update.aspx?action=" + order);
+            Assert.Contains("升级成功", b.Message());
+        }
+        Assert.Equal(registrar.Domains["userkey2.net"][0], CommonLib.Helper.DecryptDES((string)web.Rows("select PassWord from brabenix_DomainUser where Domain='userkey2'")[0][0]));
+        // another member's order is not found
+        b.Get("/User/update.aspx?action=" + other);
+        Assert.Equal(System.Net.HttpStatusCode.NotFound, b.Status);
+
+        // change the domain password at the registrar
+        b.Post("/User/changepwd.aspx?orderid=" + zg, new Dictionary<string, string> { { "newpass", "newpw77" }, { "renewpass", "newpw77" } });
+        Assert.Contains("操作成功", b.Message());
+        Assert.Equal("newpw77", registrar.Domains["userkey1.com"][0]);
+        b.Post("/User/changepwd.aspx?orderid=" + zg, new Dictionary<string, string> { { "newpass", "a1" }, { "renewpass", "b2" } });
+        Assert.Contains("两次密码不一致", b.Message());
+        Assert.Contains("userkey1.com", b.Get("/User/changepwd.aspx?orderid=" + zg));
+    }
 }

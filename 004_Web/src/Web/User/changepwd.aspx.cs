@@ -15,7 +15,7 @@ namespace Web.User
         {
             int orderid = GetRequest.GetInt32("orderid", Method.Get);
             BLL.Order bll = new BLL.Order();
-            Model.Order orem = bll.GetModel("id=" + orderid + " AND MemberId=" + this.UserId);
+            Model.Order orem = bll.GetModel("id=" + orderid + " AND UserId=" + this.UserId);
 
             if (orem == null)
             {

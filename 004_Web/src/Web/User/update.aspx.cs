@@ -31,7 +31,7 @@ namespace Web.User
             int id = CommonLib.GetRequest.GetInt32("action", Method.Get, 0);
             BLL.Order bl = new BLL.Order();
 
-            Model.Order model = bl.GetModel("where UserId=" + UserId + " and id=" + id + " and AgentUserId=" + BLL.SysApplication.AgentUser());
+            Model.Order model = bl.GetModel("UserId=" + UserId + " and id=" + id + " and AgentUserId=" + BLL.SysApplication.AgentUser());
             if (model == null)
             {
                 Fast.ShowHttpError(404);
