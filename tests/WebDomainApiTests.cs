@@ -27,6 +27,8 @@ public class WebDomainApiTests
                 string file = Path.Combine(web.Root, "Web.config");
                 File.WriteAllText(file, File.ReadAllText(file).Replace("127.0.0.1:8095", "127.0.0.1:" + registrar.Port));
                 DbHelperSQL.connectionString = web.ConnectionString;
+                // the site's mail settings as the admin's Setting page saves them (order notices go to the SMTP stand-in)
+                DbHelperSQL.ExecuteSql("update brabenix_Setting set OpenMail=1, SmtpServer='127.0.0.1', SmtpSender='site@example.com', SmtpUserName='site@example.com', SmtpPass='" + CommonLib.Helper.EncryptDES("smtppass") + "', AdminMail='admin@example.com'");
                 new BLL.APISetting().Add(new Model.APISetting { APIType = 5, UseType = 2, AgentUserId = 1, APIUser = "zgsjuser", APIPassWord = CommonLib.Helper.EncryptDES("zgsjpass"), UseThis = true });
                 new BLL.APISetting().Add(new Model.APISetting { APIType = 4, UseType = 2, AgentUserId = 1, APIUser = "qzuser", APIPassWord = CommonLib.Helper.EncryptDES("qzpass"), UseThis = true, DefaultAPI = true });
             }
@@ -192,5 +194,32 @@ public class WebDomainApiTests
         b.Post("/User/changepwd.aspx?orderid=" + zg, new Dictionary<string, string> { { "newpass", "a1" }, { "renewpass", "b2" } });
         Assert.Contains("两次密码不一致", b.Message());
         Assert.Contains("userkey1.com", b.Get("/User/changepwd.aspx?orderid=" + zg));
+    }
+
+    [Fact]
+    public void MemberRegistersDomainsPaidFromTheBalance()
+    {
+        web.Licence();
+        int member = web.AddMember("domreg", 100);
+        new BLL.DomainPrice().Add(new Model.DomainPrice { APIType = 5, Price = 25, UpdatePrice = 20, UserGrade = 0, DomainRoot = ".com", AgentUserId = 1, DomainType = (int)CommonLib.Enums.DomainType.国际域名 });
+        new BLL.DomainPrice().Add(new Model.DomainPrice { APIType = 4, Price = 35, UpdatePrice = 20, UserGrade = 0, DomainRoot = ".net", AgentUserId = 1, DomainType = (int)CommonLib.Enums.DomainType.国际域名 });
+        Browser b = new Browser(web.Url);
+        b.MemberCookie("domreg");
+        foreach (var d in new[] { new[] { "webreg1", ".com", "5" }, new[] { "webreg2", ".net", "4" } })
+        {
+            b.Post("/Domain/reg.aspx?dom=" + d[0] + d[1], new Dictionary<string, string> { { "Time", "1" }, { "Domain", d[0] }, { "DomainRoot", d[1] }, { "APIType", d[2] },
+                { "uname1", "单位" }, { "uname2", "Unit Co" }, { "rname1", "张三" }, { "rname2", "Zhang San" }, { "uaddr1", "1 Road" }, { "uaddr2", "一路" }, { "uemail", "z@example.com" },
+                { "CTCode", "110000" }, { "ust", "CN" }, { "uzip", "100000" }, { "utelc", "86" }, { "uteln", "123456" }, { "ufaxc", "86" }, { "ufaxn", "123456" }, { "isTheSame", "True" } });
+            string msg = b.Message();
+            Assert.True(msg.Contains("域名订单生成成功"), msg.Replace("\n", " "));
+            Assert.True(registrar.Domains.ContainsKey(d[0] + d[1]));
+        }
+        Assert.Equal(40m, (decimal)web.Rows("select UserMoney from brabenix_Member where id=" + member)[0][0]);
+        Assert.Contains(web.Mails(), m => m.Contains("domreg@example.com"));
+        Assert.Equal(2, web.Rows("select count(*) from brabenix_Order where ClassType=" + (int)CommonLib.Enums.ClassType.Domain + " and UserId=" + member)[0][0]);
+        // a malformed domain is refused before any charge
+        b.Post("/Domain/reg.aspx?dom=bad_name.com", new Dictionary<string, string> { { "Domain", "bad_name" }, { "DomainRoot", ".com" } });
+        Assert.Contains("域名格式不正确", b.Message());
+        Assert.Equal(40m, (decimal)web.Rows("select UserMoney from brabenix_Member where id=" + member)[0][0]);
     }
 }

@@ -131,6 +131,7 @@ namespace BLL
                 backMsg = "错误：ACN or ABN";
                 return false;
             }
+            md.APIType = CommonLib.GetRequest.GetInt32("APIType", CommonLib.Method.Post, 0);
             md.dns1 = CommonLib.GetRequest.GetString("dns1", CommonLib.Method.Post, "");
             md.dns2 = CommonLib.GetRequest.GetString("dns2", CommonLib.Method.Post, "");
             md.ManageUrl = "";

@@ -126,9 +126,9 @@ namespace Web.Domain
                     string ock_c = "订购域名:" + dp1;
                     // The site's order template holds a [内容] placeholder, which receives the order
                     // text.
-                    ock_c = SiteSetting[0]["ordercontent"].ToString().Replace("[内容]", ock_c);
+                    ock_c = SiteSetting[0]["MailTemplate"].ToString().Replace("[内容]", ock_c);
                     Fast.SendMail(SiteSetting, "订单付款通知", ock_c, BASE_Member["Email"].ToString());
-                    Fast.SendMail(SiteSetting, "订单付款通知", ock_c, SiteSetting[0]["adminemail"].ToString());
+                    Fast.SendMail(SiteSetting, "订单付款通知", ock_c, SiteSetting[0]["AdminMail"].ToString());
                     Fast.ShowMsg("系统通知", "域名订单生成成功~请付款继续操作，系统正为您跳转...", "/ZalneRix/ZalneRix/Area/Client/Pages/viewmoney.aspx");
                 }
 

@@ -21,9 +21,9 @@ namespace Web.Lib
         /// </summary>
         public static void SendMail(DataRowCollection Setting, string MailTitle, string MailContent, string Mail)
         {
-            if ((bool)Setting[0]["IsEnable"])
+            if ((bool)Setting[0]["OpenMail"])
             {
-                CommonLib.MailHelper.SendMail(MailTitle, MailContent, Mail, Setting[0]["Email"].ToString(), CommonLib.Helper.DecryptDES(Setting[0]["EmailPassWord"].ToString()), Setting[0]["SmtpServer"].ToString(), Setting[0]["SmtpServer"].ToString());
+                CommonLib.MailHelper.SendMail(MailTitle, MailContent, Mail, Setting[0]["SmtpUserName"].ToString(), CommonLib.Helper.DecryptDES(Setting[0]["SmtpPass"].ToString()), Setting[0]["SmtpSender"].ToString(), Setting[0]["SmtpServer"].ToString());
             }
         }
 
