@@ -200,7 +200,7 @@ public class WebDomainApiTests
     public void MemberRegistersDomainsPaidFromTheBalance()
     {
         web.Licence();
-        int member = web.AddMember("domreg", 100);
+        int member = web.AddMember("domreg", 200);
         new BLL.DomainPrice().Add(new Model.DomainPrice { APIType = 5, Price = 25, UpdatePrice = 20, UserGrade = 0, DomainRoot = ".com", AgentUserId = 1, DomainType = (int)CommonLib.Enums.DomainType.国际域名 });
         new BLL.DomainPrice().Add(new Model.DomainPrice { APIType = 4, Price = 35, UpdatePrice = 20, UserGrade = 0, DomainRoot = ".net", AgentUserId = 1, DomainType = (int)CommonLib.Enums.DomainType.国际域名 });
         Browser b = new Browser(web.Url);
@@ -214,12 +214,23 @@ public class WebDomainApiTests
             Assert.True(msg.Contains("域名订单生成成功"), msg.Replace("\n", " "));
             Assert.True(registrar.Domains.ContainsKey(d[0] + d[1]));
         }
-        Assert.Equal(40m, (decimal)web.Rows("select UserMoney from brabenix_Member where id=" + member)[0][0]);
         Assert.Contains(web.Mails(), m => m.Contains("domreg@example.com"));
         Assert.Equal(2, web.Rows("select count(*) from brabenix_Order where ClassType=" + (int)CommonLib.Enums.ClassType.Domain + " and UserId=" + member)[0][0]);
+        // a domain the registrar already holds: each client reads its registrar's refusal and keeps the reply
+        new WebClient().DownloadString("http://127.0.0.1:" + registrar.Port + "/zgsj/raapi?command=Purchase&NumYears=1&sld=taken1.com");
+        new WebClient().DownloadString("http://127.0.0.1:" + registrar.Port + "/qzsys/partner/domains/create?years=1&domainname=taken2&extension=.net");
+        foreach (var d in new[] { new[] { "taken1", ".com", "5" }, new[] { "taken2", ".net", "4" } })
+        {
+            b.Post("/Domain/reg.aspx?dom=" + d[0] + d[1], new Dictionary<string, string> { { "Time", "1" }, { "Domain", d[0] }, { "DomainRoot", d[1] }, { "APIType", d[2] },
+                { "uname1", "单位" }, { "uname2", "Unit Co" }, { "rname1", "张三" }, { "rname2", "Zhang San" }, { "uaddr1", "1 Road" }, { "uaddr2", "一路" }, { "uemail", "z@example.com" },
+                { "CTCode", "110000" }, { "ust", "CN" }, { "uzip", "100000" }, { "utelc", "86" }, { "uteln", "123456" }, { "ufaxc", "86" }, { "ufaxn", "123456" }, { "isTheSame", "True" } });
+            Assert.Contains("域名注册失败", b.Message());
+            Assert.Contains("domain not available", (string)web.Rows("select APIBackStr from brabenix_DomainUser where Domain='" + d[0] + "'")[0][0]);
+        }
         // a malformed domain is refused before any charge
         b.Post("/Domain/reg.aspx?dom=bad_name.com", new Dictionary<string, string> { { "Domain", "bad_name" }, { "DomainRoot", ".com" } });
         Assert.Contains("域名格式不正确", b.Message());
-        Assert.Equal(40m, (decimal)web.Rows("select UserMoney from brabenix_Member where id=" + member)[0][0]);
+        // the refused registrations were charged too (the order is kept, as the code sets out): 200 - 25 - 35 - 25 - 35
+        Assert.Equal(80m, (decimal)web.Rows("select UserMoney from brabenix_Member where id=" + member)[0][0]);
     }
 }
