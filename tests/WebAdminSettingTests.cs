@@ -220,4 +220,22 @@ public class WebAdminSettingTests : IClassFixture<WebFixture>
         Assert.Equal(0, web.Rows("select id from brabenix_AllClass where id=" + child["id"]).Count);
         Assert.Equal(1, web.Rows("select id from brabenix_AllClass where ClassName='Events'").Count);
     }
+
+    [Fact]
+    public void ServiceTicketsAreRepliedClosedAndDeleted()
+    {
+        // a member's ticket (the member's own form goes through hidden strings)
+        DBUtility.DbHelperSQL.connectionString = web.ConnectionString;
+        int id = new BLL.Service().Add(new Model.Service { AgentUserId = 1, UserId = 2, Title = "site down", Description = "please look", State = 1, AddTime = System.DateTime.Now, MastId = 0 });
+        Browser a = web.Admin;
+        a.Post("/AdminManager/Setting/Service.aspx?Action=info&id=" + id, F("sContent", "restarted"));
+        Assert.Contains("成功", a.Message());
+        Assert.Equal(new object[] { 2, "restarted" }, new[] { web.Rows("select State from brabenix_Service where id=" + id)[0][0], web.Rows("select Description from brabenix_Service where MastId=" + id)[0][0] });
+        a.Get("/AdminManager/Setting/Service.aspx?Action=overservice&id=" + id);
+        Assert.Equal(3, web.Rows("select State from brabenix_Service where id=" + id)[0][0]);
+        a.Post("/AdminManager/Setting/Service.aspx?Action=info&id=" + id, F("sContent", "again"));
+        Assert.Contains("已完结", a.Message());
+        a.Get("/AdminManager/Setting/Service.aspx?Action=DEL&id=" + id);
+        Assert.Equal(0, (int)web.Rows("select count(*) from brabenix_Service where id=" + id + " or MastId=" + id)[0][0]);
+    }
 }
