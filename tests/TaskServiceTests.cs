@@ -18,6 +18,7 @@ using Xunit;
 /// The task service (001) through its own code, against the SystemQuery stand-in on PostgreSQL (role and
 /// database from stubs/SystemQuery/setup-postgres.sh) and the SMTP stand-in.
 /// </summary>
+[Collection("web")]
 public class TaskServiceTests : IDisposable
 {
     private const string Db = "Host=127.0.0.1;Username=idc;Password=idc;Database=idc";

@@ -50,14 +50,13 @@ public class WebShopTests : IClassFixture<WebFixture>
         int product = AddProduct(CommonLib.Enums.ClassType.MySQL, temp, server, 10, 100);
         Browser b = Member("mysqlbuyer", 50);
         b.Get("/Mysql/show.aspx?id=" + product);
-        System.IO.File.WriteAllText("/tmp/i16.html", b.Body);
         Assert.Contains("mysql 100M", b.Body);
         string db = "shopdb" + System.DateTime.Now.Ticks % 1000000, user = "u" + db;
         var order = new Dictionary<string, string> { { "LoginUser", user }, { "LoginPass", "pass123" }, { "XieYi", "pass123" }, { "DBName", db }, { "IsOK", "true" }, { "ServerId", server.ToString() }, { "Time", "1" }, { "DateType", "1" } };
         b.Post("/Mysql/show.aspx?id=" + product, order);
-        System.IO.File.WriteAllText("/tmp/i16.html", b.Body);
-        string m = b.Message(); System.IO.File.WriteAllText("/tmp/i16.msg", m);
-        Assert.Contains("挂载成功", m);
+        try
+        {
+        Assert.Contains("挂载成功", b.Message());
         using (var c = new MySqlConnection("server=127.0.0.1;Port=3306;UID=" + user + ";password=pass123;database=" + db)) c.Open();
         var row = web.Rows("select m.DBName, m.ServerId, o.ClassType, o.UserId from brabenix_MySQLUser m join brabenix_Order o on o.ControlId = m.id and o.ClassType = 5 where m.LoginName='" + user + "'")[0];
         Assert.Equal(new object[] { db, server, 5 }, row.ItemArray.Take(3).ToArray());
@@ -71,6 +70,16 @@ public class WebShopTests : IClassFixture<WebFixture>
         b.Post("/Mysql/show.aspx?id=" + product, order);
         Assert.Contains("订单错误", b.Message());
         Assert.Equal(40m, Money("mysqlbuyer"));
+        }
+        finally
+        {
+            // Core counts every schema against its database limit
+            using (var c = new MySqlConnection("server=127.0.0.1;Port=3306;UID=idcadmin;password=idcadmin"))
+            {
+                c.Open();
+                new MySqlCommand("drop database if exists `" + db + "`; drop user if exists '" + user + "'@'%', '" + user + "'@'localhost'", c).ExecuteNonQuery();
+            }
+        }
     }
 
     [Fact]
@@ -84,13 +93,11 @@ public class WebShopTests : IClassFixture<WebFixture>
         int product = AddProduct(CommonLib.Enums.ClassType.SQL, temp, server, 8, 80);
         Browser b = Member("sqlbuyer", 20);
         b.Get("/SQL/show.aspx?id=" + product);
-        System.IO.File.WriteAllText("/tmp/i16.html", b.Body);
         Assert.Contains("mssql 50M", b.Body);
         string db = "sqldb" + System.DateTime.Now.Ticks % 1000000;
         var order = new Dictionary<string, string> { { "dataLogin", db }, { "dataPass", "pass123" }, { "dataPass2", "pass123" }, { "dataBaseName", db }, { "AcceptAgreement", "true" }, { "BuyTimeLength", "1" }, { "ServerId", server.ToString() }, { "DateType", "1" } };
         b.Post("/SQL/show.aspx?id=" + product, order);
-        System.IO.File.WriteAllText("/tmp/i16.html", b.Body);
-        string m = b.Message(); System.IO.File.WriteAllText("/tmp/i16.msg", m);
+        string m = b.Message();
         Assert.Contains("您的SQL数据库云服务申请已提交", m);
         using (var c = new System.Data.SqlClient.SqlConnection("Data Source=127.0.0.1," + web.Sql.Port + ";Initial Catalog=" + db + ";User ID=" + db + ";Password=pass123")) c.Open();
         Assert.Equal(1, web.Rows("select count(*) from brabenix_SQLUser s join brabenix_Order o on o.ControlId = s.id and o.ClassType = 4 where s.DBName='" + db + "' and s.ServerId=" + server)[0][0]);
@@ -120,13 +127,11 @@ public class WebShopTests : IClassFixture<WebFixture>
             int product = AddProduct(CommonLib.Enums.ClassType.邮局, temp, server, 5, 50);
             Browser b = Member("mailbuyer", 30);
             b.Get("/Mail/show.aspx?Id=" + product);
-            System.IO.File.WriteAllText("/tmp/i16.html", b.Body);
             Assert.Contains("mail 5 users", b.Body);
             string domain = "corp" + System.DateTime.Now.Ticks % 1000000 + ".test";
             var order = new Dictionary<string, string> { { "MailUser", "boss" }, { "domain", domain }, { "Password", "pass123" }, { "conpwd", "pass123" }, { "agreement", "true" }, { "BuyTimeLength", "2" }, { "ServerId", server.ToString() }, { "DateType", "1" } };
             b.Post("/Mail/show.aspx?Id=" + product, order);
-            System.IO.File.WriteAllText("/tmp/i16.html", b.Body);
-            string m = b.Message(); System.IO.File.WriteAllText("/tmp/i16.msg", m);
+            string m = b.Message();
             Assert.Contains("订购成功", m);
             Assert.Contains(domain, System.IO.File.ReadAllText(store));
             Assert.Equal(1, web.Rows("select count(*) from brabenix_MailUser u join brabenix_Order o on o.ControlId = u.id and o.ClassType = 3 where u.Domain='" + domain + "' and u.Num=5")[0][0]);
@@ -153,8 +158,7 @@ public class WebShopTests : IClassFixture<WebFixture>
         Browser b = Member("hostbuyer", 50);
         var order = new Dictionary<string, string> { { "ftpuser", "hostu1" }, { "bindname", "example.com" }, { "ftppass", "pass123" }, { "ftppass2", "pass123" }, { "isagree", "true" }, { "buytime", "1" }, { "serverid", server.ToString() }, { "bindip", "127.0.0.1" }, { "datetype", "1" } };
         b.Post("/Host/show.aspx?id=" + product, order);
-        System.IO.File.WriteAllText("/tmp/i16.html", b.Body);
-        string m = b.Message(); System.IO.File.WriteAllText("/tmp/i16.msg", m);
+        string m = b.Message();
         Assert.Contains("对不起购买失败", m);
         Assert.Equal(0, web.Rows("select count(*) from brabenix_HostUser where FtpUser='hostu1'")[0][0]);
         Assert.Equal(50m, Money("hostbuyer"));
@@ -169,7 +173,6 @@ public class WebShopTests : IClassFixture<WebFixture>
         new BLL.Agreement().Add(new Model.Agreement { AgreeName = "mail terms", Contect = "x", AgentUserId = 1 });
         Browser b = new Browser(web.Url);
         b.Get("/Agreement/show.aspx?id=" + id);
-        System.IO.File.WriteAllText("/tmp/i16.html", b.Body);
         Assert.Contains("no spam", b.Body);
         Assert.Contains("mail terms", b.Body);
         b.Get("/Agreement/show.aspx?id=99999");
