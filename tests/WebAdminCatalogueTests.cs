@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Xunit;
+using static Browser;
 
 /// <summary>Admin pages that build what the site sells: money, IDC rooms, parts and products, servers, templates, shop templates.</summary>
 [Collection("web")]
@@ -13,12 +14,6 @@ public class WebAdminCatalogueTests : IClassFixture<WebFixture>
         this.web = web;
     }
 
-    private static Dictionary<string, string> F(params string[] kv)
-    {
-        var d = new Dictionary<string, string>();
-        for (int i = 0; i < kv.Length; i += 2) d[kv[i]] = kv[i + 1];
-        return d;
-    }
 
     private object One(string sql)
     {
@@ -61,19 +56,19 @@ public class WebAdminCatalogueTests : IClassFixture<WebFixture>
     {
         Browser b = web.Admin;
         int uid = web.AddMember("fin1", 10);
-        b.Post("/AdminManager/Finance/default.aspx", F("username", "fin1", "money", "5", "pay", "2", "remark", "gift"));
+        b.Post("/AdminManager/Finance/default.aspx", Fields("username", "fin1", "money", "5", "pay", "2", "remark", "gift"));
         Assert.Contains("数据增加余额操作成功", b.Message());
-        b.Post("/AdminManager/Finance/default.aspx", F("username", "fin1", "money", "3", "pay", "1", "remark", "fee"));
+        b.Post("/AdminManager/Finance/default.aspx", Fields("username", "fin1", "money", "3", "pay", "1", "remark", "fee"));
         Assert.Equal(12m, One("select UserMoney from brabenix_Member where id=" + uid));
         Assert.Equal(2, web.Rows("select id from brabenix_MoneyLog where UserId=" + uid).Count);
-        b.Post("/AdminManager/Finance/default.aspx", F("username", "fin1", "money", "5", "pay", "2", "remark", ""));
+        b.Post("/AdminManager/Finance/default.aspx", Fields("username", "fin1", "money", "5", "pay", "2", "remark", ""));
         Assert.Contains("请检查参数是否完整", b.Message());
 
-        string list = b.Post("/AdminManager/Finance/List.aspx?UserName=fin1", F("sType", "1"));
+        string list = b.Post("/AdminManager/Finance/List.aspx?UserName=fin1", Fields("sType", "1"));
         Assert.Contains("gift", list);
         Assert.DoesNotContain("fee", list);
 
-        b.Post("/AdminManager/Finance/MoneyCard.aspx?action=gadd", F("CardMoney", "50", "CardNum", "2", "ExpireTime", "2030-01-01"));
+        b.Post("/AdminManager/Finance/MoneyCard.aspx?action=gadd", Fields("CardMoney", "50", "CardNum", "2", "ExpireTime", "2030-01-01"));
         Assert.Contains("操作成功", b.Message());
         var cards = web.Rows("select id, CardNO from brabenix_MoneyCard where CardMoney=50");
         Assert.Equal(2, cards.Count);
@@ -88,7 +83,7 @@ public class WebAdminCatalogueTests : IClassFixture<WebFixture>
     public void IdcRoomKeepsOnePriceRowPerGradeAcrossSaves()
     {
         int g = Grade();
-        var prices = F("NetType", "BGP", "IPPriceMonPrice" + g, "7", "BWPriceMonPrice" + g, "8", "FlowPriceMonPrice" + g, "9");
+        var prices = Fields("NetType", "BGP", "IPPriceMonPrice" + g, "7", "BWPriceMonPrice" + g, "8", "FlowPriceMonPrice" + g, "9");
         int room = Crud("/AdminManager/IDC/Default.aspx", "brabenix_IDC_ServerHome", "HomeName", "HomeName", "action", "add", "edit", "delete", "id", prices);
         string rows = "select id from brabenix_ProductPrice where PriceType=" + (int)Web.Lib.PriceType.机房 + " and PriceId=" + room + " and UserGrade=" + g;
         var before = web.Rows(rows).Cast<System.Data.DataRow>().Select(r => r[0]).ToList();
@@ -115,7 +110,7 @@ public class WebAdminCatalogueTests : IClassFixture<WebFixture>
         };
         foreach (var p in pages)
         {
-            int id = Crud("/AdminManager/IDC/" + p[0] + ".aspx", "brabenix_IDC_" + p[0], p[1], p[1], p[3], p[4], p[5], p[6], p[7], F(p[2] + g, "12"));
+            int id = Crud("/AdminManager/IDC/" + p[0] + ".aspx", "brabenix_IDC_" + p[0], p[1], p[1], p[3], p[4], p[5], p[6], p[7], Fields(p[2] + g, "12"));
             Assert.Equal(12m, One("select MonPrice from brabenix_ProductPrice where PriceId=" + id + " and UserGrade=" + g + " and ArtType=" + (int)System.Enum.Parse(typeof(Web.Lib.ArtType), p[0] + "Price")));
         }
     }
@@ -124,16 +119,16 @@ public class WebAdminCatalogueTests : IClassFixture<WebFixture>
     public void IdcProductsRentColocationAndVps()
     {
         int g = Grade();
-        Crud("/AdminManager/IDC/Rent.aspx", "brabenix_IDC_Rent", "RentName", "RentName", "Action", "Add", "Edit", "Delete", "Id", F("Box", "1", "Diy", "True"));
-        Crud("/AdminManager/IDC/TTS.aspx", "brabenix_IDC_TTS", "TTSName", "TTSName", "Action", "add", "edit", "del", "Id", F("MCT", "1", "Memo", "m"));
-        int vps = Crud("/AdminManager/IDC/VPS.aspx", "brabenix_IDC_VPS", "VPSName", "VPSName", "Action", "add", "edit", "del", "Id", F("system", "1", "VPSCPUPrice[1]" + g, "4"));
+        Crud("/AdminManager/IDC/Rent.aspx", "brabenix_IDC_Rent", "RentName", "RentName", "Action", "Add", "Edit", "Delete", "Id", Fields("Box", "1", "Diy", "True"));
+        Crud("/AdminManager/IDC/TTS.aspx", "brabenix_IDC_TTS", "TTSName", "TTSName", "Action", "add", "edit", "del", "Id", Fields("MCT", "1", "Memo", "m"));
+        int vps = Crud("/AdminManager/IDC/VPS.aspx", "brabenix_IDC_VPS", "VPSName", "VPSName", "Action", "add", "edit", "del", "Id", Fields("system", "1", "VPSCPUPrice[1]" + g, "4"));
         Assert.Equal(4m, One("select MonPrice from brabenix_ProductPrice where PriceId=" + vps + " and UserGrade=" + g + " and ArtType=" + (int)Web.Lib.ArtType.VPSCPUPrice));
     }
 
     [Fact]
     public void ServerAddedOnThePageReachesCore()
     {
-        var form = F("ServerIp", "127.0.0.1", "ServerPort", web.Core.Port.ToString(), "ServerPass", "corepass", "ServerState", "启用", "BindIp", "127.0.0.1",
+        var form = Fields("ServerIp", "127.0.0.1", "ServerPort", web.Core.Port.ToString(), "ServerPass", "corepass", "ServerState", "启用", "BindIp", "127.0.0.1",
             "Extension[]", ".php", "ExtensionScriptProcessor[]", "php-cgi", "tfVerbs[]", "GET,POST");
         int id = Crud("/AdminManager/Servers/Default.aspx", "brabenix_Servers", "ServerName", "ServerName", "Action", "Add", "Edit", "Delete", "Id", form);
         Assert.Equal("corepass", CommonLib.Helper.DecryptDES((string)One("select ServerPass from brabenix_Servers where id=" + id)));
@@ -151,14 +146,14 @@ public class WebAdminCatalogueTests : IClassFixture<WebFixture>
         Crud("/AdminManager/Setting/SqlTemp.aspx", "brabenix_SqlTemp", "hint1", "ModelName", "Action", "Add", "Edit", "DEL", "id");
         Crud("/AdminManager/Servers/DefaultExTemp.aspx", "brabenix_DefaultExTemp", "ExName", "ExName", "action", "add", "show", "del", "id");
         Crud("/AdminManager/Servers/AppPoolTemp.aspx", "brabenix_AppPoolTemp", "ModelName", "ModelName", "action", "add", "edit", "del", "id");
-        Crud("/AdminManager/Servers/HostTemp.aspx", "brabenix_HostTemp", "ModelName", "ModelName", "action", "add", "show", "del", "id", F("Space", "100", "DefaultExTempId", ""));
+        Crud("/AdminManager/Servers/HostTemp.aspx", "brabenix_HostTemp", "ModelName", "ModelName", "action", "add", "show", "del", "id", Fields("Space", "100", "DefaultExTempId", ""));
     }
 
     [Fact]
     public void ShopTemplateStoresProductAndUserAttributes()
     {
         int id = Crud("/AdminManager/Shop/Default.aspx", "brabenix_ShopTemp", "ModelName", "TempName", "Action", "add", "edit", "del", "id",
-            F("Proname", "colour", "Provalue", "red", "Acctype", "qq", "Accvalue", "", "AccTypename", "", "GivesID", "False"));
+            Fields("Proname", "colour", "Provalue", "red", "Acctype", "qq", "Accvalue", "", "AccTypename", "", "GivesID", "False"));
         Assert.Contains("colour", (string)One("select Attr from brabenix_ShopTemp where id=" + id));
         Assert.Contains("value=\"red\"", web.Admin.Get("/AdminManager/Shop/Default.aspx?Action=edit&id=" + id));
     }
@@ -167,7 +162,7 @@ public class WebAdminCatalogueTests : IClassFixture<WebFixture>
     public void ProductPageAsksForAColumnListsAndDeletes()
     {
         Browser b = web.Admin;
-        b.PostFile("/AdminManager/Product/Default.aspx?Action=Add&clsType=1", F("sys_productname", "p1", "ClassId", ""), "FacePic", "", new byte[0]);
+        b.PostFile("/AdminManager/Product/Default.aspx?Action=Add&clsType=1", Fields("sys_productname", "p1", "ClassId", ""), "FacePic", "", new byte[0]);
         Assert.Contains("您必须选择一个正确的栏目", b.Message());
         web.Rows("select 1");
         DBUtility.DbHelperSQL.ExecuteSql("insert into brabenix_Product (ProductName, ClassType, FacePic) values ('catalogued', 1, '')");
@@ -185,8 +180,8 @@ public class WebAdminCatalogueTests : IClassFixture<WebFixture>
         DBUtility.DbHelperSQL.ExecuteSql("insert into brabenix_Setting (AgentUserId, BindDomain) values (2, 'localhost')");
         Browser agent = new Browser(web.Url.Replace("127.0.0.1", "localhost"));
         agent.Cookies.Add(new System.Net.Cookie(Web.Lib.CookiesType.Admin_User.ToString(), "agent2", "/", "localhost"));
-        web.Admin.Post("/AdminManager/IDC/BOX.aspx?Action=Add", F("BoxName", "ownerbox"));
-        agent.Post("/AdminManager/IDC/BOX.aspx?Action=Add", F("BoxName", "agentbox"));
+        web.Admin.Post("/AdminManager/IDC/BOX.aspx?Action=Add", Fields("BoxName", "ownerbox"));
+        agent.Post("/AdminManager/IDC/BOX.aspx?Action=Add", Fields("BoxName", "agentbox"));
         Assert.Null(One("select id from brabenix_IDC_Box where BoxName='agentbox'"));
         string list = agent.Get("/AdminManager/IDC/BOX.aspx");
         Assert.Contains("ownerbox", list);

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Text;
 using Xunit;
+using static Browser;
 
 /// <summary>Admin settings pages: site settings and password, members, agreements, task plans, API settings, service contacts.</summary>
 [Collection("web")]
@@ -13,20 +14,14 @@ public class WebAdminSettingTests : IClassFixture<WebFixture>
         this.web = web;
     }
 
-    private static Dictionary<string, string> F(params string[] kv)
-    {
-        var d = new Dictionary<string, string>();
-        for (int i = 0; i < kv.Length; i += 2) d[kv[i]] = kv[i + 1];
-        return d;
-    }
 
     [Fact]
     public void SiteSettingsSaveTheLogoAndChangeTheAdminPassword()
     {
         Browser b = new Browser(web.Url);
         b.LogInAdmin(WebFixture.AdminName, WebFixture.AdminPass);
-        var fields = F("SiteName", "Shop", "SmtpServer", "127.0.0.1", "SmtpSender", "site@example.com", "OpenMail", "true", "FunctionSwitch", "1,2");
-        b.PostFile("/AdminManager/Setting/Default.aspx", F("SiteName", "Shop", "FunctionSwitch", ""), "UpImgUrl", "", new byte[0]);
+        var fields = Fields("SiteName", "Shop", "SmtpServer", "127.0.0.1", "SmtpSender", "site@example.com", "OpenMail", "true", "FunctionSwitch", "1,2");
+        b.PostFile("/AdminManager/Setting/Default.aspx", Fields("SiteName", "Shop", "FunctionSwitch", ""), "UpImgUrl", "", new byte[0]);
         Assert.Contains("整改配置错误", b.Message());
         fields["NewPassword"] = "newpass1";
         fields["ReNewPassword"] = "newpass2";
@@ -42,21 +37,21 @@ public class WebAdminSettingTests : IClassFixture<WebFixture>
         Browser again = new Browser(web.Url);
         again.LogInAdmin(WebFixture.AdminName, "newpass1");
         Assert.Equal("/AdminManager/Default.aspx", again.Location);
-        b.PostFile("/AdminManager/Setting/Default.aspx", F("FunctionSwitch", "1", "NewPassword", WebFixture.AdminPass, "ReNewPassword", WebFixture.AdminPass), "UpImgUrl", "", new byte[0]);
+        b.PostFile("/AdminManager/Setting/Default.aspx", Fields("FunctionSwitch", "1", "NewPassword", WebFixture.AdminPass, "ReNewPassword", WebFixture.AdminPass), "UpImgUrl", "", new byte[0]);
     }
 
     [Fact]
     public void MembersAreAddedEditedDeletedAndSignedInAs()
     {
         Browser a = web.Admin;
-        a.Post("/AdminManager/Setting/Member.aspx?Action=add", F("UserName", "alice", "PassWord", "secret1", "Email", "alice@example.com", "Enabled", "true", "IsAgent", "false"));
+        a.Post("/AdminManager/Setting/Member.aspx?Action=add", Fields("UserName", "alice", "PassWord", "secret1", "Email", "alice@example.com", "Enabled", "true", "IsAgent", "false"));
         Assert.Contains("添加成功", a.Message());
-        a.Post("/AdminManager/Setting/Member.aspx?Action=add", F("UserName", "bob", "PassWord", "secret2", "Email", "bob@example.com", "IsAgent", "false"));
+        a.Post("/AdminManager/Setting/Member.aspx?Action=add", Fields("UserName", "bob", "PassWord", "secret2", "Email", "bob@example.com", "IsAgent", "false"));
         int alice = (int)web.Rows("select id from brabenix_Member where UserName='alice'")[0][0];
         int bob = (int)web.Rows("select id from brabenix_Member where UserName='bob'")[0][0];
         Assert.Contains("?Action=edit&Id=" + alice, a.Get("/AdminManager/Setting/Member.aspx"));
 
-        a.Post("/AdminManager/Setting/Member.aspx?Action=edit&Id=" + alice, F("UserName", "alice", "Email", "alice@example.org", "Tel", "123", "IsAgent", "false"));
+        a.Post("/AdminManager/Setting/Member.aspx?Action=edit&Id=" + alice, Fields("UserName", "alice", "Email", "alice@example.org", "Tel", "123", "IsAgent", "false"));
         Assert.Contains("修改成功", a.Message());
         var row = web.Rows("select Email, Tel, PassWord from brabenix_Member where id=" + alice)[0];
         Assert.Equal(new object[] { "alice@example.org", "123", CommonLib.Helper.md5("secret1", 32) }, row.ItemArray);
@@ -76,19 +71,19 @@ public class WebAdminSettingTests : IClassFixture<WebFixture>
     public void AgreementsAndServiceContactsAreAddedEditedAndDeleted()
     {
         Browser a = web.Admin;
-        a.Post("/AdminManager/Setting/Agreement.aspx?action=Add", F("AgreeName", "Terms", "Contect", "text one"));
-        a.Post("/AdminManager/Setting/Agreement.aspx?action=Add", F("AgreeName", "Privacy", "Contect", "text two"));
+        a.Post("/AdminManager/Setting/Agreement.aspx?action=Add", Fields("AgreeName", "Terms", "Contect", "text one"));
+        a.Post("/AdminManager/Setting/Agreement.aspx?action=Add", Fields("AgreeName", "Privacy", "Contect", "text two"));
         int terms = (int)web.Rows("select id from brabenix_Agreement where AgreeName='Terms'")[0][0];
-        a.Post("/AdminManager/Setting/Agreement.aspx?action=Update&AgreeId=" + terms, F("AgreeName", "Terms 2", "Contect", "changed"));
+        a.Post("/AdminManager/Setting/Agreement.aspx?action=Update&AgreeId=" + terms, Fields("AgreeName", "Terms 2", "Contect", "changed"));
         Assert.Equal("changed", web.Rows("select Contect from brabenix_Agreement where id=" + terms)[0][0]);
         a.Get("/AdminManager/Setting/Agreement.aspx?action=Delete&AgreeId=" + terms);
         Assert.Equal(new object[] { "Privacy" }, web.Rows("select AgreeName from brabenix_Agreement")[0].ItemArray);
 
         Browser anyone = new Browser(web.Url);
-        anyone.Post("/AdminManager/Setting/ServiceContact.aspx?ac=add", F("ServiceName", "QQ", "ServiceType", "1", "ServiceValue", "10001"));
-        anyone.Post("/AdminManager/Setting/ServiceContact.aspx?ac=add", F("ServiceName", "Tel", "ServiceType", "2", "ServiceValue", "555"));
+        anyone.Post("/AdminManager/Setting/ServiceContact.aspx?ac=add", Fields("ServiceName", "QQ", "ServiceType", "1", "ServiceValue", "10001"));
+        anyone.Post("/AdminManager/Setting/ServiceContact.aspx?ac=add", Fields("ServiceName", "Tel", "ServiceType", "2", "ServiceValue", "555"));
         int qq = (int)web.Rows("select id from brabenix_ServiceContact where ServiceName='QQ'")[0][0];
-        anyone.Post("/AdminManager/Setting/ServiceContact.aspx?ac=edit&id=" + qq, F("ServiceName", "QQ", "ServiceType", "1", "ServiceValue", "10002"));
+        anyone.Post("/AdminManager/Setting/ServiceContact.aspx?ac=edit&id=" + qq, Fields("ServiceName", "QQ", "ServiceType", "1", "ServiceValue", "10002"));
         Assert.Equal("10002", web.Rows("select ServiceValue from brabenix_ServiceContact where id=" + qq)[0][0]);
         anyone.Get("/AdminManager/Setting/ServiceContact.aspx?ac=del&id=" + qq);
         Assert.Equal(1, web.Rows("select id from brabenix_ServiceContact").Count);
@@ -98,11 +93,11 @@ public class WebAdminSettingTests : IClassFixture<WebFixture>
     public void TaskPlansAreAddedEditedAndDeletedBehindTheAdminCheck()
     {
         Browser a = web.Admin;
-        a.Post("/AdminManager/Setting/TaskPlan.aspx?Action=Add", F("PlanName", "expire", "RunTime", "01:00:00", "PlanType", "1", "MeetNum", "3", "intevalDay", "1"));
-        a.Post("/AdminManager/Setting/TaskPlan.aspx?Action=Add", F("PlanName", "notice", "RunTime", "02:00:00", "PlanType", "2", "MeetNum", "1", "intevalDay", "7"));
+        a.Post("/AdminManager/Setting/TaskPlan.aspx?Action=Add", Fields("PlanName", "expire", "RunTime", "01:00:00", "PlanType", "1", "MeetNum", "3", "intevalDay", "1"));
+        a.Post("/AdminManager/Setting/TaskPlan.aspx?Action=Add", Fields("PlanName", "notice", "RunTime", "02:00:00", "PlanType", "2", "MeetNum", "1", "intevalDay", "7"));
         int expire = (int)web.Rows("select id from brabenix_TaskPlan where PlanName='expire'")[0][0];
         Assert.Contains("planid=" + expire, a.Get("/AdminManager/Setting/TaskPlan.aspx"));
-        a.Post("/AdminManager/Setting/TaskPlan.aspx?Action=Edit&planid=" + expire, F("PlanName", "expire", "RunTime", "03:00:00", "PlanType", "1", "MeetNum", "5", "intevalDay", "2"));
+        a.Post("/AdminManager/Setting/TaskPlan.aspx?Action=Edit&planid=" + expire, Fields("PlanName", "expire", "RunTime", "03:00:00", "PlanType", "1", "MeetNum", "5", "intevalDay", "2"));
         Assert.Equal(new object[] { "03:00:00", 5 }, web.Rows("select RunTime, MeetNum from brabenix_TaskPlan where id=" + expire)[0].ItemArray);
         a.Get("/AdminManager/Setting/TaskPlan.aspx?Action=Del&planid=" + expire);
         Assert.Equal(1, web.Rows("select id from brabenix_TaskPlan").Count);
@@ -120,7 +115,7 @@ public class WebAdminSettingTests : IClassFixture<WebFixture>
         var rows = web.Rows("select APIType from brabenix_APISetting where UseType=2");
         Assert.True(rows.Count > 1);
         int apiType = (int)rows[0][0];
-        a.Post("/AdminManager/Setting/APISetting.aspx?action=Update&type=2&APIType=" + apiType, F("APIUser", "reseller", "APIPassWord", "pw", "APIEmail", "r@example.com", "UseThis", "true", "DefaultAPI", "false"));
+        a.Post("/AdminManager/Setting/APISetting.aspx?action=Update&type=2&APIType=" + apiType, Fields("APIUser", "reseller", "APIPassWord", "pw", "APIEmail", "r@example.com", "UseThis", "true", "DefaultAPI", "false"));
         var row = web.Rows("select APIUser, APIPassWord from brabenix_APISetting where UseType=2 and APIType=" + apiType)[0];
         Assert.Equal(new object[] { "reseller", CommonLib.Helper.EncryptDES("pw") }, row.ItemArray);
     }
@@ -131,10 +126,10 @@ public class WebAdminSettingTests : IClassFixture<WebFixture>
         web.AddMember("carol", 0);
         web.AddMember("dave", 0);
         Browser a = web.Admin;
-        a.PostFile("/AdminManager/Setting/Default.aspx", F("FunctionSwitch", "1", "SmtpServer", "127.0.0.1", "SmtpSender", "site@example.com", "OpenMail", "true"), "UpImgUrl", "", new byte[0]);
-        a.Post("/AdminManager/Setting/SendMsg.aspx?Action=SendMessage", F("SendMsgTarget", "1", "SendMail", "true", "Title", "", "MsgContent", "x"));
+        a.PostFile("/AdminManager/Setting/Default.aspx", Fields("FunctionSwitch", "1", "SmtpServer", "127.0.0.1", "SmtpSender", "site@example.com", "OpenMail", "true"), "UpImgUrl", "", new byte[0]);
+        a.Post("/AdminManager/Setting/SendMsg.aspx?Action=SendMessage", Fields("SendMsgTarget", "1", "SendMail", "true", "Title", "", "MsgContent", "x"));
         Assert.Contains("标题不能为空", a.Message());
-        a.Post("/AdminManager/Setting/SendMsg.aspx?Action=SendMessage", F("SendMsgTarget", "1", "SendMail", "true", "Title", "Notice", "MsgContent", "Maintenance tonight"));
+        a.Post("/AdminManager/Setting/SendMsg.aspx?Action=SendMessage", Fields("SendMsgTarget", "1", "SendMail", "true", "Title", "Notice", "MsgContent", "Maintenance tonight"));
         string start = a.Location;
         for (int i = 0; i < 5 && (i == 0 || a.Location == null); i++) a.Get(start);
         Assert.Contains("信息发送已经结束", a.Message());
@@ -151,7 +146,7 @@ public class WebAdminSettingTests : IClassFixture<WebFixture>
         int types = System.Enum.GetNames(typeof(CommonLib.Enums.SysArticleType)).Length;
         Assert.Equal(types, (int)web.Rows("select count(*) from brabenix_SysArticle where AgentUserId=1")[0][0]);
         int type = (int)web.Rows("select SysArticleType from brabenix_SysArticle")[0][0];
-        a.Post("/AdminManager/Setting/SysArticle.aspx?ac=edit&id=" + type, F("ArtContent", "About us"));
+        a.Post("/AdminManager/Setting/SysArticle.aspx?ac=edit&id=" + type, Fields("ArtContent", "About us"));
         Assert.Contains("系统文章成功修改", a.Message());
         Assert.Equal("About us", web.Rows("select ArtContent from brabenix_SysArticle where SysArticleType=" + type)[0][0]);
         // the front-end page shows it
@@ -165,13 +160,13 @@ public class WebAdminSettingTests : IClassFixture<WebFixture>
     {
         Browser a = web.Admin;
         int place = (int)web.Rows("select top 1 id from brabenix_AdPlace order by id")[0][0];
-        a.PostFile("/AdminManager/Setting/Ad.aspx?Action=Add&AdPlaceId=" + place, F("AdInfo", "Banner", "Link", "http://127.0.0.1/"), "adpic", "b.gif", Encoding.ASCII.GetBytes("GIF89a"));
+        a.PostFile("/AdminManager/Setting/Ad.aspx?Action=Add&AdPlaceId=" + place, Fields("AdInfo", "Banner", "Link", "http://127.0.0.1/"), "adpic", "b.gif", Encoding.ASCII.GetBytes("GIF89a"));
         Assert.Contains("增加成功", a.Message());
-        a.PostFile("/AdminManager/Setting/Ad.aspx?Action=Add&AdPlaceId=" + place, F("AdInfo", "Second", "Link", "http://127.0.0.1/2"), "adpic", "", new byte[0]);
+        a.PostFile("/AdminManager/Setting/Ad.aspx?Action=Add&AdPlaceId=" + place, Fields("AdInfo", "Second", "Link", "http://127.0.0.1/2"), "adpic", "", new byte[0]);
         var ad = web.Rows("select id, PicUrl from brabenix_Ad where AdInfo='Banner'")[0];
         Assert.True(System.IO.File.Exists(System.IO.Path.Combine(web.Root, ((string)ad["PicUrl"]).TrimStart('/'))));
         Assert.Contains("Second", a.Get("/AdminManager/Setting/Ad.aspx?AdPlaceId=" + place));
-        a.PostFile("/AdminManager/Setting/Ad.aspx?Action=Edit&AdPlaceId=" + place + "&Id=" + ad["id"], F("AdInfo", "Banner 2", "Link", "http://127.0.0.1/"), "adpic", "", new byte[0]);
+        a.PostFile("/AdminManager/Setting/Ad.aspx?Action=Edit&AdPlaceId=" + place + "&Id=" + ad["id"], Fields("AdInfo", "Banner 2", "Link", "http://127.0.0.1/"), "adpic", "", new byte[0]);
         Assert.Equal(new object[] { "Banner 2", ad["PicUrl"] }, web.Rows("select AdInfo, PicUrl from brabenix_Ad where id=" + ad["id"])[0].ItemArray);
         a.Get("/AdminManager/Setting/Ad.aspx?Action=Del&AdPlaceId=" + place + "&Id=" + ad["id"]);
         Assert.Equal(new object[] { "Second" }, web.Rows("select AdInfo from brabenix_Ad")[0].ItemArray);
@@ -184,9 +179,9 @@ public class WebAdminSettingTests : IClassFixture<WebFixture>
         System.IO.Directory.CreateDirectory(folder);
         System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "ad_setting.ini"), "name=Blue\nplacelist=Top@1@825x100@0,Side@2@200x200@1\n");
         Browser a = web.Admin;
-        a.Post("/AdminManager/Setting/setting_edit.aspx?Action=Add", F("tempname", "missing"));
+        a.Post("/AdminManager/Setting/setting_edit.aspx?Action=Add", Fields("tempname", "missing"));
         Assert.Contains("模板不存在", a.Message());
-        a.Post("/AdminManager/Setting/setting_edit.aspx?Action=Add", F("tempname", "blue"));
+        a.Post("/AdminManager/Setting/setting_edit.aspx?Action=Add", Fields("tempname", "blue"));
         Assert.Contains("添加成功", a.Message());
         int blue = (int)web.Rows("select id from brabenix_Template where FloderName='blue'")[0][0];
         Assert.Equal(new object[] { "Top", "825x100", false, "Side", "200x200", true },
@@ -203,18 +198,18 @@ public class WebAdminSettingTests : IClassFixture<WebFixture>
     public void ClassTreeGetsRootsAndChildrenEditsAndDeletes()
     {
         Browser a = web.Admin;
-        a.Post("/AdminManager/Setting/Class.aspx?Action=NewReParentId", F("ClassName", "News", "ParentId", "0", "Info", "", "LinkUrl", "", "Target", "0"));
+        a.Post("/AdminManager/Setting/Class.aspx?Action=NewReParentId", Fields("ClassName", "News", "ParentId", "0", "Info", "", "LinkUrl", "", "Target", "0"));
         Assert.Contains("成功", a.Message());
         int news = (int)web.Rows("select id from brabenix_AllClass where ClassName='News'")[0][0];
-        a.Post("/AdminManager/Setting/Class.aspx?Action=NewReParentId", F("ClassName", "Notices", "ParentId", news.ToString(), "Info", "", "LinkUrl", "", "Target", "0"));
-        a.Post("/AdminManager/Setting/Class.aspx?Action=NewReParentId", F("ClassName", "Events", "ParentId", news.ToString(), "Info", "", "LinkUrl", "", "Target", "0"));
+        a.Post("/AdminManager/Setting/Class.aspx?Action=NewReParentId", Fields("ClassName", "Notices", "ParentId", news.ToString(), "Info", "", "LinkUrl", "", "Target", "0"));
+        a.Post("/AdminManager/Setting/Class.aspx?Action=NewReParentId", Fields("ClassName", "Events", "ParentId", news.ToString(), "Info", "", "LinkUrl", "", "Target", "0"));
         var child = web.Rows("select id, ParentId, ParentStr, Depth, RootId from brabenix_AllClass where ClassName='Notices'")[0];
         Assert.Equal(new object[] { news, news.ToString(), 1 }, new[] { child["ParentId"], child["ParentStr"], child["Depth"] });
         Assert.Equal(web.Rows("select RootId from brabenix_AllClass where id=" + news)[0][0], child["RootId"]);
         a.Get("/AdminManager/Setting/Class.aspx?Action=Del&Id=" + news);
         Assert.Contains("请删除分类下子类", a.Body);
 
-        a.Post("/AdminManager/Setting/Class.aspx?Action=Edit&Id=" + child["id"], F("ClassName", "Notices 2", "ParentId", news.ToString(), "Info", "", "LinkUrl", "", "Target", "0"));
+        a.Post("/AdminManager/Setting/Class.aspx?Action=Edit&Id=" + child["id"], Fields("ClassName", "Notices 2", "ParentId", news.ToString(), "Info", "", "LinkUrl", "", "Target", "0"));
         Assert.Equal("Notices 2", web.Rows("select ClassName from brabenix_AllClass where id=" + child["id"])[0][0]);
         a.Get("/AdminManager/Setting/Class.aspx?Action=Del&Id=" + child["id"]);
         Assert.Equal(0, web.Rows("select id from brabenix_AllClass where id=" + child["id"]).Count);
@@ -228,12 +223,12 @@ public class WebAdminSettingTests : IClassFixture<WebFixture>
         DBUtility.DbHelperSQL.connectionString = web.ConnectionString;
         int id = new BLL.Service().Add(new Model.Service { AgentUserId = 1, UserId = 2, Title = "site down", Description = "please look", State = 1, AddTime = System.DateTime.Now, MastId = 0 });
         Browser a = web.Admin;
-        a.Post("/AdminManager/Setting/Service.aspx?Action=info&id=" + id, F("sContent", "restarted"));
+        a.Post("/AdminManager/Setting/Service.aspx?Action=info&id=" + id, Fields("sContent", "restarted"));
         Assert.Contains("成功", a.Message());
         Assert.Equal(new object[] { 2, "restarted" }, new[] { web.Rows("select State from brabenix_Service where id=" + id)[0][0], web.Rows("select Description from brabenix_Service where MastId=" + id)[0][0] });
         a.Get("/AdminManager/Setting/Service.aspx?Action=overservice&id=" + id);
         Assert.Equal(3, web.Rows("select State from brabenix_Service where id=" + id)[0][0]);
-        a.Post("/AdminManager/Setting/Service.aspx?Action=info&id=" + id, F("sContent", "again"));
+        a.Post("/AdminManager/Setting/Service.aspx?Action=info&id=" + id, Fields("sContent", "again"));
         Assert.Contains("已完结", a.Message());
         a.Get("/AdminManager/Setting/Service.aspx?Action=DEL&id=" + id);
         Assert.Equal(0, (int)web.Rows("select count(*) from brabenix_Service where id=" + id + " or MastId=" + id)[0][0]);

@@ -207,6 +207,14 @@ public class Browser
         return Send(req, ms.ToArray());
     }
 
+    /// <summary>Form fields from name, value pairs.</summary>
+    public static Dictionary<string, string> Fields(params string[] kv)
+    {
+        var d = new Dictionary<string, string>();
+        for (int i = 0; i < kv.Length; i += 2) d[kv[i]] = kv[i + 1];
+        return d;
+    }
+
     /// <summary>Follows the redirect of the last answer (one step).</summary>
     public string Follow()
     {

@@ -8,6 +8,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Web;
 using Xunit;
+using static Browser;
 
 /// <summary>Member account and money (issue 17): log in, activation, password, profile, balance, payments, messages.</summary>
 [Collection("web")]
@@ -52,12 +53,6 @@ public class WebMemberTests : IClassFixture<WebFixture>
         return b;
     }
 
-    private Dictionary<string, string> F(params string[] kv)
-    {
-        var d = new Dictionary<string, string>();
-        for (int i = 0; i < kv.Length; i += 2) d[kv[i]] = kv[i + 1];
-        return d;
-    }
 
     /// <summary>The decoded text of the last mail sent to the address.</summary>
     private string MailTo(string to)
@@ -83,11 +78,11 @@ public class WebMemberTests : IClassFixture<WebFixture>
         int id = web.AddMember("m17login", 0);
         Browser b = new Browser(web.Url);
         b.CheckCode();
-        b.Post("/User/Login.aspx", F("CheckCode", "zz", "textusername", "m17login", "textpassword", "member123"));
+        b.Post("/User/Login.aspx", Fields("CheckCode", "zz", "textusername", "m17login", "textpassword", "member123"));
         Assert.Contains(Web.Lib.WebErr.验证码错误.ToString(), b.Message());
-        b.Post("/User/Login.aspx", F("CheckCode", b.CheckCode(), "textusername", "m17login", "textpassword", "wrong"));
+        b.Post("/User/Login.aspx", Fields("CheckCode", b.CheckCode(), "textusername", "m17login", "textpassword", "wrong"));
         Assert.Contains(Web.Lib.WebErr.密码错误.ToString(), b.Message());
-        b.Post("/User/Login.aspx", F("CheckCode", b.CheckCode(), "textusername", "m17login", "textpassword", "member123"));
+        b.Post("/User/Login.aspx", Fields("CheckCode", b.CheckCode(), "textusername", "m17login", "textpassword", "member123"));
         Assert.Contains("登录成功", b.Message());
         Assert.Contains("m17login", b.Get("/User/default.aspx"));
 
@@ -111,9 +106,9 @@ public class WebMemberTests : IClassFixture<WebFixture>
         DBUtility.DbHelperSQL.ExecuteSql("update brabenix_Member set Activation=0 where id=" + id);
         Browser b = new Browser(web.Url);
         b.CheckCode();
-        b.Post("/User/activation.aspx", F("CheckCode", "bad", "Email", "m17act@example.com"));
+        b.Post("/User/activation.aspx", Fields("CheckCode", "bad", "Email", "m17act@example.com"));
         Assert.Contains(Web.Lib.WebErr.验证码错误.ToString(), b.Message());
-        b.Post("/User/activation.aspx", F("CheckCode", b.CheckCode(), "Email", "m17act@example.com"));
+        b.Post("/User/activation.aspx", Fields("CheckCode", b.CheckCode(), "Email", "m17act@example.com"));
         Assert.Contains("激活邮件已经发送", b.Message());
 
         string link = Regex.Match(MailTo("m17act@example.com"), "/user/activation\\.aspx\\?ids=[0-9]+&code=[0-9a-fA-F]+").Value;
@@ -128,16 +123,16 @@ public class WebMemberTests : IClassFixture<WebFixture>
     {
         int id = web.AddMember("m17pwd", 0);
         Browser b = new Browser(web.Url);
-        b.Post("/User/getpwd.aspx", F("CheckCode", b.CheckCode(), "UserName", "nobody17"));
+        b.Post("/User/getpwd.aspx", Fields("CheckCode", b.CheckCode(), "UserName", "nobody17"));
         Assert.Contains(Web.Lib.WebErr.帐号不存在.ToString(), b.Message());
-        b.Post("/User/getpwd.aspx", F("CheckCode", b.CheckCode(), "UserName", "m17pwd"));
+        b.Post("/User/getpwd.aspx", Fields("CheckCode", b.CheckCode(), "UserName", "m17pwd"));
         Assert.Contains("密码重置邮件", b.Message());
 
         string link = Regex.Match(MailTo("m17pwd@example.com"), "/User/getpwd\\.aspx\\?action=post&(amp;)?id=[0-9]+&(amp;)?check=[0-9a-fA-F]+").Value.Replace("&amp;", "&");
         Assert.Contains("m17pwd", b.Get(link));
-        b.Post(link, F("CheckCode", b.CheckCode(), "newpwd", "newpass17", "pwd2", "other"));
+        b.Post(link, Fields("CheckCode", b.CheckCode(), "newpwd", "newpass17", "pwd2", "other"));
         Assert.Contains(Web.Lib.WebErr.两次密码输入不一致.ToString(), b.Message());
-        b.Post(link, F("CheckCode", b.CheckCode(), "newpwd", "newpass17", "pwd2", "newpass17"));
+        b.Post(link, Fields("CheckCode", b.CheckCode(), "newpwd", "newpass17", "pwd2", "newpass17"));
         Assert.Contains("修改成功", b.Message());
         Assert.Equal(CommonLib.Helper.md5("newpass17", 32), web.Rows("select PassWord from brabenix_Member where id=" + id)[0][0]);
         // the link holds the old password's hash: it is spent
@@ -153,11 +148,11 @@ public class WebMemberTests : IClassFixture<WebFixture>
         Assert.Contains("20", b.Get("/User/default.aspx"));
         Assert.Contains("国际域名17", b.Get("/User/pricelist.aspx"));
 
-        b.Post("/User/EditInfo.aspx", F("name", "张三", "mobile", "", "tel", ""));
+        b.Post("/User/EditInfo.aspx", Fields("name", "张三", "mobile", "", "tel", ""));
         Assert.Contains(Web.Lib.WebErr.固定电话和手机有一项必填.ToString(), b.Message());
-        b.Post("/User/EditInfo.aspx", F("name", "张三", "mobile", "13800138000", "password", "a1", "repassword", "a2"));
+        b.Post("/User/EditInfo.aspx", Fields("name", "张三", "mobile", "13800138000", "password", "a1", "repassword", "a2"));
         Assert.Contains(Web.Lib.WebErr.两次密码输入不一致.ToString(), b.Message());
-        b.Post("/User/EditInfo.aspx", F("name", "张三", "mobile", "13800138000", "qq", "123456", "password", "newpass", "repassword", "newpass"));
+        b.Post("/User/EditInfo.aspx", Fields("name", "张三", "mobile", "13800138000", "qq", "123456", "password", "newpass", "repassword", "newpass"));
         Assert.Contains(Web.Lib.WebErr.资料修改成功.ToString(), b.Message());
         var row = web.Rows("select Name, Mobile, QQ, PassWord from brabenix_Member where UserName='m17home'")[0];
         Assert.Equal(new object[] { "张三", "13800138000", "123456", CommonLib.Helper.md5("newpass", 32) }, row.ItemArray);
@@ -172,12 +167,12 @@ public class WebMemberTests : IClassFixture<WebFixture>
         var card = new Model.MoneyCard { AddTime = DateTime.Now.Date, CardMoney = 50, CardNO = CommonLib.Helper.getGUID(16), ExpireTime = DateTime.Now.Date.AddDays(30), UsedTime = DateTime.Now.Date, UserName = "", AgentUserId = 1 };
         new BLL.MoneyCard().Add(card);
 
-        b.Post("/User/pay.aspx?hit=card", F("logpwd", "short"));
+        b.Post("/User/pay.aspx?hit=card", Fields("logpwd", "short"));
         Assert.Contains("充值卡号码不合法", b.Message());
-        b.Post("/User/pay.aspx?hit=card", F("logpwd", card.CardNO));
+        b.Post("/User/pay.aspx?hit=card", Fields("logpwd", card.CardNO));
         Assert.Contains("充值成功", b.Message());
         Assert.Equal(55m, Money(id));
-        b.Post("/User/pay.aspx?hit=card", F("logpwd", card.CardNO));
+        b.Post("/User/pay.aspx?hit=card", Fields("logpwd", card.CardNO));
         Assert.Contains("充值卡已经被使用", b.Message());
         Assert.Equal(55m, Money(id));
         Assert.Equal(new object[] { true, "m17card" }, web.Rows("select IsUsed, UserName from brabenix_MoneyCard where CardNO='" + card.CardNO + "'")[0].ItemArray);
@@ -220,18 +215,18 @@ public class WebMemberTests : IClassFixture<WebFixture>
         int id = (int)web.Rows("select id from brabenix_Member where UserName='m17online'")[0][0];
         string list = b.Get("/User/pay.aspx");
         Assert.Contains("value=\"2\"", list);
-        b.Post("/User/pay.aspx", F("balance", "", "paytypeid", "2"));
+        b.Post("/User/pay.aspx", Fields("balance", "", "paytypeid", "2"));
         Assert.Contains("充值金额不能为空", b.Message());
 
         // Tenpay: the browser is sent to the pay page
-        b.Post("/User/pay.aspx", F("balance", "12.34", "paytypeid", ((int)CommonLib.API.Pay_APIType.财付通).ToString()));
+        b.Post("/User/pay.aspx", Fields("balance", "12.34", "paytypeid", ((int)CommonLib.API.Pay_APIType.财付通).ToString()));
         Assert.StartsWith("http://127.0.0.1:" + pay.Port + "/tenpay?", b.Location);
         Assert.Contains("unpaid", Gateway(b.Location, null));
         // Alipay, YeePay, ChinaBank: a form the browser posts to the gateway
         foreach (var type in new[] { CommonLib.API.Pay_APIType.支付宝, CommonLib.API.Pay_APIType.易宝支付, CommonLib.API.Pay_APIType.网银在线 })
         {
             string action;
-            var form = Form(b.Post("/User/pay.aspx", F("balance", "7", "paytypeid", ((int)type).ToString())), out action);
+            var form = Form(b.Post("/User/pay.aspx", Fields("balance", "7", "paytypeid", ((int)type).ToString())), out action);
             Assert.StartsWith("http://127.0.0.1:" + pay.Port + "/", action);
             Assert.Contains("unpaid", Gateway(action, form));
         }
@@ -248,7 +243,7 @@ public class WebMemberTests : IClassFixture<WebFixture>
     {
         Browser b = Member("m17tenpay", 0);
         int id = (int)web.Rows("select id from brabenix_Member where UserName='m17tenpay'")[0][0];
-        b.Post("/User/pay.aspx", F("balance", "30", "paytypeid", ((int)CommonLib.API.Pay_APIType.财付通).ToString()));
+        b.Post("/User/pay.aspx", Fields("balance", "30", "paytypeid", ((int)CommonLib.API.Pay_APIType.财付通).ToString()));
         Gateway(b.Location, null);
         Payment.PaymentServer.Order order = pay.Orders.Last(o => o.Attach.Contains(":" + id + ":"));
         var notify = new Dictionary<string, string> { { "notify_id", order.NotifyId }, { "trade_state", "0" }, { "bargainor_id", TenpayPartner }, { "attach", order.Attach }, { "out_trade_no", order.OrderNo } };
@@ -326,9 +321,9 @@ public class WebMemberTests : IClassFixture<WebFixture>
         Assert.Equal(HttpStatusCode.NotFound, b.Status);
         DBUtility.DbHelperSQL.ExecuteSql("update brabenix_Member set IsAgent=1 where id=" + id);
         Assert.Contains("name=\"AppKey\"", b.Get("/User/AgentControlPanel.aspx"));
-        b.Post("/User/AgentControlPanel.aspx", F("AppKey", "key17", "IpList", "127.0.0.1|10.0.0.1"));
+        b.Post("/User/AgentControlPanel.aspx", Fields("AppKey", "key17", "IpList", "127.0.0.1|10.0.0.1"));
         Assert.Contains("操作成功", b.Message());
-        b.Post("/User/AgentControlPanel.aspx", F("AppKey", "key17b", "IpList", "127.0.0.1"));
+        b.Post("/User/AgentControlPanel.aspx", Fields("AppKey", "key17b", "IpList", "127.0.0.1"));
         var rows = web.Rows("select AppKey, IpList from brabenix_AgentUserAPI where MemberId=" + id);
         Assert.Single(rows);
         Assert.Equal(new object[] { CommonLib.Helper.EncryptDES("key17b"), "127.0.0.1" }, rows[0].ItemArray);
@@ -347,14 +342,14 @@ public class WebMemberTests : IClassFixture<WebFixture>
         Assert.Contains("无法登录17", b.Get("/User/service.aspx?action=info&id=" + mine));
         b.Get("/User/service.aspx?action=info&id=" + theirs);
         Assert.Contains("非法访问", b.Message());
-        b.Post("/User/service.aspx?action=info&id=" + mine, F("Description", "补充说明17"));
+        b.Post("/User/service.aspx?action=info&id=" + mine, Fields("Description", "补充说明17"));
         Assert.Contains("发送成功", b.Message());
         Assert.Contains("补充说明17", b.Get("/User/service.aspx?action=info&id=" + mine));
 
         b.Get("/User/service.aspx?action=over&id=" + mine);
         Assert.Contains("操作成功", b.Message());
         Assert.Equal((int)Web.Lib.ServiceState.已完结, web.Rows("select State from brabenix_Service where id=" + mine)[0][0]);
-        b.Post("/User/service.aspx?action=info&id=" + mine, F("Description", "再补充17"));
+        b.Post("/User/service.aspx?action=info&id=" + mine, Fields("Description", "再补充17"));
         Assert.Contains("工单已完成", b.Message());
         Assert.Equal(1, web.Rows("select count(*) from brabenix_Service where MastId=" + mine)[0][0]);
     }

@@ -6,6 +6,7 @@ using CommonLib;
 using CommonLib.Enums;
 using MySql.Data.MySqlClient;
 using Xunit;
+using static Browser;
 
 /// <summary>Member's products and the service control panels under /manage/ (issue 18), on services made on the fixture's Core.</summary>
 [Collection("web")]
@@ -25,12 +26,6 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
         foreach (string db in mysqlDatabases) web.Core.Send(ActionClass.MySQL, ActionMySQL.DelDB, "idcadmin", "3306", "idcadmin", web.Dir, db, db);
     }
 
-    private static Dictionary<string, string> Form(params string[] kv)
-    {
-        var d = new Dictionary<string, string>();
-        for (int i = 0; i < kv.Length; i += 2) d[kv[i]] = kv[i + 1];
-        return d;
-    }
 
     private static string Unique(string prefix)
     {
@@ -91,18 +86,18 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
         string name = Unique("my");
         MySQLOrder(name, "pass1");
         Browser b = new Browser(web.Url);
-        b.Post("/manage/MySQL/default.aspx", Form("username", name, "pwd1", "wrong"));
+        b.Post("/manage/MySQL/default.aspx", Fields("username", name, "pwd1", "wrong"));
         Assert.Contains(Web.Lib.WebErr.PwdErr.ToString(), b.Message());
-        b.Post("/manage/MySQL/default.aspx", Form("username", name, "pwd1", ""));
+        b.Post("/manage/MySQL/default.aspx", Fields("username", name, "pwd1", ""));
         Assert.Contains(Web.Lib.WebErr.PwdEmpty.ToString(), b.Message());
-        b.Post("/manage/MySQL/default.aspx", Form("username", name, "pwd1", "pass1"));
+        b.Post("/manage/MySQL/default.aspx", Fields("username", name, "pwd1", "pass1"));
         Assert.True(b.Location == null, b.Location + (b.Location != null && b.Location.StartsWith("/Common") ? b.Message() : ""));
         Assert.Contains("DBName: " + name, b.Body);
         Assert.Matches("dbsz: [0-9.]+", b.Body);
 
-        b.Post("/manage/MySQL/pwd.aspx", Form("pwd1", "pass2", "pwd2", "other"));
+        b.Post("/manage/MySQL/pwd.aspx", Fields("pwd1", "pass2", "pwd2", "other"));
         Assert.Contains(Web.Lib.WebErr.PwdNotSame.ToString(), b.Message());
-        b.Post("/manage/MySQL/pwd.aspx", Form("pwd1", "pass2", "pwd2", "pass2"));
+        b.Post("/manage/MySQL/pwd.aspx", Fields("pwd1", "pass2", "pwd2", "pass2"));
         Assert.Contains(Web.Lib.WebErr.UpdateOK.ToString(), b.Message());
         Assert.True(MySQLLogin(name, "pass2"));
         Assert.False(MySQLLogin(name, "pass1"));
@@ -135,32 +130,32 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
         HostOrder(name, "ftp1");
         string folder = Path.Combine(web.Dir, name);
         Browser b = new Browser(web.Url);
-        b.Post("/manage/host/default.aspx", Form("UserName", name, "Password", "wrong"));
+        b.Post("/manage/host/default.aspx", Fields("UserName", name, "Password", "wrong"));
         Assert.Contains("抱歉，密码错误请检查！", b.Message());
-        b.Post("/manage/host/default.aspx", Form("UserName", name, "Password", ""));
+        b.Post("/manage/host/default.aspx", Fields("UserName", name, "Password", ""));
         Assert.Contains("请输入登录密码！", b.Message());
-        b.Post("/manage/host/default.aspx", Form("UserName", name, "Password", "ftp1"));
+        b.Post("/manage/host/default.aspx", Fields("UserName", name, "Password", "ftp1"));
         Assert.Contains("HostName: " + name, b.Body);
         // Core has no method for the file-list sync the page names: its refusal is the page's failure message
         b.Get("/manage/host/default.aspx?action=syncFiles");
         Assert.Contains("同步服务器文件列表失败！", b.Message());
 
-        b.Post("/manage/host/ftp.aspx?action=RAR", Form("srcFile", "src", "desPath", "site.zip"));
+        b.Post("/manage/host/ftp.aspx?action=RAR", Fields("srcFile", "src", "desPath", "site.zip"));
         Assert.Contains("压缩文件的后缀需要是.bak", b.Message());
-        b.Post("/manage/host/ftp.aspx?action=RAR", Form("srcFile", "src", "desPath", "site.bak"));
+        b.Post("/manage/host/ftp.aspx?action=RAR", Fields("srcFile", "src", "desPath", "site.bak"));
         Assert.Contains("压缩成功", b.Message());
         Assert.True(File.Exists(Path.Combine(folder, "site.bak")));
         Directory.CreateDirectory(Path.Combine(folder, "out"));
-        b.Post("/manage/host/ftp.aspx?action=UNRAR", Form("srcFile", "site.bak", "desPath", "out"));
+        b.Post("/manage/host/ftp.aspx?action=UNRAR", Fields("srcFile", "site.bak", "desPath", "out"));
         Assert.Contains("解压缩成功", b.Message());
         Assert.Equal("hello", File.ReadAllText(Path.Combine(folder, "out", "a.txt")));
-        b.Post("/manage/host/ftp.aspx?action=UNRAR", Form("srcFile", "../site.bak", "desPath", "out"));
+        b.Post("/manage/host/ftp.aspx?action=UNRAR", Fields("srcFile", "../site.bak", "desPath", "out"));
         Assert.Contains("禁止后退到上层文件", b.Message());
 
-        b.Post("/manage/host/ftp.aspx?action=ChangePWD", Form("Password", "ftp2", "Pwd1", "ftp3"));
+        b.Post("/manage/host/ftp.aspx?action=ChangePWD", Fields("Password", "ftp2", "Pwd1", "ftp3"));
         Assert.Contains("两次输入的密码不符合", b.Message());
         // Core changes FTP passwords in Serv-U (OleDb), which does not run here: its error is shown and the row keeps the old password
-        b.Post("/manage/host/ftp.aspx?action=ChangePWD", Form("Password", "ftp2", "Pwd1", "ftp2"));
+        b.Post("/manage/host/ftp.aspx?action=ChangePWD", Fields("Password", "ftp2", "Pwd1", "ftp2"));
         Assert.Contains(((int)ErrorCode.RESTPWD_FIAL).ToString(), b.Message());
         Assert.Equal("ftp1", Helper.DecryptDES(new BLL.HostUser().GetModel("FtpUser='" + name + "'").FtpPass));
 
@@ -175,9 +170,9 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
         string name = Unique("p");
         HostOrder(name, "ftp1");
         Browser b = new Browser(web.Url);
-        b.Post("/manage/host/default.aspx", Form("UserName", name, "Password", "ftp1"));
+        b.Post("/manage/host/default.aspx", Fields("UserName", name, "Password", "ftp1"));
         Assert.Contains("defaultDOC: index.htm", b.Get("/manage/host/pageset.aspx"));
-        b.Post("/manage/host/pageset.aspx?pagename=pageset", Form("defaultDOC", "home.htm,index.php", "customErrors", "404.htm"));
+        b.Post("/manage/host/pageset.aspx?pagename=pageset", Fields("defaultDOC", "home.htm,index.php", "customErrors", "404.htm"));
         Assert.Contains("设置成功", b.Message());
         string config = File.ReadAllText(Path.Combine(web.Dir, name, "web.config"));
         Assert.Contains("value=\"home.htm\"", config);
@@ -235,18 +230,18 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
             new BLL.MailUser().Add(new Model.MailUser { Domain = domain, PassWord = Helper.EncryptDES("dompass"), Size = 100, Num = 10, ServerId = server });
 
             Browser b = new Browser(web.Url);
-            b.Post("/manage/Mail/default.aspx", Form("domain", domain, "password", "wrong"));
+            b.Post("/manage/Mail/default.aspx", Fields("domain", domain, "password", "wrong"));
             Assert.Contains("密码错误", b.Message());
-            b.Post("/manage/Mail/default.aspx", Form("domain", domain, "password", ""));
+            b.Post("/manage/Mail/default.aspx", Fields("domain", domain, "password", ""));
             Assert.Contains("请输入密码", b.Message());
-            b.Post("/manage/Mail/default.aspx", Form("domain", domain, "password", "dompass"));
+            b.Post("/manage/Mail/default.aspx", Fields("domain", domain, "password", "dompass"));
             Assert.Contains("admin@" + domain, b.Body);
 
-            b.Post("/manage/Mail/mailuser.aspx?action=add", Form("to", "bob", "pass", "bobpass", "passrep", "bobpass", "space", "20"));
+            b.Post("/manage/Mail/mailuser.aspx?action=add", Fields("to", "bob", "pass", "bobpass", "passrep", "bobpass", "space", "20"));
             Assert.Contains("创建邮箱成功", b.Message());
-            b.Post("/manage/Mail/mailuser.aspx?action=add", Form("to", "bob", "pass", "bobpass", "passrep", "bobpass", "space", "20"));
+            b.Post("/manage/Mail/mailuser.aspx?action=add", Fields("to", "bob", "pass", "bobpass", "passrep", "bobpass", "space", "20"));
             Assert.Contains("用户已经存在", b.Message());
-            b.Post("/manage/Mail/mailuser.aspx?action=add", Form("to", "eve", "pass", "", "passrep", "", "space", "20"));
+            b.Post("/manage/Mail/mailuser.aspx?action=add", Fields("to", "eve", "pass", "", "passrep", "", "space", "20"));
             Assert.Contains("密码不能为空", b.Message());
             Assert.Contains("bob@" + domain, b.Get("/manage/Mail/default.aspx"));
 
@@ -256,7 +251,7 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
             Assert.Contains("该邮箱地址并不存在", b.Message());
             Assert.DoesNotContain("bob@" + domain, b.Get("/manage/Mail/default.aspx"));
 
-            b.Post("/manage/Mail/pwd.aspx", Form("pwd1", "dompass2", "pwd2", "dompass2"));
+            b.Post("/manage/Mail/pwd.aspx", Fields("pwd1", "dompass2", "pwd2", "dompass2"));
             Assert.Contains(Web.Lib.WebErr.UpdateOK.ToString(), b.Message());
             Assert.Equal("dompass2", Helper.DecryptDES(new BLL.MailUser().GetModel("Domain='" + domain + "'").PassWord));
         }
@@ -278,11 +273,11 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
         string passField = Helper.Decode("5L9/64Wu3w+B15AB");
 
         Browser b = new Browser(web.Url);
-        b.Post("/manage/sql/default.aspx", Form("使用名", name, passField, "wrong"));
+        b.Post("/manage/sql/default.aspx", Fields("使用名", name, passField, "wrong"));
         Assert.Contains(Helper.Decode("5L2/55So5ZCN5a+G56CB6ZSZ6K+v77yB"), b.Message());
-        b.Post("/manage/sql/default.aspx", Form("使用名", name, passField, ""));
+        b.Post("/manage/sql/default.aspx", Fields("使用名", name, passField, ""));
         Assert.Contains(Helper.Decode("5L9/64Wu3w+B15AB5LiN6IO95Li656m66aG76ZSu5bCP57yW77yB"), b.Message());
-        b.Post("/manage/sql/default.aspx", Form("使用名", name, passField, "sqpass1"));
+        b.Post("/manage/sql/default.aspx", Fields("使用名", name, passField, "sqpass1"));
         Assert.True(b.Location == null, b.Location + (b.Location != null && b.Location.StartsWith("/Common") ? b.Message() : ""));
         Assert.Contains("DBName: " + name, b.Body);
         Assert.Matches("SqlSize: [0-9.]+", b.Body);
@@ -290,9 +285,9 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
         Assert.Contains(Helper.Decode("5pWw5o2u5bqT5riF55CG5oiQ5Yqf77yB"), b.Message());
 
         string pass2Field = Helper.Decode("5btD6CtK4apJ9J+k9kyP5C+P8hpU");
-        b.Post("/manage/sql/pwd.aspx", Form(passField, "sqpass2", pass2Field, "other"));
+        b.Post("/manage/sql/pwd.aspx", Fields(passField, "sqpass2", pass2Field, "other"));
         Assert.Contains(Helper.Decode("5L2/55So5ZKM5bCP57yW5a+G56CB5LiN57u05oyH77yB"), b.Message());
-        b.Post("/manage/sql/pwd.aspx", Form(passField, "sqpass2", pass2Field, "sqpass2"));
+        b.Post("/manage/sql/pwd.aspx", Fields(passField, "sqpass2", pass2Field, "sqpass2"));
         Assert.Contains(Web.Lib.WebErr.管理员信息修改成功.ToString(), b.Message());
         Assert.True(SqlLogin(name, "sqpass2"));
         Assert.False(SqlLogin(name, "sqpass1"));
@@ -319,7 +314,7 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
         Browser b = new Browser(web.Url);
         b.MemberCookie(name);
         Assert.Contains(name + "sn", b.Get("/User/ProComment.aspx?OID=" + own));
-        b.Post("/User/ProComment.aspx?OID=" + own, Form("CommentContent", "fast & good", "StarNum", "5", "SiteUrl", "javascript:alert(1)"));
+        b.Post("/User/ProComment.aspx?OID=" + own, Fields("CommentContent", "fast & good", "StarNum", "5", "SiteUrl", "javascript:alert(1)"));
         Assert.Contains("操作成功", b.Message());
         var row = web.Rows("select CommentContent, StarNum, SiteUrl, ProductId from brabenix_Comment where OrderId=" + own)[0];
         Assert.Equal(new object[] { "fast &amp; good", 5, "", 7 }, row.ItemArray);
@@ -369,7 +364,7 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
         Assert.Equal(new[] { "username=" + name, "pwd1=pcpass" }, fields.Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups[1].Value + "=" + m.Groups[2].Value));
         string action = System.Text.RegularExpressions.Regex.Match(form, "action=\"([^\"]*)\"").Groups[1].Value;
         Assert.EndsWith("/manage/MySQL/default.aspx", action);
-        b.Post(new Uri(action).AbsolutePath, Form("username", name, "pwd1", "pcpass"));
+        b.Post(new Uri(action).AbsolutePath, Fields("username", name, "pwd1", "pcpass"));
         Assert.Contains("DBName: " + name, b.Body);
 
         b.Get("/User/procontrol.aspx?OID=" + (oid + 1000));
@@ -391,12 +386,12 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
         new BLL.HostUser().Update(host);
 
         Browser b = new Browser(web.Url);
-        b.Post("/manage/host/default.aspx", Form("UserName", name, "Password", "ftp1"));
+        b.Post("/manage/host/default.aspx", Fields("UserName", name, "Password", "ftp1"));
         Assert.Contains("blog" + name, b.Get("/manage/host/defaultex.aspx"));
         b.CheckCode();
-        b.Post("/manage/host/defaultex.aspx", Form("id", ex.ToString(), "CheckCode", "wrong"));
+        b.Post("/manage/host/defaultex.aspx", Fields("id", ex.ToString(), "CheckCode", "wrong"));
         Assert.Contains("验证码错误！", b.Message());
-        b.Post("/manage/host/defaultex.aspx", Form("id", ex.ToString(), "CheckCode", b.CheckCode()));
+        b.Post("/manage/host/defaultex.aspx", Fields("id", ex.ToString(), "CheckCode", b.CheckCode()));
         Assert.Contains("扩容成功！", b.Message());
         Assert.Equal("pack page", File.ReadAllText(Path.Combine(web.Dir, name, "wwwSite", "index.htm")));
     }

@@ -386,10 +386,8 @@ namespace DBUtility.Base
             // pages that give the whole statement (select … from …) instead of a condition
             if (where.StartsWith("select ", StringComparison.OrdinalIgnoreCase))
                 return DbHelperSQL.Query(where);
-            if (where.StartsWith("and ", StringComparison.OrdinalIgnoreCase))
-                where = "where 1=1 " + where;
-            else if (where.Length > 0 && !where.StartsWith("where ", StringComparison.OrdinalIgnoreCase))
-                where = "where " + where;
+            if (where.Length > 0 && !where.StartsWith("where ", StringComparison.OrdinalIgnoreCase))
+                where = "where " + AndFirst(where);
             string orderBy = (order ?? "").Trim();
             if (orderBy.Length > 0 && !orderBy.StartsWith("order ", StringComparison.OrdinalIgnoreCase))
                 orderBy = "order by " + orderBy;
