@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
+using System.Web;
 using Xunit;
 using static Browser;
 
@@ -29,11 +31,40 @@ public class WebAdminCatalogueTests : IClassFixture<WebFixture>
         return System.Convert.ToInt32(One("select max(id) from brabenix_AllClass where ClassType=-5"));
     }
 
-    /// <summary>Posts an add, then an edit of the first of two, then deletes the second; returns the kept id.</summary>
-    private int Crud(string page, string table, string nameField, string column, string act, string add, string edit, string del, string idName, Dictionary<string, string> extra = null)
+    /// <summary>The inputs a page shows (name -> value), as a browser posts them back.</summary>
+    private Dictionary<string, string> Form(string path)
+    {
+        var form = new Dictionary<string, string>();
+        foreach (Match m in Regex.Matches(web.Admin.Get(path), "<input ([^>]*)>"))
+        {
+            Match name = Regex.Match(m.Groups[1].Value, "name=[\"']?([^\"' >]+)");
+            if (!name.Success || name.Groups[1].Value.StartsWith("__") || Regex.IsMatch(m.Groups[1].Value, "type=[\"']?(submit|file|checkbox)")) continue;
+            Match value = Regex.Match(m.Groups[1].Value, "value=(\"[^\"]*\"|'[^']*'|[^ >]*)");
+            form[name.Groups[1].Value] = value.Success ? HttpUtility.HtmlDecode(value.Groups[1].Value.Trim('"', '\'')) : "";
+        }
+        return form;
+    }
+
+    /// <summary>The one input of the form whose name matches the pattern (a price input the page names per grade).</summary>
+    private static string Named(Dictionary<string, string> form, string pattern)
+    {
+        return Assert.Single(form.Keys, k => Regex.IsMatch(k, pattern));
+    }
+
+    /// <summary>Posts an add from the page's form, then an edit of the first of two from its edit form, then deletes the second;
+    /// prices maps a pattern of a price input's name to the value typed into it. Returns the kept id.</summary>
+    private int Crud(string page, string table, string nameField, string column, string act, string add, string edit, string del, string idName,
+        Dictionary<string, string> extra = null, Dictionary<string, string> prices = null)
     {
         Browser b = web.Admin;
-        var form = new Dictionary<string, string>(extra ?? new Dictionary<string, string>());
+        System.Func<string, Dictionary<string, string>> typed = path =>
+        {
+            var f = Form(path);
+            foreach (var e in extra ?? new Dictionary<string, string>()) f[e.Key] = e.Value;
+            foreach (var p in prices ?? new Dictionary<string, string>()) f[Named(f, p.Key)] = p.Value;
+            return f;
+        };
+        var form = typed(page + "?" + act + "=" + add);
         form[nameField] = page + "-one";
         b.Post(page + "?" + act + "=" + add, form);
         Assert.Equal(System.Net.HttpStatusCode.Redirect, b.Status);
@@ -42,7 +73,8 @@ public class WebAdminCatalogueTests : IClassFixture<WebFixture>
         int one = System.Convert.ToInt32(One("select id from " + table + " where " + column + "='" + page + "-one'"));
         int two = System.Convert.ToInt32(One("select id from " + table + " where " + column + "='" + page + "-two'"));
         Assert.Contains(page + "-one", b.Get(page));
-        Assert.Contains("name=\"" + nameField + "\"", b.Get(page + "?" + act + "=" + edit + "&" + idName + "=" + one));
+        form = typed(page + "?" + act + "=" + edit + "&" + idName + "=" + one);
+        Assert.True(form.ContainsKey(nameField));
         form[nameField] = page + "-edited";
         b.Post(page + "?" + act + "=" + edit + "&" + idName + "=" + one, form);
         Assert.Equal(page + "-edited", One("select " + column + " from " + table + " where id=" + one));
@@ -83,14 +115,17 @@ public class WebAdminCatalogueTests : IClassFixture<WebFixture>
     public void IdcRoomKeepsOnePriceRowPerGradeAcrossSaves()
     {
         int g = Grade();
-        var prices = Fields("NetType", "BGP", "IPPriceMonPrice" + g, "7", "BWPriceMonPrice" + g, "8", "FlowPriceMonPrice" + g, "9");
-        int room = Crud("/AdminManager/IDC/Default.aspx", "brabenix_IDC_ServerHome", "HomeName", "HomeName", "action", "add", "edit", "delete", "id", prices);
+        string ipMon = "^IPPrice\\D*Mon\\D*" + g + "$";
+        int room = Crud("/AdminManager/IDC/Default.aspx", "brabenix_IDC_ServerHome", "HomeName", "HomeName", "action", "add", "edit", "delete", "id",
+            Fields("NetType", "BGP"), Fields(ipMon, "7", "^BWPrice\\D*Mon\\D*" + g + "$", "8", "^FlowPrice\\D*Mon\\D*" + g + "$", "9"));
         string rows = "select id from brabenix_ProductPrice where PriceType=" + (int)Web.Lib.PriceType.机房 + " and PriceId=" + room + " and UserGrade=" + g;
         var before = web.Rows(rows).Cast<System.Data.DataRow>().Select(r => r[0]).ToList();
         Assert.Equal(3, before.Count);
-        prices["HomeName"] = "again";
-        prices["IPPriceMonPrice" + g] = "70";
-        web.Admin.Post("/AdminManager/IDC/Default.aspx?action=edit&id=" + room, prices);
+        var form = Form("/AdminManager/IDC/Default.aspx?action=edit&id=" + room);
+        Assert.Equal(7m, decimal.Parse(form[Named(form, ipMon)]));
+        form["HomeName"] = "again";
+        form[Named(form, ipMon)] = "70";
+        web.Admin.Post("/AdminManager/IDC/Default.aspx?action=edit&id=" + room, form);
         Assert.Equal(before, web.Rows(rows).Cast<System.Data.DataRow>().Select(r => r[0]).ToList());
         Assert.Equal(70m, One(rows.Replace("select id", "select MonPrice") + " and ArtType=1"));
     }
@@ -101,16 +136,16 @@ public class WebAdminCatalogueTests : IClassFixture<WebFixture>
         int g = Grade();
         var pages = new[]
         {
-            new[] { "BOX", "BoxName", "BOXPrice_AryMonPrice_", "Action", "Add", "Edit", "Del", "ID" },
-            new[] { "CPT", "CPTName", "CPTPrice_AryMonPrice_", "Action", "Add", "Edit", "Del", "ID" },
-            new[] { "CPU", "CPUName", "CPUPrice_Mon_", "Action", "Add", "Edit", "Delete", "id" },
-            new[] { "DDR", "DDRName", "DDRPrice_Mon_", "Action", "Add", "Edit", "Delete", "id" },
-            new[] { "MCT", "MCTName", "MCTPriceMonPrice", "action", "add", "edit", "delete", "id" },
-            new[] { "SATA", "SATAName", "SATAPriceMon_", "Action", "Add", "Edit", "Delete", "Id" },
+            new[] { "BOX", "BoxName", "Action", "Add", "Edit", "Del", "ID" },
+            new[] { "CPT", "CPTName", "Action", "Add", "Edit", "Del", "ID" },
+            new[] { "CPU", "CPUName", "Action", "Add", "Edit", "Delete", "id" },
+            new[] { "DDR", "DDRName", "Action", "Add", "Edit", "Delete", "id" },
+            new[] { "MCT", "MCTName", "action", "add", "edit", "delete", "id" },
+            new[] { "SATA", "SATAName", "Action", "Add", "Edit", "Delete", "Id" },
         };
         foreach (var p in pages)
         {
-            int id = Crud("/AdminManager/IDC/" + p[0] + ".aspx", "brabenix_IDC_" + p[0], p[1], p[1], p[3], p[4], p[5], p[6], p[7], Fields(p[2] + g, "12"));
+            int id = Crud("/AdminManager/IDC/" + p[0] + ".aspx", "brabenix_IDC_" + p[0], p[1], p[1], p[2], p[3], p[4], p[5], p[6], null, Fields("Mon\\D*" + g + "$", "12"));
             Assert.Equal(12m, One("select MonPrice from brabenix_ProductPrice where PriceId=" + id + " and UserGrade=" + g + " and ArtType=" + (int)System.Enum.Parse(typeof(Web.Lib.ArtType), p[0] + "Price")));
         }
     }
@@ -121,18 +156,20 @@ public class WebAdminCatalogueTests : IClassFixture<WebFixture>
         int g = Grade();
         Crud("/AdminManager/IDC/Rent.aspx", "brabenix_IDC_Rent", "RentName", "RentName", "Action", "Add", "Edit", "Delete", "Id", Fields("Box", "1", "Diy", "True"));
         Crud("/AdminManager/IDC/TTS.aspx", "brabenix_IDC_TTS", "TTSName", "TTSName", "Action", "add", "edit", "del", "Id", Fields("MCT", "1", "Memo", "m"));
-        int vps = Crud("/AdminManager/IDC/VPS.aspx", "brabenix_IDC_VPS", "VPSName", "VPSName", "Action", "add", "edit", "del", "Id", Fields("system", "1", "VPSCPUPrice[1]" + g, "4"));
+        int vps = Crud("/AdminManager/IDC/VPS.aspx", "brabenix_IDC_VPS", "VPSName", "VPSName", "Action", "add", "edit", "del", "Id", Fields("system", "1"), Fields("^VPSCPUPrice\\[1\\]" + g + "$", "4"));
         Assert.Equal(4m, One("select MonPrice from brabenix_ProductPrice where PriceId=" + vps + " and UserGrade=" + g + " and ArtType=" + (int)Web.Lib.ArtType.VPSCPUPrice));
     }
 
     [Fact]
     public void ServerAddedOnThePageReachesCore()
     {
+        int g = Grade();
         var form = Fields("ServerIp", "127.0.0.1", "ServerPort", web.Core.Port.ToString(), "ServerPass", "corepass", "ServerState", "启用", "BindIp", "127.0.0.1",
             "Extension[]", ".php", "ExtensionScriptProcessor[]", "php-cgi", "tfVerbs[]", "GET,POST");
-        int id = Crud("/AdminManager/Servers/Default.aspx", "brabenix_Servers", "ServerName", "ServerName", "Action", "Add", "Edit", "Delete", "Id", form);
+        int id = Crud("/AdminManager/Servers/Default.aspx", "brabenix_Servers", "ServerName", "ServerName", "Action", "Add", "Edit", "Delete", "Id", form, Fields("^HostSpacePrice\\D*Mon\\D*" + g + "$", "3"));
         Assert.Equal("corepass", CommonLib.Helper.DecryptDES((string)One("select ServerPass from brabenix_Servers where id=" + id)));
         Assert.Equal("php-cgi", One("select ScriptProcessor from brabenix_ScriptMaps where ServerId=" + id + " and Extension='.php'"));
+        Assert.Equal(3m, One("select MonPrice from brabenix_ProductPrice where PriceId=" + id + " and UserGrade=" + g + " and ArtType=" + (int)Web.Lib.ArtType.HostSpacePrice));
         form.Remove("Extension[]");
         web.Admin.Post("/AdminManager/Servers/Default.aspx?Action=Add", form);
         Assert.Contains("未选任何脚本映射", web.Admin.Message());
