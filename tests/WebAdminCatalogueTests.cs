@@ -196,14 +196,19 @@ public class WebAdminCatalogueTests : IClassFixture<WebFixture>
     }
 
     [Fact]
-    public void ProductPageAsksForAColumnListsAndDeletes()
+    public void ProductPageAsksForAColumnListsShowsItsPricesAndDeletes()
     {
         Browser b = web.Admin;
+        int g = Grade();
         b.PostFile("/AdminManager/Product/Default.aspx?Action=Add&clsType=1", Fields("sys_productname", "p1", "ClassId", ""), "FacePic", "", new byte[0]);
         Assert.Contains("您必须选择一个正确的栏目", b.Message());
         web.Rows("select 1");
-        DBUtility.DbHelperSQL.ExecuteSql("insert into brabenix_Product (ProductName, ClassType, FacePic) values ('catalogued', 1, '')");
+        DBUtility.DbHelperSQL.ExecuteSql("insert into brabenix_Product (ProductName, ClassType, FacePic, PlaceIds) values ('catalogued', 1, '', ',')");
         int id = System.Convert.ToInt32(One("select id from brabenix_Product where ProductName='catalogued'"));
+        DBUtility.DbHelperSQL.ExecuteSql("insert into brabenix_ProductPrice (AgentUserId, ArtType, PriceType, PriceId, UserGrade, PlaceId, MonPrice) values (1, "
+            + (int)Web.Lib.ArtType.ProductPrice + ", " + (int)Web.Lib.PriceType.产品 + ", " + id + ", " + g + ", 0, 5)");
+        var form = Form("/AdminManager/Product/Default.aspx?Action=Edit&clsType=1&Id=" + id);
+        Assert.Equal(5m, decimal.Parse(form[Named(form, "^MonPrice_" + g + "_$")]));
         Assert.Contains("catalogued", b.Get("/AdminManager/Product/Default.aspx?clsType=1"));
         b.Get("/AdminManager/Product/Default.aspx?Action=del&clsType=1&Id=" + id);
         Assert.Contains("删除产品信息成功", b.Message());

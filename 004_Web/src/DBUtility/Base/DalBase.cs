@@ -311,7 +311,7 @@ namespace DBUtility.Base
 
             Sql = string.Format(@"select {3} count(*) over() as _TotalCount ,* from {0} {1} {2}",
             string.IsNullOrEmpty(tableName) ? TableName : tableName,
-            condition == string.Empty ? string.Empty : " where " + condition,
+            condition == string.Empty ? string.Empty : " where " + AndFirst(condition),
             order == string.Empty ? string.Empty : " order by " + order,
             topNum > 0 ? "top " + topNum : "");
 
