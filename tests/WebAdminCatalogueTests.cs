@@ -176,8 +176,10 @@ public class WebAdminCatalogueTests : IClassFixture<WebFixture>
     }
 
     [Fact]
-    public void ProductTemplatesAddEditDelete()
+    public void ProductTemplatesAddEditDeleteAndHostPlansAskForAnAppPoolFirst()
     {
+        web.Admin.Get("/AdminManager/Servers/HostTemp.aspx");
+        Assert.Contains("请先 添加应用服务器模板", web.Admin.Message());
         Crud("/AdminManager/Servers/MailTemp.aspx", "brabenix_MailTemp", "ModelName", "ModelName", "Action", "Add", "Edit", "Del", "Id");
         Crud("/AdminManager/Servers/MySqlTemp.aspx", "brabenix_MySqlTemp", "ModelName", "ModelName", "Action", "Add", "Edit", "Del", "Id");
         Crud("/AdminManager/Setting/SqlTemp.aspx", "brabenix_SqlTemp", "hint1", "ModelName", "Action", "Add", "Edit", "DEL", "id");
