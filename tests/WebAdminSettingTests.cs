@@ -217,15 +217,23 @@ public class WebAdminSettingTests : IClassFixture<WebFixture>
     }
 
     [Fact]
-    public void ServiceTicketsAreRepliedClosedAndDeleted()
+    public void ServiceTicketsAreListedViewedRepliedClosedAndDeleted()
     {
-        // a member's ticket (the member's own form goes through hidden strings)
-        DBUtility.DbHelperSQL.connectionString = web.ConnectionString;
-        int id = new BLL.Service().Add(new Model.Service { AgentUserId = 1, UserId = 2, Title = "site down", Description = "please look", State = 1, AddTime = System.DateTime.Now, MastId = 0 });
+        // a member's ticket as /User/service.aspx?action=add stores it (its class field goes through hidden strings)
+        int member = web.AddMember("m12ticket", 0);
+        DBUtility.DbHelperSQL.ExecuteSql("update brabenix_Member set Name='张十二' where id=" + member);
+        int id = new BLL.Service().Add(new Model.Service { AgentUserId = 1, UserId = member, Title = "site down", Description = "please look", State = 1, ClassId = 1, AddTime = System.DateTime.Now, MastId = 0 });
         Browser a = web.Admin;
+        string list = a.Get("/AdminManager/Setting/Service.aspx?stype=2&skey=m12tick&State=1");
+        Assert.Contains("m12ticket", list);
+        Assert.Contains("张十二", list);
+        Assert.Contains("Action=DEL&id=" + id, list);
+        Assert.DoesNotContain("m12ticket", a.Get("/AdminManager/Setting/Service.aspx?stype=2&skey=m12tick&State=3"));
         a.Post("/AdminManager/Setting/Service.aspx?Action=info&id=" + id, Fields("sContent", "restarted"));
         Assert.Contains("成功", a.Message());
         Assert.Equal(new object[] { 2, "restarted" }, new[] { web.Rows("select State from brabenix_Service where id=" + id)[0][0], web.Rows("select Description from brabenix_Service where MastId=" + id)[0][0] });
+        string view = a.Get("/AdminManager/Setting/Service.aspx?Action=info&id=" + id);
+        Assert.True(view.IndexOf("please look") < view.IndexOf("restarted") && view.IndexOf("please look") > 0);
         a.Get("/AdminManager/Setting/Service.aspx?Action=overservice&id=" + id);
         Assert.Equal(3, web.Rows("select State from brabenix_Service where id=" + id)[0][0]);
         a.Post("/AdminManager/Setting/Service.aspx?Action=info&id=" + id, Fields("sContent", "again"));

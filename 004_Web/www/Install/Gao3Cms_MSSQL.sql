@@ -974,3 +974,8 @@ from [brabenix_OrderRenew] r left join [brabenix_Order] o on o.[SN] = r.[OrderSN
 create view [tb_MoneyLog] as
 select l.[id], 3 as [bllType], l.[LogMoney] as [RMoney], l.[NowMoney] as [BMoney], m.[UserName], l.[Info] as [info], l.[AddTime], l.[AgentUserId]
 from [brabenix_MoneyLog] l left join [brabenix_Member] m on m.[id] = l.[UserId]
+-->
+-- AdminManager/Setting/Service.aspx: v_Service (tickets and replies with the member UserName and Name; UserType 0 a member row, 1 an admin reply, UserId 0)
+create view [v_Service] as
+select s.[AgentUserId], s.[id], s.[UserId], s.[Title], s.[Description], s.[State], s.[AddTime], s.[MastId], s.[ClassId], m.[UserName], m.[Name] as [DisplayName], case when s.[UserId] = 0 then 1 else 0 end as [UserType]
+from [brabenix_Service] s left join [brabenix_Member] m on m.[id] = s.[UserId]

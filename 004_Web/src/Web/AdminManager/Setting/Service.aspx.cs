@@ -53,7 +53,7 @@ namespace Web.AdminManager.Setting
                 Web.Lib.Fast.ShowMsg("True", "成功", base.Request.Path);
                 return;
             }
-            DataRowCollection rows = this.bs.GetList("*", -1, "(UserType=0 and UserId=" + this.ms.id + ") or ( UserType=1 and  UserId=" + this.ms.id, "id asc").Tables[0].Rows;
+            DataRowCollection rows = this.bs.GetList("v_Service", -1, "id=" + this.ms.id + " or MastId=" + this.ms.id, "id asc", "").Tables[0].Rows;
             foreach (DataRow row in rows)
             {
                 this.MsgInfoList = this.MsgInfoList + "<dl style=\"padding:5px; border-bottom:solid 1px #e1e1e1;\">";
@@ -105,10 +105,10 @@ namespace Web.AdminManager.Setting
                 str2 = str2 + "&State=" + this.State;
             }
             int num2 = 20;
-            int recordCount = this.bs.GetRecordCount(str);
+            int recordCount = this.bs.GetRecordCount("v_Service", str);
             this.Pager.InnerHtml = Web.Lib.Fast.GetPagerString("/AdminManager/Setting/user_service.aspx" + str2, recordCount, num2, "first", "last");
             int[] pagerIndex = Web.Lib.Fast.GetPagerIndex(recordCount, num2, "first");
-            DataRowCollection rows = this.bs.GetListByPage(str, "id Desc", pagerIndex[0], pagerIndex[1]).Tables[0].Rows;
+            DataRowCollection rows = this.bs.GetListByPage("v_Service", str, "id Desc", pagerIndex[0], pagerIndex[1]).Tables[0].Rows;
             foreach (DataRow row in rows)
             {
                 this.ServiceMsgList = string.Concat(new object[] {
