@@ -979,3 +979,8 @@ from [brabenix_MoneyLog] l left join [brabenix_Member] m on m.[id] = l.[UserId]
 create view [v_Service] as
 select s.[AgentUserId], s.[id], s.[UserId], s.[Title], s.[Description], s.[State], s.[AddTime], s.[MastId], s.[ClassId], m.[UserName], m.[Name] as [DisplayName], case when s.[UserId] = 0 then 1 else 0 end as [UserType]
 from [brabenix_Service] s left join [brabenix_Member] m on m.[id] = s.[UserId]
+-->
+-- Product/list.aspx (product search): Product over brabenix_Product; the model holds no pulled-off state (IsPull 0), OrderID its Orders
+create view [Product] as
+select [id], [ProductName], [ProductInfo], [ProductSN], [FacePic], [ClassType], [ClassId], [TempId], [FreeDays], [PlaceIds], [vCurrency], [DisAgent], [BuyAgreement], [CanUpdate], [BeSlp], [Orders], [SellNum], [IsOneOf], [TitleColor], 0 as [IsPull], [Orders] as [OrderID]
+from [brabenix_Product]

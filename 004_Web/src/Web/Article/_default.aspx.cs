@@ -29,14 +29,14 @@ namespace Web.Article
             th.Put("Class", uclass);
             th.Put("ClassArray", allClass.GetList("ClassType="+((int)CommonLib.Enums.ClassType.文章).ToString()).Tables[0].Rows);
             BLL.Article bll = new BLL.Article();
-            string strWhere = "Display=1 and AgentUserId=" + AgentUserId;
+            string strWhere = "AgentUserId=" + AgentUserId;
             if (uclass.id != 0)
                 strWhere += " and ClassId in(" + uclass.ChildStr + ")";
             if (!string.IsNullOrEmpty(Keyword))
                 strWhere += " and Title like '%" + Keyword.Replace("'", "''") + "%'";
             int Recount = bll.GetRecordCount(strWhere);
             int[] page = Web.Lib.Fast.GetPagerIndex(Recount, PageSize, StrStypeId);
-            DataRowCollection list = bll.GetListByPage(strWhere, "xuhao asc,Addtime desc", page[0], page[1]).Tables[0].Rows;
+            DataRowCollection list = bll.GetListByPage(strWhere, "id asc,Addtime desc", page[0], page[1]).Tables[0].Rows;
             th.Put("_list", list);
             th.Put("pager", Web.Lib.Fast.GetPagerStringByReWrite("Web/Article/list.aspx?Id=" + uclass.id + "&PageSize=", "&PageSize=" + PageSize + "&Keyword=" + Keyword, Recount, PageSize, StrStypeId, ""));
             th.Put("Keyword", Keyword);

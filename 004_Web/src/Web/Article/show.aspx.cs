@@ -21,7 +21,7 @@ namespace Web.Article
             Model.Article model = new Model.Article();
             if (new System.Text.RegularExpressions.Regex(CommonLib.RegexString.Regex_SName).IsMatch(Id))
             {
-                model = bll.GetModel(Id);
+                model = bll.GetModel("SName='" + Id + "'");
             }
             else
             {
@@ -37,7 +37,7 @@ namespace Web.Article
             Model.AllClass @class = allClass.GetModel(model.ClassId);
             th.Put("Class", @class);
             th.Put("ClassArray", allClass.GetList("ClassType=" + ((int)CommonLib.Enums.ClassType.文章).ToString()).Tables[0].Rows);
-            th.Put("_list", bll.GetList("", 30, "Display=1 and AgentUserId=" + AgentUserId + " and ClassId in(" + @class.ChildStr + ")", "xuhao asc,Addtime desc").Tables[0].Rows);
+            th.Put("_list", bll.GetList("", 30, "AgentUserId=" + AgentUserId + " and ClassId in(" + @class.ChildStr + ")", "id asc,Addtime desc").Tables[0].Rows);
             th.Display(WebTemplate.Article_info);
         }
     }

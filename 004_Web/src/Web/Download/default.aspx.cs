@@ -31,7 +31,7 @@ namespace Web.Download
             }
             th.Put("fmodel", aclist_m);
 
-            th.Put("flist", aclist.GetList("tablename=" + (int)Enums.ClassType.下载).Tables[0].Rows);
+            th.Put("flist", aclist.GetList("ClassType=" + (int)Enums.ClassType.下载).Tables[0].Rows);
 
 
             BLL.Download blld = new BLL.Download();

@@ -36,7 +36,7 @@ namespace Web.Download
             }
             th.Put("fmodel", aclist_m);
 
-            th.Put("flist", aclist.GetList("tablename=" + (int)Enums.ClassType.下载).Tables[0].Rows);
+            th.Put("flist", aclist.GetList("ClassType=" + (int)Enums.ClassType.下载).Tables[0].Rows);
 
             // Related downloads come from the category's ChildStr id list, newest first.
             th.Put("list", blld.GetList("", 30, "ClassId in(" + aclist_m.ChildStr + ")", "id desc").Tables[0].Rows);

@@ -25,7 +25,7 @@ namespace Web.Product
          
             int pageSize=20; 
             
-            string where="where IsPull=0";
+            string where="IsPull=0";
             if (string.IsNullOrEmpty(key))
             {
                 where  += "  ";

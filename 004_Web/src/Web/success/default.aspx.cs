@@ -30,12 +30,12 @@ namespace Web.success
             th.Put("classlist", bac.GetList("ClassType=" + ((int)CommonLib.Enums.ClassType.客户评价).GetHashCode()).Tables[0].Rows);
 
             BLL.Success bs = new BLL.Success();
-            string wherestr = "userid=" + AgentUserId;
+            string wherestr = "AgentUserId=" + AgentUserId;
             wherestr += info.id == 0 ? "" : " and ClassId in (" + info.ChildStr + ")";
             int count = bs.GetRecordCount(wherestr);
             int[] ArrPar = Fast.GetPagerIndex(count, SSize, "StarType");
 
-            DataRowCollection list = bs.GetListByPage(wherestr, "xuhao asc", ArrPar[0], ArrPar[1]).Tables[0].Rows;
+            DataRowCollection list = bs.GetListByPage(wherestr, "id asc", ArrPar[0], ArrPar[1]).Tables[0].Rows;
 
             th.Put("successlist", list);
             th.Put("pagestr", Fast.GetPagerStringByReWrite(("/success/show-" + info.id + "-"), ("-" + SSize + "-{0}.html"), count, SSize, "StarType", "Page"));

@@ -33,7 +33,7 @@ namespace Web.success
             }
             th.Put("classinfo", ainfo);
             th.Put("hotclass", bac.GetList("ClassType=" + ((int)CommonLib.Enums.ClassType.客户评价).GetHashCode()).Tables[0].Rows);
-            th.Put("arts", bs.GetList("", 30, " and ClassId in (" + ainfo.ChildStr + ")", "xuhao asc").Tables[0].Rows);
+            th.Put("arts", bs.GetList("", 30, " and ClassId in (" + ainfo.ChildStr + ")", "id asc").Tables[0].Rows);
             th.Display("success/show.html");
         }
 
