@@ -242,6 +242,117 @@ public class WebAdminOrderTests : IClassFixture<WebFixture>
         }
     }
 
+    private static Registrar.RegistrarServer registrar;
+
+    /// <summary>The registrar stand-in on the port the site's settings name, with the zgsj (5) and qzsys (4) accounts the API settings page would hold.</summary>
+    private Registrar.RegistrarServer Registrar()
+    {
+        lock (typeof(WebAdminOrderTests))
+        {
+            if (registrar == null || registrar.Port != web.RegistrarPort)
+            {
+                registrar = new Registrar.RegistrarServer(web.RegistrarPort, System.IO.Path.Combine(web.Dir, "registrar.txt"));
+                registrar.Start();
+                new BLL.APISetting().Add(new Model.APISetting { APIType = 5, UseType = 2, AgentUserId = 1, APIUser = "zgsjuser", APIPassWord = CommonLib.Helper.EncryptDES("zgsjpass"), UseThis = true });
+                new BLL.APISetting().Add(new Model.APISetting { APIType = 4, UseType = 2, AgentUserId = 1, APIUser = "qzuser", APIPassWord = CommonLib.Helper.EncryptDES("qzpass"), UseThis = true });
+            }
+            return registrar;
+        }
+    }
+
+    [Fact]
+    public void DomainPriceListAddsEditsAndDeletesSuffixPrices()
+    {
+        Registrar();
+        string d = Guid.NewGuid().ToString("N").Substring(0, 4);
+        foreach (string root in new[] { ".p" + d, ".q" + d })
+        {
+            // prices per registrar (zgsj 5, qzsys 4) and grade (0: no grades set up)
+            web.Admin.Post("/AdminManager/Product/Domain.aspx?Action=Add", new Dictionary<string, string> { { "ProductName", "name" + root }, { "DomainRoot", root }, { "DomainType", "1" },
+                { "ValviBex_DomainPrice_5_0", "25" }, { "ValviBex_DomainPrice_4_0", "30" } });
+            Assert.Contains("成功添加域名", web.Admin.Message());
+        }
+        Assert.Equal(2L, Convert.ToInt64(web.Rows("select count(*) from brabenix_DomainPrice where DomainRoot='.p" + d + "'")[0][0]));
+        web.Admin.Post("/AdminManager/Product/Domain.aspx?Action=Add", new Dictionary<string, string> { { "ProductName", "again" }, { "DomainRoot", ".p" + d }, { "DomainType", "1" } });
+        Assert.Contains("该域名已存在", web.Admin.Message());
+        string list = web.Admin.Get("/AdminManager/Product/Domain.aspx");
+        Assert.Contains("name.p" + d, list);
+        Assert.Contains("name.q" + d, list);
+
+        Model.DomainList p = new BLL.DomainList().GetModel("DomainRoot='.p" + d + "'"), q = new BLL.DomainList().GetModel("DomainRoot='.q" + d + "'");
+        Assert.Contains("value='0,25", web.Admin.Get("/AdminManager/Product/Domain.aspx?Action=Edit&id=" + p.id));
+        web.Admin.Post("/AdminManager/Product/Domain.aspx?Action=Edit&id=" + p.id, new Dictionary<string, string> { { "ProductName", "renamed" }, { "DomainRoot", ".p" + d }, { "DomainType", "1" },
+            { "ValviBex_DomainPrice_5_0", "28" }, { "ValviBex_DomainPrice_4_0", "30" } });
+        Assert.Contains("操作成功", web.Admin.Message());
+        Assert.Equal("renamed 28", new BLL.DomainList().GetModel(p.id).ProductName + " " + Convert.ToDecimal(web.Rows("select Price from brabenix_DomainPrice where APIType=5 and DomainRoot='.p" + d + "'")[0][0]).ToString("0"));
+
+        web.Admin.Get("/AdminManager/Product/Domain.aspx?Action=Del&id=" + q.id);
+        Assert.Contains("返回列表页", web.Admin.Message());
+        Assert.Null(new BLL.DomainList().GetModel(q.id));
+    }
+
+    /// <summary>A member's domain order waiting for approval: its DomainUser (the registrant as /Domain/reg.aspx binds it) and Order.</summary>
+    private int PendingDomain(int member, string name, string root, int apiType)
+    {
+        int du = new BLL.DomainUser().Add(new Model.DomainUser { Domain = name, DomainRoot = root, APIType = apiType, BuyTime = 1, DomainType = 1, State = (int)OrderState.防止他人注册, AddDate = DateTime.Now, RegDate = DateTime.Now,
+            uname1 = "单位", uname2 = "Unit Co", rname1 = "张三", rname2 = "Zhang San", uaddr1 = "1 Road", uaddr2 = "一路", uemail = "z@example.com", CTCode = "110000", ust = "CN", uzip = "100000",
+            utelc = "86", uteln = "123456", ufaxc = "86", ufaxn = "123456", PassWord = CommonLib.Helper.EncryptDES("pw1234") });
+        AddOrder(member, (int)ClassType.Domain, du, name + root);
+        return du;
+    }
+
+    [Fact]
+    public void DomainOrderApprovalRegistersItWithTheRegistrar()
+    {
+        var reg = Registrar();
+        int gina = web.AddMember("domgina", 0);
+        string d = Guid.NewGuid().ToString("N").Substring(0, 6);
+        int a = PendingDomain(gina, "appa" + d, ".com", 5), b = PendingDomain(gina, "appb" + d, ".net", 4), taken = PendingDomain(gina, "appc" + d, ".com", 5);
+        Assert.Contains("appa" + d, web.Admin.Get("/AdminManager/Product/Domain.aspx?Action=Info&id=" + a));
+        foreach (int du in new[] { a, b })
+        {
+            web.Admin.Post("/AdminManager/Product/Domain.aspx?Action=Info&id=" + du, new Dictionary<string, string> { { "Method", "pass" } });
+            Assert.Contains("开通申请已通过", web.Admin.Message());
+            Assert.Equal((int)OrderState.Registered, new BLL.DomainUser().GetModel(du).State);
+        }
+        Assert.Equal("pw1234", reg.Domains["appa" + d + ".com"][0]);
+        Assert.True(reg.Domains.ContainsKey("appb" + d + ".net"));
+
+        // a domain the registrar already holds: refused, its reply kept; then rejected by hand
+        new System.Net.WebClient().DownloadString("http://127.0.0.1:" + reg.Port + "/zgsj/raapi?command=Purchase&NumYears=1&sld=appc" + d + ".com");
+        web.Admin.Post("/AdminManager/Product/Domain.aspx?Action=Info&id=" + taken, new Dictionary<string, string> { { "Method", "pass" } });
+        Assert.Contains("开通失败", web.Admin.Message());
+        Assert.Contains("domain not available", new BLL.DomainUser().GetModel(taken).APIBackStr);
+        web.Admin.Post("/AdminManager/Product/Domain.aspx?Action=Info&id=" + taken, new Dictionary<string, string> { { "Method", "reject" }, { "State", "7" } });
+        Assert.Contains("操作成功", web.Admin.Message());
+        Assert.Equal(7, new BLL.DomainUser().GetModel(taken).State);
+    }
+
+    [Fact]
+    public void DomainOrderAddedByHand()
+    {
+        int hank = web.AddMember("domhank", 0);
+        string d = Guid.NewGuid().ToString("N").Substring(0, 6);
+        foreach (string root in new[] { ".com", ".com.cn" })
+            if (!new BLL.DomainList().Exists(root, 1)) new BLL.DomainList().Add(new Model.DomainList { ProductName = root, DomainRoot = root, DomainType = 1 });
+        foreach (string domain in new[] { "hand" + d + ".com", "hand" + d + ".com.cn" })
+        {
+            web.Admin.Post("/AdminManager/Product/Orders.aspx?action=add", new Dictionary<string, string> { { "domain", domain }, { "username", "domhank" }, { "APIType", "5" },
+                { "startdate", "2026-01-01" }, { "enddate", "2027-01-01" }, { "sn", "sn" + domain } });
+            Assert.Contains("操作成功", web.Admin.Message());
+            Model.Order o = new BLL.Order().GetModel("SN='sn" + domain + "'");
+            Assert.Equal(new object[] { hank, (int)ClassType.Domain, new DateTime(2027, 1, 1) }, new object[] { o.UserId, o.ClassType, o.EndDate });
+            Assert.Equal(domain, new BLL.DomainUser().GetModel(o.ControlId).Domain + new BLL.DomainUser().GetModel(o.ControlId).DomainRoot);
+        }
+        // a malformed domain and a suffix the price list lacks are refused
+        foreach (var bad in new[] { new[] { "bad_" + d + ".com", "域名格式有误" }, new[] { "hand" + d + ".zzzz", "该域名配置不存在" } })
+        {
+            web.Admin.Post("/AdminManager/Product/Orders.aspx?action=add", new Dictionary<string, string> { { "domain", bad[0] }, { "username", "domhank" }, { "APIType", "5" }, { "sn", "bad" + d } });
+            Assert.Contains(bad[1], web.Admin.Message());
+        }
+        Assert.Null(new BLL.Order().GetModel("SN='bad" + d + "'"));
+    }
+
     private bool SqlLogin(string user, string pass)
     {
         try

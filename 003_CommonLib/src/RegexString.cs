@@ -6,7 +6,14 @@ namespace CommonLib
     public class RegexString
     {
         public const string RegEx_Domain = @"^([a-zA-Z0-9\u4e00-\u9fa5]([a-zA-Z0-9\u4e00-\u9fa5\-]{0,61}[a-zA-Z0-9\u4e00-\u9fa5])?\.)+[a-zA-Z\u4e00-\u9fa5]{2,10}$";
-        public const string RegEx_DomainRoot = @"^[a-zA-Z0-9\u4e00-\u9fa5]([a-zA-Z0-9\u4e00-\u9fa5\-]{0,61}[a-zA-Z0-9\u4e00-\u9fa5])?$";
+        /// <summary>
+        /// 域名后缀(.com、.com.cn),可用逗号分隔多个
+        /// </summary>
+        public const string RegEx_DomainRoot = @"^(\.[a-zA-Z\u4e00-\u9fa5]{2,10})+(,(\.[a-zA-Z\u4e00-\u9fa5]{2,10})+)*$";
+        /// <summary>
+        /// 不带后缀的域名主体
+        /// </summary>
+        public const string RegEx_DomainName = @"^[a-zA-Z0-9\u4e00-\u9fa5]([a-zA-Z0-9\u4e00-\u9fa5\-]{0,61}[a-zA-Z0-9\u4e00-\u9fa5])?$";
         /// <summary>
         /// 主机上的绝对路径：盘符开头，或以斜杠开头的根路径
         /// </summary>

@@ -31,7 +31,7 @@ namespace BLL
         /// </summary>
         public bool Exists(string DomainRoot, int DomainType)
         {
-            List<Model.DomainList> modelList = GetModelList(" [Enable]=1 and DomainRoot='"+(DomainRoot ?? "").Replace("'", "''")+"' and DomainType="+DomainType);
+            List<Model.DomainList> modelList = GetModelList(" DomainRoot='"+(DomainRoot ?? "").Replace("'", "''")+"' and DomainType="+DomainType);
             if (modelList.Count > 0)
             {
                 return true;

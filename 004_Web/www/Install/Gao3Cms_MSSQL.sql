@@ -974,3 +974,8 @@ from [brabenix_OrderRenew] r left join [brabenix_Order] o on o.[SN] = r.[OrderSN
 create view [tb_MoneyLog] as
 select l.[id], 3 as [bllType], l.[LogMoney] as [RMoney], l.[NowMoney] as [BMoney], m.[UserName], l.[Info] as [info], l.[AddTime], l.[AgentUserId]
 from [brabenix_MoneyLog] l left join [brabenix_Member] m on m.[id] = l.[UserId]
+-->
+-- Domain/default.aspx (domain price list): each suffix of DomainList with the registrars' prices per agent and grade; NewMoney the first year's price, typeid the domain type, BuyTimeLength the one year a price is for
+create view [v_DomainBuy] as
+select d.[id], d.[ProductName], d.[DomainRoot], d.[DomainType], d.[TitleColor], d.[Orders], p.[APIType], p.[Price], p.[UpdatePrice], p.[AgentUserId], p.[UserGrade], p.[Price] as [NewMoney], d.[DomainType] as [typeid], 1 as [BuyTimeLength]
+from [brabenix_DomainList] d join [brabenix_DomainPrice] p on p.[DomainRoot] = d.[DomainRoot] and p.[DomainType] = d.[DomainType]

@@ -17,10 +17,10 @@ namespace Web.Domain
             BLL.DomainList bndlist = new BLL.DomainList();
             // Rows are ordered cheapest first, then by domain type id descending, then shortest
             // term first.
-            th.Put("list", bndlist.GetList("*", -1, "b.AgentUserId  = " + AgentUserId + " and b.UserGrade=" + UserGrade + "", "g.NewMoney asc,d.typeid desc,d.BuyTimeLength asc").Tables[0].Rows);
+            th.Put("list", bndlist.GetList("v_DomainBuy", -1, "AgentUserId  = " + AgentUserId + " and UserGrade=" + UserGrade + "", "NewMoney asc,typeid desc,BuyTimeLength asc", "").Tables[0].Rows);
 
             BLL.Article bll = new BLL.Article();
-            th.Put("alist", bll.GetList("", 30, "Status=1", "id desc").Tables[0].Rows);
+            th.Put("alist", bll.GetList("", 30, "", "id desc").Tables[0].Rows);
 
 
             th.Display("Domain/buy.html");

@@ -36,7 +36,7 @@ namespace Web.Lib
             // with a comma and stays empty when no API is enabled.
             string DomainPriceString = "";
             //获取所有API设置
-            List<Model.APISetting> lma = new BLL.APISetting().GetModelList("Pro_APIMode=" + ToObj.GetString((int)APIUseType.能用) + " and Pro_APIType in(" + CommonLib.Helper.EnumToIntString(typeof(CommonLib.API.Pro_APIType)) + ")");
+            List<Model.APISetting> lma = new BLL.APISetting().GetModelList("UseType=" + ToObj.GetString((int)APIUseType.能用) + " and APIType in(" + CommonLib.Helper.EnumToIntString(typeof(CommonLib.API.Pro_APIType)) + ")");
             //循环api，一组价格一组
             foreach (Model.APISetting ma in lma)
             {
@@ -57,7 +57,7 @@ namespace Web.Lib
         {
             int AgentUserId = BLL.SysApplication.AgentUser();
             //获取所有API设置
-            List<Model.APISetting> lma = new BLL.APISetting().GetModelList("Pro_APIMode=" + ToObj.GetString((int)APIUseType.能用) + " and Pro_APIType in(" + Helper.EnumToIntString(typeof(CommonLib.API.Pro_APIType)) + ")");
+            List<Model.APISetting> lma = new BLL.APISetting().GetModelList("UseType=" + ToObj.GetString((int)APIUseType.能用) + " and APIType in(" + Helper.EnumToIntString(typeof(CommonLib.API.Pro_APIType)) + ")");
             // Comma-separated ids of every row kept or created across all APIs and grades; this
             // becomes the NOT IN list of the final delete.
             string DeleteWhere = "";//删除不需要的等级价格设置

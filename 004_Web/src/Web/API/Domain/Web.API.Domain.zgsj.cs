@@ -251,6 +251,8 @@ public class zgsj : Sender
             Dictionary<String, string> dic = new Dictionary<String, string>();
             dic.Add("openmethod", "blank");
             dic.Add("openurl", url);
+            dic.Add("format", "跳转");
+            dic.Add("param", url);
             rm.ReturnState = true;
             rm.BackInfo = dic;
             return rm;

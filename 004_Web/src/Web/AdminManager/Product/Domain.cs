@@ -136,7 +136,7 @@ namespace Web.AdminManager.Product
                     }
                     else
                     {
-                        DataRowCollection drc = bdl.GetList("", "*").Tables[0].Rows;
+                        DataRowCollection drc = bdl.GetList("").Tables[0].Rows;
                         foreach (DataRow drr in drc)
                         {
                             ShowList += @"<tr class='list'>

@@ -714,7 +714,7 @@ namespace Web.AdminManager.Product
 				mnou.State = (int)CommonLib.Enums.OrderState.Running;
 
 				BLL.DomainList bdl = new BLL.DomainList();
-				Model.DomainList idl = bdl.GetModel(" DomainRoot ='" + domainRoot + "' and classtype=" + mnou.DomainType + "");
+				Model.DomainList idl = bdl.GetModel(" DomainRoot ='" + domainRoot + "' and DomainType=" + mnou.DomainType + "");
 
 				if (idl == null)
 				{

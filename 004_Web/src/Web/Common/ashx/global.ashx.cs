@@ -332,7 +332,7 @@ namespace Web.Common.ashx
                 return;
             }
             string suffix = CommonLib.GetRequest.GetString("suffix", CommonLib.Method.Get, "");
-            if (!new System.Text.RegularExpressions.Regex(CommonLib.RegexString.RegEx_Domain).IsMatch(suffix))
+            if (!new System.Text.RegularExpressions.Regex(CommonLib.RegexString.RegEx_DomainName).IsMatch(suffix))
             {
                 return;
             }

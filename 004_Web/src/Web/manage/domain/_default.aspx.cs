@@ -30,7 +30,7 @@ namespace Web.manage.domain
             string[] domainArray = Web.API.Domain.DomainHelper.GetDomainAndRoot(_domain);
 
             //查询域名记录信息
-            DataRowCollection drUser = new BLL.DomainUser().GetList("Domain='" + domainArray[0].Replace("'", "''") + "' and MainDomain='" + domainArray[1].Replace("'", "''") + "'").Tables[0].Rows;
+            DataRowCollection drUser = new BLL.DomainUser().GetList("Domain='" + domainArray[0].Replace("'", "''") + "' and DomainRoot='" + domainArray[1].Replace("'", "''") + "'").Tables[0].Rows;
             if (drUser.Count <= 0)
             {
                 Fast.ShowMsg("非法操作", "未找到域名对应信息", "");
@@ -41,12 +41,13 @@ namespace Web.manage.domain
                 Fast.ShowMsg("非法操作", "对不起，密码有误", "");
             }
 
-            CommonLib.ReturnModel _rm = Web.API.Domain.DomainHelper.GoToManage((int)drUser[0]["AgentUserId"]);
+            Model.Order _mo = new BLL.Order().GetModel("ControlId=" + drUser[0]["id"] + " and ClassType=" + (int)CommonLib.Enums.ClassType.Domain);
+            CommonLib.ReturnModel _rm = Web.API.Domain.DomainHelper.GoToManage(_mo == null ? 0 : _mo.id);
             if (!_rm.ReturnState)
             {
                 Fast.ShowMsg("非法操作", _rm.BackInfo.ToString(), "");
             }
-            System.Collections.Generic.Dictionary<string, string> keyValues = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(_rm.BackInfo.ToString());
+            System.Collections.Generic.Dictionary<string, string> keyValues = (Dictionary<string, string>)_rm.BackInfo;
             if (keyValues["format"] == "跳转")
             {
                 Response.Redirect(keyValues["param"], true);
