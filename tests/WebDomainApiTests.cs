@@ -231,4 +231,56 @@ public class WebDomainApiTests : IClassFixture<WebFixture>
         // the refused registrations were charged too (the order is kept, as the code sets out): 200 - 25 - 35 - 25 - 35
         Assert.Equal(80m, (decimal)web.Rows("select UserMoney from brabenix_Member where id=" + member)[0][0]);
     }
+
+    [Fact]
+    public void DomainPriceListShowsEachPricedSuffix()
+    {
+        web.Licence();
+        foreach (var r in new[] { new object[] { ".pla", 5, 21m }, new object[] { ".plb", 4, 33m } })
+        {
+            new BLL.DomainList().Add(new Model.DomainList { ProductName = "list" + r[0], DomainRoot = (string)r[0], DomainType = 1 });
+            new BLL.DomainPrice().Add(new Model.DomainPrice { APIType = (int)r[1], Price = (decimal)r[2], UpdatePrice = 20, UserGrade = 0, DomainRoot = (string)r[0], AgentUserId = 1, DomainType = 1 });
+        }
+        // a suffix without a price is not offered
+        new BLL.DomainList().Add(new Model.DomainList { ProductName = "listplc", DomainRoot = ".plc", DomainType = 1 });
+        string page = new Browser(web.Url).Get("/Domain/default.aspx");
+        Assert.Contains("list.pla</td><td>.pla</td><td>5</td><td>21", page);
+        Assert.Contains("list.plb</td><td>.plb</td><td>4</td><td>33", page);
+        Assert.DoesNotContain("listplc", page);
+    }
+
+    [Fact]
+    public void RegistrarPanelJumpForTheDomainPassword()
+    {
+        web.Licence();
+        int member = web.AddMember("panelowner", 0);
+        DomainOrder(member, "panel1", ".com", 5);
+        DomainOrder(member, "panel2", ".net", 4);
+        Browser b = new Browser(web.Url);
+        foreach (string domain in new[] { "panel1.com", "panel2.net" })
+        {
+            b.Post("/manage/domain/default.aspx", new Dictionary<string, string> { { "domain", domain }, { "Password", "first1" } });
+            Assert.Contains("/manage?domain=" + domain, b.Location);
+            Assert.Contains(domain + " expires", new WebClient().DownloadString(b.Location));
+        }
+        // a wrong password, an unknown and a malformed domain are refused
+        b.Post("/manage/domain/default.aspx", new Dictionary<string, string> { { "domain", "panel1.com" }, { "Password", "wrong" } });
+        Assert.Contains("密码有误", b.Message());
+        b.Post("/manage/domain/default.aspx", new Dictionary<string, string> { { "domain", "nopanel.com" }, { "Password", "first1" } });
+        Assert.Contains("未找到域名对应信息", b.Message());
+        b.Post("/manage/domain/default.aspx", new Dictionary<string, string> { { "domain", "bad_panel" }, { "Password", "first1" } });
+        Assert.Contains("不符合规范", b.Message());
+    }
+
+    [Fact]
+    public void GlobalHandlerChecksDomainsAtTheRegistrar()
+    {
+        DomainOrder(web.AddMember("checkowner", 0), "checked1", ".com", 5);
+        // the name against two suffixes: one taken, one free
+        string r = new Browser(web.Url).Get("/Common/ashx/global.ashx?action=CheckDomain&domainroot=.com,.net&suffix=checked1&callback=" + HttpUtility.UrlEncode("$$ss$$=$$jg$$;"));
+        Assert.Equal("checked1.com|1|=False;checked1.net|1|=True;", r);
+        // a malformed name or suffix list is not sent to the registrar
+        Assert.Equal("", new Browser(web.Url).Get("/Common/ashx/global.ashx?action=CheckDomain&domainroot=.com&suffix=bad_name&callback=x"));
+        Assert.Equal("", new Browser(web.Url).Get("/Common/ashx/global.ashx?action=CheckDomain&domainroot=com&suffix=checked1&callback=x"));
+    }
 }

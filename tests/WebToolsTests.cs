@@ -82,8 +82,8 @@ public class WebToolsTests : IClassFixture<WebFixture>
         Assert.Equal(Web.Lib.WebErr.帐号不存在.ToString(), Global("GetProdcutForm&classid=12&id=" + product + "&username=nobody19"));
 
         // domain price: first year plus the renewal price of each further year, at the member's grade
-        new BLL.DomainPrice().Add(new Model.DomainPrice { DomainRoot = "com19", DomainType = (int)CommonLib.Enums.DomainType.分销注册, APIType = 1, UserGrade = 0, AgentUserId = 1, Price = 60, UpdatePrice = 55 });
-        Assert.Equal("170.00", Global("GetDomainRegMoney&domainroot=com19&isday=True&username=form19&layer=1&year=3"));
+        new BLL.DomainPrice().Add(new Model.DomainPrice { DomainRoot = ".xyz", DomainType = (int)CommonLib.Enums.DomainType.分销注册, APIType = 1, UserGrade = 0, AgentUserId = 1, Price = 60, UpdatePrice = 55 });
+        Assert.Equal("170.00", Global("GetDomainRegMoney&domainroot=.xyz&isday=True&username=form19&layer=1&year=3"));
         Assert.Equal("", Global("GetDomainRegMoney&domainroot=-bad-&username=form19"));
 
         // messages and the service contacts of the agent
