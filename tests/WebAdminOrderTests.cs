@@ -317,6 +317,12 @@ public class WebAdminOrderTests : IClassFixture<WebFixture>
         }
         Assert.Equal("pw1234", reg.Domains["appa" + d + ".com"][0]);
         Assert.True(reg.Domains.ContainsKey("appb" + d + ".net"));
+        // the orders' manage link opens each registrar's panel
+        foreach (int du in new[] { a, b })
+        {
+            web.Admin.Get("/AdminManager/Product/Orders.aspx?action=control&id=" + new BLL.Order().GetModel("ControlId=" + du + " and ClassType=" + (int)ClassType.Domain).id);
+            Assert.Contains("/manage?domain=app", web.Admin.Location);
+        }
 
         // a domain the registrar already holds: refused, its reply kept; then rejected by hand
         new System.Net.WebClient().DownloadString("http://127.0.0.1:" + reg.Port + "/zgsj/raapi?command=Purchase&NumYears=1&sld=appc" + d + ".com");

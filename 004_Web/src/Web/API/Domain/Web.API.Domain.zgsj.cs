@@ -253,6 +253,8 @@ public class zgsj : Sender
             dic.Add("openurl", url);
             dic.Add("format", "跳转");
             dic.Add("param", url);
+            dic.Add("returnType", "url");
+            dic.Add("returnString", url);
             rm.ReturnState = true;
             rm.BackInfo = dic;
             return rm;

@@ -229,6 +229,8 @@ namespace Web.API.Domain
             {
                 ((Dictionary<string, string>)rm.BackInfo)["format"] = "跳转";
                 ((Dictionary<string, string>)rm.BackInfo)["param"] = ((Dictionary<string, string>)rm.BackInfo)["url"];
+                ((Dictionary<string, string>)rm.BackInfo)["returnType"] = "url";
+                ((Dictionary<string, string>)rm.BackInfo)["returnString"] = ((Dictionary<string, string>)rm.BackInfo)["url"];
             }
             return rm;
         }
