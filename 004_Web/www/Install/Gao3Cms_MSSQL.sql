@@ -984,3 +984,8 @@ from [brabenix_Service] s left join [brabenix_Member] m on m.[id] = s.[UserId]
 create view [Product] as
 select [id], [ProductName], [ProductInfo], [ProductSN], [FacePic], [ClassType], [ClassId], [TempId], [FreeDays], [PlaceIds], [vCurrency], [DisAgent], [BuyAgreement], [CanUpdate], [BeSlp], [Orders], [SellNum], [IsOneOf], [TitleColor], 0 as [IsPull], [Orders] as [OrderID]
 from [brabenix_Product]
+-->
+-- Domain/default.aspx (domain price list): each suffix of DomainList with the registrars' prices per agent and grade; NewMoney the first year's price, typeid the domain type, BuyTimeLength the one year a price is for
+create view [v_DomainBuy] as
+select d.[id], d.[ProductName], d.[DomainRoot], d.[DomainType], d.[TitleColor], d.[Orders], p.[APIType], p.[Price], p.[UpdatePrice], p.[AgentUserId], p.[UserGrade], p.[Price] as [NewMoney], d.[DomainType] as [typeid], 1 as [BuyTimeLength]
+from [brabenix_DomainList] d join [brabenix_DomainPrice] p on p.[DomainRoot] = d.[DomainRoot] and p.[DomainType] = d.[DomainType]
