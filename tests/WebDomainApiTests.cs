@@ -101,6 +101,62 @@ public class WebDomainApiTests : IClassFixture<WebFixture>
         Assert.Contains("1,2,3", b.Get("/CommAPI/SYS/ManagerMenuCookie.ashx?Action=get"));
     }
 
+    private static object MariaDb(string sql)
+    {
+        using (var c = new MySql.Data.MySqlClient.MySqlConnection("server=127.0.0.1;Port=3306;UID=idcadmin;password=idcadmin;pooling=false"))
+        {
+            c.Open();
+            return new MySql.Data.MySqlClient.MySqlCommand(sql, c).ExecuteScalar();
+        }
+    }
+
+    [Fact]
+    public void CommApiMailAndMySQLActionsReachCore()
+    {
+        int server = web.AddServer("commapidb");
+        string db = "cadb" + System.DateTime.Now.Ticks % 1000000, user = "u" + db;
+        // a MySQL database and user as the MySQL order makes them through Core, on MariaDB; Core measures the database folder under the data path
+        DbHelperSQL.ExecuteSql("update brabenix_Servers set Server_MySQLDataPath='" + MariaDb("select @@datadir") + "' where id=" + server);
+        Assert.True(web.Core.Send(CommonLib.Enums.ActionClass.MySQL, CommonLib.Enums.ActionMySQL.CreateDB, db, "idcadmin", "idcadmin", "3306", "pass1", user).ReturnState);
+        try
+        {
+            new BLL.MySQLUser().Add(new Model.MySQLUser { LoginName = user, DBName = db, LoginPass = CommonLib.Helper.EncryptDES("pass1"), ServerId = server });
+            Assert.False((bool)Json(CommApi("/CommAPI/SYS/mysql.ashx", new NameValueCollection { { "Action", "getUsedSpace" }, { "DbName", db } }, "0000"))["ReturnState"]);
+            JObject size = Json(CommApi("/CommAPI/SYS/mysql.ashx", new NameValueCollection { { "Action", "getUsedSpace" }, { "DbName", db } }));
+            Assert.True((bool)size["ReturnState"], size.ToString());
+            Assert.True((decimal)size["BackInfo"] >= 0);
+            // delete access, then set it again: the user's rights on the database at MariaDB
+            string grants = "select count(*) from information_schema.SCHEMA_PRIVILEGES where TABLE_SCHEMA='" + db + "' and PRIVILEGE_TYPE='SELECT' and GRANTEE='''" + user + "''@''localhost'''";
+            Assert.True((bool)Json(CommApi("/CommAPI/SYS/mysql.ashx", new NameValueCollection { { "Action", "delaccess" }, { "UserName", user } }))["ReturnState"]);
+            Assert.Equal(0L, System.Convert.ToInt64(MariaDb(grants)));
+            Assert.True((bool)Json(CommApi("/CommAPI/SYS/mysql.ashx", new NameValueCollection { { "Action", "setACL" }, { "UserName", user } }))["ReturnState"]);
+            Assert.Equal(1L, System.Convert.ToInt64(MariaDb(grants)));
+        }
+        finally
+        {
+            MariaDb("drop database if exists `" + db + "`; drop user if exists '" + user + "'@'localhost'");
+        }
+
+        // a mail domain as the mail order makes it, on a mail server whose API key is the host's password; its end date is changed
+        string url = "http://127.0.0.1:" + CoreFixture.FreePort() + "/", store = Path.Combine(web.Dir, "camail.json");
+        var mail = new MailServer.MailApiServer(url, "corepass", store);
+        mail.Start();
+        try
+        {
+            DbHelperSQL.ExecuteSql("update brabenix_Servers set Server_MailUrl='" + url + "' where id=" + server);
+            Assert.True(web.Core.Send(CommonLib.Enums.ActionClass.Mail, CommonLib.Enums.ActionMail.AddDomain, url, web.Dir, "corepass", "camail.test", "5", "admin@camail.test", "adminpass", "100", "2030-01-01").ReturnState);
+            int id = new BLL.MailUser().Add(new Model.MailUser { Domain = "camail.test", PassWord = CommonLib.Helper.EncryptDES("adminpass"), ServerId = server, Num = 5, Size = 100 });
+            JObject end = Json(CommApi("/CommAPI/SYS/mail.ashx", new NameValueCollection { { "Action", "changeEndTime" }, { "Id", id.ToString() }, { "EndTime", "2031-05-06" } }));
+            Assert.True((bool)end["ReturnState"], end.ToString());
+            Assert.Contains("2031-05-06", File.ReadAllText(store));
+            Assert.Equal("time err", (string)Json(CommApi("/CommAPI/SYS/mail.ashx", new NameValueCollection { { "Action", "changeEndTime" }, { "Id", id.ToString() } }))["BackInfo"]);
+        }
+        finally
+        {
+            mail.Stop();
+        }
+    }
+
     [Fact]
     public void OpenApiDomainHandlersWorkForASignedPartnerAndRefuseBadCalls()
     {

@@ -19,7 +19,7 @@ namespace CommonLib.Enums
         /// <summary>
         /// Web使用的别名，与上面同义的取同一值
         /// </summary>
-        CreateDB = 创建SQL, MySqlData = 测试连接, DelDB = 删除SQL, DeleteHost = 删除SQL,
+        CreateDB = 创建SQL, MySqlData = 测试连接, DelDB = 删除SQL, DeleteHost = 删除权限,
         GetSize = 获取数据库已使用容量, GetUsedSpace = 获取数据库已使用容量, pwd = 修改密码, SetHostACL = 添加权限
     }
 }

@@ -31,13 +31,14 @@ namespace Web.CommAPI.SYS
                 rm.BackInfo = WebErr.找不到产品用户信息;
                 Fast.ShowMsg(rm);
             }
+            Model.Servers server = new BLL.Servers().GetModel((int)drc[0]["ServerId"]);
             System.Text.StringBuilder data = new System.Text.StringBuilder();
+            data.Append(server.Server_MailUrl);
+            data.Append(ConfigKeys.ACTION_API_SplitStr);
+            data.Append(CommonLib.Helper.DecryptDES(server.ServerPass));
+            data.Append(ConfigKeys.ACTION_API_SplitStr);
             data.Append(drc[0]["Domain"]);
-            data.Append(",");
-            data.Append(CommonLib.Helper.DecryptDES(drc[0]["PassWord"].ToString()));
-            data.Append(",");
-            data.Append(drc[0]["ServerId"]);
-            data.Append(",");
+            data.Append(ConfigKeys.ACTION_API_SplitStr);
             data.Append(endTime.ToString("yyyy-MM-dd"));
             rm = Fast.SendMsg(Enums.ActionClass.MailSrc, Enums.ActionMail.changeEnddate, data.ToString(), (int)drc[0]["ServerId"]);
             Fast.ShowMsg(rm);

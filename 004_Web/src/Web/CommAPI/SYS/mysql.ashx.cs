@@ -12,32 +12,38 @@ namespace Web.CommAPI.SYS
     /// </summary>
     public class mysql : Common, IHttpHandler
     {
+        /// <summary>
+        /// 数据库所在服务器的MySQL管理账号、端口、密码(Core的参数开头)
+        /// </summary>
+        private string ServerPars(System.Data.DataRow dr)
+        {
+            Model.Servers server = new BLL.Servers().GetModel((int)dr["ServerId"]);
+            return server.Server_MySQLAdmin + ConfigKeys.ACTION_API_SplitStr + server.Server_MySQLPort + ConfigKeys.ACTION_API_SplitStr + Helper.DecryptDES(server.Server_MySQLPwd) + ConfigKeys.ACTION_API_SplitStr;
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void DelAccess()
         {
             string userName = GetRequest.GetString("UserName", Method.GetAndPost, "");
-            System.Data.DataRowCollection drc = new BLL.MySQLUser().GetList("*", -1, "UserName='" + userName.Replace("'", "''") + "'", "").Tables[0].Rows;
-            Fast.SendMsg(Enums.ActionClass.MySQLSrc,
+            System.Data.DataRowCollection drc = new BLL.MySQLUser().GetList("*", -1, "LoginName='" + userName.Replace("'", "''") + "'", "").Tables[0].Rows;
+            ReturnModel rm = Fast.SendMsg(Enums.ActionClass.MySQLSrc,
                 Enums.ActionMySQL.DeleteHost,
-                drc[0]["HostIP"] + "," +
-                drc[0]["HostPort"] + "," +
-                drc[0]["UserName"] + "," +
-                drc[0]["Host"] + "," +
-                drc[0]["DbName"], (int)drc[0]["ServerId"]);
+                ServerPars(drc[0]) +
+                drc[0]["LoginName"] + ConfigKeys.ACTION_API_SplitStr +
+                drc[0]["DBName"], (int)drc[0]["ServerId"]);
+            Fast.ShowMsg(rm);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void SetACL()
         {
             string userName = GetRequest.GetString("UserName", Method.GetAndPost, "");
-            System.Data.DataRowCollection drc = new BLL.SQLUser().GetList("*", -1, "UserName='" + userName.Replace("'", "''") + "'", "").Tables[0].Rows;
+            System.Data.DataRowCollection drc = new BLL.MySQLUser().GetList("*", -1, "LoginName='" + userName.Replace("'", "''") + "'", "").Tables[0].Rows;
             ReturnModel rm = Fast.SendMsg(Enums.ActionClass.MySQLSrc,
                 Enums.ActionMySQL.SetHostACL,
-                drc[0]["HostIP"] + "," +
-                drc[0]["HostPort"] + "," +
-                drc[0]["UserName"] + "," +
-                drc[0]["Host"] + "," +
-                drc[0]["DbName"], (int)drc[0]["ServerId"]);
+                ServerPars(drc[0]) +
+                drc[0]["LoginName"] + ConfigKeys.ACTION_API_SplitStr +
+                drc[0]["DBName"], (int)drc[0]["ServerId"]);
             Fast.ShowMsg(rm);
         }
 
@@ -45,14 +51,12 @@ namespace Web.CommAPI.SYS
         private void GetUsedSpace()
         {
             string dbName = GetRequest.GetString("DbName", Method.GetAndPost, "");
-            System.Data.DataRowCollection drc = new BLL.SQLUser().GetList("*", -1, "DbName='" + dbName.Replace("'", "''") + "'", "").Tables[0].Rows;
+            System.Data.DataRowCollection drc = new BLL.MySQLUser().GetList("*", -1, "DBName='" + dbName.Replace("'", "''") + "'", "").Tables[0].Rows;
             ReturnModel rm = Fast.SendMsg(Enums.ActionClass.MySQLSrc,
                 Enums.ActionMySQL.GetUsedSpace,
-                drc[0]["HostIP"] + "," +
-                drc[0]["HostPort"] + "," +
-                drc[0]["UserName"] + "," +
-                drc[0]["Password"] + "," +
-                drc[0]["DbName"], (int)drc[0]["ServerId"]);
+                ServerPars(drc[0]) +
+                new BLL.Servers().GetModel((int)drc[0]["ServerId"]).Server_MySQLDataPath + ConfigKeys.ACTION_API_SplitStr +
+                drc[0]["DBName"], (int)drc[0]["ServerId"]);
             Fast.ShowMsg(rm);
         }
 
