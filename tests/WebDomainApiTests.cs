@@ -194,6 +194,64 @@ public class WebDomainApiTests : IClassFixture<WebFixture>
         Assert.False((bool)Json(OpenApi("/OpenAPI/Domain/GetProductKey.ashx", member, "partnerkey", new NameValueCollection { { "DomainName", "nosuch" }, { "DomainExten", ".com" } }))["ReturnState"]);
     }
 
+    /// <summary>Waits for the next second: order and renewal serial numbers are the time to the second, and a renewal finds its order by that number.</summary>
+    private static void NextSecond()
+    {
+        System.Threading.Thread.Sleep(1050 - System.DateTime.Now.Millisecond);
+    }
+
+    /// <summary>The other registrar clients, each in its own reply format (west, netcn, w22cn, x4y, yunhosting, sundns), through the site.</summary>
+    [Theory]
+    [InlineData(7)]
+    [InlineData(2)]
+    [InlineData(6)]
+    [InlineData(11)]
+    [InlineData(9)]
+    [InlineData(8)]
+    public void RegistrarClientRegistersKeysRenewsAndRefusesAtTheStandIn(int apiType)
+    {
+        web.Licence();
+        string name = "client" + apiType, d = name + ".com";
+        int member = web.AddMember("registrant" + apiType, 500);
+        new BLL.APISetting().Add(new Model.APISetting { APIType = apiType, UseType = 2, AgentUserId = 1, APIUser = "user" + apiType, APIPassWord = CommonLib.Helper.EncryptDES("pass" + apiType), UseThis = true });
+        new BLL.AgentUserAPI().Add(new Model.AgentUserAPI { MemberId = member, AppKey = CommonLib.Helper.EncryptDES("key" + apiType), IpList = "" });
+        new BLL.DomainPrice().Add(new Model.DomainPrice { APIType = apiType, Price = 20, UpdatePrice = 15, UserGrade = 0, DomainRoot = ".com", AgentUserId = 1, DomainType = (int)CommonLib.Enums.DomainType.国际域名 });
+        Browser b = new Browser(web.Url);
+        b.MemberCookie("registrant" + apiType);
+        var form = new Dictionary<string, string> { { "Time", "1" }, { "Domain", name }, { "DomainRoot", ".com" }, { "APIType", apiType.ToString() },
+            { "uname1", "单位" }, { "uname2", "Unit Co" }, { "rname1", "张三" }, { "rname2", "Zhang San" }, { "uaddr1", "1 Road" }, { "uaddr2", "一路" }, { "uemail", "z@example.com" },
+            { "CTCode", "110000" }, { "ust", "CN" }, { "uzip", "100000" }, { "utelc", "86" }, { "uteln", "123456" }, { "ufaxc", "86" }, { "ufaxn", "123456" }, { "isTheSame", "True" } };
+        NextSecond();
+        b.Post("/Domain/reg.aspx?dom=" + d, form);
+        string msg = b.Message();
+        Assert.True(msg.Contains("域名订单生成成功"), msg + web.Rows("select APIBackStr from brabenix_DomainUser where Domain='" + name + "'")[0][0]);
+        Assert.True(registrar.Domains.ContainsKey(d));
+
+        var dom = new NameValueCollection { { "DomainName", name }, { "DomainExten", ".com" } };
+        JObject key = Json(OpenApi("/OpenAPI/Domain/GetProductKey.ashx", member, "key" + apiType, new NameValueCollection(dom)));
+        Assert.True((bool)key["ReturnState"], key.ToString());
+        Assert.Equal(registrar.Domains[d][0], (string)key["BackInfo"][0]);
+        JObject ch = Json(OpenApi("/OpenAPI/Domain/ChangeProductKey.ashx", member, "key" + apiType, new NameValueCollection { { "tlddom", name }, { "odomain", ".com" }, { "ProductKey", "newkey" + apiType } }));
+        Assert.True((bool)ch["ReturnState"], ch.ToString());
+        Assert.Equal("newkey" + apiType, registrar.Domains[d][0]);
+        Assert.True((bool)Json(OpenApi("/OpenAPI/Domain/GetManager.ashx", member, "key" + apiType, new NameValueCollection(dom)))["ReturnState"]);
+        string expiry = registrar.Domains[d][1];
+        dom.Add("DomainYear", "2");
+        JObject renew = Json(OpenApi("/OpenAPI/Domain/DomainRenew.ashx", member, "key" + apiType, dom));
+        Assert.True((bool)renew["ReturnState"], renew.ToString());
+        Assert.Equal(System.DateTime.Parse(expiry).AddYears(2).ToString("yyyy-MM-dd"), registrar.Domains[d][1]);
+
+        // refused: a domain the registrar holds already (its reply kept), and the key of a domain it never registered
+        new WebClient().DownloadString("http://127.0.0.1:" + registrar.Port + "/zgsj/raapi?command=Purchase&NumYears=1&sld=taken" + apiType + ".com");
+        form["Domain"] = "taken" + apiType;
+        b.Post("/Domain/reg.aspx?dom=taken" + apiType + ".com", form);
+        Assert.Contains("域名注册失败", b.Message());
+        Assert.Contains("domain not available", (string)web.Rows("select APIBackStr from brabenix_DomainUser where Domain='taken" + apiType + "'")[0][0]);
+        int du = new BLL.DomainUser().Add(new Model.DomainUser { Domain = "never" + apiType, DomainRoot = ".com", APIType = apiType, BuyTime = 1, AddDate = System.DateTime.Now, RegDate = System.DateTime.Now });
+        new BLL.Order().Add(new Model.Order { SN = "N" + du, OrderName = "never" + apiType + ".com", ClassType = (int)CommonLib.Enums.ClassType.Domain, UserId = member, AgentUserId = 1, ControlId = du, BuyDate = System.DateTime.Now, EndDate = System.DateTime.Now.AddYears(1) });
+        Assert.False((bool)Json(OpenApi("/OpenAPI/Domain/GetProductKey.ashx", member, "key" + apiType, new NameValueCollection { { "DomainName", "never" + apiType }, { "DomainExten", ".com" } }))["ReturnState"]);
+    }
+
     [Fact]
     public void OpenApiRegisterChargesTheBalanceAndRenewExtends()
     {
@@ -203,6 +261,7 @@ public class WebDomainApiTests : IClassFixture<WebFixture>
         var reg = new NameValueCollection { { "Domain", "openreg" }, { "DomainRoot", ".com" }, { "BuyTime", "1" }, { "uname1", "单位" }, { "uname2", "Unit Co" }, { "rname1", "张三" }, { "rname2", "Zhang San" },
             { "uaddr1", "1 Road" }, { "uaddr2", "一路" }, { "uemail", "z@example.com" }, { "location", "bj" }, { "uname3", "danwei" }, { "uname4", "DW" }, { "ufaxn", "123456" }, { "uteln", "123456" },
             { "CTCode", "110000" }, { "AppState", "yes" }, { "ust", "CN" }, { "uzip", "100000" } };
+        NextSecond();
         JObject r = Json(OpenApi("/OpenAPI/Domain/Register.ashx", member, "key2", new NameValueCollection(reg)));
         Assert.True((bool)r["ReturnState"], r.ToString());
         Assert.True(registrar.Domains.ContainsKey("openreg.com"));

@@ -4,6 +4,12 @@
 //     (sld = full domain) -> <ErrCount>0</ErrCount><AuthInfo1>...</AuthInfo1>, or ErrCount 1 with <Err1>reason</Err1>
 //   /qzsys/partner/domains/querybatch|create|renewals|detail|httpsconsole|nameserver (domainname + extension)
 //     -> JSON {"ReturnState":..,"BackInfo":..}
+//   /west/  (form field API_Function) -> <strResult>200</strResult> with <domainPass>, <registryRegistrationExpirationDate>
+//   /netcn (field Command), /netcn/check -> <ResultCode>200</ResultCode> with <Password>, <DomainExpDate>; check: lines name|ext|false
+//   /w22cn/ (field token) -> "regist domain ok", "domain:..,status:..,expire:date time", "changeeppkey ok:code", "renew ok"
+//   /x4y/ (field url) -> lines result=1 / password:.. / expire:date time;  /yunhosting/ (field action) -> lines PD / password:.. / expire:..
+//   /sundns/ (field action, the last of its comma list) -> msg1=成功\r\n oudate=..\r\n pswd=..\r\n
+//   The west, netcn and sundns clients send a renewal without its command: it is known by the new expiry date it carries.
 //   /manage?domain=  the registrar's panel page the manage links open.
 // It refuses a malformed domain, a taken domain on register, and any operation on a domain it did not register.
 using System;
@@ -86,6 +92,9 @@ namespace Registrar
                     lock (domains)
                     {
                         body = path.StartsWith("/zgsj/") ? Zgsj(p) : path.StartsWith("/qzsys/") ? Qzsys(path.Substring(path.LastIndexOf('/') + 1), p)
+                            : path.StartsWith("/west/") ? West(p) : path.StartsWith("/netcn") ? Netcn(path.EndsWith("/check"), p)
+                            : path.StartsWith("/w22cn/") ? W22cn(p) : path.StartsWith("/x4y/") ? X4y(p)
+                            : path.StartsWith("/yunhosting/") ? Yunhosting(p) : path.StartsWith("/sundns/") ? Sundns(p)
                             : path == "/manage" && domains.ContainsKey(p["domain"] ?? "") ? "<html><body>" + p["domain"] + " expires " + domains[p["domain"]].Expiry.ToString("yyyy-MM-dd") + "</body></html>"
                             : null;
                         File.WriteAllLines(dataFile, domains.Select(d => d.Key + "\t" + d.Value.Password + "\t" + d.Value.Expiry.ToString("yyyy-MM-dd")));
@@ -206,6 +215,176 @@ namespace Registrar
                     return Json(err == null, err ?? "ok");
             }
             return Json(false, "unknown operation");
+        }
+
+        private static string NewCode()
+        {
+            return Guid.NewGuid().ToString("N").Substring(0, 8);
+        }
+
+        /// <summary>One line per domain of a comma list: name|ext|flag, flag given by whether it can be registered.</summary>
+        private string CheckLines(string list, Func<bool, string> flag)
+        {
+            return string.Join("\n", (list ?? "").Split(',').Select(d => d + "|" + (d.Contains('.') ? d.Substring(d.IndexOf('.')) : "") + "|" + flag(WellFormed(d) && !domains.ContainsKey(d))));
+        }
+
+        private string West(NameValueCollection p)
+        {
+            string domain = p["domainName"], err;
+            if (string.IsNullOrEmpty(p["API_User"])) return CheckLines(domain, free => free ? "1" : "0");
+            switch (p["API_Function"])
+            {
+                case "domain/register":
+                    err = Do("register", domain, p["registrationPeriod"], p["domainPass"]);
+                    break;
+                case "domain/getdomaindetails":
+                    err = Do("info", domain, null, null);
+                    if (err == null) return "<strResult>200</strResult><domainPass>" + domains[domain].Password + "</domainPass><registryRegistrationExpirationDate>" + domains[domain].Expiry.ToString("yyyy-MM-dd") + "</registryRegistrationExpirationDate>";
+                    break;
+                case "domain/changenewkey":
+                    err = Do("password", domain, null, p["domainPass"]);
+                    break;
+                default:
+                    err = p["registryRegistrationExpirationDate"] == null ? "unknown function" : Do("renew", domain, p["registrationPeriod"], null);
+                    break;
+            }
+            return err == null ? "<strResult>200</strResult>" : "<strResult>500</strResult><strMsg>" + err + "</strMsg>";
+        }
+
+        private string Netcn(bool check, NameValueCollection p)
+        {
+            string domain = p["DomainName"], err;
+            if (check) return CheckLines(domain, free => free ? "false" : "true");
+            switch (p["Command"])
+            {
+                case "Domain.Create":
+                    err = Do("register", domain, p["BuyTime"], p["Password"]);
+                    break;
+                case "Domain.Info":
+                    err = Do("info", domain, null, null);
+                    if (err == null) return "<ResultCode>200</ResultCode><DomainExpDate>" + domains[domain].Expiry.ToString("yyyy-MM-dd") + "</DomainExpDate><Password>" + domains[domain].Password + "</Password>";
+                    break;
+                case "Domain.ModifyDns":
+                    err = Do("password", domain, null, p["Password"]);
+                    break;
+                default:
+                    err = p["CurExpireDate"] == null ? "unknown command" : Do("renew", domain, p["BuyTime"], null);
+                    break;
+            }
+            return err == null ? "<ResultCode>200</ResultCode>" : "<ResultCode>500</ResultCode><ResultMsg>" + err + "</ResultMsg>";
+        }
+
+        private string W22cn(NameValueCollection p)
+        {
+            string domain = p["domain"], err, code = NewCode();
+            switch (p["token"])
+            {
+                case "sample":
+                    return !WellFormed(domain) ? "invalid domain name" : domains.ContainsKey(domain) ? "domain registered" : "domain not register";
+                case "add":
+                    err = Do("register", domain, p["year"], code);
+                    return err ?? "regist domain ok";
+                case "domainstate":
+                    err = Do("info", domain, null, null);
+                    return err ?? "domain:" + domain + ",status:ok,expire:" + domains[domain].Expiry.ToString("yyyy-MM-dd") + " 00:00:00";
+                case "changeeppkey":
+                    err = Do("password", domain, null, code);
+                    return err ?? "changeeppkey ok:" + code;
+                case "epptopopwd":
+                    err = Do("password", domain, null, p["eppnewpwd"]);
+                    return err ?? "epptopopwd ok";
+                case "renew":
+                    err = Do("renew", domain, p["year"], null);
+                    return err ?? "renew ok";
+            }
+            return "unknown token";
+        }
+
+        /// <summary>x4y and yunhosting: a first line (ok), then name:value lines.</summary>
+        private static string Lines(params string[] lines)
+        {
+            return string.Join(Environment.NewLine, lines);
+        }
+
+        private string X4y(NameValueCollection p)
+        {
+            string domain = p["domain"], err;
+            switch (p["url"])
+            {
+                case "domain_check_multi.asp":
+                    return WellFormed(domain) ? Lines("result=1", "reason=" + (domains.ContainsKey(domain) ? "1" : "3")) : Lines("result=0", "msg=invalid domain name");
+                case "reg_domain.asp":
+                    err = Do("register", domain, p["year"], NewCode());
+                    if (err == null) return Lines("result=1", "domain:" + domain, "password:" + domains[domain].Password, "expire:" + domains[domain].Expiry.ToString("yyyy-MM-dd") + " 00:00:00");
+                    break;
+                case "get_domain_reginfo.asp":
+                    err = Do("info", domain, null, null);
+                    if (err == null) return Lines("result=1", "password:" + domains[domain].Password, "expire:" + domains[domain].Expiry.ToString("yyyy-MM-dd") + " 00:00:00");
+                    break;
+                case "change_domain_ownerpw.asp":
+                    err = Do("password", domain, null, p["specialPassword"]);
+                    break;
+                case "domain_renew.asp":
+                    err = Do("info", domain, null, null) ?? (domains[domain].Password != p["specialpassword"] ? "wrong password" : Do("renew", domain, p["year"], null));
+                    break;
+                default:
+                    err = "unknown url";
+                    break;
+            }
+            return err == null ? "result=1" : Lines("result=0", "msg=" + err);
+        }
+
+        private string Yunhosting(NameValueCollection p)
+        {
+            string domain = p["name"], err;
+            switch (p["action"])
+            {
+                case "checkavail":
+                    return WellFormed(domain) ? Lines("PD", domains.ContainsKey(domain) ? "RG" : "BR") : Lines("ER", "invalid domain name");
+                case "regname":
+                    err = Do("register", domain, p["licence_len"], NewCode());
+                    if (err == null) return Lines("PD", "name:" + domain, "password:" + domains[domain].Password, "expire:" + domains[domain].Expiry.ToString("yyyy-MM-dd") + " 00:00:00");
+                    break;
+                case "get":
+                    err = Do("info", domain, null, null);
+                    if (err == null) return Lines("PD", "password:" + domains[domain].Password, "expire:" + domains[domain].Expiry.ToString("yyyy-MM-dd") + " 00:00:00");
+                    break;
+                case "newpass":
+                    err = Do("password", domain, null, p["new_pass"]);
+                    break;
+                case "license":
+                    err = Do("renew", domain, p["licence_len"], null);
+                    break;
+                default:
+                    err = "unknown action";
+                    break;
+            }
+            return err == null ? "PD" : Lines("ER", err);
+        }
+
+        private string Sundns(NameValueCollection p)
+        {
+            string domain = p["domainname"], err;
+            // the client adds its operation after the common "domainname": the form carries both, comma-joined
+            string[] actions = p["action"] == null ? null : p["action"].Split(',');
+            if (actions == null) return CheckLines(domain, free => free ? "成功" : "失败");
+            switch (actions[actions.Length - 1])
+            {
+                case "opereg":
+                    err = Do("register", domain, p["buyyears"], p["pwd"]);
+                    break;
+                case "opereu":
+                    err = Do("info", domain, null, null);
+                    if (err == null) return "msg1=成功\r\noudate=" + domains[domain].Expiry.ToString("yyyy-MM-dd") + "\r\npswd=" + domains[domain].Password + "\r\n";
+                    break;
+                case "modDomainPasswd":
+                    err = Do("password", domain, null, p["pwd"]);
+                    break;
+                default:
+                    err = p["curexpirydate"] == null ? "unknown action" : Do("renew", domain, p["buyyears"], null);
+                    break;
+            }
+            return err == null ? "msg1=成功\r\n" : "msg1=失败\r\nmsg2=" + err + "\r\n";
         }
     }
 }

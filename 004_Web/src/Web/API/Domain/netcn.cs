@@ -12,7 +12,7 @@ namespace Web.API.Domain
 {
     public class netcn : Sender
     {
-        private String APIUrl = "https://ssl.dns.hichina.com";
+        private String APIUrl = System.Configuration.ConfigurationManager.AppSettings["Registrar.netcn"];
 
         protected String GetDomainProductId(string DomainRoot, string DomainENC)
         {
@@ -60,7 +60,7 @@ namespace Web.API.Domain
             string NowString;
             DateTime n = DateTime.Now;
             NowString = n.ToString("yyyy-MM-dd HH:mm:ss");
-            Model.APISetting amodel = new BLL.APISetting().GetModel("APIType=" + (int)CommonLib.API.Pro_APIType.域名 + " and APIUseType=" + APIUseType);
+            Model.APISetting amodel = new BLL.APISetting().GetModel("APIType=" + (int)CommonLib.API.Pro_APIType.域名 + " and UseType=" + APIUseType);
             Par.Add("APIUserID", amodel.APIUser);
             Par.Add("APIValidate", CommonLib.Helper.md5(amodel.APIUser + amodel.APIPassWord + amodel.APIEmail + NowString, 32));
             Par.Add("APIFormat", "DomainName");
@@ -149,7 +149,7 @@ namespace Web.API.Domain
             {
                 #region 提交到数据库
                 BLL.Order bllo = new BLL.Order();
-                Model.Order orderinfo = bllo.GetModel("UserId=" + mdu.id + " and ClassType=" + (int)CommonLib.Enums.ClassType.UserDomain);
+                Model.Order orderinfo = bllo.GetModel("ControlId=" + mdu.id + " and ClassType=" + (int)CommonLib.Enums.ClassType.UserDomain);
                 orderinfo.EndDate = DateTime.Now.AddYears(mdu.BuyTime);
                 bllo.Update(orderinfo);
 
@@ -183,7 +183,7 @@ namespace Web.API.Domain
             GetPublicPar();
             Par.Add("DomainName", mdu.Domain + mdu.DomainRoot);
             BLL.Order order = new BLL.Order();
-            Model.Order orderinfo = order.GetModel("UserId=" + mdu.id + " and ClassType=" + (int)CommonLib.Enums.ClassType.UserDomain);
+            Model.Order orderinfo = order.GetModel("ControlId=" + mdu.id + " and ClassType=" + (int)CommonLib.Enums.ClassType.UserDomain);
             DateTime enddate = CommonLib.ToObj.GetDateTime(((string[])retpro.BackInfo)[1], orderinfo.EndDate);
             Par.Add("CurExpireDate", enddate.AddYears(MOR.BuyTime).ToString("yyyy-MM-dd"));
             Par.Add("BuyTime", MOR.BuyTime.ToString());
@@ -229,7 +229,7 @@ namespace Web.API.Domain
             string ms = Helper.strCut(HTML, "<Password>", "</Password>", 2);
             mdu.PassWord = Helper.EncryptDES(ms);//密码加密！
             BLL.Order bllo = new BLL.Order();
-            Model.Order orderinfo = bllo.GetModel("UserId=" + mdu.id + " and ClassType=" + (int)CommonLib.Enums.ClassType.UserDomain);
+            Model.Order orderinfo = bllo.GetModel("ControlId=" + mdu.id + " and ClassType=" + (int)CommonLib.Enums.ClassType.UserDomain);
             orderinfo.EndDate = CommonLib.ToObj.GetDateTime(enddate,orderinfo.EndDate);
             bllo.Update(orderinfo);
             new BLL.DomainUser().Update(mdu);

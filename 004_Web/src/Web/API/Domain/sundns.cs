@@ -21,7 +21,7 @@ namespace Web.API.Domain
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public sundns()
         {
-            APIUrl = "https://api.sundns.example/";
+            APIUrl = System.Configuration.ConfigurationManager.AppSettings["Registrar.sundns"];
             Par = new NameValueCollection();
         }
 
@@ -100,7 +100,7 @@ namespace Web.API.Domain
         {
             Par.Clear();
             string times = DateTime.Now.ToString("新网");
-            Model.APISetting api = new BLL.APISetting().GetModel("" + ((int)CommonLib.API.Pro_APIType.卓顶) + "新网" + APIUseType);
+            Model.APISetting api = new BLL.APISetting().GetModel("APIType=" + ((int)CommonLib.API.Pro_APIType.卓顶) + " and UseType=" + APIUseType);
             Par.Add("商家账号", api.APIUser);
             Par.Add("sms", Helper.md5(api.APIUser + api.APIPassWord + api.APIEmail + times, 32));
             Par.Add("action", "domainname");
@@ -193,7 +193,7 @@ namespace Web.API.Domain
                 #region 修改
 
                 BLL.Order bor = new BLL.Order();
-                Model.Order ord = bor.GetModel(" Content='" + mdu.id + "' " + ((int)CommonLib.Enums.ClassType.域名服务));
+                Model.Order ord = bor.GetModel(" ControlId=" + mdu.id + " and ClassType=" + ((int)CommonLib.Enums.ClassType.域名服务));
                 ord.EndDate = System.DateTime.Now.AddYears(mdu.BuyTime);
                 bor.Update(ord);
                 mdu.RegDate = System.DateTime.Now;
@@ -226,7 +226,7 @@ namespace Web.API.Domain
             Par.Add("domainname", mdu.Domain + mdu.DomainRoot);
 
             BLL.Order bor = new BLL.Order();
-            Model.Order ord = bor.GetModel(" Content='" + mdu.id + "' " + ((int)CommonLib.Enums.ClassType.域名服务));
+            Model.Order ord = bor.GetModel(" ControlId=" + mdu.id + " and ClassType=" + ((int)CommonLib.Enums.ClassType.域名服务));
             DateTime endtime = ToObj.GetDateTime(((string[])key.BackInfo)[1], ord.EndDate);
             Par.Add("curexpirydate", endtime.AddYears(MOR.BuyTime).ToString("yyyyMMdd"));//到期日期例如19990101
 
@@ -272,7 +272,7 @@ namespace Web.API.Domain
 
             mdu.PassWord = Helper.EncryptDES(HisPass);
             BLL.Order bor = new BLL.Order();
-            Model.Order ord = bor.GetModel(" Content='" + mdu.id + "' " + ((int)CommonLib.Enums.ClassType.域名服务));
+            Model.Order ord = bor.GetModel(" ControlId=" + mdu.id + " and ClassType=" + ((int)CommonLib.Enums.ClassType.域名服务));
             ord.EndDate = ToObj.GetDateTime(endt, ord.EndDate);
             bor.Update(ord);
             new BLL.DomainUser().Update(mdu);

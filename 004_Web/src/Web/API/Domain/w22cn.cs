@@ -35,9 +35,9 @@ namespace Web.API.Domain
         public w22cn()
             : base()
         {
-            APIUrl = "http://www.22php.net/api/products.php";
+            APIUrl = System.Configuration.ConfigurationManager.AppSettings["Registrar.w22cn"];
             api = new Model.APISetting();
-            api = new BLL.APISetting().GetModel(" APIType = " + (int)CommonLib.API.Pro_APIType.w22cn + " and APIUseType = " + APIUseType);
+            api = new BLL.APISetting().GetModel(" APIType = " + (int)CommonLib.API.Pro_APIType.w22cn + " and UseType = " + APIUseType);
 
         }
 
@@ -212,7 +212,7 @@ namespace Web.API.Domain
             BLL.Order bd = new BLL.Order();
             // The order is found by order_no equal to mdu.id within the domain class. Its end date
             // is updated before mdu is saved so the two records agree.
-            var m = bd.GetModel(" order_no = " + mdu.id + " and OrderClass = " + CommonLib.Enums.ClassType.Domain.GetHashCode());
+            var m = bd.GetModel(" ControlId = " + mdu.id + " and ClassType = " + CommonLib.Enums.ClassType.Domain.GetHashCode());
             m.EndDate = ToObj.GetDateTime(date, m.EndDate);
             bd.Update(m);
             new BLL.DomainUser().Update(mdu);
@@ -299,7 +299,7 @@ namespace Web.API.Domain
                 return mr;
             }
             BLL.Order od = new BLL.Order();
-            var m = od.GetModel(" order_no = " + mdu.id + " and OrderClass = " + CommonLib.Enums.ClassType.Domain.GetHashCode());
+            var m = od.GetModel(" ControlId = " + mdu.id + " and ClassType = " + CommonLib.Enums.ClassType.Domain.GetHashCode());
             // The new end date is computed locally rather than read back from the registrar. For
             // example, an end date one year away plus a BuyTime of 2 ends three years away.
             m.EndDate = m.EndDate.AddYears(MOR.BuyTime);

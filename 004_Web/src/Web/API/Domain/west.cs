@@ -14,7 +14,7 @@ namespace Web.API.Domain
     public class west : Sender
     {
 
-        string APIUrl = "http://dc.west263.com/interface_gateway/interface.html";
+        string APIUrl = System.Configuration.ConfigurationManager.AppSettings["Registrar.west"];
         NameValueCollection Par = new NameValueCollection();
 
         /// <summary>
@@ -46,7 +46,7 @@ namespace Web.API.Domain
             //当前时间戳格式：年月日时分秒
             string YMdHms = DateTime.Now.ToString("yyyyMMddHHmmss");
 
-            Model.APISetting api = new BLL.APISetting().GetModel("APIType=" + Pro_APIType.DomainAPI.GetHashCode() + " and APIUseType=" + APIUseType);
+            Model.APISetting api = new BLL.APISetting().GetModel("APIType=" + Pro_APIType.DomainAPI.GetHashCode() + " and UseType=" + APIUseType);
 
             Par.Add("API_User", api.APIUser);
             Par.Add("API_Authkey", Helper.md5(api.APIUser + Helper.DecryptDES(api.APIPassWord) + api.APIEmail + YMdHms, 32));
@@ -66,7 +66,7 @@ namespace Web.API.Domain
 
             NameValueCollection ret = new NameValueCollection();
 
-            string url = "http://dc.west263.com/interface_gateway/interface.html";//查域名可用性
+            string url = APIUrl;//查域名可用性
 
             //域名查询
             string ds = "";
@@ -166,7 +166,7 @@ namespace Web.API.Domain
             {
 
                 BLL.Order service = new BLL.Order();
-                Model.Order model = service.GetModel("OrderNo='" + mdu.id + "' and ProductType=" + ClassType.Domain.GetHashCode());
+                Model.Order model = service.GetModel("ControlId=" + mdu.id + " and ClassType=" + ClassType.Domain.GetHashCode());
 
                 model.EndDate = DateTime.Now.AddYears(mdu.BuyTime);//设定订单结束时间
                 service.Update(model);//域名注册成功更改订单时间
@@ -204,7 +204,7 @@ namespace Web.API.Domain
             GetPublicPar();//获取公共发送参数
             Par.Add("domainName", mdu.Domain + mdu.DomainRoot);
             BLL.Order service = new BLL.Order();
-            Model.Order model = service.GetModel("OrderNo='" + mdu.id + "' and ProductType=" + ClassType.Domain.GetHashCode());
+            Model.Order model = service.GetModel("ControlId=" + mdu.id + " and ClassType=" + ClassType.Domain.GetHashCode());
             DateTime endTime = ToObj.GetDateTime(((string[])rmReg.BackInfo)[1], model.EndDate);//域名到期时间
             Par.Add("registryRegistrationExpirationDate", endTime.AddYears(MOR.BuyTime).ToString("yyyy-MM-dd"));//续费后的域名到期时间
             Par.Add("registrationPeriod", MOR.BuyTime.ToString());//年限
@@ -258,7 +258,7 @@ namespace Web.API.Domain
             mdu.PassWord = Helper.EncryptDES(domainPass);
 
             BLL.Order service = new BLL.Order();
-            Model.Order model = service.GetModel("OrderNo='" + mdu.id + "' and ProductType=" + ClassType.Domain.GetHashCode());
+            Model.Order model = service.GetModel("ControlId=" + mdu.id + " and ClassType=" + ClassType.Domain.GetHashCode());
             model.EndDate = ToObj.GetDateTime(theEndDate, model.EndDate);
             service.Update(model);
 

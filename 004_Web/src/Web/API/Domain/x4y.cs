@@ -32,9 +32,9 @@ namespace Web.API.Domain
         {
             api = new Model.APISetting();
             BLL.APISetting bllapi = new BLL.APISetting();
-            api = bllapi.GetModel("APIType=" + CommonLib.API.Pro_APIType.x4y.GetHashCode() + " and APIUseType=" + APIUseType);
+            api = bllapi.GetModel("APIType=" + CommonLib.API.Pro_APIType.x4y.GetHashCode() + " and UseType=" + APIUseType);
 
-            APIUrl = "http://www.west263.com/x4y/api/api.asp";
+            APIUrl = System.Configuration.ConfigurationManager.AppSettings["Registrar.x4y"];
         }
       
 
@@ -130,7 +130,7 @@ namespace Web.API.Domain
                 string[] contentStrs3 = lineStrs[2].Split(':');
                 string dnspass = contentStrs3[1];
                 BLL.Order BLLOrder = new BLL.Order();
-                Model.Order _MOEXOrder = BLLOrder.GetModel("ClassID=" + mdu.id + " and ClassType=" + CommonLib.Enums.ClassType.域名.GetHashCode());
+                Model.Order _MOEXOrder = BLLOrder.GetModel("ControlId=" + mdu.id + " and ClassType=" + CommonLib.Enums.ClassType.域名.GetHashCode());
                 _MOEXOrder.EndDate = CommonLib.ToObj.GetDateTime(deadline, _MOEXOrder.EndDate);
                 BLLOrder.Update(_MOEXOrder);
                 mdu.PassWord = CommonLib.Helper.EncryptDES(dnspass);
@@ -188,7 +188,7 @@ namespace Web.API.Domain
             mdu.PassWord = CommonLib.Helper.EncryptDES(dnspass);
            
             BLL.Order BLLOrder = new BLL.Order();
-            Model.Order _MOEXOrder = BLLOrder.GetModel("ClassID=" + mdu.id + " and ClassType=" + CommonLib.Enums.ClassType.域名.GetHashCode());
+            Model.Order _MOEXOrder = BLLOrder.GetModel("ControlId=" + mdu.id + " and ClassType=" + CommonLib.Enums.ClassType.域名.GetHashCode());
             _MOEXOrder.EndDate = CommonLib.ToObj.GetDateTime(deadline, _MOEXOrder.EndDate);
             BLLOrder.Update(_MOEXOrder);
            
@@ -280,7 +280,7 @@ namespace Web.API.Domain
             if (content.Contains("result=1"))
             {
                 BLL.Order BLLOrder = new BLL.Order();
-                Model.Order _MOEXOrder = BLLOrder.GetModel("ClassID=" + mdu.id + " and ClassType=" + CommonLib.Enums.ClassType.域名.GetHashCode());
+                Model.Order _MOEXOrder = BLLOrder.GetModel("ControlId=" + mdu.id + " and ClassType=" + CommonLib.Enums.ClassType.域名.GetHashCode());
                 _MOEXOrder.EndDate = _MOEXOrder.EndDate.AddYears(MOR.BuyTime);
                 BLLOrder.Update(_MOEXOrder);
                 md.ReturnState = true;

@@ -25,9 +25,9 @@ private string GetProductCode(string DomainEnc, string DomainRoot) {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 public yunhosting()
         {
-            APIUrl = "https://sg.name.world/regbus.cgi?";
+            APIUrl = System.Configuration.ConfigurationManager.AppSettings["Registrar.yunhosting"];
             api = new Model.APISetting();
-            api = new BLL.APISetting().GetModel(" where APITypeID = " + ((int)CommonLib.API.Pro_APIType.域名API_yunhostingAPI).GetHashCode() + " and APIUseType = " + APIUseType);
+            api = new BLL.APISetting().GetModel(" APIType = " + ((int)CommonLib.API.Pro_APIType.域名API_yunhostingAPI).GetHashCode() + " and UseType = " + APIUseType);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -113,7 +113,7 @@ public override bool Register()
                     string d = backStrArray[3].Split(' ')[0].Split(':')[1];
                     string pw = backStrArray[2].Split(':')[1];
                     BLL.Order obltm = new BLL.Order();
-                    Model.Order mlo = obltm.GetModel("and OrderID = " + mdu.id + " and ClassTypeID = " + ((int)CommonLib.Enums.ClassType.域名).GetHashCode() + "");
+                    Model.Order mlo = obltm.GetModel("and ControlId = " + mdu.id + " and ClassType = " + ((int)CommonLib.Enums.ClassType.域名).GetHashCode() + "");
                     mlo.EndDate = CommonLib.ToObj.GetDateTime(d, mlo.EndDate);
                     obltm.Update(mlo);
                     mdu.PassWord = CommonLib.Helper.EncryptDES(pw);
@@ -158,7 +158,7 @@ public override ReturnModel GetProductKey()
                 pw = backStrArray[1].Split(':')[1];
                 mdu.PassWord = CommonLib.Helper.EncryptDES(pw);
                 BLL.Order obltm = new BLL.Order();
-                Model.Order mlo = obltm.GetModel("and OrderID = " + mdu.id + " and ClassTypeID = " + ((int)CommonLib.Enums.ClassType.域名).GetHashCode() + "");
+                Model.Order mlo = obltm.GetModel("and ControlId = " + mdu.id + " and ClassType = " + ((int)CommonLib.Enums.ClassType.域名).GetHashCode() + "");
                 mlo.EndDate = CommonLib.ToObj.GetDateTime(d, mlo.EndDate);
                 obltm.Update(mlo);
                 new BLL.DomainUser().Update(mdu);
@@ -237,7 +237,7 @@ public override ReturnModel Renew()
             {
                 //更新域名到期时间
                 BLL.Order obltm = new BLL.Order();
-                Model.Order mlo = obltm.GetModel("and OrderID = " + mdu.id + " and ClassTypeID = " + ((int)CommonLib.Enums.ClassType.域名).GetHashCode() + "");
+                Model.Order mlo = obltm.GetModel("and ControlId = " + mdu.id + " and ClassType = " + ((int)CommonLib.Enums.ClassType.域名).GetHashCode() + "");
                 mlo.EndDate = mlo.EndDate.AddYears(MOR.BuyTime);
                 obltm.Update(mlo);
                 r.ReturnState = true;
