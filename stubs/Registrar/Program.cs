@@ -1,5 +1,5 @@
 // Stand-in for the domain registrars of 004_Web (API/Domain): the console program.
-// Usage: mono Registrar.exe [Port] [DataFile]; the Web's settings Registrar.zgsj / Registrar.qzsys point at it.
+// Usage: mono Registrar.exe [Port] [DataFile]; the Web's settings Registrar.* (zgsj, qzsys, west, netcn, w22cn, x4y, yunhosting, sundns) point at it.
 using System;
 using System.Threading;
 
@@ -11,7 +11,7 @@ namespace Registrar
         {
             RegistrarServer server = new RegistrarServer(args.Length > 0 ? int.Parse(args[0]) : 8095, args.Length > 1 ? args[1] : "registrar.txt");
             server.Start();
-            Console.WriteLine("registrar stand-in listening on http://127.0.0.1:" + server.Port + "/ (zgsj/, qzsys/)");
+            Console.WriteLine("registrar stand-in listening on http://127.0.0.1:" + server.Port + "/ (zgsj/, qzsys/, west/, netcn, w22cn/, x4y/, yunhosting/, sundns/)");
             Thread.Sleep(Timeout.Infinite);
         }
     }
