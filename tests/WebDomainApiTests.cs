@@ -101,6 +101,62 @@ public class WebDomainApiTests : IClassFixture<WebFixture>
         Assert.Contains("1,2,3", b.Get("/CommAPI/SYS/ManagerMenuCookie.ashx?Action=get"));
     }
 
+    private static object MariaDb(string sql)
+    {
+        using (var c = new MySql.Data.MySqlClient.MySqlConnection("server=127.0.0.1;Port=3306;UID=idcadmin;password=idcadmin;pooling=false"))
+        {
+            c.Open();
+            return new MySql.Data.MySqlClient.MySqlCommand(sql, c).ExecuteScalar();
+        }
+    }
+
+    [Fact]
+    public void CommApiMailAndMySQLActionsReachCore()
+    {
+        int server = web.AddServer("commapidb");
+        string db = "cadb" + System.DateTime.Now.Ticks % 1000000, user = "u" + db;
+        // a MySQL database and user as the MySQL order makes them through Core, on MariaDB; Core measures the database folder under the data path
+        DbHelperSQL.ExecuteSql("update brabenix_Servers set Server_MySQLDataPath='" + MariaDb("select @@datadir") + "' where id=" + server);
+        Assert.True(web.Core.Send(CommonLib.Enums.ActionClass.MySQL, CommonLib.Enums.ActionMySQL.CreateDB, db, "idcadmin", "idcadmin", "3306", "pass1", user).ReturnState);
+        try
+        {
+            new BLL.MySQLUser().Add(new Model.MySQLUser { LoginName = user, DBName = db, LoginPass = CommonLib.Helper.EncryptDES("pass1"), ServerId = server });
+            Assert.False((bool)Json(CommApi("/CommAPI/SYS/mysql.ashx", new NameValueCollection { { "Action", "getUsedSpace" }, { "DbName", db } }, "0000"))["ReturnState"]);
+            JObject size = Json(CommApi("/CommAPI/SYS/mysql.ashx", new NameValueCollection { { "Action", "getUsedSpace" }, { "DbName", db } }));
+            Assert.True((bool)size["ReturnState"], size.ToString());
+            Assert.True((decimal)size["BackInfo"] >= 0);
+            // delete access, then set it again: the user's rights on the database at MariaDB
+            string grants = "select count(*) from information_schema.SCHEMA_PRIVILEGES where TABLE_SCHEMA='" + db + "' and PRIVILEGE_TYPE='SELECT' and GRANTEE='''" + user + "''@''localhost'''";
+            Assert.True((bool)Json(CommApi("/CommAPI/SYS/mysql.ashx", new NameValueCollection { { "Action", "delaccess" }, { "UserName", user } }))["ReturnState"]);
+            Assert.Equal(0L, System.Convert.ToInt64(MariaDb(grants)));
+            Assert.True((bool)Json(CommApi("/CommAPI/SYS/mysql.ashx", new NameValueCollection { { "Action", "setACL" }, { "UserName", user } }))["ReturnState"]);
+            Assert.Equal(1L, System.Convert.ToInt64(MariaDb(grants)));
+        }
+        finally
+        {
+            MariaDb("drop database if exists `" + db + "`; drop user if exists '" + user + "'@'localhost'");
+        }
+
+        // a mail domain as the mail order makes it, on a mail server whose API key is the host's password; its end date is changed
+        string url = "http://127.0.0.1:" + CoreFixture.FreePort() + "/", store = Path.Combine(web.Dir, "camail.json");
+        var mail = new MailServer.MailApiServer(url, "corepass", store);
+        mail.Start();
+        try
+        {
+            DbHelperSQL.ExecuteSql("update brabenix_Servers set Server_MailUrl='" + url + "' where id=" + server);
+            Assert.True(web.Core.Send(CommonLib.Enums.ActionClass.Mail, CommonLib.Enums.ActionMail.AddDomain, url, web.Dir, "corepass", "camail.test", "5", "admin@camail.test", "adminpass", "100", "2030-01-01").ReturnState);
+            int id = new BLL.MailUser().Add(new Model.MailUser { Domain = "camail.test", PassWord = CommonLib.Helper.EncryptDES("adminpass"), ServerId = server, Num = 5, Size = 100 });
+            JObject end = Json(CommApi("/CommAPI/SYS/mail.ashx", new NameValueCollection { { "Action", "changeEndTime" }, { "Id", id.ToString() }, { "EndTime", "2031-05-06" } }));
+            Assert.True((bool)end["ReturnState"], end.ToString());
+            Assert.Contains("2031-05-06", File.ReadAllText(store));
+            Assert.Equal("time err", (string)Json(CommApi("/CommAPI/SYS/mail.ashx", new NameValueCollection { { "Action", "changeEndTime" }, { "Id", id.ToString() } }))["BackInfo"]);
+        }
+        finally
+        {
+            mail.Stop();
+        }
+    }
+
     [Fact]
     public void OpenApiDomainHandlersWorkForASignedPartnerAndRefuseBadCalls()
     {
@@ -138,6 +194,64 @@ public class WebDomainApiTests : IClassFixture<WebFixture>
         Assert.False((bool)Json(OpenApi("/OpenAPI/Domain/GetProductKey.ashx", member, "partnerkey", new NameValueCollection { { "DomainName", "nosuch" }, { "DomainExten", ".com" } }))["ReturnState"]);
     }
 
+    /// <summary>Waits for the next second: order and renewal serial numbers are the time to the second, and a renewal finds its order by that number.</summary>
+    private static void NextSecond()
+    {
+        System.Threading.Thread.Sleep(1050 - System.DateTime.Now.Millisecond);
+    }
+
+    /// <summary>The other registrar clients, each in its own reply format (west, netcn, w22cn, x4y, yunhosting, sundns), through the site.</summary>
+    [Theory]
+    [InlineData(7)]
+    [InlineData(2)]
+    [InlineData(6)]
+    [InlineData(11)]
+    [InlineData(9)]
+    [InlineData(8)]
+    public void RegistrarClientRegistersKeysRenewsAndRefusesAtTheStandIn(int apiType)
+    {
+        web.Licence();
+        string name = "client" + apiType, d = name + ".com";
+        int member = web.AddMember("registrant" + apiType, 500);
+        new BLL.APISetting().Add(new Model.APISetting { APIType = apiType, UseType = 2, AgentUserId = 1, APIUser = "user" + apiType, APIPassWord = CommonLib.Helper.EncryptDES("pass" + apiType), UseThis = true });
+        new BLL.AgentUserAPI().Add(new Model.AgentUserAPI { MemberId = member, AppKey = CommonLib.Helper.EncryptDES("key" + apiType), IpList = "" });
+        new BLL.DomainPrice().Add(new Model.DomainPrice { APIType = apiType, Price = 20, UpdatePrice = 15, UserGrade = 0, DomainRoot = ".com", AgentUserId = 1, DomainType = (int)CommonLib.Enums.DomainType.国际域名 });
+        Browser b = new Browser(web.Url);
+        b.MemberCookie("registrant" + apiType);
+        var form = new Dictionary<string, string> { { "Time", "1" }, { "Domain", name }, { "DomainRoot", ".com" }, { "APIType", apiType.ToString() },
+            { "uname1", "单位" }, { "uname2", "Unit Co" }, { "rname1", "张三" }, { "rname2", "Zhang San" }, { "uaddr1", "1 Road" }, { "uaddr2", "一路" }, { "uemail", "z@example.com" },
+            { "CTCode", "110000" }, { "ust", "CN" }, { "uzip", "100000" }, { "utelc", "86" }, { "uteln", "123456" }, { "ufaxc", "86" }, { "ufaxn", "123456" }, { "isTheSame", "True" } };
+        NextSecond();
+        b.Post("/Domain/reg.aspx?dom=" + d, form);
+        string msg = b.Message();
+        Assert.True(msg.Contains("域名订单生成成功"), msg + web.Rows("select APIBackStr from brabenix_DomainUser where Domain='" + name + "'")[0][0]);
+        Assert.True(registrar.Domains.ContainsKey(d));
+
+        var dom = new NameValueCollection { { "DomainName", name }, { "DomainExten", ".com" } };
+        JObject key = Json(OpenApi("/OpenAPI/Domain/GetProductKey.ashx", member, "key" + apiType, new NameValueCollection(dom)));
+        Assert.True((bool)key["ReturnState"], key.ToString());
+        Assert.Equal(registrar.Domains[d][0], (string)key["BackInfo"][0]);
+        JObject ch = Json(OpenApi("/OpenAPI/Domain/ChangeProductKey.ashx", member, "key" + apiType, new NameValueCollection { { "tlddom", name }, { "odomain", ".com" }, { "ProductKey", "newkey" + apiType } }));
+        Assert.True((bool)ch["ReturnState"], ch.ToString());
+        Assert.Equal("newkey" + apiType, registrar.Domains[d][0]);
+        Assert.True((bool)Json(OpenApi("/OpenAPI/Domain/GetManager.ashx", member, "key" + apiType, new NameValueCollection(dom)))["ReturnState"]);
+        string expiry = registrar.Domains[d][1];
+        dom.Add("DomainYear", "2");
+        JObject renew = Json(OpenApi("/OpenAPI/Domain/DomainRenew.ashx", member, "key" + apiType, dom));
+        Assert.True((bool)renew["ReturnState"], renew.ToString());
+        Assert.Equal(System.DateTime.Parse(expiry).AddYears(2).ToString("yyyy-MM-dd"), registrar.Domains[d][1]);
+
+        // refused: a domain the registrar holds already (its reply kept), and the key of a domain it never registered
+        new WebClient().DownloadString("http://127.0.0.1:" + registrar.Port + "/zgsj/raapi?command=Purchase&NumYears=1&sld=taken" + apiType + ".com");
+        form["Domain"] = "taken" + apiType;
+        b.Post("/Domain/reg.aspx?dom=taken" + apiType + ".com", form);
+        Assert.Contains("域名注册失败", b.Message());
+        Assert.Contains("domain not available", (string)web.Rows("select APIBackStr from brabenix_DomainUser where Domain='taken" + apiType + "'")[0][0]);
+        int du = new BLL.DomainUser().Add(new Model.DomainUser { Domain = "never" + apiType, DomainRoot = ".com", APIType = apiType, BuyTime = 1, AddDate = System.DateTime.Now, RegDate = System.DateTime.Now });
+        new BLL.Order().Add(new Model.Order { SN = "N" + du, OrderName = "never" + apiType + ".com", ClassType = (int)CommonLib.Enums.ClassType.Domain, UserId = member, AgentUserId = 1, ControlId = du, BuyDate = System.DateTime.Now, EndDate = System.DateTime.Now.AddYears(1) });
+        Assert.False((bool)Json(OpenApi("/OpenAPI/Domain/GetProductKey.ashx", member, "key" + apiType, new NameValueCollection { { "DomainName", "never" + apiType }, { "DomainExten", ".com" } }))["ReturnState"]);
+    }
+
     [Fact]
     public void OpenApiRegisterChargesTheBalanceAndRenewExtends()
     {
@@ -147,6 +261,7 @@ public class WebDomainApiTests : IClassFixture<WebFixture>
         var reg = new NameValueCollection { { "Domain", "openreg" }, { "DomainRoot", ".com" }, { "BuyTime", "1" }, { "uname1", "单位" }, { "uname2", "Unit Co" }, { "rname1", "张三" }, { "rname2", "Zhang San" },
             { "uaddr1", "1 Road" }, { "uaddr2", "一路" }, { "uemail", "z@example.com" }, { "location", "bj" }, { "uname3", "danwei" }, { "uname4", "DW" }, { "ufaxn", "123456" }, { "uteln", "123456" },
             { "CTCode", "110000" }, { "AppState", "yes" }, { "ust", "CN" }, { "uzip", "100000" } };
+        NextSecond();
         JObject r = Json(OpenApi("/OpenAPI/Domain/Register.ashx", member, "key2", new NameValueCollection(reg)));
         Assert.True((bool)r["ReturnState"], r.ToString());
         Assert.True(registrar.Domains.ContainsKey("openreg.com"));
