@@ -178,4 +178,126 @@ public class WebShopTests : IClassFixture<WebFixture>
         b.Get("/Agreement/show.aspx?id=99999");
         Assert.DoesNotContain("no spam", b.Body);
     }
+    /// <summary>Posts an admin catalogue page's add form; returns the id of the row it wrote.</summary>
+    private int AdminAdd(string page, string table, string column, params string[] fields)
+    {
+        web.Admin.Post(page, Browser.Fields(fields));
+        return System.Convert.ToInt32(web.Rows("select max(id) from " + table + " where " + column + "='" + fields[1] + "'")[0][0]);
+    }
+
+    /// <summary>The member's orders of a class: product id and the IDC/shop row it controls.</summary>
+    private System.Data.DataRowCollection Orders(string name, CommonLib.Enums.ClassType type)
+    {
+        return web.Rows("select o.ProductId, o.ControlId from brabenix_Order o join brabenix_Member m on m.id = o.UserId where m.UserName='" + name + "' and o.ClassType=" + (int)type);
+    }
+
+    [Fact]
+    public void RentedServerOrderWritesTheRentUserAndChargesTheBalance()
+    {
+        int room = AdminAdd("/AdminManager/IDC/Default.aspx?action=add", "brabenix_IDC_ServerHome", "HomeName", "HomeName", "rent room", "NetType", "BGP");
+        int temp = AdminAdd("/AdminManager/IDC/Rent.aspx?Action=Add", "brabenix_IDC_Rent", "RentName", "RentName", "rent 2ip", "Ips", "2", "BW", "10", "Flow", "100", "Mon_PTR", "ptr-month", "Diy", "False");
+        AddProduct(CommonLib.Enums.ClassType.服务器租用, temp, room, 20, 200);
+        int product = AddProduct(CommonLib.Enums.ClassType.服务器租用, temp, room, 30, 300);
+        Browser b = Member("rentbuyer", 70);
+        b.Get("/Rent/show.aspx?id=" + product);
+        Assert.Contains("rent 2ip", b.Body);
+        Assert.Contains("rent room", b.Body);
+        var order = Browser.Fields("BuyTimeLength", "1", "isok", "true", "ServerHomeId", room.ToString(), "DateType", "1");
+        b.Post("/Rent/show.aspx?id=" + product, order);
+        Assert.Contains("测试机提交成功", b.Message());
+        var o = Orders("rentbuyer", CommonLib.Enums.ClassType.服务器租用)[0];
+        Assert.Equal(product, o[0]);
+        var u = web.Rows("select IpNum, PTR, ServerHome from brabenix_IDC_RentUser where id=" + o[1])[0];
+        Assert.Equal(new object[] { 2, "ptr-month", room }, u.ItemArray);
+        Assert.Equal(40m, Money("rentbuyer"));
+        // no bandwidth confirmation; then a year costs more than the balance left
+        order["isok"] = "false";
+        b.Post("/Rent/show.aspx?id=" + product, order);
+        Assert.Contains("本月带宽不正确", b.Message());
+        order["isok"] = "true"; order["DateType"] = "4";
+        b.Post("/Rent/show.aspx?id=" + product, order);
+        Assert.Contains("采购数量不正确", b.Message());
+        Assert.Equal(40m, Money("rentbuyer"));
+        Assert.Equal(1, Orders("rentbuyer", CommonLib.Enums.ClassType.服务器租用).Count);
+    }
+
+    [Fact]
+    public void ColocationOrderWritesTheTTSUserAndChargesTheBalance()
+    {
+        int room = AdminAdd("/AdminManager/IDC/Default.aspx?action=add", "brabenix_IDC_ServerHome", "HomeName", "HomeName", "tts room", "NetType", "BGP");
+        int temp = AdminAdd("/AdminManager/IDC/TTS.aspx?Action=add", "brabenix_IDC_TTS", "TTSName", "TTSName", "tts 1U", "Ips", "1", "BW", "5", "Flow", "50", "MCT", "1");
+        AddProduct(CommonLib.Enums.ClassType.服务器托管, temp, room, 15, 150);
+        int product = AddProduct(CommonLib.Enums.ClassType.服务器托管, temp, room, 25, 250);
+        Browser b = Member("ttsbuyer", 60);
+        b.Get("/TTS/Show.aspx?id=" + product);
+        Assert.Contains("tts 1U", b.Body);
+        var order = Browser.Fields("BuyServerHome", room.ToString(), "BuyTerm", "true", "BuyTimeLength", "2", "DateType", "1", "DIY_Par1", "1", "DIY_Par2", "2");
+        b.Post("/TTS/Show.aspx?id=" + product, order);
+        Assert.Contains("订单已建立", b.Message());
+        var o = Orders("ttsbuyer", CommonLib.Enums.ClassType.服务器托管)[0];
+        Assert.Equal(product, o[0]);
+        Assert.Equal(new object[] { 2, 7, room }, web.Rows("select IpNum, BW, ServerHome from brabenix_IDC_TTSUser where id=" + o[1])[0].ItemArray);
+        Assert.Equal(10m, Money("ttsbuyer"));
+        // the terms not accepted; then a month costs more than the balance left
+        order["BuyTerm"] = "false";
+        b.Post("/TTS/Show.aspx?id=" + product, order);
+        Assert.Contains("请阅读并同意产品条款", b.Message());
+        order["BuyTerm"] = "true"; order["BuyTimeLength"] = "1";
+        b.Post("/TTS/Show.aspx?id=" + product, order);
+        Assert.Contains("创建订单失败", b.Message());
+        Assert.Equal(10m, Money("ttsbuyer"));
+    }
+
+    [Fact]
+    public void VpsOrderWritesTheVPSUserAndChargesTheBalance()
+    {
+        int room = AdminAdd("/AdminManager/IDC/Default.aspx?action=add", "brabenix_IDC_ServerHome", "HomeName", "HomeName", "vps room", "NetType", "BGP");
+        int temp = AdminAdd("/AdminManager/IDC/VPS.aspx?Action=add", "brabenix_IDC_VPS", "VPSName", "VPSName", "vps 2G", "system", "1", "CPUNum", "2", "DDR", "2048", "SATA", "40", "Ips", "1", "BW", "10");
+        AddProduct(CommonLib.Enums.ClassType.VPS, temp, room, 12, 120);
+        int product = AddProduct(CommonLib.Enums.ClassType.VPS, temp, room, 18, 180);
+        Browser b = Member("vpsbuyer", 20);
+        b.Get("/VPS/Show.aspx?id=" + product);
+        Assert.Contains("vps 2G", b.Body);
+        var order = Browser.Fields("productnum", "1", "Cancel", "true", "ServerHomeId", room.ToString(), "VPSdatetype", "1", "SystemType", "1", "cpu", "1");
+        b.Post("/VPS/Show.aspx?id=" + product, order);
+        Assert.Contains("操作成功", b.Message());
+        var o = Orders("vpsbuyer", CommonLib.Enums.ClassType.VPS)[0];
+        Assert.Equal(product, o[0]);
+        Assert.Equal(new object[] { 3, 2048, room }, web.Rows("select CPUNum, DDR, ServerHome from brabenix_IDC_VPSUser where id=" + o[1])[0].ItemArray);
+        Assert.Equal(2m, Money("vpsbuyer"));
+        // the terms not accepted; then the balance left is too little
+        order["Cancel"] = "false";
+        b.Post("/VPS/Show.aspx?id=" + product, order);
+        Assert.Contains("服务条款错误", b.Message());
+        order["Cancel"] = "true";
+        b.Post("/VPS/Show.aspx?id=" + product, order);
+        Assert.Contains("notEnough", b.Message());
+        Assert.Equal(2m, Money("vpsbuyer"));
+    }
+
+    [Fact]
+    public void ShopItemOrderWritesTheShopUserAndChargesTheBalance()
+    {
+        int temp = AdminAdd("/AdminManager/Shop/Default.aspx?Action=add", "brabenix_ShopTemp", "TempName", "ModelName", "shop box", "Proname", "colour", "Provalue", "red", "Acctype", "qq", "Accvalue", "", "AccTypename", "", "GivesID", "False");
+        AddProduct(CommonLib.Enums.ClassType.普通商品, temp, 0, 3, 30);
+        int product = AddProduct(CommonLib.Enums.ClassType.普通商品, temp, 0, 9, 90);
+        Browser b = Member("shopbuyer", 10);
+        b.Get("/shop/show.aspx?id=" + product);
+        Assert.Contains("shop box", b.Body);
+        var order = Browser.Fields("BuyTimeLength", "1", "isDate", "true", "DateType", "1", "isFree", "false");
+        b.Post("/shop/show.aspx?id=" + product, order);
+        Assert.Contains("下单成功", b.Message());
+        var o = Orders("shopbuyer", CommonLib.Enums.ClassType.普通商品)[0];
+        Assert.Equal(product, o[0]);
+        Assert.Contains("colour", (string)web.Rows("select Attr from brabenix_ShopUser where id=" + o[1])[0][0]);
+        Assert.Equal(1m, Money("shopbuyer"));
+        // no period chosen; then the balance left is too little
+        order["isDate"] = "false";
+        b.Post("/shop/show.aspx?id=" + product, order);
+        Assert.Contains("购买期限必须选择", b.Message());
+        order["isDate"] = "true";
+        b.Post("/shop/show.aspx?id=" + product, order);
+        Assert.Contains("下单失败", b.Message());
+        Assert.Equal(1m, Money("shopbuyer"));
+    }
 }

@@ -110,9 +110,9 @@ namespace Web.OrderControl
                 }
             }
             // Template values plus the buyer's extras: DiyPar[0] adds IPs and DiyPar[2] adds flow,
-            // so DiyPar needs at least three entries. For example, ipnum 1 and DiyPar[0] 2 give
+            // so DiyPar needs at least three entries. For example, Ips 1 and DiyPar[0] 2 give
             // addip 3. The casts unbox, so these columns must hold Int32 values.
-            int addip = (int)c[0]["ipnum"] + DiyPar[0];
+            int addip = (int)c[0]["Ips"] + DiyPar[0];
             int addflow = (int)c[0]["flow"] + DiyPar[2];
             BLL.IDC_RentUser rentuser = new BLL.IDC_RentUser();
             Model.IDC_RentUser ru = new Model.IDC_RentUser();
@@ -169,16 +169,16 @@ namespace Web.OrderControl
             switch (DateType)
             {
                 case 1:
-                    ptrtmp = c[0]["ptr_onemonth"].ToString();
+                    ptrtmp = c[0]["Mon_PTR"].ToString();
                     break;
                 case 2:
-                    ptrtmp = c[0]["ptr_onetmonth"].ToString();
+                    ptrtmp = c[0]["Th_PTR"].ToString();
                     break;
                 case 3:
-                    ptrtmp = c[0]["ptr_oneyear"].ToString();
+                    ptrtmp = c[0]["Hf_PTR"].ToString();
                     break;
                 case 4:
-                    ptrtmp = c[0]["ptr_onethmonth"].ToString();
+                    ptrtmp = c[0]["Year_PTR"].ToString();
                     break;
             }
             ru.PTR = ptrtmp;

@@ -34,7 +34,7 @@ namespace Web.Rent
             {
                 //代理状态(测试机的合作伙伴)
                 BLL.Product pbll = new BLL.Product();
-                var pdt = pbll.GetList("", -1, " ((IsAgent=1 and UserId=" + this.AgentUserId + " and UserGrade=" + this.UserGrade + ") or (IsAgent=0 and UserGrade<=" + this.UserGrade + ")) and Deleted = 0 and isshow = 1 and ComId=" + id, " Id asc ").Tables[0].Rows;   
+                var pdt = pbll.GetList("", -1, "id=" + id, " Id asc ").Tables[0].Rows;   
                 //商品不允许为空
                 if (pdt.Count > 0)
                 {
@@ -46,9 +46,9 @@ namespace Web.Rent
                 }
 
                 List<Model.IDC_ServerHome> serverHome = null;
-                if (!string.IsNullOrEmpty(pdt[0]["ServerHomeStr"].ToString()))
+                if (!string.IsNullOrEmpty(pdt[0]["PlaceIds"].ToString()))
                 {
-                    serverHome = new BLL.IDC_ServerHome().GetModelList(" and Id in (" + pdt[0]["ServerHomeStr"] + ") ");//IDC_ServerHome
+                    serverHome = new BLL.IDC_ServerHome().GetModelList(" Id in (" + pdt[0]["PlaceIds"] + ") ");//IDC_ServerHome
                     th.Put("ServerHomeList", serverHome);//IDC_ServerHome
                 }
                 else
@@ -62,24 +62,24 @@ namespace Web.Rent
                 }
 
                 BLL.Article abll = new BLL.Article();
-                th.Put("news", abll.GetList("", 10, "AgentId=" + this.AgentUserId + " order by Id Desc", "").Tables[0].Rows);//Article
+                th.Put("news", abll.GetList("", 10, "AgentUserId=" + this.AgentUserId + " order by Id Desc", "").Tables[0].Rows);//Article
 
                 BLL.AllClass cb = new BLL.AllClass();
                 var c = cb.GetModel((int)pdt[0]["ClassId"]);
                 //导航
                 th.Put("class", c);//AllClass
                 //商品子类
-                th.Put("childrenList", cb.GetList("CType = " + (int)Enums.ClassType.商品).Tables[0].Rows);//AllClass
-                string wh = "FK_AgentId=" + AgentUserId + " and FK_ProductId=" + pdt[0]["Id"];
+                th.Put("childrenList", cb.GetList("ClassType = " + (int)Enums.ClassType.商品).Tables[0].Rows);//AllClass
+                string wh = "AgentUserId=" + AgentUserId + " and PriceId=" + pdt[0]["Id"];
 
-                wh += " and (PriceType=" + (int)PriceType.机房 + " and FK_PriceTypeId  = " + serverHome[0].id + ") ";
+                wh += " and (PriceType=" + (int)PriceType.产品 + " and PlaceId  = " + serverHome[0].id + ") ";
 
-                wh += " and " + UserGrade + ">=UserGrade and " + AgentUserId + "=UserId ";
+                wh += " and " + UserGrade + ">=UserGrade ";
                 th.Put("PriceList", new BLL.ProductPrice().GetList(wh).Tables[0].Rows);//ProductPrice
 
-                th.Put("commentlist", new BLL.Comment().GetList("Deleted=0", -1, "FK_ComId=" + id, "Id desc").Tables[0].Rows);
+                th.Put("commentlist", new BLL.Comment().GetList("*", -1, "ProductId=" + id, "Id desc").Tables[0].Rows);
 
-                th.Put("rentconfigs", new BLL.IDC_Rent().GetList("Deleted=0 and isshow = 1", -1, " and `del` = 0 and `ProductId` = " + pdt[0]["id"], " Id desc").Tables[0].Rows[0]);
+                th.Put("rentconfigs", new BLL.IDC_Rent().GetList("*", -1, "id = " + pdt[0]["TempId"], " Id desc").Tables[0].Rows[0]);
 
                 th.Put("homemodel", serverHome[0]);//IDC_ServerHome
     

@@ -23,7 +23,7 @@ namespace Web.TTS
             if (Request.HttpMethod.ToLower() != "post")
             {
                 BLL.Product bll_pro = new BLL.Product();
-                DataRowCollection Producrow = bll_pro.GetList(" t_Product", -1, @" IDC_UserId=" + this.AgentUserId + @" and fd_grade=" + UserGrade + @" and id=" + id, " id desc").Tables[0].Rows;
+                DataRowCollection Producrow = bll_pro.GetList("*", -1, @"id=" + id, " id desc").Tables[0].Rows;
                 if (Producrow.Count > 0)
                 {
 
@@ -36,9 +36,9 @@ namespace Web.TTS
                 }
                 BLL.IDC_ServerHome bllsv = new BLL.IDC_ServerHome();
                 List<Model.IDC_ServerHome> listsv = null;
-                if (!string.IsNullOrEmpty(Producrow[0]["ServerHomeId"].ToString()))
+                if (!string.IsNullOrEmpty(Producrow[0]["PlaceIds"].ToString()))
                 {
-                    listsv = bllsv.GetModelList(@" id in (" + Producrow[0]["ServerHomeId"] + @")");
+                    listsv = bllsv.GetModelList(@" id in (" + Producrow[0]["PlaceIds"] + @")");
                     th.Put("listsv", listsv);
                 }
                 else
@@ -54,20 +54,19 @@ namespace Web.TTS
 
 
                 BLL.Article bhelp = new BLL.Article();
-                th.Put("rss", bhelp.GetList("", 30, " IDC_UserId=" + this.AgentUserId + "   and IsHidden=0", " AddTime desc").Tables[0].Rows);
+                th.Put("rss", bhelp.GetList("", 30, " AgentUserId=" + this.AgentUserId, " AddTime desc").Tables[0].Rows);
                 BLL.AllClass ball = new BLL.AllClass();
-                Model.AllClass classModel = ball.GetModel((int)Producrow[0]["ParentId"]);
+                Model.AllClass classModel = ball.GetModel((int)Producrow[0]["ClassId"]);
 
                 th.Put("classModel", classModel);
-                th.Put("classall", ball.GetList("Model=" + CommonLib.Enums.ClassType.腾讯云_云主机.GetHashCode()).Tables[0].Rows);
+                th.Put("classall", ball.GetList("ClassType=" + CommonLib.Enums.ClassType.腾讯云_云主机.GetHashCode()).Tables[0].Rows);
 
-                string sql = @"FeeType=4";
-                sql += @" and ukey=" + listsv[0].id;
-                sql += @" and AddType=" + Web.Lib.PriceType.机房.GetHashCode();
-                sql += @" and fd_grade=" + UserGrade + " and IDC_UserId=" + this.AgentUserId;
+                string sql = @"PriceId=" + listsv[0].id;
+                sql += @" and PriceType=" + Web.Lib.PriceType.机房.GetHashCode();
+                sql += @" and UserGrade=" + UserGrade + " and AgentUserId=" + this.AgentUserId;
                 th.Put("priceRow", new BLL.ProductPrice().GetList(sql).Tables[0].Rows);
-                th.Put("commentList", new BLL.Comment().GetList(" fd_state=1 ", -1, " and ProductId=" + id, " id desc").Tables[0].Rows);
-                th.Put("RowTTS", new BLL.IDC_TTS().GetList("", -1, " UserId=" + Producrow[0]["HoldUserId"], "id desc").Tables[0].Rows[0]);
+                th.Put("commentList", new BLL.Comment().GetList("*", -1, " and ProductId=" + id, " id desc").Tables[0].Rows);
+                th.Put("RowTTS", new BLL.IDC_TTS().GetList("", -1, " id=" + Producrow[0]["TempId"], "id desc").Tables[0].Rows[0]);
 
 
                 th.Put("listsv1", listsv[0]);

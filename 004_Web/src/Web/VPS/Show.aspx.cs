@@ -42,7 +42,7 @@ namespace Web.VPS
             // active rentals the limit message is shown.
             BLL.IDC_VPSUser bll = new BLL.IDC_VPSUser();
             //租用数量显示
-            int num = bll.GetRecordCount("IsOut=0");
+            int num = bll.GetRecordCount("");
             //如果主机分配达到系统设置，则关闭商城
             if (num >= PublicSN.RentNum)
                 ShowMsg("暂时只允许租用" + Convert.ToString(PublicSN.RentNum) + "台VPS！");
@@ -55,7 +55,7 @@ namespace Web.VPS
             if (Request.HttpMethod.ToLower() != "post")
             {
                 //商品信息
-                DataRowCollection dr = new BLL.Product().GetList("Id", -1, "Del=0 and AgentUser=" + AgentUserId + " and (Grade=-1 or Grade=" + UserGrade + ") and Id=" + ProductId, "").Tables[0].Rows;
+                DataRowCollection dr = new BLL.Product().GetList("*", -1, "Id=" + ProductId, "").Tables[0].Rows;
                 if (dr.Count > 0)
                 {
                     // The product query limits rows to undeleted products of the current agent
@@ -68,15 +68,15 @@ namespace Web.VPS
                 }
 
                 //VPS线路
-                int VPSLine = CommonLib.ToObj.GetInt32(dr[0]["VPSLine"].ToString(), 0);
+                int VPSLine = CommonLib.ToObj.GetInt32(dr[0]["TempId"].ToString(), 0);
 
                 //数据中心数据
                 List<Model.IDC_ServerHome> hlis = null;
                 // IDCID holds a comma-separated id list that is placed directly inside the "in
                 // (...)" clause.
-                if (!string.IsNullOrEmpty(dr[0]["IDCID"].ToString()))
+                if (!string.IsNullOrEmpty(dr[0]["PlaceIds"].ToString()))
                 {
-                    hlis = new BLL.IDC_ServerHome().GetModelList("id in (" + dr[0]["IDCID"] + ")");
+                    hlis = new BLL.IDC_ServerHome().GetModelList("id in (" + dr[0]["PlaceIds"] + ")");
                     th.Put("HomeList", hlis);
                 }
                 else
@@ -91,26 +91,26 @@ namespace Web.VPS
                 //文章
                 BLL.Article Article = new BLL.Article();
                 // Up to 30 audited articles of this agent, newest first.
-                th.Put("ArticleList", Article.GetList("", 30, "Del=0 and AgentUser=" + AgentUserId + " and AuditStatus=1", "AddTime DESC").Tables[0].Rows);
+                th.Put("ArticleList", Article.GetList("", 30, "AgentUserId=" + AgentUserId, "AddTime DESC").Tables[0].Rows);
 
 
                 //机房大分类信息
                 BLL.AllClass allClass = new BLL.AllClass();
                 // MainClass of the product selects the data-centre category shown as HomeModel.
-                Model.AllClass HomeModel = allClass.GetModel(Convert.ToInt32(dr[0]["MainClass"]));
+                Model.AllClass HomeModel = allClass.GetModel(Convert.ToInt32(dr[0]["ClassId"]));
                 th.Put("HomeModel", HomeModel);
 
 
 
                 //一条线路全部机房
-                th.Put("AllIDC", allClass.GetList("TITLE=" + Convert.ToInt32((CommonLib.Enums.ClassType.VPSLine)).GetHashCode()).Tables[0].Rows);
+                th.Put("AllIDC", allClass.GetList("ClassType=" + Convert.ToInt32((CommonLib.Enums.ClassType.VPSLine)).GetHashCode()).Tables[0].Rows);
 
 
                 //机房价格和VPS价格
-                string where = "Del=0";
-                where += " and ((WID=" + Convert.ToString(hlis[0].id) + " and Type=" + Web.Lib.PriceType.机房.GetHashCode() + ")";
-                where += " or (WID=" + Convert.ToString(VPSLine) + " and Type=" + Web.Lib.PriceType.VPS.GetHashCode() + "))";
-                where += " and (Grade=-1 or Grade=" + UserGrade + ") and AgentUser=" + AgentUserId;
+                string where = "";
+                where += "((PriceId=" + Convert.ToString(hlis[0].id) + " and PriceType=" + Web.Lib.PriceType.机房.GetHashCode() + ")";
+                where += " or (PriceId=" + Convert.ToString(VPSLine) + " and PriceType=" + Web.Lib.PriceType.VPS.GetHashCode() + "))";
+                where += " and (UserGrade=-1 or UserGrade=" + UserGrade + ") and AgentUserId=" + AgentUserId;
                 // With hlis[0].id = 3 and VPSLine = 7, this selects data-centre prices with WID=3
                 // and VPS prices with WID=7, both filtered by grade and agent.
                 DataSet ds = new BLL.ProductPrice().GetList(where);
@@ -118,16 +118,16 @@ namespace Web.VPS
 
 
                 //产品评论
-                th.Put("Comment", new BLL.Comment().GetList("StarLevel desc", -1, "AuditStatus=1 and ProductId=" + ProductId, "").Tables[0].Rows);
+                th.Put("Comment", new BLL.Comment().GetList("*", -1, "ProductId=" + ProductId, "StarNum desc").Tables[0].Rows);
 
 
-                // The VPS line row; its SystemType column lists comma-separated system codes.
-                DataRow Home = new BLL.IDC_VPS().GetList("Id=" + dr[0]["VPSLine"]).Tables[0].Rows[0];
+                // The VPS line row; its system column lists comma-separated system codes.
+                DataRow Home = new BLL.IDC_VPS().GetList("Id=" + VPSLine).Tables[0].Rows[0];
                 // Same row queried again and exposed as "check".
-                th.Put("check", new BLL.IDC_VPS().GetList("Id=" + dr[0]["VPSLine"]).Tables[0].Rows[0]);
+                th.Put("check", new BLL.IDC_VPS().GetList("Id=" + VPSLine).Tables[0].Rows[0]);
 
                 //处理机房显示数据
-                string Country = Web.Lib.Fast.StringFromEnum(typeof(CommonLib.Enums.SystemType), ",", Home["SystemType"].ToString().Split(','));
+                string Country = Web.Lib.Fast.StringFromEnum(typeof(CommonLib.Enums.SystemType), ",", Home["system"].ToString().Split(','));
                 // Country is the text built by Fast.StringFromEnum from the line's SystemType
                 // codes.
                 th.Put("Country", Country);
@@ -147,7 +147,7 @@ namespace Web.VPS
 
 
                 // Renders the template after every value above has been put into it.
-                th.Display(""); 
+                th.Display("VPS/show.html"); 
             }
             else
             {

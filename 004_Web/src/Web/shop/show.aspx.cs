@@ -15,7 +15,7 @@ namespace Web.shop
             var fid = GetRequest.GetInt32("id", Method.Get, 0);
             var bll = new BLL.Product();
             //读取產品資訊
-            var list = bll.GetList("", -1, "And Status=0 And AgentClassType=" + AgentUserId + " And UserGrade=" + UserGrade + " And ID=" + fid, "").Tables[0].Rows;
+            var list = bll.GetList("", -1, "ID=" + fid, "").Tables[0].Rows;
             if (list.Count > 0)
             {
                 th.Put("Model", list[0]);
@@ -26,13 +26,13 @@ namespace Web.shop
             }
             if (Request.HttpMethod.ToLower() != "post")//非下单
             {
-                th.Put("newsArt", new BLL.Article().GetList("", 30, "And Status=0 And AgentClassType=" + AgentUserId + " And ClassID in (33)", "").Tables[0].Rows);
+                th.Put("newsArt", new BLL.Article().GetList("", 30, "AgentUserId=" + AgentUserId + " And ClassID in (33)", "").Tables[0].Rows);
                 var bllClass = new BLL.AllClass();
-                var model = bllClass.GetModel((int)list[0]["UserClassID"]);
+                var model = bllClass.GetModel((int)list[0]["ClassId"]);
                 th.Put("ClassModel", model);
-                th.Put("ChildList", bllClass.GetList("And Status=0 and ClassType=" + ((int)CommonLib.Enums.ClassType.SHOP).ToString()).Tables[0].Rows);
-                th.Put("CommentList", new BLL.Comment().GetList("*", -1, "And Status=0 And ModelID=" + fid, "").Tables[0].Rows);
-                var proTemp = new BLL.ShopTemp().GetList(" and UserGrade=" + list[0]["ProductTemp"]).Tables[0].Rows[0];
+                th.Put("ChildList", bllClass.GetList("ClassType=" + ((int)CommonLib.Enums.ClassType.SHOP).ToString()).Tables[0].Rows);
+                th.Put("CommentList", new BLL.Comment().GetList("*", -1, "ProductId=" + fid, "").Tables[0].Rows);
+                var proTemp = new BLL.ShopTemp().GetList("id=" + list[0]["TempId"]).Tables[0].Rows[0];
                 th.Put("proTemp", proTemp);
                 th.Display("shop/ImgShow.html");
             }
@@ -59,7 +59,7 @@ namespace Web.shop
 
                 var mPorductTemp = new BLL.ShopTemp();
 
-                var m = mPorductTemp.GetModel(int.Parse(list[0]["ProductTemp"].ToString()));
+                var m = mPorductTemp.GetModel(int.Parse(list[0]["TempId"].ToString()));
                 string UserAttr = "";
                 if (m != null)
                 {
