@@ -300,4 +300,33 @@ public class WebShopTests : IClassFixture<WebFixture>
         Assert.Contains("下单失败", b.Message());
         Assert.Equal(1m, Money("shopbuyer"));
     }
+    /// <summary>A product of the type with its own name, in a top class of that type (as the admin's class page leaves it).</summary>
+    private void Listed(CommonLib.Enums.ClassType type, string name)
+    {
+        int product = AddProduct(type, 0, 0, 1, 10);
+        DBUtility.DbHelperSQL.ExecuteSql("insert into brabenix_AllClass (AgentUserId, ClassType, ClassName, Orders, ParentId, Depth, ChildStr) values (1, " + (int)type + ", '" + name + " class', 1, 0, 0, '0')");
+        object cls = web.Rows("select max(id) from brabenix_AllClass")[0][0];
+        DBUtility.DbHelperSQL.ExecuteSql("update brabenix_AllClass set ChildStr='" + cls + "' where id=" + cls);
+        DBUtility.DbHelperSQL.ExecuteSql("update brabenix_Product set ProductName='" + name + "', ClassId=" + cls + " where id=" + product);
+    }
+
+    [Fact]
+    public void ListPagesShowTheProductsOfTheirType()
+    {
+        var pages = new (string page, CommonLib.Enums.ClassType type)[]
+        {
+            ("/Host/default.aspx", CommonLib.Enums.ClassType.虚拟主机), ("/Mail/default.aspx", CommonLib.Enums.ClassType.邮局),
+            ("/Mysql/default.aspx", CommonLib.Enums.ClassType.MySQL), ("/SQL/default.aspx", CommonLib.Enums.ClassType.SQL),
+            ("/TTS/Default.aspx", CommonLib.Enums.ClassType.服务器托管), ("/VPS/default.aspx", CommonLib.Enums.ClassType.VPS),
+            ("/Rent/default.aspx", CommonLib.Enums.ClassType.普通商品), ("/shop/default.aspx", CommonLib.Enums.ClassType.普通商品),
+        };
+        foreach (var p in pages.Take(7)) Listed(p.type, "listed" + (int)p.type + "x");
+        Browser b = Member("lister", 0);
+        foreach (var p in pages)
+        {
+            string body = b.Get(p.page);
+            Assert.Contains("listed" + (int)p.type + "x", body);
+            Assert.DoesNotContain(p.type == CommonLib.Enums.ClassType.邮局 ? "listed4x" : "listed3x", body);
+        }
+    }
 }

@@ -298,7 +298,7 @@ namespace SqlServerStandIn
         {
             string first = parts[0].ToLowerInvariant();
             if (parts.Count == 2 && first != "dbo" && first != "sys" && first != "information_schema") return null;
-            if (parts.Count > 3) return null;
+            if (parts.Count < 2 || parts.Count > 3) return null; // alias.* stays as it is
             string dbName = parts.Count == 3 ? parts[0] : "";
             string schema = parts[parts.Count - 2].ToLowerInvariant();
             string obj = parts[parts.Count - 1];

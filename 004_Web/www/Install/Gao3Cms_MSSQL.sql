@@ -974,3 +974,13 @@ from [brabenix_OrderRenew] r left join [brabenix_Order] o on o.[SN] = r.[OrderSN
 create view [tb_MoneyLog] as
 select l.[id], 3 as [bllType], l.[LogMoney] as [RMoney], l.[NowMoney] as [BMoney], m.[UserName], l.[Info] as [info], l.[AddTime], l.[AgentUserId]
 from [brabenix_MoneyLog] l left join [brabenix_Member] m on m.[id] = l.[UserId]
+-->
+-- Host/default.aspx, Mail/default.aspx (product lists): V_Product, each product with its price row (member grade, agent); ClassName holds the class id the lists match against a ChildStr, weight the product's order
+create view [V_Product] as
+select p.*, pp.[UserGrade], pp.[AgentUserId], pp.[PlaceId], pp.[MonPrice], pp.[ThPrice], pp.[HfPrice], pp.[YearPrice], p.[ClassId] as [ClassName], p.[Orders] as [weight]
+from [brabenix_Product] p join [brabenix_ProductPrice] pp on pp.[PriceId] = p.[id] and pp.[PriceType] = 1 and pp.[ArtType] = 18
+-->
+-- Host/default.aspx (host packages): V_Package, each host product of V_Product with its host template (package) and month price
+create view [V_Package] as
+select p.[id] as [KeyID], p.[ProductName] as [ProShowName], t.[ModelName] as [PackageName], p.[ClassId], p.[id] as [ProductId], p.[MonPrice] as [Agent0Money], p.[UserGrade], p.[ClassName], p.[AgentUserId], p.[ClassType], p.[weight]
+from [V_Product] p left join [brabenix_HostTemp] t on t.[id] = p.[TempId]

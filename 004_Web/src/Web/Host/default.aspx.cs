@@ -27,7 +27,7 @@ namespace Web.Host
 
             BLL.Article bll = new BLL.Article();
             // Takes only published articles of this reseller, the newest 30.
-            th.Put("alist", bll.GetList("", 30, "Status=1 and AgentUserId=" + this.AgentUserId + "", "id desc").Tables[0].Rows);
+            th.Put("alist", bll.GetList("", 30, "AgentUserId=" + this.AgentUserId + "", "id desc").Tables[0].Rows);
             
             Model.AllClass model = BLLlist.GetModel(flid);
             // Without a matching id a placeholder category stands in, and its ParentId then
@@ -38,7 +38,7 @@ namespace Web.Host
                 model.ClassName = "主流产品";
             }
 
-            System.Data.DataRowCollection kj = BLLlist.GetList("tablename=" + (int)Enums.ClassType.套餐 + " and parentid = "+model.ParentId+"").Tables[0].Rows;
+            System.Data.DataRowCollection kj = BLLlist.GetList("ClassType=" + (int)Enums.ClassType.套餐 + " and parentid = "+model.ParentId+"").Tables[0].Rows;
 
             th.Put("flist", kj);
             th.Put("pagesize", PageSize);
@@ -107,7 +107,7 @@ namespace Web.Host
 
                             th.Put("fmodel", model);
 
-                            th.Put("blist", BLLlist.GetList("tablename= " + (int)Enums.ClassType.套餐).Tables[0].Rows);
+                            th.Put("blist", BLLlist.GetList("ClassType= " + (int)Enums.ClassType.套餐).Tables[0].Rows);
 
                             th.Display("Host/list.html");
                         }

@@ -29,7 +29,7 @@ namespace Web.Mail
             BLL.Article articleBLL = new BLL.Article();
 
             //新闻资讯
-            th.Put("newsList", articleBLL.GetList("", 30, "ClassId=" + AgentUserId + " and Prop3=2 and IsAudited=1", "Id desc").Tables[0].Rows);
+            th.Put("newsList", articleBLL.GetList("", 30, "AgentUserId=" + AgentUserId, "Id desc").Tables[0].Rows);
 
 
 
@@ -42,7 +42,7 @@ namespace Web.Mail
                 model.ClassName = "全部商品";
             }
             //得到当前分类的顶级顶级分类，实现如果不设置当前分类则显示顶级分类的商品
-            DataRowCollection parentClass = bll_AllClass.GetList("Prop1=" + (int)ClassType.Commodity + " and ParentId=" + model.ParentId).Tables[0].Rows;
+            DataRowCollection parentClass = bll_AllClass.GetList("ClassType=" + (int)ClassType.Commodity + " and ParentId=" + model.ParentId).Tables[0].Rows;
             th.Put("parentClass", parentClass);
             th.Put("pageSize", pageSize);
 
@@ -53,11 +53,11 @@ namespace Web.Mail
             List<string> lp = new List<string>();
             foreach (DataRow dr in parentClass)
             {
-                string sql = "SELECT * FROM ProductTable";
-                string sqlWhere = "Prop1={0} and Prop2={1} and ShowHome={2}";
+                string sql = "SELECT * FROM V_Product where {1}";
+                string sqlWhere = "AgentUserId={0} and ClassType={1} and UserGrade={2}";
                 sqlWhere = string.Format(sqlWhere, AgentUserId, (int)ClassType.Commodity, UserGrade);
-                string pid = dr["ClassId"].ToString();
-                string sqlPager = "Select Count(1) From ProductTable";
+                string pid = dr["id"].ToString();
+                string sqlPager = "AgentUserId={0} and ClassType={1} and UserGrade={2}";
                 sqlPager = string.Format(sqlPager, AgentUserId, (int)ClassType.Commodity, UserGrade);
                 // A ClassId of "0" adds no class filter.
                 if (pid != "0")
@@ -67,11 +67,11 @@ namespace Web.Mail
                 }
 
 
-                int records = bll.GetRecordCount("ProductTable", sqlPager);
+                int records = bll.GetRecordCount("V_Product", sqlPager);
                 int[] powers = Fast.GetPagerIndex(records, pageSize, "p");
                 // Pager links for a sibling point at its own page; for example, ClassId 7 gives
                 // /index7.aspx.
-                string lurl = Fast.GetPagerStringByReWrite("/index" + dr["ClassId"] + ".aspx", "?p=" + pageSize + "&", records, pageSize, "p", "0");
+                string lurl = Fast.GetPagerStringByReWrite("/index" + dr["id"] + ".aspx", "?p=" + pageSize + "&", records, pageSize, "p", "0");
                 lp.Add(lurl);
                 sql = string.Format(sql, "", sqlWhere, powers[0], powers[1]);
                 cp.Add(bll.GetListBySQL(sql).Tables[0].Rows);
@@ -79,14 +79,14 @@ namespace Web.Mail
             th.Put("allList", cp);
             th.Put("pageStrList", lp);
 
-            string lpager = "Prop1=" + AgentUserId + " and Prop2=" + (int)ClassType.Commodity + " and ShowHome=" + UserGrade;
+            string lpager = "AgentUserId=" + AgentUserId + " and ClassType=" + (int)ClassType.Commodity + " and UserGrade=" + UserGrade;
             // Products whose ClassId is in the chosen category's ChildStr are excluded; a ChildStr
             // of "0" adds no exclusion.
             if (model.ChildStr != "0")
             {
                 lpager = lpager + " and ClassId Not In (" + model.ChildStr + ")";
             }
-            int listRecords = bll.GetRecordCount("ProductTable", lpager);
+            int listRecords = bll.GetRecordCount("V_Product", lpager);
             int[] listPowers = Fast.GetPagerIndex(listRecords, pageSize, "p");
 
             // Pager links use the requested classId, so id=3 gives /index3.aspx.
@@ -94,12 +94,12 @@ namespace Web.Mail
 
             th.Put("pageStr", pageStr);
             //商品列表
-            th.Put("list", bll.GetListByPage("ProductTable", lpager, "", listPowers[0], listPowers[1]).Tables[0].Rows);
+            th.Put("list", bll.GetListByPage("V_Product", lpager, "", listPowers[0], listPowers[1]).Tables[0].Rows);
 
             th.Put("classModel", model);
 
             //商品分类
-            th.Put("classDt", bll_AllClass.GetList("Prop1=" + (int)ClassType.Commodity).Tables[0].Rows);
+            th.Put("classDt", bll_AllClass.GetList("ClassType=" + (int)ClassType.Commodity).Tables[0].Rows);
             th.Display("index.html");
         }
     }

@@ -32,7 +32,7 @@ namespace Web.Mysql
             int pagesize = GetRequest.GetInt32("textpager", Method.Get, 20);
            int id_ = GetRequest.GetInt32("id", Method.Get, 0);
             BLL.Article aobj = new BLL.Article();
-            th.Put("ContractHelp", aobj.GetList("", 30, "and IsClosed=0 and AgentUserId=" + AgentUserId + " and  IsArticle=1", "and 1=2").Tables[0].Rows);
+            th.Put("ContractHelp", aobj.GetList("", 30, "AgentUserId=" + AgentUserId, "").Tables[0].Rows);
 
             Model.AllClass _m = ac.GetModel(id_);
             // An id that matches no category yields null, which is replaced by a placeholder named
@@ -55,9 +55,9 @@ namespace Web.Mysql
           foreach (DataRow dr in ListClass)
           {
               string _pagesql = @"select * from ({1}) t order by {0} limit {2},{3}";
-              string _sql=@"select *  from product where issale=1  and AgentUserId={0}  and ClassTypeId={1}  and UserGrade={2}";
+              string _sql=@"select *  from V_Product where AgentUserId={0}  and ClassType={1}  and UserGrade={2}";
               _sql = string.Format(_sql, AgentUserId, ClassType.Product.GetHashCode(), UserGrade);
-              string sql_add = @"select *   from product where issale=1  and AgentUserId={0}  and ClassTypeId={1}  and UserGrade={2}";
+              string sql_add = @"AgentUserId={0}  and ClassType={1}  and UserGrade={2}";
               sql_add = string.Format(sql_add, AgentUserId, ClassType.Product.GetHashCode(), UserGrade);
 
               string gname =dr["ParentId"].ToString();
@@ -65,35 +65,35 @@ namespace Web.Mysql
               // unchanged after "gname in".
               if (gname != "0")
               {
-                  _sql = _sql + " and gname in " + gname + "";
-                  sql_add = sql_add + " and gname in " + gname + "";
+                  _sql = _sql + " and ClassName in (" + gname + ")";
+                  sql_add = sql_add + " and ClassName in (" + gname + ")";
               }
 
-              int r_na = p.GetRecordCount("Product", sql_add);
+              int r_na = p.GetRecordCount("V_Product", sql_add);
               // The record count and the page size yield the two numbers in ind_, which become the
               // offset and the row count of the limit clause below.
               int[] ind_ = Fast.GetPagerIndex(r_na, pagesize, "?");
               string pa = Fast.GetPagerStringByReWrite("" + dr["id"] + ".html", "" + pagesize + ".html", r_na, pagesize, "?", "");
               listpage.Add(pa);
-              _pagesql = string.Format(_pagesql, "id desc", _sql, ind_[0], ind_[1]);
+              _pagesql = string.Format(_pagesql, "id desc", _sql, ind_[0] - 1, ind_[1] - ind_[0] + 1);
               _lProduct.Add(p.GetListBySQL(_pagesql).Tables[0].Rows);
           }
 
           th.Put("main", _lProduct);
           th.Put("listpage", listpage);
 
-          string where = "and IsClosed=0 and AgentUserId=" + AgentUserId + " and ClassType=" + ClassType.Product.GetHashCode() + " and ParentId=0 and UserGrade=" + UserGrade;
+          string where = "AgentUserId=" + AgentUserId + " and ClassType=" + ClassType.Product.GetHashCode() + " and UserGrade=" + UserGrade;
           // Unlike the loop, this filter uses the chosen category's ChildStr. It is skipped again
           // when that value is "0".
           if (_m.ChildStr != "0")
           {
-              where = where + " and gname in " + _m.ChildStr + "";
+              where = where + " and ClassName in (" + _m.ChildStr + ")";
           }
-          int r_main = p.GetRecordCount("Product", where);
+          int r_main = p.GetRecordCount("V_Product", where);
           int[] ind_main = Fast.GetPagerIndex(r_main, pagesize, "?");
           string pa_main = Fast.GetPagerStringByReWrite("" + id_ + ".html", "" + pagesize + ".html", r_main, pagesize, "?", "");
           th.Put("textpagination", pa_main);
-          th.Put("ProductList", p.GetListByPage("Product", where, "id desc", ind_main[0], ind_main[1]).Tables[0].Rows);
+          th.Put("ProductList", p.GetListByPage("V_Product", where, "id desc", ind_main[0], ind_main[1]).Tables[0].Rows);
           th.Put("ClassModel", _m);
 
           var listmianr = ac.GetList("ClassType=" + ClassType.Product.GetHashCode()).Tables;

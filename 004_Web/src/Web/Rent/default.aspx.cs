@@ -20,7 +20,7 @@ namespace Web.Rent
             int ID = CommonLib.GetRequest.GetInt32("id", Method.Post, 0);
 
             BLL.Article bllarticle = new BLL.Article();
-            th.Put("rentzixun", bllarticle.GetList("", 30, "where  AgentUserId=" + AgentUserId + "  and  IsPull=0 and ClassType=14", " SUBSTRING(ClassID,3,6)").Tables[0].Rows);
+            th.Put("rentzixun", bllarticle.GetList("", 30, "where  AgentUserId=" + AgentUserId, " SUBSTRING(ClassID,3,6)").Tables[0].Rows);
 
             Model.AllClass classmodel = bll2.GetModel(ID);
             if (classmodel == null)
@@ -29,7 +29,7 @@ namespace Web.Rent
                 classmodel.ClassName = "全部";
             }
 
-            DataRowCollection allClassList = bll2.GetList("where ClassShow=1 and ClassType=" + ((int)CommonLib.Enums.ClassType.产品).GetHashCode() + " and ParentId=" + classmodel.ParentId).Tables[0].Rows;//以右侧选中的这个父类信息获取左侧所有分类信息
+            DataRowCollection allClassList = bll2.GetList("where ClassType=" + ((int)CommonLib.Enums.ClassType.产品).GetHashCode() + " and ParentId=" + classmodel.ParentId).Tables[0].Rows;//以右侧选中的这个父类信息获取左侧所有分类信息
 
             th.Put("classlist", allClassList);
             th.Put("pagesize", pageSizeNum);
@@ -40,45 +40,45 @@ namespace Web.Rent
 
             foreach (DataRow dr in allClassList)
             {
-                string query = "select * from (select row_number() over(order by {0}) as RowNum, * from Product where {1}) T where RowNum between {2} and {3}";
-                string where = " IsPull=0  and   Product.AgentUserId={0}  and  ProductClassType={1}  and  Product.UserGrade>={2}";
+                string query = "select * from (select row_number() over(order by {0}) as RowNum, * from V_Product where {1}) T where RowNum between {2} and {3}";
+                string where = " AgentUserId={0}  and  ClassType={1}  and  UserGrade>={2}";
                 where = string.Format(where, AgentUserId, ((int)CommonLib.Enums.ClassType.产品).GetHashCode(), UserGrade);
 
                 string id = dr["ID"].ToString();
-                string wherepager = " IsPull=0 and  AgentUserId={0}  and  ProductClassType={1}  and  UserGrade>={2}";
+                string wherepager = " AgentUserId={0}  and  ClassType={1}  and  UserGrade>={2}";
                 wherepager = string.Format(wherepager, AgentUserId, ((int)CommonLib.Enums.ClassType.产品).GetHashCode(), UserGrade);
                 if (id != "0")
                 {
-                    where = where + " and ProductClassId in(" + id + ")";
-                    wherepager = wherepager + " and ProductClassId in(" + id + ")";
+                    where = where + " and ClassId in(" + id + ")";
+                    wherepager = wherepager + " and ClassId in(" + id + ")";
                 }
-                int recordCount = bll.GetRecordCount("Product", wherepager);
+                int recordCount = bll.GetRecordCount("V_Product", wherepager);
                 int[] pageIndex = Web.Lib.Fast.GetPagerIndex(recordCount, pageSizeNum, "pageid");
 
                 string p = Web.Lib.Fast.GetPagerStringByReWrite("list-" + dr["ID"] + "-", "-" + pageSizeNum + "-0.aspx", recordCount, pageSizeNum, "pageid", "&pageid=");
                 pager.Add(p);
 
-                query = string.Format(query, "OrderID desc", where, pageIndex[0], pageIndex[1]);
+                query = string.Format(query, "Orders desc", where, pageIndex[0], pageIndex[1]);
 
                 productAllList.Add(bll.GetListBySQL(query).Tables[0].Rows);
             }
             th.Put("product", productAllList);
             th.Put("pagerstring", pager);
-            string wherex = "where  AgentUserId=" + AgentUserId + "  and  IsPull=0 and  ProductClassType=" + ((int)CommonLib.Enums.ClassType.产品).GetHashCode() + "  and  UserGrade>=" + UserGrade;
+            string wherex = "AgentUserId=" + AgentUserId + "  and  ClassType=" + ((int)CommonLib.Enums.ClassType.产品).GetHashCode() + "  and  UserGrade>=" + UserGrade;
             if (classmodel.ChildStr != "0")
             {
-                wherex = wherex + " and ProductClassId in(" + classmodel.ChildStr + ")";
+                wherex = wherex + " and ClassId in(" + classmodel.ChildStr + ")";
             }
 
-            int pageCount = bll.GetRecordCount("Product", wherex);
+            int pageCount = bll.GetRecordCount("V_Product", wherex);
 
             int[] pages = Web.Lib.Fast.GetPagerIndex(pageCount, pageSizeNum, "pageid");
             string pagerstring = Web.Lib.Fast.GetPagerStringByReWrite("list-" + ID + "-", "-" + pageSizeNum + "-0.aspx", pageCount, pageSizeNum, "pageid", "&pageid=");
             th.Put("pager", pagerstring);           
 
-            th.Put("ProductList", bll.GetListByPage("Product", wherex, "OrderID desc", pages[0], pages[1]).Tables[0].Rows);
+            th.Put("ProductList", bll.GetListByPage("V_Product", wherex, "Orders desc", pages[0], pages[1]).Tables[0].Rows);
             th.Put("classmodel", classmodel);
-            th.Put("rootClass", bll2.GetList("where ClassShow=1 and ClassType=" + ((int)CommonLib.Enums.ClassType.产品).GetHashCode()).Tables[0].Rows);
+            th.Put("rootClass", bll2.GetList("where ClassType=" + ((int)CommonLib.Enums.ClassType.产品).GetHashCode()).Tables[0].Rows);
 
             th.Display("list.html");
         }

@@ -14,7 +14,7 @@ namespace Web.SQL
             var ps = GetRequest.GetInt32("ps", Method.Get, 20);
             var classid = GetRequest.GetInt32("ClassID", Method.Get, 0);
             var bNews = new BLL.Article();
-            th.Put("newsArt", bNews.GetList("", 30, "And Status=0 And AgentClassType=" + AgentUserId + " And ClassID in (33)", "").Tables[0].Rows);
+            th.Put("newsArt", bNews.GetList("", 30, "AgentUserId=" + AgentUserId + " And ClassID in (33)", "").Tables[0].Rows);
 
             var model = bllClass.GetModel(classid);
             if (model == null)
@@ -25,7 +25,7 @@ namespace Web.SQL
 
             //shopTemp
             {
-                var tmp = bllClass.GetList("And Status=0 And ClassType=" + ((int)Enums.ClassType.SHOP_TEMP).ToString() + " And UpClass=" + model.ParentId);
+                var tmp = bllClass.GetList("ClassType=" + ((int)Enums.ClassType.SHOP_TEMP).ToString() + " And ParentId=" + model.ParentId);
                 var data = tmp.Tables[0].Rows;
                 th.Put("shopTemp", data);
                 th.Put("ps", ps);
@@ -34,19 +34,19 @@ namespace Web.SQL
                 var prs = new List<string>();
                 foreach (DataRow item in data)
                 {
-                    string strSql = "";
-                    string listSql = "";
+                    string strSql = "select * from V_Product where {1}";
+                    string listSql = "AgentUserId={0} And ClassType={1} And UserGrade={2}";
                     string countSql = "";
                     listSql = string.Format(listSql, AgentUserId, Enums.ClassType.SHOP_TEMP.GetHashCode(), UserGrade);
-                    countSql = string.Format("Select count(*) as allcount From Product Where {0}  And UpClass =-1  And UserClassID={1} And UserGrade={2}", AgentUserId, Enums.ClassType.SHOP_TEMP.GetHashCode(), UserGrade);
-                    string cond = item["Child_List"].ToString();
-                    if (cond != "-1")
+                    countSql = string.Format("AgentUserId={0} And ClassType={1} And UserGrade={2}", AgentUserId, Enums.ClassType.SHOP_TEMP.GetHashCode(), UserGrade);
+                    string cond = item["ChildStr"].ToString();
+                    if (cond != "0")
                     {
-                        listSql = listSql + " And ProductTemp in (" + cond + ")";
-                        countSql = countSql + " And ProductTemp in (" + cond + ")";
+                        listSql = listSql + " And ClassId in (" + cond + ")";
+                        countSql = countSql + " And ClassId in (" + cond + ")";
                     }
 
-                    int allcount = bll.GetRecordCount("*", countSql);
+                    int allcount = bll.GetRecordCount("V_Product", countSql);
 
 
                     int[] resPageInfo = Fast.GetPagerIndex(allcount, ps, "page");
@@ -63,20 +63,20 @@ namespace Web.SQL
             }
 
             string countSqlHome = "";
-            countSqlHome = string.Format(" And Status=0 And AgentClassType={0} And ClassID ={1} And UserGrade={2}", AgentUserId, ((int)Enums.ClassType.SHOP_TEMP).GetHashCode(), UserGrade);
-            if (model.ChildStr != "-1")
+            countSqlHome = string.Format("AgentUserId={0} And ClassType={1} And UserGrade={2}", AgentUserId, ((int)Enums.ClassType.SHOP_TEMP).GetHashCode(), UserGrade);
+            if (model.ChildStr != "0")
             {
                 countSqlHome = countSqlHome + " And ClassID in (" + model.ChildStr + ")";
             }
 
-            var iRecordCount = bll.GetRecordCount("*", countSqlHome);
+            var iRecordCount = bll.GetRecordCount("V_Product", countSqlHome);
             int[] pageInfo = Fast.GetPagerIndex(iRecordCount, ps, "page");
             string pagerStringHome = Fast.GetPagerStringByReWrite("/shop/type/" + classid + ".html", "/shop/type/" + ps + ".html", iRecordCount, ps, "page", "aspnetpager");
             th.Put("pager", pagerStringHome);
-            th.Put("news", bll.GetListByPage("*", countSqlHome, "", pageInfo[0], pageInfo[1]).Tables[0].Rows);
+            th.Put("news", bll.GetListByPage("V_Product", countSqlHome, "", pageInfo[0], pageInfo[1]).Tables[0].Rows);
 
             th.Put("Model", model);
-            th.Put("ChildList", bllClass.GetList("And Status=0 and ClassType=" + ((int)CommonLib.Enums.ClassType.SHOP_TEMP).ToString()).Tables[0].Rows);
+            th.Put("ChildList", bllClass.GetList("ClassType=" + ((int)CommonLib.Enums.ClassType.SHOP_TEMP).ToString()).Tables[0].Rows);
             th.Display("shop/ImgList.html");
 
         }

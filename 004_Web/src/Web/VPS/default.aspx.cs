@@ -41,7 +41,7 @@ namespace Web.VPS
             #region 公告列表
             BLL.Article news = new BLL.Article();
             // Notices are this agent's articles whose sub-class has ParentId 30, newest first.
-            th.Put("Noticelist", news.GetList("", 30, "where AgentUserId = " + AgentUserId + " and SubClassId in (select id from AllClass where ParentId=30)", "order by id desc").Tables[0].Rows);
+            th.Put("Noticelist", news.GetList("", 30, "where AgentUserId = " + AgentUserId + " and ClassId in (select id from brabenix_AllClass where ParentId=30)", "order by id desc").Tables[0].Rows);
             #endregion
 
             // A missing class falls back to a blank model named 所有; its ParentId then selects the
@@ -69,14 +69,14 @@ namespace Web.VPS
             foreach (DataRow dr in parentRow)
             {
                 //SQL语句
-                string masterSql = "select top {3} * from product{1} and id not in (select top {2} id from product{1}{0}){0}";
+                string masterSql = "select top {3} * from V_Product{1} and id not in (select top {2} id from V_Product{1}{0}){0}";
                 // masterSql pages by TOP/NOT IN: it returns {3} rows after skipping the first {2}
                 // ids that match the same filter {1} and order {0}. filter and parentfilter are
                 // built to the same text, one for the rows and one for the count.
-                string filter = string.Format(" where  AgentUserId={0} and ClassId in (select id from AllClass where ClassType={1} and UserGrade={2})", AgentUserId, (int)Enums.ClassType.VPSType, UserGrade);
+                string filter = string.Format(" where  AgentUserId={0} and UserGrade={2} and ClassId in (select id from brabenix_AllClass where ClassType={1})", AgentUserId, (int)Enums.ClassType.VPSType, UserGrade);
 
                 string parent = dr[("id")].ToString();
-                string parentfilter = " where  AgentUserId={0} and ClassId in (select id from AllClass where ClassType={1} and UserGrade={2})";
+                string parentfilter = "AgentUserId={0} and UserGrade={2} and ClassId in (select id from brabenix_AllClass where ClassType={1})";
                 parentfilter = string.Format(parentfilter, AgentUserId, (int)Enums.ClassType.VPSType, UserGrade);
                 // A row id of "0" leaves the block unrestricted by class.
                 if (parent != "0")
@@ -86,14 +86,14 @@ namespace Web.VPS
                 }
 
                 // The count is taken per block, so each sibling gets its own pager.
-                int recordCount = blproduct.GetRecordCount(" where ClassId=", parentfilter);
+                int recordCount = blproduct.GetRecordCount("V_Product", parentfilter);
                 int[] zh = Fast.GetPagerIndex(recordCount, pageSize, "page");
                 // The link prefix is "0-" plus the row id plus "-", and the suffix is "-" plus the
                 // page size plus ".html"; for example, class 7 at size 20 gives "0-7-" and
                 // "-20.html".
                 string strPageUrl = Fast.GetPagerStringByReWrite("0-" + dr["id"] + "-", "-" + pageSize + ".html", recordCount, pageSize, "page", "<li class=\"paginate_button\"><span class=\"page-link\">{p}</span></li>");
                 PageList.Add(strPageUrl);
-                string strSql = string.Format(masterSql, " order by IsRecom desc, id asc", filter, zh[0], zh[1]);
+                string strSql = string.Format(masterSql, " order by id asc", filter, zh[0] - 1, zh[1] - zh[0] + 1);
 
                 // Rows and pager are added in step, so index i of TableList and of PageList refer
                 // to the same sibling.
@@ -105,14 +105,14 @@ namespace Web.VPS
             {
                 // The main list uses the same agent, type and grade rules as the blocks, and is
                 // further narrowed to the selected class's ChildStr unless that is "0".
-                string sqlstr = "where AgentUserId = " + AgentUserId + " and ClassId in (select id from AllClass where ClassType=" + (int)Enums.ClassType.VPSType + " and UserGrade=" + UserGrade;
+                string sqlstr = "AgentUserId = " + AgentUserId + " and UserGrade=" + UserGrade + " and ClassId in (select id from brabenix_AllClass where ClassType=" + (int)Enums.ClassType.VPSType + ")";
 
                 if (model.ChildStr!="0")
                 {
                     sqlstr = sqlstr + " and ClassId in(" + model.ChildStr + ")";
                 }
                 
-                int recordCount = blproduct.GetRecordCount(" where ClassId=", sqlstr);
+                int recordCount = blproduct.GetRecordCount("V_Product", sqlstr);
 
                 int[] zh = Fast.GetPagerIndex(recordCount, pageSize, "page");
                 // The pager uses ClassId from the query rather than the model, so a request
@@ -120,7 +120,7 @@ namespace Web.VPS
                 string strPageUrl = Fast.GetPagerStringByReWrite("0-" + ClassId + "-", "-" + pageSize + ".html", recordCount, pageSize, "page", "<li class=\"paginate_button\"><span class=\"page-link\">{p}</span></li>");
                 th.Put("pagerString", strPageUrl);
 
-                DataTable thdt = blproduct.GetListByPage(" where ClassId=", sqlstr, " order by IsRecom desc, id asc", zh[0], zh[1]).Tables[0];
+                DataTable thdt = blproduct.GetListByPage("V_Product", sqlstr, "id asc", zh[0], zh[1]).Tables[0];
                 th.Put("Calist", thdt.Rows);
                 th.Put("selClassModel", model);
                 // ClassList holds every VPS-type class, with no grade condition.

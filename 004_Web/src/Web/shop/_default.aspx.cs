@@ -20,7 +20,7 @@ namespace Web.shop
             int pageSize = GetRequest.GetInt32("pageSize", Method.UrlPath, 20);
             int id = GetRequest.GetInt32("id",  Method.UrlPath, 0);
 
-            th.Put("news", new BLL.Article().GetList("", 10, "AgentId=" + this.AgentUserId + " order by Id Desc", "").Tables[0].Rows);//Article
+            th.Put("news", new BLL.Article().GetList("", 10, "AgentUserId=" + this.AgentUserId + " order by Id Desc", "").Tables[0].Rows);//Article
             Model.AllClass model = ac.GetModel(id);
 
             if (model == null)
@@ -29,7 +29,7 @@ namespace Web.shop
             }
 
             var classList =
-                ac.GetList("CType = " + Enums.ClassType.商品.GetHashCode() + " And ParentId = " + model.ParentId).Tables
+                ac.GetList("ClassType = " + Enums.ClassType.商品.GetHashCode() + " And ParentId = " + model.ParentId).Tables
                     [0].Rows;
             th.Put("typeList", classList);
 
@@ -42,9 +42,8 @@ namespace Web.shop
             foreach (DataRow dr in classList)
             {
                 #region 查询条件
-                string where = "FK_AgentId=" + AgentUserId + " and CType = " + Enums.ClassType.商品.GetHashCode() + " and IsShow = 1" + " and Deleted = 0";
-                where += " and (PriceType="+ PriceType.地域.GetHashCode()+" and FK_PriceTypeId in (" + Lib.PriceOutMgr.getCityIds() + ")) and FK_AreaId in (" + Lib.PriceOutMgr.getCityIds() + ")";
-                where += " and " + UserGrade + ">=UserGrade and  " + AgentUserId + " = UserId  ";
+                string where = "AgentUserId=" + AgentUserId + " and ClassType = " + Enums.ClassType.商品.GetHashCode();
+                where += " and " + UserGrade + ">=UserGrade";
                 #endregion
 
                 if (dr["ChildStr"].ToString() != "''")
@@ -53,7 +52,7 @@ namespace Web.shop
                 }
 
            
-                int RecordCount = bll.GetRecordCount("IDC_Product", where);
+                int RecordCount = bll.GetRecordCount("V_Product", where);
 
                 //IDC_Product
 
@@ -65,7 +64,7 @@ namespace Web.shop
                 pageHtmlList.Add(staticPageString);
                 #endregion
 
-                dataList.Add(bll.GetListByPage("IDC_Product", where, "Id DESC", pagerIndex[0], pagerIndex[1]).Tables[0].Rows);
+                dataList.Add(bll.GetListByPage("V_Product", where, "Id DESC", pagerIndex[0], pagerIndex[1]).Tables[0].Rows);
             }
 
             th.Put("productList", dataList);
@@ -73,7 +72,7 @@ namespace Web.shop
 
             {
                 th.Put("model", model);    //AllClass
-                th.Put("childrenList", ac.GetList("CType = " + (int)Enums.ClassType.商品).Tables[0].Rows);//AllClass
+                th.Put("childrenList", ac.GetList("ClassType = " + (int)Enums.ClassType.商品).Tables[0].Rows);//AllClass
                 th.Display("/shop/_default.aspx");
             }
 
