@@ -329,4 +329,39 @@ public class WebShopTests : IClassFixture<WebFixture>
             Assert.DoesNotContain(p.type == CommonLib.Enums.ClassType.邮局 ? "listed4x" : "listed3x", body);
         }
     }
+    [Fact]
+    public void IdcPriceAddsTheRoomExtrasTheAgentPaysItsOwnPriceAndAFreeTrialIsOnce()
+    {
+        DBUtility.DbHelperSQL.connectionString = web.ConnectionString;
+        int room = new BLL.IDC_ServerHome().Add(new Model.IDC_ServerHome { HomeName = "diy room" });
+        int temp = AdminAdd("/AdminManager/IDC/TTS.aspx?Action=add", "brabenix_IDC_TTS", "TTSName", "TTSName", "tts diy", "Ips", "1", "Diy", "True");
+        // the site's members are agent 1's (the admin), which pays its own price from its own balance
+        const int agent = 1;
+        var up = web.Rows("select AgentUserId, UserGrade from brabenix_Member where id=1")[0];
+        DBUtility.DbHelperSQL.ExecuteSql("update brabenix_Member set UserMoney=5 where id=1");
+        int product = new BLL.Product().Add(new Model.Product { ProductName = "tts diy product", ClassType = (int)CommonLib.Enums.ClassType.TTS, TempId = temp, PlaceIds = room.ToString(), FreeDays = 3 });
+        var price = new Model.ProductPrice { PriceId = product, PlaceId = room, UserGrade = 0, AgentUserId = agent, ArtType = (int)Web.Lib.ArtType.ProductPrice, PriceType = (int)Web.Lib.PriceType.产品, MonPrice = 25 };
+        new BLL.ProductPrice().Add(price);
+        price.AgentUserId = (int)up[0]; price.UserGrade = (int)up[1]; price.MonPrice = 20;
+        new BLL.ProductPrice().Add(price);
+        new BLL.ProductPrice().Add(new Model.ProductPrice { PriceId = room, UserGrade = 0, AgentUserId = agent, ArtType = (int)Web.Lib.ArtType.IPPrice, PriceType = (int)Web.Lib.PriceType.机房, MonPrice = 5 });
+        Browser b = Member("ttsagentbuyer", 100);
+        var order = Browser.Fields("BuyServerHome", room.ToString(), "BuyTerm", "true", "BuyTimeLength", "1", "DateType", "1", "DIY_Par1", "2");
+        // the agent's balance does not cover its own price
+        b.Post("/TTS/Show.aspx?id=" + product, order);
+        Assert.Contains("创建订单失败", b.Message());
+        Assert.Equal(100m, Money("ttsagentbuyer"));
+        DBUtility.DbHelperSQL.ExecuteSql("update brabenix_Member set UserMoney=50 where id=" + agent);
+        b.Post("/TTS/Show.aspx?id=" + product, order);
+        Assert.Contains("订单已建立", b.Message());
+        // the member pays its price and two extra IPs at the room's IP price, the agent its own price
+        Assert.Equal(65m, Money("ttsagentbuyer"));
+        Assert.Equal(30m, (decimal)web.Rows("select UserMoney from brabenix_Member where id=1")[0][0]);
+        Assert.Equal(3, web.Rows("select u.IpNum from brabenix_IDC_TTSUser u join brabenix_Order o on o.ControlId = u.id and o.ClassType = 8 where o.ProductId=" + product)[0][0]);
+        // a free trial is refused once the member has an order of the product
+        order["IsFree"] = "true";
+        b.Post("/TTS/Show.aspx?id=" + product, order);
+        Assert.Contains("该用户只能使用免费试用一次", b.Message());
+        Assert.Equal(65m, Money("ttsagentbuyer"));
+    }
 }
