@@ -58,8 +58,7 @@ namespace Web.VPS
                 DataRowCollection dr = new BLL.Product().GetList("*", -1, "Id=" + ProductId, "").Tables[0].Rows;
                 if (dr.Count > 0)
                 {
-                    // The product query limits rows to undeleted products of the current agent
-                    // whose Grade is -1 (all grades) or the user's grade.
+                    // The product is looked up by its id alone.
                     th.Put("display", dr[0]);
                 }
                 else
@@ -72,7 +71,7 @@ namespace Web.VPS
 
                 //数据中心数据
                 List<Model.IDC_ServerHome> hlis = null;
-                // IDCID holds a comma-separated id list that is placed directly inside the "in
+                // PlaceIds holds a comma-separated id list that is placed directly inside the "in
                 // (...)" clause.
                 if (!string.IsNullOrEmpty(dr[0]["PlaceIds"].ToString()))
                 {
@@ -111,8 +110,8 @@ namespace Web.VPS
                 where += "((PriceId=" + Convert.ToString(hlis[0].id) + " and PriceType=" + Web.Lib.PriceType.机房.GetHashCode() + ")";
                 where += " or (PriceId=" + Convert.ToString(VPSLine) + " and PriceType=" + Web.Lib.PriceType.VPS.GetHashCode() + "))";
                 where += " and (UserGrade=-1 or UserGrade=" + UserGrade + ") and AgentUserId=" + AgentUserId;
-                // With hlis[0].id = 3 and VPSLine = 7, this selects data-centre prices with WID=3
-                // and VPS prices with WID=7, both filtered by grade and agent.
+                // With hlis[0].id = 3 and VPSLine = 7, this selects data-centre prices with PriceId=3
+                // and VPS prices with PriceId=7, both filtered by grade and agent.
                 DataSet ds = new BLL.ProductPrice().GetList(where);
                 th.Put("ProductPrice", ds.Tables[0].Rows);
 

@@ -4,7 +4,7 @@
  * each class sharing the selected class's ParentId, it builds one page of products and a
  * rewrite-style pager, stored at matching positions in TableList and PageList. It then builds the
  * main list for the selected class's ChildStr. All product queries are limited to this agent and
- * to VPS classes whose UserGrade equals the visitor's grade.
+ * to products in VPS classes priced for the visitor's grade.
  */
 using System;
 using System.Data;
@@ -72,7 +72,7 @@ namespace Web.VPS
                 string masterSql = "select top {3} * from V_Product{1} and id not in (select top {2} id from V_Product{1}{0}){0}";
                 // masterSql pages by TOP/NOT IN: it returns {3} rows after skipping the first {2}
                 // ids that match the same filter {1} and order {0}. filter and parentfilter are
-                // built to the same text, one for the rows and one for the count.
+                // the same filter without its "where", one for the rows and one for the count.
                 string filter = string.Format(" where  AgentUserId={0} and UserGrade={2} and ClassId in (select id from brabenix_AllClass where ClassType={1})", AgentUserId, (int)Enums.ClassType.VPSType, UserGrade);
 
                 string parent = dr[("id")].ToString();
