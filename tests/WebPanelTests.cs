@@ -395,4 +395,43 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
         Assert.Contains("扩容成功！", b.Message());
         Assert.Equal("pack page", File.ReadAllText(Path.Combine(web.Dir, name, "wwwSite", "index.htm")));
     }
+    /// <summary>A product as the admin catalogue stores it, with its month, quarter and year price for grade 0.</summary>
+    private int Product(ClassType type, int tempId, int placeId, decimal month, decimal quarter, decimal year)
+    {
+        int id = new BLL.Product().Add(new Model.Product { ProductName = type + " product", ClassType = (int)type, ClassId = 1, TempId = tempId, PlaceIds = placeId.ToString(), ProductSN = "PI1" });
+        new BLL.ProductPrice().Add(new Model.ProductPrice { PriceId = id, PlaceId = placeId, UserGrade = 0, AgentUserId = 1, ArtType = (int)Web.Lib.ArtType.ProductPrice, PriceType = (int)Web.Lib.PriceType.产品, MonPrice = month, ThPrice = quarter, HfPrice = -1, YearPrice = year });
+        return id;
+    }
+
+    private decimal Money(int member)
+    {
+        return new BLL.Member().GetModel(member).UserMoney;
+    }
+
+    [Fact]
+    public void RenewFromTheBalanceChargesThePeriodAndMovesTheEndDate()
+    {
+        web.Licence();
+        string name = Unique("rn");
+        int member = web.AddMember(name, 50), other = web.AddMember(name + "x", 50), agent = (int)web.Rows("select AgentUserId from brabenix_Setting")[0][0];
+        int product = Product(ClassType.TTS, 0, 0, 10, 25, 100);
+        Func<int, Model.Order> order = user => { var o = new Model.Order { SN = Unique("rs"), OrderName = "tts", ClassType = (int)ClassType.TTS, ProductId = product, UserId = user, AgentUserId = agent, DiyPar = "0", BuyDate = DateTime.Today, EndDate = DateTime.Today.AddMonths(1) }; o.id = new BLL.Order().Add(o); return o; };
+        Model.Order own = order(member), others = order(other);
+        Browser b = new Browser(web.Url);
+        b.MemberCookie(name);
+        Assert.Contains("MonPrice: 10", b.Get("/User/ProPay.aspx?OID=" + own.id));
+        b.Post("/User/ProPay.aspx?OID=" + own.id, Fields("ippotcont", "2", "timetype", "1"));
+        Assert.Contains("提交成功", b.Message());
+        Assert.Equal(new object[] { 30m, own.EndDate.AddMonths(2) }, new object[] { Money(member), new BLL.Order().GetModel(own.id).EndDate });
+        b.Post("/User/ProPay.aspx?OID=" + own.id, Fields("ippotcont", "1", "timetype", "2"));
+        Assert.Contains("提交成功", b.Message());
+        Assert.Equal(new object[] { 5m, own.EndDate.AddMonths(5) }, new object[] { Money(member), new BLL.Order().GetModel(own.id).EndDate });
+        Assert.Equal(2, web.Rows("select count(*) from brabenix_OrderRenew where OrderSN='" + own.SN + "' and Success=1")[0][0]);
+        // a year costs more than the balance left: refused, nothing charged
+        b.Post("/User/ProPay.aspx?OID=" + own.id, Fields("ippotcont", "1", "timetype", "4"));
+        Assert.Contains("balanceAvailable.notEnough", b.Message());
+        Assert.Equal(new object[] { 5m, own.EndDate.AddMonths(5) }, new object[] { Money(member), new BLL.Order().GetModel(own.id).EndDate });
+        b.Get("/User/ProPay.aspx?OID=" + others.id);
+        Assert.Equal(System.Net.HttpStatusCode.NotFound, b.Status);
+    }
 }

@@ -49,7 +49,7 @@ namespace Web.Lib
 
 
 
-            Model.DomainPrice pricemodel = Lib.DomainPriceHelper.GetDomainBuyPrice(dumo.DomainRoot, dumo.DomainType, Convert.ToInt32(BASE_Member["UserId"]), dumo.APIType);
+            Model.DomainPrice pricemodel = Lib.DomainPriceHelper.GetDomainBuyPrice(dumo.DomainRoot, dumo.DomainType, Convert.ToInt32(BASE_Member["id"]), dumo.APIType);
             Model.ProductPrice phm = new Model.ProductPrice();
 
             if (phm == null)
@@ -128,7 +128,7 @@ namespace Web.Lib
 
             // The member id is read from BASE_Member, and the option array keeps DiyPar's order,
             // which GetBuyPrice receives unchanged.
-            Model.ProductPrice phm = Lib.Fast.GetBuyPrice(promo.id, Convert.ToInt32(BASE_Member["UserId"]), BuyTimeLength, options, mo.PlaceId);
+            Model.ProductPrice phm = Lib.Fast.GetBuyPrice(promo.id, Convert.ToInt32(BASE_Member["id"]), BuyTimeLength, options, mo.PlaceId);
             ReturnModel.ReturnState = true;
             ReturnModel.BackInfo = phm;
 

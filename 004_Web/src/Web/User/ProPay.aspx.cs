@@ -1,5 +1,5 @@
 /*
- * Renews an unpaid order (state 0) that belongs to the member. Page_Load loads the order into the
+ * Renews an order that belongs to the member. Page_Load loads the order into the
  * shared mo field and runs Renew on POST. Renew reads the extra IP count and the period, submits
  * them through Helper.ReNew and shows the result. On every request the renewal price from
  * PriceHelper is then passed to the P/propy.html template.
@@ -41,7 +41,7 @@ namespace Web.User
         {
             int OrderId = CommonLib.GetRequest.GetInt32("OID", CommonLib.Method.Get, 0);
             Model.ProductPrice price = new Model.ProductPrice();
-            mo = bo.GetModel("id=" + OrderId + " and OrderState=0 and Id=" + UserId); if (mo == null)
+            mo = bo.GetModel("id=" + OrderId + " and UserId=" + UserId); if (mo == null)
             {
                 Fast.ShowHttpError(404);
             }
