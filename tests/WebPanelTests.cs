@@ -434,4 +434,63 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
         b.Get("/User/ProPay.aspx?OID=" + others.id);
         Assert.Equal(System.Net.HttpStatusCode.NotFound, b.Status);
     }
+    [Fact]
+    public void UpgradeRaisesTheSQLServerAndMailLimitsOnCoreAndChargesTheBalance()
+    {
+        web.Licence();
+        string name = Unique("up"), domain = name + ".test", files = Path.Combine(web.Dir, "sqlfiles") + "/";
+        Directory.CreateDirectory(files);
+        string url = "http://127.0.0.1:" + CoreFixture.FreePort() + "/", store = Path.Combine(web.Dir, domain + ".json");
+        var mailServer = new MailServer.MailApiServer(url, "corepass", store);
+        mailServer.Start();
+        try
+        {
+            int member = web.AddMember(name, 30), agent = (int)web.Rows("select AgentUserId from brabenix_Setting")[0][0];
+            int server = web.AddServer("up-" + name);
+            DBUtility.DbHelperSQL.ExecuteSql("update brabenix_Servers set Server_MailUrl='" + url + "' where id=" + server);
+            // the upgrade price of the server: 36.5 a year (0.1 a day) per MB or user
+            new BLL.ProductPrice().Add(new Model.ProductPrice { PriceId = server, PlaceId = 0, UserGrade = 0, AgentUserId = 1, ArtType = (int)Web.Lib.ArtType.HostSpacePrice, PriceType = (int)Web.Lib.PriceType.服务器, MonPrice = -1, ThPrice = -1, HfPrice = -1, YearPrice = 36.5m });
+            Func<ClassType, int, int> order = (type, control) => new BLL.Order().Add(new Model.Order { SN = Unique("us"), OrderName = type.ToString(), ClassType = (int)type, ProductId = Product(type, 0, server, 8, -1, 80), PlaceId = server, UserId = member, AgentUserId = agent,
+                ControlId = control, CanUpdate = true, DiyPar = "0", BuyDate = DateTime.Now, EndDate = DateTime.Now.AddDays(10).AddHours(1) });
+            Assert.True(web.Core.Send(ActionClass.Control, ActionSQL.CreateSQL, "20", name, "2", "5", "Adm1n!", "sa", web.Sql.Port.ToString(), files, "sqpass1", name).ReturnState);
+            int sqlOrder = order(ClassType.SQL, new BLL.SQLUser().Add(new Model.SQLUser { LoginName = name, DBName = name, LoginPass = Helper.EncryptDES("sqpass1"), db_MaxSize = 20, lg_MaxSize = 5, ServerId = server, SQLEdition = 2 }));
+            Assert.True(web.Core.Send(ActionClass.CLASS_MAIL, ActionMail.AddDomain, url, web.Dir, "corepass", domain, "10", "admin@" + domain, "adminpass", "100", "2030-01-01").ReturnState);
+            int mailOrder = order(ClassType.Mail, new BLL.MailUser().Add(new Model.MailUser { Domain = domain, PassWord = Helper.EncryptDES("dompass"), Size = 100, Num = 10, ServerId = server }));
+            Func<string, int> fileSize = file =>
+            {
+                using (var c = new System.Data.SqlClient.SqlConnection("Data Source=127.0.0.1," + web.Sql.Port + ";User ID=sa;Password=Adm1n!;Pooling=false"))
+                {
+                    c.Open();
+                    return (int)new System.Data.SqlClient.SqlCommand("select size from [" + name + "].sys.database_files where name='" + file + "'", c).ExecuteScalar();
+                }
+            };
+
+            Browser b = new Browser(web.Url);
+            b.MemberCookie(name);
+            Assert.Contains("db_MaxSize: 20", b.Get("/User/proupdate.aspx?OrderId=" + sqlOrder));
+            // SQL Server: 10 MB more data and 5 MB more log for the 10 days left cost 15; Core grows both files
+            b.Post("/User/proupdate.aspx?OrderId=" + sqlOrder, Fields("UpService", "10", "UpLog", "5"));
+            Assert.Contains("产品升级成功", b.Message());
+            Model.SQLUser sql = new BLL.SQLUser().GetModel("LoginName='" + name + "'");
+            Assert.Equal(new object[] { 30, 10, 15m }, new object[] { sql.db_MaxSize, sql.lg_MaxSize, Money(member) });
+            Assert.Equal(new[] { 30 * 128 * 128, 10 * 128 * 128 }, new[] { fileSize(name), fileSize(name + "_log") });
+            // mail: 5 users and 10 MB more cost 10; the mail server's domain takes both limits
+            Assert.Contains("Num: 10", b.Get("/User/proupdate.aspx?OrderId=" + mailOrder));
+            b.Post("/User/proupdate.aspx?OrderId=" + mailOrder, Fields("UpNum", "5", "UpSize", "10"));
+            Assert.Contains("产品升级成功", b.Message());
+            Assert.Equal(5m, Money(member));
+            var stored = Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(store)).First(d => (string)d["Name"] == domain);
+            Assert.Equal(new[] { 15, 110 }, new[] { (int)stored["MaxUsers"], (int)stored["MaxSizeMB"] });
+            // nothing asked for; then more than the balance left
+            b.Post("/User/proupdate.aspx?OrderId=" + sqlOrder, Fields("UpService", "0", "UpLog", "0"));
+            Assert.Contains("没有指定升级的大小", b.Message());
+            b.Post("/User/proupdate.aspx?OrderId=" + sqlOrder, Fields("UpService", "10", "UpLog", "0"));
+            Assert.Contains("balanceAvailable.notEnough", b.Message());
+            Assert.Equal(new object[] { 30, 5m }, new object[] { new BLL.SQLUser().GetModel(sql.id).db_MaxSize, Money(member) });
+        }
+        finally
+        {
+            mailServer.Stop();
+        }
+    }
 }

@@ -235,7 +235,7 @@ namespace Core.BLL
 				return returnModel;
 			}
 			returnModel.ReturnState = true;
-			returnModel.BackInfo = Core.Mail.Manage.ChaDomainEndDate(mail);
+			returnModel.BackInfo = Core.Mail.Manage.ChaDomainMxSize(mail);
 			return returnModel;
 		}
 
@@ -258,7 +258,7 @@ namespace Core.BLL
 				return returnModel;
 			}
 			returnModel.ReturnState = true;
-			returnModel.BackInfo = Core.Mail.Manage.ChaDomainEndDate(mail);
+			returnModel.BackInfo = Core.Mail.Manage.ChaDomainMxUser(mail);
 			return returnModel;
 		}
 

@@ -604,8 +604,7 @@ namespace Web.Lib
         {
             BLL.Product bllPro = new BLL.Product();
             Model.Product m = bllPro.GetModel(mo.ProductId);
-            string Strwhere = " PriceType=@PriceType and UserGrade=@UserGrade and AgentUserId=@AgentUserId";//只获取会员的账户价格
-            Strwhere = Strwhere + " and UserGrade=" + mm.UserGrade + " and AgentUserId=" + mm.AgentUserId;
+            string Strwhere = " UserGrade=" + mm.UserGrade + " and AgentUserId=" + mm.AgentUserId;//只获取会员的账户价格
             List<Model.ProductPrice> L = new List<Model.ProductPrice>();
             BLL.ProductPrice bllPP = new BLL.ProductPrice();
             List<Model.ProductPrice> LPlacePrice = new List<Model.ProductPrice>();

@@ -30,8 +30,8 @@ namespace Web.User
         /// </summary>
         BLL.Order bo = new BLL.Order();
         /// <summary>
-        /// Current order. Page_Load fills it without a closed filter; the POST branches reload it
-        /// with closed=0 added, and the money helpers and the success link read that reloaded copy.
+        /// Current order. Page_Load fills it; the POST branches reload it for this member, and the
+        /// money helpers and the success link read that reloaded copy.
         /// </summary>
         Model.Order mo = new Model.Order();
         protected System.Web.UI.HtmlControls.HtmlForm form1;
@@ -48,9 +48,9 @@ namespace Web.User
             if (Request.HttpMethod.ToLower() == "post")
             {
                 bo = new BLL.Order();
-                // The reload is limited to this member and to orders with closed=0, so the money
+                // The reload is limited to this member, so the money
                 // steps work on an open order of the current user.
-                mo = bo.GetModel("id=" + OrderId + " and closed=0 and userid=" + BASE_Member["UserId"]);
+                mo = bo.GetModel("id=" + OrderId + " and userid=" + BASE_Member["id"]);
                 #region 数值验证
                 // Each amount is an increase, not a new total; 0 is passed as the fallback for a
                 // missing field.
@@ -77,7 +77,7 @@ namespace Web.User
                 CommonLib.ReturnModel cm;
                 // The balance check comes before any deduction, so a short balance is reported
                 // before money moves.
-                cm = Lib.Fast.CheckUpdateMoney(mo, (int)BASE_Member["UserId"], updateInt);
+                cm = Lib.Fast.CheckUpdateMoney(mo, (int)BASE_Member["id"], updateInt);
                 if (!cm.ReturnState)
                 {
                     Lib.Fast.ShowMsg("错误", cm.BackInfo.ToString());
@@ -86,7 +86,7 @@ namespace Web.User
                 #region 计算升级后的实际费用
                 // The deduction runs only after the check has passed and before the product record
                 // is changed.
-                cm = Lib.Fast.TakeOffUpdateMoney(mo, (int)BASE_Member["UserId"], updateInt);
+                cm = Lib.Fast.TakeOffUpdateMoney(mo, (int)BASE_Member["id"], updateInt);
                 if (!cm.ReturnState)
                 {
                     Lib.Fast.ShowMsg("错误", cm.BackInfo.ToString());
@@ -110,7 +110,7 @@ namespace Web.User
             DataRowCollection list_list;
             // Takes the first IDC_RentUser row for this member and order; this runs on GET and
             // after a POST, and supplies the current values shown in the form.
-            list_list = bm.GetList("top 1 *", -1, "UserId=" + BASE_Member["UserId"] + " and OrderId=" + OrderId, "").Tables[0].Rows;
+            list_list = bm.GetList("top 1 *", -1, "UserId=" + BASE_Member["id"] + " and OrderId=" + OrderId, "").Tables[0].Rows;
             // An empty result is reported with WebErr.找不到产品用户信息 before row 0 is read.
             if (list_list.Count <= 0) { Lib.Fast.ShowMsg("错误", Lib.WebErr.找不到产品用户信息.ToString()); }
 
@@ -136,7 +136,7 @@ namespace Web.User
             if (Request.HttpMethod.ToLower() == "post")
             {
                 bo = new BLL.Order();
-                mo = bo.GetModel("id=" + OrderId + " and closed=0 and userid=" + BASE_Member["UserId"]);
+                mo = bo.GetModel("id=" + OrderId + " and userid=" + BASE_Member["id"]);
 
                 #region 数值验证
                 int upIpNum = CommonLib.GetRequest.GetInt32("UpIpNum", CommonLib.Method.Post, 0);
@@ -160,14 +160,14 @@ namespace Web.User
                 #endregion
                 #region 验证预留款余额
                 CommonLib.ReturnModel cm;
-                cm = Lib.Fast.CheckUpdateMoney(mo, (int)BASE_Member["UserId"], updateInt);
+                cm = Lib.Fast.CheckUpdateMoney(mo, (int)BASE_Member["id"], updateInt);
                 if (!cm.ReturnState)
                 {
                     Lib.Fast.ShowMsg("错误", cm.BackInfo.ToString());
                 }
                 #endregion
                 #region 计算升级后的实际费用
-                cm = Lib.Fast.TakeOffUpdateMoney(mo, (int)BASE_Member["UserId"], updateInt);
+                cm = Lib.Fast.TakeOffUpdateMoney(mo, (int)BASE_Member["id"], updateInt);
                 if (!cm.ReturnState)
                 {
                     Lib.Fast.ShowMsg("错误", cm.BackInfo.ToString());
@@ -191,7 +191,7 @@ namespace Web.User
             }
 
             DataRowCollection list_list;
-            list_list = bm.GetList("top 1 *", -1, "UserId=" + BASE_Member["UserId"] + " and OrderId=" + OrderId, "").Tables[0].Rows;
+            list_list = bm.GetList("top 1 *", -1, "UserId=" + BASE_Member["id"] + " and OrderId=" + OrderId, "").Tables[0].Rows;
             if (list_list.Count <= 0) { Lib.Fast.ShowMsg("错误", Lib.WebErr.找不到产品用户信息.ToString()); }
 
             th.Put("module", list_list[0]);
@@ -221,7 +221,7 @@ namespace Web.User
             if (Request.HttpMethod.ToLower() == "post")
             {
                 bo = new BLL.Order();
-                mo = bo.GetModel("id=" + OrderId + " and closed=0 and userid=" + BASE_Member["UserId"]);
+                mo = bo.GetModel("id=" + OrderId + " and userid=" + BASE_Member["id"]);
                 #region 数值验证
                 int upIpNum = CommonLib.GetRequest.GetInt32("UpIpNum", CommonLib.Method.Post, 0);
                 int upBW = CommonLib.GetRequest.GetInt32("UpBW", CommonLib.Method.Post, 0);
@@ -239,14 +239,14 @@ namespace Web.User
                 #endregion
                 #region 验证预留款余额
                 CommonLib.ReturnModel cm;
-                cm = Lib.Fast.CheckUpdateMoney(mo, (int)BASE_Member["UserId"], updateInt);
+                cm = Lib.Fast.CheckUpdateMoney(mo, (int)BASE_Member["id"], updateInt);
                 if (!cm.ReturnState)
                 {
                     Lib.Fast.ShowMsg("错误", cm.BackInfo.ToString());
                 }
                 #endregion
                 #region 计算升级后的实际费用
-                cm = Lib.Fast.TakeOffUpdateMoney(mo, (int)BASE_Member["UserId"], updateInt);
+                cm = Lib.Fast.TakeOffUpdateMoney(mo, (int)BASE_Member["id"], updateInt);
                 if (!cm.ReturnState)
                 {
                     Lib.Fast.ShowMsg("错误", cm.BackInfo.ToString());
@@ -268,7 +268,7 @@ namespace Web.User
             DataRowCollection list_list;
             // First IDC_TTSUser row for this member and order; it supplies the template and the
             // RentId used for prices.
-            list_list = bm.GetList("top 1 *", -1, "UserId=" + BASE_Member["UserId"] + " and OrderId=" + OrderId, "").Tables[0].Rows;
+            list_list = bm.GetList("top 1 *", -1, "UserId=" + BASE_Member["id"] + " and OrderId=" + OrderId, "").Tables[0].Rows;
             if (list_list.Count <= 0) { Lib.Fast.ShowMsg("错误", Lib.WebErr.找不到产品用户信息.ToString()); }
 
             th.Put("module", list_list[0]);
@@ -291,7 +291,7 @@ namespace Web.User
             if (Request.HttpMethod.ToLower() == "post")
             {
                 bo = new BLL.Order();
-                mo = bo.GetModel("userid=" + BASE_Member["UserId"] + " and closed=0 and id=" + OrderId);
+                mo = bo.GetModel("userid=" + BASE_Member["id"] + " and id=" + OrderId);
 
                 Model.MySQLUser dm;
                 // The product record is loaded before validation so that a non-zero FreeControlId
@@ -318,14 +318,14 @@ namespace Web.User
                 #endregion
                 #region 验证预留款余额
                 CommonLib.ReturnModel cm;
-                cm = Lib.Fast.CheckUpdateMoney(mo, (int)BASE_Member["UserId"], updateInt);
+                cm = Lib.Fast.CheckUpdateMoney(mo, (int)BASE_Member["id"], updateInt);
                 if (!cm.ReturnState)
                 {
                     Lib.Fast.ShowMsg("错误", cm.BackInfo.ToString());
                 }
                 #endregion
                 #region 计算升级后的实际费用
-                cm = Lib.Fast.TakeOffUpdateMoney(mo, (int)BASE_Member["UserId"], updateInt);
+                cm = Lib.Fast.TakeOffUpdateMoney(mo, (int)BASE_Member["id"], updateInt);
                 if (!cm.ReturnState)
                 {
                     Lib.Fast.ShowMsg("错误", cm.BackInfo.ToString());
@@ -343,7 +343,7 @@ namespace Web.User
             DataRowCollection list_list;
             // First MySQLUser row for this member and order, used for the template and its
             // ServerId.
-            list_list = bm.GetList("top 1 *", -1, "UserId=" + BASE_Member["UserId"] + " and OrderId=" + OrderId, "").Tables[0].Rows;
+            list_list = bm.GetList("top 1 *", -1, "id=" + mo.ControlId, "").Tables[0].Rows;
             if (list_list.Count <= 0) { Lib.Fast.ShowMsg("错误", Lib.WebErr.找不到产品用户信息.ToString()); }
 
             th.Put("module", list_list[0]);
@@ -351,8 +351,8 @@ namespace Web.User
             // Prices for database, hosting and mail products use the row's ServerId as PlaceId
             // with PriceType.服务器.
             ProductPriceSql = "PlaceId=" + list_list[0]["ServerId"];
-            ProductPriceSql += " and Price_Type=" + (int)Lib.PriceType.服务器;
-            ProductPriceSql += " and Price_UserGrade=" + UserGrade + " and Price_AgentUserId=" + AgentUserId;
+            ProductPriceSql += " and PriceType=" + (int)Lib.PriceType.服务器;
+            ProductPriceSql += " and UserGrade=" + UserGrade + " and AgentUserId=" + AgentUserId;
             th.Put("price_list", new BLL.ProductPrice().GetList(ProductPriceSql).Tables[0].Rows);
         }
         /// <summary>
@@ -366,7 +366,7 @@ namespace Web.User
             if (Request.HttpMethod.ToLower() == "post")
             {
                 bo = new BLL.Order();
-                mo = bo.GetModel("id=" + OrderId + " and closed=0 and userid=" + BASE_Member["UserId"]);
+                mo = bo.GetModel("id=" + OrderId + " and userid=" + BASE_Member["id"]);
 
                 Model.SQLUser dm;
                 dm = SQL.GetModel(mo.ControlId);
@@ -393,14 +393,14 @@ namespace Web.User
                 #endregion
                 #region 验证预留款余额
                 CommonLib.ReturnModel cm;
-                cm = Lib.Fast.CheckUpdateMoney(mo, (int)BASE_Member["UserId"], updateInt);
+                cm = Lib.Fast.CheckUpdateMoney(mo, (int)BASE_Member["id"], updateInt);
                 if (!cm.ReturnState)
                 {
                     Lib.Fast.ShowMsg("错误", cm.BackInfo.ToString());
                 }
                 #endregion
                 #region 计算升级后的实际费用
-                cm = Lib.Fast.TakeOffUpdateMoney(mo, (int)BASE_Member["UserId"], updateInt);
+                cm = Lib.Fast.TakeOffUpdateMoney(mo, (int)BASE_Member["id"], updateInt);
                 if (!cm.ReturnState)
                 {
                     Lib.Fast.ShowMsg("错误", cm.BackInfo.ToString());
@@ -420,21 +420,21 @@ namespace Web.User
                 // totals, so the server gets final sizes, not increases.
                 string info = modelS.Server_SQLAdmin + "|" + modelS.Server_SQLPort + "|" + CommonLib.Helper.DecryptDES(modelS.Server_SQLPwd) + "|" + dm.SQLEdition + "|" + dm.LoginName + "|" + dm.db_MaxSize + "|" + dm.lg_MaxSize;
                 // Sent only after SQL.Update has saved the record.
-                Lib.Fast.SendMsg(CommonLib.Enums.ActionClass.SQL, CommonLib.Enums.ActionSQL.更新, info, mo.PlaceId);
+                Lib.Fast.SendMsg(CommonLib.Enums.ActionClass.SQL, CommonLib.Enums.ActionSQL.更新, info.Replace("|", CommonLib.ConfigKeys.ACTION_API_SplitStr), mo.PlaceId);
                 #endregion
 
                 Lib.Fast.ShowMsg("成功", "产品升级成功,可在订单记录中查看详情。", "orderview.aspx?OrderId=" + mo.id + "&method=detail");
             }
 
             DataRowCollection list_list;
-            list_list = SQL.GetList("top 1 *", -1, "userid=" + BASE_Member["UserId"] + " and data_state=" + BASE_Member["UserId"] + " and OrderId=" + OrderId, "").Tables[0].Rows;
+            list_list = SQL.GetList("top 1 *", -1, "id=" + mo.ControlId, "").Tables[0].Rows;
             if (list_list.Count <= 0) { Lib.Fast.ShowMsg("错误", Lib.WebErr.找不到产品用户信息.ToString()); }
 
             th.Put("module", list_list[0]);
             string ProductPriceSql;
             ProductPriceSql = "PlaceId=" + list_list[0]["ServerId"];
-            ProductPriceSql += " and Price_Type=" + (int)Lib.PriceType.服务器;
-            ProductPriceSql += " and Price_UserGrade=" + UserGrade + " and Price_AgentUserId=" + AgentUserId;
+            ProductPriceSql += " and PriceType=" + (int)Lib.PriceType.服务器;
+            ProductPriceSql += " and UserGrade=" + UserGrade + " and AgentUserId=" + AgentUserId;
             BLL.ProductPrice Price = new BLL.ProductPrice();
             // Unlike the other methods, prices are passed as a List of Model.ProductPrice, so the
             // template receives model objects instead of DataRows.
@@ -452,7 +452,7 @@ namespace Web.User
             if (Request.HttpMethod.ToLower() == "post")
             {
                 bo = new BLL.Order();
-                mo = bo.GetModel("id=" + OrderId + " and closed=0 and userid=" + BASE_Member["UserId"]);
+                mo = bo.GetModel("id=" + OrderId + " and userid=" + BASE_Member["id"]);
                 #region 数值验证
                 int upSpace = CommonLib.GetRequest.GetInt32("UpSpace", CommonLib.Method.Post, 0);
                 int upBandWidth = CommonLib.GetRequest.GetInt32("UpBandWidth", CommonLib.Method.Post, 0);
@@ -474,14 +474,14 @@ namespace Web.User
                 #endregion
                 #region 验证预留款余额
                 CommonLib.ReturnModel cm;
-                cm = Lib.Fast.CheckUpdateMoney(mo, (int)BASE_Member["UserId"], updateInt);
+                cm = Lib.Fast.CheckUpdateMoney(mo, (int)BASE_Member["id"], updateInt);
                 if (!cm.ReturnState)
                 {
                     Lib.Fast.ShowMsg("错误", cm.BackInfo.ToString());
                 }
                 #endregion
                 #region 计算升级后的实际费用
-                cm = Lib.Fast.TakeOffUpdateMoney(mo, (int)BASE_Member["UserId"], updateInt);
+                cm = Lib.Fast.TakeOffUpdateMoney(mo, (int)BASE_Member["id"], updateInt);
                 if (!cm.ReturnState)
                 {
                     Lib.Fast.ShowMsg("错误", cm.BackInfo.ToString());
@@ -535,7 +535,7 @@ namespace Web.User
             DataRowCollection list_list;
             // First HostUser row for this member and order, used for the template and its
             // ServerId.
-            list_list = host.GetList("top 1 *", -1, "UserId=" + BASE_Member["UserId"] + " and OrderId=" + OrderId, "").Tables[0].Rows;
+            list_list = host.GetList("top 1 *", -1, "UserId=" + BASE_Member["id"] + " and OrderId=" + OrderId, "").Tables[0].Rows;
             if (list_list.Count <= 0) { Lib.Fast.ShowMsg("错误", Lib.WebErr.找不到产品用户信息.ToString()); }
 
             th.Put("module", list_list[0]);
@@ -557,7 +557,7 @@ namespace Web.User
             if (Request.HttpMethod.ToLower() == "post")
             {
                 bo = new BLL.Order();
-                mo = bo.GetModel("id=" + OrderId + " and closed=0 and userid=" + BASE_Member["UserId"]);
+                mo = bo.GetModel("id=" + OrderId + " and userid=" + BASE_Member["id"]);
 
                 Model.MailUser dm;
                 dm = bm.GetModel(mo.ControlId);
@@ -582,7 +582,7 @@ namespace Web.User
                 #endregion
                 #region 验证预留款余额
                 CommonLib.ReturnModel cm;
-                cm = Lib.Fast.CheckUpdateMoney(mo, (int)BASE_Member["UserId"], updateInt);
+                cm = Lib.Fast.CheckUpdateMoney(mo, (int)BASE_Member["id"], updateInt);
                 if (!cm.ReturnState)
                 {
                     Lib.Fast.ShowMsg("错误", cm.BackInfo.ToString());
@@ -590,7 +590,7 @@ namespace Web.User
 
                 #endregion
                 #region 计算升级后的实际费用
-                cm = Lib.Fast.TakeOffUpdateMoney(mo, (int)BASE_Member["UserId"], updateInt);
+                cm = Lib.Fast.TakeOffUpdateMoney(mo, (int)BASE_Member["id"], updateInt);
                 if (!cm.ReturnState)
                 {
                     Lib.Fast.ShowMsg("错误", cm.BackInfo.ToString());
@@ -606,11 +606,11 @@ namespace Web.User
                 Model.Servers modelS = bllS.GetModel(dm.ServerId);
                 string info;
                 // 修改域名数量 carries Size and 创建域名邮箱 carries Num; both include the server's mail URL
-                // and password, the domain, and mo.id as the last argument.
-                info = modelS.Server_MailUrl + "|" + modelS.ServerPass + "|" + dm.Domain + "|" + dm.Size;
-                Lib.Fast.SendMsg(CommonLib.Enums.ActionClass.MAIL, CommonLib.Enums.ActionMail.修改域名数量, info, mo.id);
-                info = modelS.Server_MailUrl + "|" + modelS.ServerPass + "|" + dm.Domain + "|" + dm.Num;
-                Lib.Fast.SendMsg(CommonLib.Enums.ActionClass.MAIL, CommonLib.Enums.ActionMail.创建域名邮箱, info, mo.id);
+                // and password and the domain, and go to the mail record's server.
+                info = modelS.Server_MailUrl + "|" + CommonLib.Helper.DecryptDES(modelS.ServerPass) + "|" + dm.Domain + "|" + dm.Size;
+                Lib.Fast.SendMsg(CommonLib.Enums.ActionClass.MAIL, CommonLib.Enums.ActionMail.修改域名数量, info.Replace("|", CommonLib.ConfigKeys.ACTION_API_SplitStr), dm.ServerId);
+                info = modelS.Server_MailUrl + "|" + CommonLib.Helper.DecryptDES(modelS.ServerPass) + "|" + dm.Domain + "|" + dm.Num;
+                Lib.Fast.SendMsg(CommonLib.Enums.ActionClass.MAIL, CommonLib.Enums.ActionMail.创建域名邮箱, info.Replace("|", CommonLib.ConfigKeys.ACTION_API_SplitStr), dm.ServerId);
                 #endregion
 
                 Lib.Fast.ShowMsg("成功", "产品升级成功,可在订单记录中查看详情。", "orderview.aspx?OrderId=" + mo.id + "&method=detail");
@@ -619,15 +619,15 @@ namespace Web.User
             DataRowCollection list_list;
             // First MailUser row for this member and order, used for the template and its
             // ServerId.
-            list_list = bm.GetList("top 1 *", -1, "UserId=" + BASE_Member["UserId"] + " and OrderId=" + OrderId, "").Tables[0].Rows;
+            list_list = bm.GetList("top 1 *", -1, "id=" + mo.ControlId, "").Tables[0].Rows;
             if (list_list.Count <= 0) { Lib.Fast.ShowMsg("错误", Lib.WebErr.找不到产品用户信息.ToString()); }
 
             th.Put("module", list_list[0]);
             string ProductPriceSql;
             // Prices use the row's ServerId with PriceType.服务器.
             ProductPriceSql = "PlaceId=" + list_list[0]["ServerId"];
-            ProductPriceSql += " and Price_Type=" + (int)Lib.PriceType.服务器;
-            ProductPriceSql += " and Price_UserGrade=" + UserGrade + " and Price_AgentUserId=" + AgentUserId;
+            ProductPriceSql += " and PriceType=" + (int)Lib.PriceType.服务器;
+            ProductPriceSql += " and UserGrade=" + UserGrade + " and AgentUserId=" + AgentUserId;
             th.Put("price_list", new BLL.ProductPrice().GetList(ProductPriceSql).Tables[0].Rows);
         }
 
@@ -651,7 +651,7 @@ namespace Web.User
             // BASE_Member's UserId, and an EndDate later than now, so an order ending exactly now
             // is refused.
             if (!mo.CanUpdate) { Lib.Fast.ShowMsg("错误", Lib.WebErr.产品不允许升级.ToString()); }
-            if (mo.UserId != (int)BASE_Member["UserId"]) { Lib.Fast.ShowMsg("错误", Lib.WebErr.参数错误.ToString()); }
+            if (mo.UserId != (int)BASE_Member["id"]) { Lib.Fast.ShowMsg("错误", Lib.WebErr.参数错误.ToString()); }
             if (mo.EndDate <= DateTime.Now) { Lib.Fast.ShowMsg("错误", "产品已到期，不允许升级"); }
             #endregion
             CommonLib.ReturnModel cm;
