@@ -493,4 +493,44 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
             mailServer.Stop();
         }
     }
+    [Fact]
+    public void TransferInIsAppliedForAndPaidAtTheRenewalPriceAndMailed()
+    {
+        web.Licence();
+        string name = Unique("ti");
+        DBUtility.DbHelperSQL.ExecuteSql("update brabenix_Setting set OpenMail=1, SmtpServer='127.0.0.1', SmtpUserName='idc@example.com', SmtpPass='', SmtpSender='idc@example.com', AdminMail='admin@example.com', MailTemplate='transfer of {$domain}'");
+        if (new BLL.APISetting().GetRecordCount("UseType=2 and UseThis=1") == 0)
+            new BLL.APISetting().Add(new Model.APISetting { APIType = 4, UseType = 2, AgentUserId = 1, APIUser = "qzuser", APIPassWord = Helper.EncryptDES("qzpass"), UseThis = true });
+        int api = (int)web.Rows("select APIType from brabenix_APISetting where UseType=2 and UseThis=1")[0][0];
+        new BLL.DomainPrice().Add(new Model.DomainPrice { APIType = api, Price = 50, UpdatePrice = 20, UserGrade = 0, DomainRoot = ".com", AgentUserId = 1, DomainType = (int)DomainType.NET });
+        new BLL.DomainPrice().Add(new Model.DomainPrice { APIType = api, Price = 40, UpdatePrice = 15, UserGrade = 0, DomainRoot = ".net", AgentUserId = 1, DomainType = (int)DomainType.NET });
+        int member = web.AddMember(name, 60);
+        web.AddMember(name + "x", 60);
+        Browser b = new Browser(web.Url), other = new Browser(web.Url);
+        b.MemberCookie(name);
+        other.MemberCookie(name + "x");
+        Assert.Contains("name=\"IntoPassword\"", b.Get("/User/intodomain.aspx?action=add"));
+        b.Post("/User/intodomain.aspx?action=add", Fields("DomainName", name + ".com", "IntoPassword", "code1"));
+        Assert.Contains("提交成功", b.Message());
+        b.Post("/User/intodomain.aspx?action=add", Fields("DomainName", name + ".net", "IntoPassword", "code2"));
+        Assert.Contains("提交成功", b.Message());
+        Assert.Equal(25m, Money(member));
+        Assert.Equal(2, web.Rows("select count(*) from brabenix_Order o join brabenix_DomainUser d on d.id = o.ControlId and o.ClassType = 2 where o.UserId=" + member)[0][0]);
+        Assert.Contains(web.Mails(), m => m.Contains("admin@example.com") && m.Contains("transfer of " + name + ".net"));
+        string list = b.Get("/User/intodomain.aspx");
+        Assert.Contains(name + ".com", list);
+        Assert.Contains(name + ".net", list);
+        int id = (int)web.Rows("select id from brabenix_DomainInto where DomainName='" + name + ".com'")[0][0];
+        Assert.Contains(name + ".com", b.Get("/User/intodomain.aspx?action=info&id=" + id));
+        other.Get("/User/intodomain.aspx?action=info&id=" + id);
+        Assert.Equal(System.Net.HttpStatusCode.NotFound, other.Status);
+        // paying the request takes the renewal price again; then the balance is too little for another
+        b.Get("/User/intodomain.aspx?action=pay&id=" + id);
+        Assert.Contains("提交成功", b.Message());
+        Assert.Equal(5m, Money(member));
+        Assert.Equal(1, web.Rows("select count(*) from brabenix_DomainInto where DomainName='" + name + ".com'")[0][0]);
+        b.Post("/User/intodomain.aspx?action=add", Fields("DomainName", name + "b.com", "IntoPassword", "code3"));
+        Assert.Contains("余额不足", b.Message());
+        Assert.Equal(0, web.Rows("select count(*) from brabenix_DomainInto where DomainName='" + name + "b.com'")[0][0]);
+    }
 }

@@ -371,10 +371,11 @@ namespace DBUtility.Base
             return DbHelperSQL.Query(Sql, new List<SqlParameter>());
         }
         /// <summary>
-        /// 以and开头的条件前补1=1
+        /// 以and开头的条件前补1=1;以where开头的条件去掉where
         /// </summary>
         private static string AndFirst(string condition)
         {
+            if (condition.TrimStart().StartsWith("where ", StringComparison.OrdinalIgnoreCase)) condition = condition.TrimStart().Substring(6);
             return condition.TrimStart().StartsWith("and ", StringComparison.OrdinalIgnoreCase) ? "1=1 " + condition : condition;
         }
         /// <summary>

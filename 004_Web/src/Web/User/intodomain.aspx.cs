@@ -30,8 +30,7 @@ namespace Web.User
         }
         protected void DefaultAction()
         {
-            string strwhere = "DomainInto";
-            strwhere += " where UserId=" + UserId;
+            string strwhere = "UserId=" + UserId;
 
             int psize = 20;
             int rcount = bdi.GetRecordCount(strwhere);
@@ -48,7 +47,7 @@ namespace Web.User
         protected void Add()
         {
             BLL.APISetting bas = new BLL.APISetting();
-            DataTable dtas = bas.GetList("State=1 and type=" + (int)CommonLib.API.APIUseType.DomainChecker + " order by bz").Tables[0];
+            DataTable dtas = bas.GetList("UseThis=1 and UseType=" + (int)CommonLib.API.APIUseType.DomainChecker + " order by id").Tables[0];
             if (dtas.Rows.Count <= 0)
             {
                 Web.Lib.Fast.ShowMsg("错误", "暂时无法处理，请联系客服", "");
@@ -61,7 +60,7 @@ namespace Web.User
             int apitype = 0;
             if (dtas.Rows.Count == 1)
             {
-                apitype = (int)dtas.Rows[0]["type"];
+                apitype = (int)dtas.Rows[0]["APIType"];
             }
             else
             {
@@ -185,9 +184,9 @@ namespace Web.User
             Web.Lib.DomainPriceHelper.TakeOffReNewMoney(m.DomainName, du.DomainType, 1, UserId, m.APIType, mor.SN);
             m.IntoState = (int)CommonLib.Enums.DomainIntoState.已处理;
             bdi.Add(m);
-            string body = SiteSetting[0]["TradeAddFormat"].ToString().Replace("{$domain}", m.DomainName);
+            string body = SiteSetting[0]["MailTemplate"].ToString().Replace("{$domain}", m.DomainName);
             Web.Lib.Fast.SendMail(SiteSetting, "转入域名申请", body, BASE_Member["Email"].ToString());
-            Web.Lib.Fast.SendMail(SiteSetting, "转入域名申请", body, SiteSetting[0]["BAddress"].ToString());
+            Web.Lib.Fast.SendMail(SiteSetting, "转入域名申请", body, SiteSetting[0]["AdminMail"].ToString());
             Web.Lib.Fast.ShowMsg("提示", "提交成功！", "/User/intodomain.aspx");
 
         }
@@ -218,10 +217,10 @@ namespace Web.User
             Model.OrderRenew mor = bor.GetModel("where OrderSN='" + mo.SN + "'");
             Web.Lib.DomainPriceHelper.TakeOffReNewMoney(m.DomainName, md.DomainType, 1, UserId, m.APIType, mor.SN);
             m.IntoState = (int)CommonLib.Enums.DomainIntoState.已处理;
-            bdi.Add(m);
-            string body = SiteSetting[0]["TradeAddFormat"].ToString().Replace("{$domain}", m.DomainName);
+            bdi.Update(m);
+            string body = SiteSetting[0]["MailTemplate"].ToString().Replace("{$domain}", m.DomainName);
             Web.Lib.Fast.SendMail(SiteSetting, "转入域名申请", body, BASE_Member["Email"].ToString());
-            Web.Lib.Fast.SendMail(SiteSetting, "转入域名申请", body, SiteSetting[0]["BAddress"].ToString());
+            Web.Lib.Fast.SendMail(SiteSetting, "转入域名申请", body, SiteSetting[0]["AdminMail"].ToString());
             Web.Lib.Fast.ShowMsg("提示", "提交成功！", "/User/intodomain.aspx");
         }
         protected void Info()
