@@ -533,4 +533,27 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
         Assert.Contains("余额不足", b.Message());
         Assert.Equal(0, web.Rows("select count(*) from brabenix_DomainInto where DomainName='" + name + "b.com'")[0][0]);
     }
+    [Fact]
+    public void FreeAddOnsListTheDiskAndBandwidthProductsForTheMembersOwnHost()
+    {
+        web.Licence();
+        string name = Unique("fr");
+        int member = web.AddMember(name, 0), other = web.AddMember(name + "x", 0);
+        Func<int, int> host = user =>
+        {
+            int id = new BLL.HostUser().Add(new Model.HostUser { HostName = name + user, FtpUser = name + user, Space = 500 });
+            new BLL.Order().Add(new Model.Order { SN = Unique("fs"), OrderName = "host", ClassType = (int)ClassType.虚拟主机, UserId = user, ControlId = id, BuyDate = DateTime.Now, EndDate = DateTime.Now.AddYears(1) });
+            return id;
+        };
+        int own = host(member), others = host(other);
+        foreach (var p in new[] { Tuple.Create(ClassType.SSD, "ssd" + name), Tuple.Create(ClassType.硬盘, "disk" + name), Tuple.Create(ClassType.带宽, "band" + name) })
+            new BLL.Product().Add(new Model.Product { ProductName = p.Item2, ClassType = (int)p.Item1, ClassId = 1, PlaceIds = "", ProductSN = "PI1" });
+        Browser b = new Browser(web.Url);
+        b.MemberCookie(name);
+        string body = b.Get("/User/free.aspx?ProType=1&id=" + own);
+        Assert.Contains("HostName: " + name + member, body);
+        foreach (string p in new[] { "ssd", "disk", "band" }) Assert.Matches(p + ": [0-9]+ " + p + name, body);
+        b.Get("/User/free.aspx?ProType=1&id=" + others);
+        Assert.Equal(System.Net.HttpStatusCode.NotFound, b.Status);
+    }
 }

@@ -25,7 +25,7 @@ namespace Web.User
             int id = GetRequest.GetInt32("id", Method.Get, 0);
 
 
-            DataRowCollection horm = new BLL.HostUser().GetList("*", -1, "MemberId=" + this.UserId + " AND id=" + id, "").Tables[0].Rows;
+            DataRowCollection horm = new BLL.HostUser().GetList("*", -1, "id in (select ControlId from " + CommonLib.Configs.TablePrefix + "Order where ClassType=" + (int)CommonLib.Enums.ClassType.主机 + " and UserId=" + this.UserId + ") AND id=" + id, "").Tables[0].Rows;
 
 
             if (horm.Count <= 0)
@@ -37,18 +37,18 @@ namespace Web.User
             th.Put("HostModel", horm[0]);
 
 
-            DataRowCollection plist = new BLL.Product().GetList("ProState =1 AND agentId = " + horm[0]["agentId"] + " AND ClassType = " + (int)CommonLib.Enums.ClassType.SSD).Tables[0].Rows;
+            DataRowCollection plist = new BLL.Product().GetList("ClassType = " + (int)CommonLib.Enums.ClassType.SSD).Tables[0].Rows;
 
             th.Put("ssdmodelist", plist);
 
             //硬盘
-            DataRowCollection plist2 = new BLL.Product().GetList("ProState =1 AND agentId = " + horm[0]["agentId"] + " AND ClassType = " + (int)CommonLib.Enums.ClassType.硬盘).Tables[0].Rows;
+            DataRowCollection plist2 = new BLL.Product().GetList("ClassType = " + (int)CommonLib.Enums.ClassType.硬盘).Tables[0].Rows;
 
             th.Put("ypmodelist", plist2);
 
 
             //带宽
-            DataRowCollection bandmodelist = new BLL.Product().GetList("ProState =1 AND agentId = " + horm[0]["agentId"] + " AND ClassType = " + (int)CommonLib.Enums.ClassType.带宽).Tables[0].Rows;
+            DataRowCollection bandmodelist = new BLL.Product().GetList("ClassType = " + (int)CommonLib.Enums.ClassType.带宽).Tables[0].Rows;
 
             th.Put("bandmodelist", bandmodelist);
         }
