@@ -117,7 +117,7 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
         File.WriteAllText(Path.Combine(folder, "src", "a.txt"), "hello");
         Assert.True(web.Core.Send(ActionClass.Create, ActionHost.Host_CreateApp, name, "1000", "0", "5", "0", "0", "0", "0", "03:00", "true", "5", "true", "5", "5", "90", "90", "1", "v4.0", "false").ReturnState);
         Assert.True(web.Core.Send(ActionClass.Create, ActionHost.Host_CreateSite, name, "0", ":80:" + name + ".test", "index.htm", name, pass, "0", "", folder, name, "").ReturnState);
-        var user = new Model.HostUser { FtpUser = name, FtpPass = Helper.EncryptDES(pass), HostName = name, UserPath = folder, ServerId = web.AddServer("host-" + name), Domains = name + ".test", defaultDOC = "index.htm" };
+        var user = new Model.HostUser { FtpUser = name, FtpPass = Helper.EncryptDES(pass), HostName = name, UserPath = folder, ServerId = web.AddServer("host-" + name), Domains = name + ".test", defaultDOC = "index.htm", BindIp = "", Port = 80 };
         user.id = new BLL.HostUser().Add(user);
         return user;
     }
@@ -555,5 +555,81 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
         foreach (string p in new[] { "ssd", "disk", "band" }) Assert.Matches(p + ": [0-9]+ " + p + name, body);
         b.Get("/User/free.aspx?ProType=1&id=" + others);
         Assert.Equal(System.Net.HttpStatusCode.NotFound, b.Status);
+    }
+    [Fact]
+    public void HostPanelBindsDomainsAndSetsMIMEAndISAPIMapsOnTheIISSite()
+    {
+        web.Licence();
+        string name = Unique("ac"), iis = Path.Combine(web.Core.Dir, "applicationHost.xml"), config = Path.Combine(web.Dir, name, "web.config");
+        Model.HostUser host = HostOrder(name, "ftp1");
+        DBUtility.DbHelperSQL.ExecuteSql("update brabenix_Servers set DomainBindCheckBeian=0 where id=" + host.ServerId);
+        Browser b = new Browser(web.Url);
+        b.Post("/manage/host/default.aspx", Fields("UserName", name, "Password", "ftp1"));
+        Assert.Contains("Domains: " + name + ".test", b.Get("/manage/host/access.aspx"));
+
+        b.Post("/manage/host/access.aspx?action=Default", Fields("DomainName", "www." + name + ".test"));
+        Assert.Contains("添加成功", b.Message());
+        Assert.Contains("*:80:www." + name + ".test", File.ReadAllText(iis));
+        Assert.Equal(name + ".test,www." + name + ".test", new BLL.HostUser().GetModel(host.id).Domains);
+        b.Post("/manage/host/access.aspx?action=Default", Fields("DomainName", "bad_domain"));
+        Assert.Contains("请输入正确的域名", b.Message());
+        b.Get("/manage/host/access.aspx?action=DelDomain&DomainName=www." + name + ".test");
+        Assert.Contains("删除成功", b.Message());
+        Assert.DoesNotContain("www." + name + ".test", File.ReadAllText(iis));
+        Assert.Contains("*:80:" + name + ".test", File.ReadAllText(iis));
+
+        b.Post("/manage/host/access.aspx?action=MIMEAdd", Fields("extension", ".mp4", "value", "video/mp4"));
+        Assert.Contains("添加成功", b.Message());
+        b.Post("/manage/host/access.aspx?action=MIMEAdd", Fields("extension", ".flv", "value", "video/x-flv"));
+        Assert.Contains("添加成功", b.Message());
+        Assert.Contains("fileExtension=\".flv\" mimeType=\"video/x-flv\"", File.ReadAllText(config));
+        b.Post("/manage/host/access.aspx?action=MIMEAdd", Fields("extension", ".mp4", "value", "video/mp4"));
+        Assert.Contains("请勿重复添加", b.Message());
+        b.Get("/manage/host/access.aspx?action=MIMEDel&extension=.mp4");
+        Assert.Contains("删除成功", b.Message());
+        Assert.DoesNotContain(".mp4", File.ReadAllText(config));
+        Assert.Equal(".flv&video/x-flv", new BLL.HostUser().GetModel(host.id).MIME);
+
+        b.Post("/manage/host/access.aspx?action=ISAPIAdd", Fields("name", "php", "path", "cgi/php"));
+        Assert.Contains("添加成功", b.Message());
+        b.Post("/manage/host/access.aspx?action=ISAPIAdd", Fields("name", "asp", "path", "cgi/asp"));
+        Assert.Contains("添加成功", b.Message());
+        Assert.Contains("fileExtension=\"asp\"", File.ReadAllText(iis));
+        b.Post("/manage/host/access.aspx?action=ISAPIAdd", Fields("name", "php", "path", "cgi/php"));
+        Assert.Contains("已存在", b.Message());
+        b.Get("/manage/host/access.aspx?action=ISAPIDel&name=php");
+        Assert.Contains("删除成功", b.Message());
+        Assert.DoesNotContain("fileExtension=\"php\"", File.ReadAllText(iis));
+        Assert.Equal("asp,cgi/asp", new BLL.HostUser().GetModel(host.id).ISAPI);
+    }
+
+    [Fact]
+    public void HostDomainsOnACheckedServerWaitInTheQueueUntilTheAdminPassesThem()
+    {
+        web.Licence();
+        string name = Unique("aq"), iis = Path.Combine(web.Core.Dir, "applicationHost.xml");
+        Model.HostUser host = HostOrder(name, "ftp1");
+        Browser b = new Browser(web.Url);
+        b.Post("/manage/host/default.aspx", Fields("UserName", name, "Password", "ftp1"));
+        foreach (string d in new[] { "a", "b" })
+        {
+            b.Post("/manage/host/access.aspx?action=Default", Fields("DomainName", d + "." + name + ".test"));
+            Assert.Contains("绑定成功，我们将会在3个工作日内完成绑定", b.Message());
+        }
+        b.Post("/manage/host/access.aspx?action=Default", Fields("DomainName", "a." + name + ".test"));
+        Assert.Contains("请等待审核", b.Message());
+        Assert.DoesNotContain("a." + name + ".test", File.ReadAllText(iis));
+        string page = b.Get("/manage/host/access.aspx");
+        Assert.Contains("b." + name + ".test", page);
+        var queued = new BLL.HostDomainBindVerify().GetModelList("PlaceId=" + host.id + " and BindType=1").ToDictionary(v => v.BindDomain, v => v.id);
+
+        b.Get("/manage/host/access.aspx?action=DelVerify&id=" + queued["b." + name + ".test"]);
+        Assert.Contains("删除成功", b.Message());
+        Assert.Contains("a." + name + ".test", web.Admin.Get("/AdminManager/Product/DomainBindVerify.aspx"));
+        web.Admin.Get("/AdminManager/Product/DomainBindVerify.aspx?Action=Pass&id=" + queued["a." + name + ".test"]);
+        Assert.Contains("操作已完成", web.Admin.Message());
+        Assert.Contains("*:80:a." + name + ".test", File.ReadAllText(iis));
+        Assert.Equal(name + ".test,a." + name + ".test", new BLL.HostUser().GetModel(host.id).Domains);
+        Assert.Equal(0, new BLL.HostDomainBindVerify().GetRecordCount("PlaceId=" + host.id + " and BindType=1"));
     }
 }

@@ -68,7 +68,7 @@ namespace Web.AdminManager.Product
                 case Web.Lib.HostBindType.虚拟主机:
                     drc = hu.GetList("id=" + mhdbv.PlaceId).Tables[0].Rows;
                     if (drc.Count <= 0) { Fast.ShowMsg("操作失败!", "绑定出错!", ""); }
-                    string NewBindDomain = drc[0]["HostDomain"] + "," + mhdbv.BindDomain;
+                    string NewBindDomain = drc[0]["Domains"] + "," + mhdbv.BindDomain;
                     NewBindDomain = NewBindDomain.Trim(',');
                     returnModel = Web.manage.host.PublicClass.BindHostDomain(drc, NewBindDomain);
                     if (!returnModel.ReturnState) { Fast.ShowMsg("操作失败!", returnModel.BackInfo + "", ""); }

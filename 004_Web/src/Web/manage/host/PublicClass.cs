@@ -1,9 +1,9 @@
 /*
  * Helpers shared by the host pages that push IIS changes to the hosting server's agent and store
  * them through the BLL only when the agent reports success. Each helper reads just the first
- * account row, taking its ip, port, user name and the VersionId that selects the agent. Domain
- * bindings are sent as ip^port^domain entries, and creating a virtual directory packs one long
- * caret-separated message.
+ * account row, taking its bind ip, port, site name and the ServerId that selects the agent. Domain
+ * bindings are sent as the site's Bindings, ip:port:domain entries joined by '|', and creating a
+ * virtual directory packs one long caret-separated message.
  */
 using System;
 using System.Linq;
@@ -31,11 +31,11 @@ namespace Web.manage.host
             string bindDoMain = "";
             foreach (string doMain in domain)
             {
-                bindDoMain += bindDoMain = HostUser[0]["ip"] + "^" + HostUser[0]["port"] + "^" + doMain + "^|";
+                bindDoMain += bindDoMain = HostUser[0]["BindIp"] + ":" + HostUser[0]["Port"] + ":" + doMain + "|";
             }
-            bindDoMain = bindDoMain.Trim(','); //服务器端口，域名
+            bindDoMain = bindDoMain.Trim('|'); //服务器端口，域名
             ReturnModel model = Fast.SendMsg(ActionClass.Update, ActionHost.UpdateArrVirtualDirectDomain,
-                mv.PathName + "^" + bindDoMain.Replace("^|", ",") + "^" + servers.GetType().ToString(), (int)HostUser[0]["VersionId"]);
+                mv.PathName + ConfigKeys.ACTION_API_SplitStr + "Bindings" + ConfigKeys.ACTION_API_SplitStr + bindDoMain + ConfigKeys.ACTION_API_SplitStr + servers.GetType().ToString(), (int)HostUser[0]["ServerId"]);
             if (model.ReturnState)
             {
                 mv.BindDomain = Domains;
@@ -105,12 +105,12 @@ namespace Web.manage.host
             string bindDoMain = "";
             foreach (string doMain in domain)
             {
-                bindDoMain += bindDoMain = HostUser[0]["ip"] + "^" + HostUser[0]["port"] + "^" + doMain + "^|";
+                bindDoMain += bindDoMain = HostUser[0]["BindIp"] + ":" + HostUser[0]["Port"] + ":" + doMain + "|";
             }
-            bindDoMain = bindDoMain.Trim(',');
+            bindDoMain = bindDoMain.Trim('|');
 
             ReturnModel model = Fast.SendMsg(ActionClass.Update, ActionHost.UpdateHostServerDomain,
-                HostUser[0]["userName"] + "^" + bindDoMain.Replace("^|", ",") + "^" + servers.GetType().ToString(), (int)HostUser[0]["VersionId"]);
+                HostUser[0]["HostName"] + ConfigKeys.ACTION_API_SplitStr + "Bindings" + ConfigKeys.ACTION_API_SplitStr + bindDoMain + ConfigKeys.ACTION_API_SplitStr + servers.GetType().ToString(), (int)HostUser[0]["ServerId"]);
             if (model.ReturnState)
             {
                 BLL.HostUser bhu = new BLL.HostUser();

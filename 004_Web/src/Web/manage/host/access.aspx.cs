@@ -38,7 +38,7 @@ namespace Web.manage.host
         /// </summary>
         protected void DelDomain(DataRowCollection HostUser)
         {
-            // The domain comes from the query string; the FTPServer comparison below keeps the
+            // The domain comes from the query string; the HostName comparison below keeps the
             // initial domain from being removed.
             string domain = GetRequest.GetString("DomainName",Method.Get);
             if (!Regex.IsMatch(domain, RegexString.RegEx_Domain))
@@ -46,14 +46,14 @@ namespace Web.manage.host
 
                 Fast.ShowMsg("Warning","请输入正确的域名!!","");
             }
-            if (domain.ToLower() == HostUser[0]["FTPServer"].ToString().ToLower())
+            if (domain.ToLower() == HostUser[0]["HostName"].ToString().ToLower())
             {
                 Fast.ShowMsg("Warning","初始域名不可以删除!","");
             }
-            // UrlDomains is a comma-separated list. Every entry equal to the domain, ignoring
+            // Domains is a comma-separated list. Every entry equal to the domain, ignoring
             // case, is dropped, so duplicates go together: 'a.com,B.com,c.com' minus b.com gives
             // 'a.com,c.com'.
-            string UrlDomains = HostUser[0]["UrlDomains"].ToString();
+            string UrlDomains = HostUser[0]["Domains"].ToString();
             string[] urls = UrlDomains.Split(',');
             string newurls = "";
             foreach (string url in urls)
@@ -78,20 +78,20 @@ namespace Web.manage.host
 
         protected void AddDomain(DataRowCollection HostUser)
         {
-            // The server record for the host's PlaceID decides whether a new domain is queued for
+            // The server record for the host's ServerId decides whether a new domain is queued for
             // approval or bound at once.
-            Model.Servers serverModel = new BLL.Servers().GetModel((int)HostUser[0]["PlaceID"]);
+            Model.Servers serverModel = new BLL.Servers().GetModel((int)HostUser[0]["ServerId"]);
             string domain = GetRequest.GetString("DomainName",Method.Post);
             if (!Regex.IsMatch(domain, RegexString.RegEx_Domain))
             {
 
                 Fast.ShowMsg("Warning","请输入正确的域名!!","");
             }
-            // Looks for a host on a different PlaceID whose initial FTPServer domain equals the
+            // Looks for a host on a different ServerId whose initial HostName domain equals the
             // requested one; QuoteLiteral doubles quotes before the value enters the filter
             // string.
             DataRowCollection hostUserCount = 
-                BHU.GetList("FTPServer='"+QuoteLiteral(domain)+"' AND PlaceID <>"+HostUser[0]["PlaceID"]).Tables[0].Rows;
+                BHU.GetList("HostName='"+QuoteLiteral(domain)+"' AND ServerId <>"+HostUser[0]["ServerId"]).Tables[0].Rows;
             if (hostUserCount.Count > 0)
             {
                 Fast.ShowMsg("Warning", "域名已存在!", "");
@@ -122,9 +122,9 @@ namespace Web.manage.host
             }
             else
             {
-                // Appends to the comma list; Trim drops the leading comma when UrlDomains was
+                // Appends to the comma list; Trim drops the leading comma when Domains was
                 // empty, so '' plus 'a.com' gives ',a.com' and then 'a.com'.
-                string newurls = HostUser[0]["UrlDomains"].ToString() + "," + domain;
+                string newurls = HostUser[0]["Domains"].ToString() + "," + domain;
                 newurls=newurls.Trim(',');
                 ReturnModel m = PublicClass.BindHostDomain(HostUser,newurls);
                 if (m.ReturnState)
@@ -138,9 +138,9 @@ namespace Web.manage.host
 
         protected void BindMIME(DataRowCollection HostUser,string MIMEs)
         {
-            // Sends the full MIME list for the site named by FTPServer to IIS on the host's server
-            // (PlaceID), replacing the list by sending all of it rather than a single change.
-            ReturnModel bm = Fast.SendMsg(ActionClass.Edit, ActionHost.IIS, HostUser[0]["FTPServer"] + " /.MIMEMAP /.MIMEMAP:\"" + MIMEs + "\" AddActionReturnGUID", Convert.ToInt32(HostUser[0]["PlaceID"]));
+            // Sends the full MIME list for the site named by HostName to IIS on the host's server
+            // (ServerId), replacing the list by sending all of it rather than a single change.
+            ReturnModel bm = Fast.SendMsg(ActionClass.Edit, ActionHost.IIS, HostUser[0]["HostName"] + ConfigKeys.ACTION_API_SplitStr + "MimeMap" + ConfigKeys.ACTION_API_SplitStr + MIMEs + ConfigKeys.ACTION_API_SplitStr + typeof(System.Collections.Generic.List<System.Collections.Specialized.NameValueCollection>).ToString(), Convert.ToInt32(HostUser[0]["ServerId"]));
             if (!bm.ReturnState)
             {
                 Fast.ShowMsg("Warning","修改失败!"+bm,"");
@@ -212,13 +212,13 @@ namespace Web.manage.host
                 Fast.ShowMsg("Warning", "条目名称格式非法", "");
             }
             string newISAPIS = "";
-            // Each entry is 'name,path'; the entry whose name matches, ignoring case, is skipped.
+            // Entries are 'name,path' joined by '@'; the entry whose name matches, ignoring case, is skipped.
             foreach (string ss in HostUser[0]["ISAPI"].ToString().Split('@'))
             {
                 string [] sp = ss.Split(',');
                 if (sp[0].ToLower() != delISAPI.ToLower())
                 {
-                    newISAPIS = newISAPIS + ss + "|";
+                    newISAPIS = newISAPIS + ss + "@";
                 }
             }
             BindISAPI(HostUser, newISAPIS.Trim('@'));
@@ -227,9 +227,9 @@ namespace Web.manage.host
         protected void BindISAPI(DataRowCollection HostUser,string ISAPIS)
         {
             string ISAPI32 = "";
-            // Sends the whole restriction list for the site named by FTPServer to IIS on the
+            // Sends the whole restriction list for the site named by HostName to IIS on the
             // host's server, then stores it in the ISAPI column of a freshly loaded host model.
-            ReturnModel m = Fast.SendMsg(ActionClass.Edit, ActionHost.IIS, HostUser[0]["FTPServer"] + " /.ISAPIRESTRICTION /.ISAPIRESTRICTION:\"" + ISAPIS + "\" /Enable32bit:" + ISAPI32.GetType().ToString(), Convert.ToInt32(HostUser[0]["PlaceID"]));
+            ReturnModel m = Fast.SendMsg(ActionClass.Edit, ActionHost.IIS, HostUser[0]["HostName"] + ConfigKeys.ACTION_API_SplitStr + "IIsFilters" + ConfigKeys.ACTION_API_SplitStr + ISAPIS + ConfigKeys.ACTION_API_SplitStr + ISAPI32.GetType().ToString(), Convert.ToInt32(HostUser[0]["ServerId"]));
             if (!m.ReturnState)
             {
                 Fast.ShowMsg("Warning", "修改失败!" + m, "");
@@ -259,12 +259,12 @@ namespace Web.manage.host
             // Delimiters around the list and the probe limit the duplicate check to whole names,
             // since the name must be followed by a comma: 'cgi' does not match an existing
             // 'cgi2,...' entry.
-            if (("|" + oldISAPIS+ "|").ToLower().Contains("|" + Name.ToLower() + ",") == true)
+            if (("@" + oldISAPIS+ "@").ToLower().Contains("@" + Name.ToLower() + ",") == true)
             {
                 Fast.ShowMsg("Warning", "同名的ISAPIScheck已存在!!", "");
             }
-            // The new 'name,path' entry is joined to the stored list with '|'.
-            string newISAPIS = HostUser[0]["ISAPI"].ToString() + "|" + Add;
+            // The new 'name,path' entry is joined to the stored list with '@'.
+            string newISAPIS = HostUser[0]["ISAPI"].ToString() + "@" + Add;
             newISAPIS = newISAPIS.Trim('@');
             BindISAPI(HostUser, newISAPIS);
             Fast.ShowMsg("Succeed", "添加成功", Request.Path.Replace("Del.aspx", "default.aspx"));
@@ -299,9 +299,9 @@ namespace Web.manage.host
             // The login user is read under the control-panel FTP user cookie type, passing the
             // request path with manage/host/access.aspx removed.
             string userName = Fast.GetLoginUser(CookiesType.Control_FtpUser.ToString(),Request.Path.ToLower().Replace("manage/host/access.aspx",""));
-            // Takes the single host with the highest HostOwnerID owned by the user; every handler
+            // Takes the single host with the highest id for the FTP user; every handler
             // reads only row 0.
-            DataRowCollection htAccess = BHU.GetList("top 1 *", -1, " HostOwner='" + QuoteLiteral(userName) + "'", "HostOwnerID desc").Tables[0].Rows;
+            DataRowCollection htAccess = BHU.GetList("top 1 *", -1, " FtpUser='" + QuoteLiteral(userName) + "'", "id desc").Tables[0].Rows;
             // An empty or unknown action runs no handler and only displays the page.
             switch (action)
             {
