@@ -632,4 +632,92 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
         Assert.Equal(name + ".test,a." + name + ".test", new BLL.HostUser().GetModel(host.id).Domains);
         Assert.Equal(0, new BLL.HostDomainBindVerify().GetRecordCount("PlaceId=" + host.id + " and BindType=1"));
     }
+    /// <summary>A sub-site as CreateVPath would leave it (Core has no method for that step): its own IIS site on Core's host and the VPath row.</summary>
+    private int SubSite(Model.HostUser host, string sub)
+    {
+        string folder = Path.Combine(web.Dir, host.FtpUser, "sub");
+        Directory.CreateDirectory(folder);
+        Assert.True(web.Core.Send(ActionClass.Create, ActionHost.Host_CreateSite, sub, "0", ":80:" + sub, "index.htm", host.FtpUser, "ftp1", "0", "", folder, host.FtpUser, "").ReturnState);
+        return new BLL.VPath().Add(new Model.VPath { PathName = sub, BindDomain = sub, BindPath = "sub", HostUserId = host.id });
+    }
+
+    [Fact]
+    public void HostPanelSubSitesTakeDomainsOnTheirIISSiteAndGoWithIt()
+    {
+        web.Licence();
+        string name = Unique("vp"), sub = "sub." + name + ".test", iis = Path.Combine(web.Core.Dir, "applicationHost.xml");
+        Model.HostUser host = HostOrder(name, "ftp1");
+        DBUtility.DbHelperSQL.ExecuteSql("update brabenix_Servers set DomainBindCheckBeian=0 where id=" + host.ServerId);
+        DBUtility.DbHelperSQL.ExecuteSql("update brabenix_HostUser set vPath=2 where id=" + host.id);
+        Browser b = new Browser(web.Url);
+        b.Post("/manage/host/default.aspx", Fields("UserName", name, "Password", "ftp1"));
+        // Core has no method to create a sub-site: its error is the page's failure reason
+        b.Post("/manage/host/vpath.aspx?action=addvpath", Fields("txtBindDomain", sub, "txtBindPath", "sub"));
+        Assert.Contains("操作失败！错误原因：" + (int)ErrorCode.命令错误, b.Message());
+        b.Post("/manage/host/vpath.aspx?action=addvpath", Fields("txtBindDomain", "bad_domain", "txtBindPath", "sub"));
+        Assert.Contains(((int)Web.Lib.WebErr.域名格式不正确).ToString(), b.Message());
+
+        int vp = SubSite(host, sub);
+        Assert.Contains("sub: " + vp + " " + sub, b.Get("/manage/host/vpath.aspx"));
+        foreach (string d in new[] { "www." + sub, "img." + sub })
+        {
+            b.Get("/manage/host/vpath.aspx?action=addbind&You_Id=" + vp + "&BindDomain=" + d);
+            Assert.Equal("操作提示", b.Body);
+            Assert.Contains("*:80:" + d, File.ReadAllText(iis));
+        }
+        Assert.Equal(sub + ",www." + sub + ",img." + sub, b.Get("/manage/host/vpath.aspx?action=getbindlist&You_Id=" + vp));
+        b.Get("/manage/host/vpath.aspx?action=delbind&PathId=" + vp + "&BindDomain=www." + sub);
+        Assert.Contains("操作成功", b.Message());
+        Assert.DoesNotContain("www." + sub, File.ReadAllText(iis));
+        b.Get("/manage/host/vpath.aspx?action=delbind&PathId=" + vp + "&BindDomain=" + sub);
+        Assert.Contains("子站根目录域名无法取消绑定", b.Message());
+
+        b.Get("/manage/host/vpath.aspx?action=delvpath&You_Id=" + vp);
+        Assert.Contains("操作成功", b.Message());
+        Assert.DoesNotContain("img." + sub, File.ReadAllText(iis));
+        Assert.Null(new BLL.VPath().GetModel(vp));
+        b.Get("/manage/host/vpath.aspx?action=getbindlist&You_Id=" + vp);
+        Assert.Equal(System.Net.HttpStatusCode.NotFound, b.Status);
+    }
+
+    [Fact]
+    public void SubSitesAndTheirDomainsOnACheckedServerWaitInTheQueue()
+    {
+        web.Licence();
+        string name = Unique("vq"), sub = "sub." + name + ".test", iis = Path.Combine(web.Core.Dir, "applicationHost.xml");
+        Model.HostUser host = HostOrder(name, "ftp1");
+        DBUtility.DbHelperSQL.ExecuteSql("update brabenix_HostUser set vPath=2 where id=" + host.id);
+        Browser b = new Browser(web.Url);
+        b.Post("/manage/host/default.aspx", Fields("UserName", name, "Password", "ftp1"));
+        foreach (string d in new[] { "a", "b" })
+        {
+            b.Post("/manage/host/vpath.aspx?action=addvpath", Fields("txtBindDomain", d + "." + name + ".test", "txtBindPath", d));
+            Assert.Contains("操作成功", b.Message());
+        }
+        // the queued sub-sites count against the host's limit of two
+        b.Post("/manage/host/vpath.aspx?action=addvpath", Fields("txtBindDomain", "c." + name + ".test", "txtBindPath", "c"));
+        Assert.Contains(((int)Web.Lib.WebErr.子站个数超出数量限制).ToString(), b.Message());
+        var sites = new BLL.HostDomainBindVerify().GetModelList("PlaceId=" + host.id + " and BindType=3").ToDictionary(v => v.BindDomain, v => v.id);
+        Assert.Contains("verify: " + sites["b." + name + ".test"], b.Get("/manage/host/vpath.aspx"));
+        b.Get("/manage/host/vpath.aspx?action=delverify&You_Id=" + sites["b." + name + ".test"]);
+        Assert.Contains("操作成功", b.Message());
+        Assert.Equal(1, new BLL.HostDomainBindVerify().GetRecordCount("PlaceId=" + host.id + " and BindType=3"));
+
+        // a domain for a sub-site waits too; the admin's pass binds it on the sub-site's IIS site
+        int vp = SubSite(host, sub);
+        foreach (string d in new[] { "www." + sub, "img." + sub })
+        {
+            b.Get("/manage/host/vpath.aspx?action=addbind&You_Id=" + vp + "&BindDomain=" + d);
+            Assert.Contains("需要进行审核操作", b.Message());
+        }
+        var domains = new BLL.HostDomainBindVerify().GetModelList("PlaceId=" + vp + " and BindType=2").ToDictionary(v => v.BindDomain, v => v.id);
+        Assert.EndsWith("#" + domains["img." + sub], b.Get("/manage/host/vpath.aspx?action=getbindlist&You_Id=" + vp));
+        b.Get("/manage/host/vpath.aspx?action=delpathverify&You_Id=" + domains["img." + sub]);
+        Assert.Contains("操作成功", b.Message());
+        web.Admin.Get("/AdminManager/Product/DomainBindVerify.aspx?Action=Pass&id=" + domains["www." + sub]);
+        Assert.Contains("操作已完成", web.Admin.Message());
+        Assert.Contains("*:80:www." + sub, File.ReadAllText(iis));
+        Assert.DoesNotContain("img." + sub, File.ReadAllText(iis));
+        Assert.Equal(sub + ",www." + sub, new BLL.VPath().GetModel(vp).BindDomain);
+    }
 }

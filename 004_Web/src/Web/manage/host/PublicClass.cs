@@ -56,28 +56,28 @@ namespace Web.manage.host
 
             //创建虚拟目录
             sb.Append(Domain).Append("^");
-            sb.Append(HostUser[0]["publicBase"].ToString()).Append("^");
-            sb.Append(HostUser[0]["ip"] + "^" + HostUser[0]["port"] + "^" + Domain).Append("^");
+            sb.Append(HostUser[0]["HostName"].ToString()).Append("^");
+            sb.Append(HostUser[0]["BindIp"] + "^" + HostUser[0]["Port"] + "^" + Domain).Append("^");
 
             //创建虚拟目录应用
-            sb.Append(HostUser[0]["applicationPool"]).Append("^");
-            sb.Append(@"/" + HostUser[0]["userName"]).Append("^");
-            sb.Append(HostUser[0]["userName"].ToString().ToUpper() + "|*|").Append("^");
-            sb.Append(HostUser[0]["userPwd"]).Append("^");
+            sb.Append(HostUser[0]["AppPoolId"]).Append("^");
+            sb.Append(@"/" + HostUser[0]["FtpUser"]).Append("^");
+            sb.Append(HostUser[0]["FtpUser"].ToString().ToUpper() + "|*|").Append("^");
+            sb.Append(HostUser[0]["FtpPass"]).Append("^");
             DotNetEdition edition = DotNetEdition.Net4;
-            // The script maps are chosen from the row's VersionId and SmType, and edition goes in
+            // The script maps are chosen from the row's ServerId and Scriptmaps, and edition goes in
             // as Net4 by ref.
-            string ScriptMaps = Fast.GetServerScriptMaps((int)HostUser[0]["VersionId"], HostUser[0]["SmType"].ToString(), ref edition);
+            string ScriptMaps = Fast.GetServerScriptMaps((int)HostUser[0]["ServerId"], HostUser[0]["Scriptmaps"].ToString(), ref edition);
             sb.Append(ScriptMaps.Replace("null", "")).Append("^");
             // Backslashes in BindPath become pipes and doubled pipes collapse. For example,
-            // \web\img becomes |web|img, appended to the monitor base path plus the literal
+            // \web\img becomes |web|img, appended to the site's UserPath plus the literal
             // MonitorUserPath.
-            string phy = (HostUser[0]["MonitorbasePath"] + @"MonitorUserPath" + BindPath.Replace("\\", "|")).Replace("||", "|");
+            string phy = (HostUser[0]["UserPath"] + @"MonitorUserPath" + BindPath.Replace("\\", "|")).Replace("||", "|");
             sb.Append(phy.Trim('\\')).Append("^");
             sb.Append(HostUser[0]["defaultDOC"]).Append("^");
             sb.Append(HostUser[0]["HttpErrors"]);
 
-            ReturnModel model = Fast.SendMsg(ActionClass.Update, ActionHost.CreateVPath, sb.ToString(), (int)HostUser[0]["VersionId"]);
+            ReturnModel model = Fast.SendMsg(ActionClass.Update, ActionHost.CreateVPath, sb.ToString(), (int)HostUser[0]["ServerId"]);
             if (model.ReturnState)
             {
                 // On success BackInfo holds a JSON string array, and its second element is stored

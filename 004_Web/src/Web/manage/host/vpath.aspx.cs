@@ -50,11 +50,11 @@ namespace Web.manage.host
         {
             string Action = CommonLib.GetRequest.GetString("action", Method.GET, "");
             // The second argument is the lower-cased request path with this page replaced by
-            // default.aspx, e.g. /host/runtime/vpath.aspx becomes /host/default.aspx.
-            string UserName = Fast.GetLoginUser(CookiesType.Control_FtpUser.ToString(), Request.Path.ToLower().Replace("runtime/vpath.aspx", "default.aspx"));
+            // default.aspx, e.g. /manage/host/vpath.aspx becomes /manage/host/default.aspx.
+            string UserName = Fast.GetLoginUser(CookiesType.Control_FtpUser.ToString(), Request.Path.ToLower().Replace("vpath.aspx", "default.aspx"));
             // The login name is placed inside a quoted SQL literal, so single quotes are doubled
             // first (a'b becomes a''b); a null name becomes an empty string and matches no row.
-            DataRowCollection HostUser = BHU.GetList("*", -1, "You_Delete=0 AND FtpUser='" + (UserName ?? "").Replace("'", "''") + "'", "").Tables[0].Rows;
+            DataRowCollection HostUser = BHU.GetList("*", -1, "FtpUser='" + (UserName ?? "").Replace("'", "''") + "'", "").Tables[0].Rows;
 
             if (HostUser.Count <= 0)
             {
@@ -63,7 +63,7 @@ namespace Web.manage.host
 
             // The live sub-sites of this user, used by the default view and by AddVpath's limit
             // check.
-            DataRowCollection VPathList = bvp.GetList("You_Delete=0 AND HostUserId=" + HostUser[0]["You_Id"]).Tables[0].Rows;
+            DataRowCollection VPathList = bvp.GetList("HostUserId=" + HostUser[0]["id"]).Tables[0].Rows;
 
             switch (Action)
             {
@@ -97,7 +97,7 @@ namespace Web.manage.host
 
             // Always runs after the handler, giving the template the user's pending new-sub-site
             // requests so they can be shown and cancelled through delverify.
-            th.Put("VerifyList", bhdbv.GetList("You_Delete=0 AND PlaceId=" + HostUser[0]["You_Id"] + " AND BindType=" + ((int)HostBindType.新建子站).GetHashCode()).Tables[0].Rows);
+            th.Put("VerifyList", bhdbv.GetList("PlaceId=" + HostUser[0]["id"] + " AND BindType=" + ((int)HostBindType.新建子站).GetHashCode()).Tables[0].Rows);
             th.Put("HostUser", HostUser[0]);
             th.Display("runtime/vpath.html");
         }
@@ -107,11 +107,11 @@ namespace Web.manage.host
 		/// </summary>
 		protected string AddVPath(DataRowCollection HostUser,DataRowCollection VPathList)
         {
-            // Queued requests count against the limit too: with MaxDomainCount 5, three live
+            // Queued requests count against the limit too: with vPath 5, three live
             // sub-sites and two queued requests give 3 + 2 >= 5, so the request is refused.
-            int SiteCount = bhdbv.GetRecordCount("You_Delete=0 AND PlaceId=" + HostUser[0]["You_Id"] + " AND BindType=" + ((int)HostBindType.新建子站).GetHashCode());
+            int SiteCount = bhdbv.GetRecordCount("PlaceId=" + HostUser[0]["id"] + " AND BindType=" + ((int)HostBindType.新建子站).GetHashCode());
 
-            if (VPathList.Count + SiteCount >= (int)HostUser[0]["MaxDomainCount"])
+            if (VPathList.Count + SiteCount >= (int)HostUser[0]["vPath"])
             {
                 Fast.ShowMsg("操作提示", ((int)WebErr.子站个数超出数量限制).ToString(), "");
             }
@@ -136,7 +136,7 @@ namespace Web.manage.host
             {
                 // One queue row per domain, owner and request type; an existing match returns at
                 // once without adding another.
-                Model.HostDomainBindVerify hdbv = bhdbv.GetModel("BindDomain='" + (BindDomain ?? "").Replace("'", "''") + "' AND PlaceId=" + HostUser[0]["You_Id"] + " AND BindType=" + ((int)HostBindType.新建子站).GetHashCode());
+                Model.HostDomainBindVerify hdbv = bhdbv.GetModel("BindDomain='" + (BindDomain ?? "").Replace("'", "''") + "' AND PlaceId=" + HostUser[0]["id"] + " AND BindType=" + ((int)HostBindType.新建子站).GetHashCode());
 
                 if (hdbv != null)
                 {
@@ -149,7 +149,7 @@ namespace Web.manage.host
 
                 hdbv.BindDomain = BindDomain;
                 hdbv.BindType = ((int)HostBindType.新建子站).GetHashCode();
-                hdbv.PlaceId = (int)HostUser[0]["You_Id"];
+                hdbv.PlaceId = (int)HostUser[0]["id"];
                 hdbv.BindPath = BindPath;
                 hdbv.AddTime = System.DateTime.Now;
                 bhdbv.Add(hdbv);
@@ -172,14 +172,14 @@ namespace Web.manage.host
 		{
             int VPath = CommonLib.GetRequest.GetInt32("You_Id", Method.GET, 0);
             // The owner is part of the query, so another user's sub-site id finds no row.
-            Model.VPath ModelVPath = bvp.GetModel("You_Delete=0 AND HostUserId=" + HostUser[0]["You_Id"] + " AND You_Id=" + VPath);
+            Model.VPath ModelVPath = bvp.GetModel("HostUserId=" + HostUser[0]["id"] + " AND id=" + VPath);
 
             if (ModelVPath == null)
             {
                 Fast.ShowMsg("操作提示", ((int)WebErr.参数错误).ToString(), "");
             }
 
-            if (ModelVPath.HostUserId != (int)HostUser[0]["You_Id"])
+            if (ModelVPath.HostUserId != (int)HostUser[0]["id"])
             {
                 Fast.ShowMsg("操作提示", ((int)WebErr.参数错误).ToString(), "");
             }
@@ -204,7 +204,7 @@ namespace Web.manage.host
 			BLL.VPath bll = new BLL.VPath();
 			// Both the id and the owner are in the filter, so the lookup fails for sub-sites of
 			// other users.
-			Model.VPath ModelVPath = bll.GetModel("You_Delete=0 AND You_Id=" + VPath + " AND HostUserId=" + HostUser[0]["You_Id"]);
+			Model.VPath ModelVPath = bll.GetModel("id=" + VPath + " AND HostUserId=" + HostUser[0]["id"]);
 
 			if (ModelVPath == null)
 			{
@@ -212,7 +212,7 @@ namespace Web.manage.host
 			}
             // Pending domain requests are keyed by the sub-site id, unlike new-sub-site requests,
             // which use the host user id.
-            DataRowCollection HostDominBindVerify = bhdbv.GetList("You_Delete=0 AND PlaceId=" + VPath + " AND BindType=" + ((int)HostBindType.子站域名).GetHashCode()).Tables[0].Rows;
+            DataRowCollection HostDominBindVerify = bhdbv.GetList("PlaceId=" + VPath + " AND BindType=" + ((int)HostBindType.子站域名).GetHashCode()).Tables[0].Rows;
 
 			string BindDomain = "";
 
@@ -220,7 +220,7 @@ namespace Web.manage.host
 			{
                 // Each pending entry becomes "domain#yyyy-MM-dd HH:mm:ss#queueId" followed by a
                 // comma; the trailing comma is trimmed below.
-                BindDomain += DRHDBV["BindDomain"] + "#" + ((DateTime)DRHDBV["AddTime"]).ToString("yyyy-MM-dd HH:mm:ss") + "#" + DRHDBV["You_Id"] + ",";
+                BindDomain += DRHDBV["BindDomain"] + "#" + ((DateTime)DRHDBV["AddTime"]).ToString("yyyy-MM-dd HH:mm:ss") + "#" + DRHDBV["id"] + ",";
 			}
 
 			if (!string.IsNullOrEmpty(BindDomain))
@@ -278,7 +278,7 @@ namespace Web.manage.host
 			//获取虚拟主机
 			int VPath = CommonLib.GetRequest.GetInt32("You_Id", Method.GET, 0);
 			BLL.VPath bll = new BLL.VPath();
-			Model.VPath ModelVPath = bll.GetModel("You_Delete=0 AND You_Id=" + VPath + " AND HostUserId=" + HostUser[0]["You_Id"]);
+			Model.VPath ModelVPath = bll.GetModel("id=" + VPath + " AND HostUserId=" + HostUser[0]["id"]);
 
 			if (ModelVPath == null)
 			{
@@ -346,7 +346,7 @@ namespace Web.manage.host
 			//获取虚拟主机
 			int VPath = CommonLib.GetRequest.GetInt32("PathId", Method.GET, 0);
 			BLL.VPath bll = new BLL.VPath();
-			Model.VPath ModelVPath = bll.GetModel("You_Delete=0 AND You_Id=" + VPath + " AND HostUserId=" + HostUser[0]["You_Id"]);
+			Model.VPath ModelVPath = bll.GetModel("id=" + VPath + " AND HostUserId=" + HostUser[0]["id"]);
 
 			if (ModelVPath == null)
 			{
@@ -393,7 +393,7 @@ namespace Web.manage.host
 
             // Only queue rows for new sub-sites owned by this user can be cancelled here; any
             // other id gets the same 404 as a missing one.
-            if (HDBV.PlaceId != (int)HostUser[0]["You_Id"] || HDBV.BindType != ((int)HostBindType.新建子站).GetHashCode())
+            if (HDBV.PlaceId != (int)HostUser[0]["id"] || HDBV.BindType != ((int)HostBindType.新建子站).GetHashCode())
 			{
 				Fast.ShowHttpError(404);
 			}
@@ -425,7 +425,7 @@ namespace Web.manage.host
 
 			// The entry must also be a domain request; new-sub-site requests are cancelled through
 			// DelVerify.
-			if (VPath.HostUserId != (int)HostUser[0]["You_Id"] || HDBV.BindType != ((int)HostBindType.子站域名).GetHashCode())
+			if (VPath.HostUserId != (int)HostUser[0]["id"] || HDBV.BindType != ((int)HostBindType.子站域名).GetHashCode())
 			{
 				Fast.ShowHttpError(404);
 			}
