@@ -18,6 +18,9 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
     public WebPanelTests(WebFixture web)
     {
         this.web = web;
+        // the site's mail account, admin address and mail template as the admin's settings page stores them (read once by the site)
+        web.Rows("select 1");
+        DBUtility.DbHelperSQL.ExecuteSql("update brabenix_Setting set OpenMail=1, SmtpServer='127.0.0.1', SmtpUserName='idc@example.com', SmtpPass='', SmtpSender='idc@example.com', AdminMail='admin@example.com', MailTemplate='transfer of {$domain}'");
     }
 
     /// <summary>Drops the MariaDB databases a test made (Core counts every schema against its limit).</summary>
@@ -435,7 +438,7 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
         Assert.Equal(System.Net.HttpStatusCode.NotFound, b.Status);
     }
     [Fact]
-    public void UpgradeRaisesTheSQLServerAndMailLimitsOnCoreAndChargesTheBalance()
+    public void UpgradeRaisesTheSQLServerAndMailLimitsOnCoreAndTheMySQLSizeAndChargesTheBalance()
     {
         web.Licence();
         string name = Unique("up"), domain = name + ".test", files = Path.Combine(web.Dir, "sqlfiles") + "/";
@@ -481,12 +484,17 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
             Assert.Equal(5m, Money(member));
             var stored = Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(store)).First(d => (string)d["Name"] == domain);
             Assert.Equal(new[] { 15, 110 }, new[] { (int)stored["MaxUsers"], (int)stored["MaxSizeMB"] });
+            // MySQL: the row's size only, as the code has it (no Core call); 5 MB cost the last 5
+            int mysqlOrder = order(ClassType.MySQL, new BLL.MySQLUser().Add(new Model.MySQLUser { LoginName = name, DBName = name, LoginPass = Helper.EncryptDES("x"), db_MaxSize = 50, ServerId = server }));
+            b.Post("/User/proupdate.aspx?OrderId=" + mysqlOrder, Fields("UpService", "5"));
+            Assert.Contains("产品升级成功", b.Message());
+            Assert.Equal(new object[] { 55, 0m }, new object[] { new BLL.MySQLUser().GetModel("LoginName='" + name + "'").db_MaxSize, Money(member) });
             // nothing asked for; then more than the balance left
             b.Post("/User/proupdate.aspx?OrderId=" + sqlOrder, Fields("UpService", "0", "UpLog", "0"));
             Assert.Contains("没有指定升级的大小", b.Message());
             b.Post("/User/proupdate.aspx?OrderId=" + sqlOrder, Fields("UpService", "10", "UpLog", "0"));
             Assert.Contains("balanceAvailable.notEnough", b.Message());
-            Assert.Equal(new object[] { 30, 5m }, new object[] { new BLL.SQLUser().GetModel(sql.id).db_MaxSize, Money(member) });
+            Assert.Equal(new object[] { 30, 0m }, new object[] { new BLL.SQLUser().GetModel(sql.id).db_MaxSize, Money(member) });
         }
         finally
         {
@@ -498,7 +506,6 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
     {
         web.Licence();
         string name = Unique("ti");
-        DBUtility.DbHelperSQL.ExecuteSql("update brabenix_Setting set OpenMail=1, SmtpServer='127.0.0.1', SmtpUserName='idc@example.com', SmtpPass='', SmtpSender='idc@example.com', AdminMail='admin@example.com', MailTemplate='transfer of {$domain}'");
         if (new BLL.APISetting().GetRecordCount("UseType=2 and UseThis=1") == 0)
             new BLL.APISetting().Add(new Model.APISetting { APIType = 4, UseType = 2, AgentUserId = 1, APIUser = "qzuser", APIPassWord = Helper.EncryptDES("qzpass"), UseThis = true });
         int api = (int)web.Rows("select APIType from brabenix_APISetting where UseType=2 and UseThis=1")[0][0];
