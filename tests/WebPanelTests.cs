@@ -727,4 +727,40 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
         Assert.DoesNotContain("img." + sub, File.ReadAllText(iis));
         Assert.Equal(sub + ",www." + sub, new BLL.VPath().GetModel(vp).BindDomain);
     }
+    private static Registrar.RegistrarServer registrar;
+
+    [Fact]
+    public void RenewingADomainOrderFromTheBalanceExtendsItAtTheRegistrar()
+    {
+        web.Licence();
+        lock (typeof(WebPanelTests))
+        {
+            if (registrar == null || registrar.Port != web.RegistrarPort)
+            {
+                registrar = new Registrar.RegistrarServer(web.RegistrarPort, Path.Combine(web.Dir, "registrar.txt"));
+                registrar.Start();
+            }
+        }
+        if (new BLL.APISetting().GetRecordCount("UseType=2 and UseThis=1 and APIType=4") == 0)
+            new BLL.APISetting().Add(new Model.APISetting { APIType = 4, UseType = 2, AgentUserId = 1, APIUser = "qzuser", APIPassWord = Helper.EncryptDES("qzpass"), UseThis = true });
+        string name = Unique("rd");
+        new BLL.DomainPrice().Add(new Model.DomainPrice { APIType = 4, Price = 30, UpdatePrice = 20, UserGrade = 0, DomainRoot = ".org", AgentUserId = 1, DomainType = (int)DomainType.NET });
+        int member = web.AddMember(name, 50), agent = (int)web.Rows("select AgentUserId from brabenix_Setting")[0][0];
+        // a domain order as registering leaves it: the registrar's record, DomainUser and Order
+        new System.Net.WebClient().DownloadString("http://127.0.0.1:" + registrar.Port + "/qzsys/partner/domains/create?years=1&domainname=" + name + "&extension=.org");
+        string expiry = registrar.Domains[name + ".org"][1];
+        int du = new BLL.DomainUser().Add(new Model.DomainUser { Domain = name, DomainRoot = ".org", DomainType = (int)DomainType.NET, APIType = 4, State = (int)OrderState.已支付, BuyTime = 1, PassWord = Helper.EncryptDES("first1"), AddDate = DateTime.Now, RegDate = DateTime.Now });
+        var o = new Model.Order { SN = Unique("ds"), OrderName = name + ".org", ClassType = (int)ClassType.Domain, UserId = member, AgentUserId = agent, ControlId = du, DiyPar = "", BuyDate = DateTime.Today, EndDate = DateTime.Today.AddYears(1) };
+        o.id = new BLL.Order().Add(o);
+        Browser b = new Browser(web.Url);
+        b.MemberCookie(name);
+        Assert.Contains("YearPrice: 20", b.Get("/User/ProPay.aspx?OID=" + o.id));
+        b.Post("/User/ProPay.aspx?OID=" + o.id, Fields("ippotcont", "2", "timetype", "1"));
+        Assert.Contains("提交成功", b.Message());
+        Assert.Equal(new object[] { 10m, o.EndDate.AddYears(2), DateTime.Parse(expiry).AddYears(2).ToString("yyyy-MM-dd") },
+            new object[] { Money(member), new BLL.Order().GetModel(o.id).EndDate, registrar.Domains[name + ".org"][1] });
+        b.Post("/User/ProPay.aspx?OID=" + o.id, Fields("ippotcont", "1", "timetype", "1"));
+        Assert.Contains("余额不足", b.Message());
+        Assert.Equal(new object[] { 10m, o.EndDate.AddYears(2) }, new object[] { Money(member), new BLL.Order().GetModel(o.id).EndDate });
+    }
 }
