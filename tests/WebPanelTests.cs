@@ -18,6 +18,9 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
     public WebPanelTests(WebFixture web)
     {
         this.web = web;
+        // the site's mail account, admin address and mail template as the admin's settings page stores them (read once by the site)
+        web.Rows("select 1");
+        DBUtility.DbHelperSQL.ExecuteSql("update brabenix_Setting set OpenMail=1, SmtpServer='127.0.0.1', SmtpUserName='idc@example.com', SmtpPass='', SmtpSender='idc@example.com', AdminMail='admin@example.com', MailTemplate='transfer of {$domain}'");
     }
 
     /// <summary>Drops the MariaDB databases a test made (Core counts every schema against its limit).</summary>
@@ -117,7 +120,7 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
         File.WriteAllText(Path.Combine(folder, "src", "a.txt"), "hello");
         Assert.True(web.Core.Send(ActionClass.Create, ActionHost.Host_CreateApp, name, "1000", "0", "5", "0", "0", "0", "0", "03:00", "true", "5", "true", "5", "5", "90", "90", "1", "v4.0", "false").ReturnState);
         Assert.True(web.Core.Send(ActionClass.Create, ActionHost.Host_CreateSite, name, "0", ":80:" + name + ".test", "index.htm", name, pass, "0", "", folder, name, "").ReturnState);
-        var user = new Model.HostUser { FtpUser = name, FtpPass = Helper.EncryptDES(pass), HostName = name, UserPath = folder, ServerId = web.AddServer("host-" + name), Domains = name + ".test", defaultDOC = "index.htm" };
+        var user = new Model.HostUser { FtpUser = name, FtpPass = Helper.EncryptDES(pass), HostName = name, UserPath = folder, ServerId = web.AddServer("host-" + name), Domains = name + ".test", defaultDOC = "index.htm", BindIp = "", Port = 80 };
         user.id = new BLL.HostUser().Add(user);
         return user;
     }
@@ -394,5 +397,370 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
         b.Post("/manage/host/defaultex.aspx", Fields("id", ex.ToString(), "CheckCode", b.CheckCode()));
         Assert.Contains("扩容成功！", b.Message());
         Assert.Equal("pack page", File.ReadAllText(Path.Combine(web.Dir, name, "wwwSite", "index.htm")));
+    }
+    /// <summary>A product as the admin catalogue stores it, with its month, quarter and year price for grade 0.</summary>
+    private int Product(ClassType type, int tempId, int placeId, decimal month, decimal quarter, decimal year)
+    {
+        int id = new BLL.Product().Add(new Model.Product { ProductName = type + " product", ClassType = (int)type, ClassId = 1, TempId = tempId, PlaceIds = placeId.ToString(), ProductSN = "PI1" });
+        new BLL.ProductPrice().Add(new Model.ProductPrice { PriceId = id, PlaceId = placeId, UserGrade = 0, AgentUserId = 1, ArtType = (int)Web.Lib.ArtType.ProductPrice, PriceType = (int)Web.Lib.PriceType.产品, MonPrice = month, ThPrice = quarter, HfPrice = -1, YearPrice = year });
+        return id;
+    }
+
+    private decimal Money(int member)
+    {
+        return new BLL.Member().GetModel(member).UserMoney;
+    }
+
+    [Fact]
+    public void RenewFromTheBalanceChargesThePeriodAndMovesTheEndDate()
+    {
+        web.Licence();
+        string name = Unique("rn");
+        int member = web.AddMember(name, 50), other = web.AddMember(name + "x", 50), agent = (int)web.Rows("select AgentUserId from brabenix_Setting")[0][0];
+        int product = Product(ClassType.TTS, 0, 0, 10, 25, 100);
+        Func<int, Model.Order> order = user => { var o = new Model.Order { SN = Unique("rs"), OrderName = "tts", ClassType = (int)ClassType.TTS, ProductId = product, UserId = user, AgentUserId = agent, DiyPar = "0", BuyDate = DateTime.Today, EndDate = DateTime.Today.AddMonths(1) }; o.id = new BLL.Order().Add(o); return o; };
+        Model.Order own = order(member), others = order(other);
+        Browser b = new Browser(web.Url);
+        b.MemberCookie(name);
+        Assert.Contains("MonPrice: 10", b.Get("/User/ProPay.aspx?OID=" + own.id));
+        b.Post("/User/ProPay.aspx?OID=" + own.id, Fields("ippotcont", "2", "timetype", "1"));
+        Assert.Contains("提交成功", b.Message());
+        Assert.Equal(new object[] { 30m, own.EndDate.AddMonths(2) }, new object[] { Money(member), new BLL.Order().GetModel(own.id).EndDate });
+        b.Post("/User/ProPay.aspx?OID=" + own.id, Fields("ippotcont", "1", "timetype", "2"));
+        Assert.Contains("提交成功", b.Message());
+        Assert.Equal(new object[] { 5m, own.EndDate.AddMonths(5) }, new object[] { Money(member), new BLL.Order().GetModel(own.id).EndDate });
+        Assert.Equal(2, web.Rows("select count(*) from brabenix_OrderRenew where OrderSN='" + own.SN + "' and Success=1")[0][0]);
+        // a year costs more than the balance left: refused, nothing charged
+        b.Post("/User/ProPay.aspx?OID=" + own.id, Fields("ippotcont", "1", "timetype", "4"));
+        Assert.Contains("balanceAvailable.notEnough", b.Message());
+        Assert.Equal(new object[] { 5m, own.EndDate.AddMonths(5) }, new object[] { Money(member), new BLL.Order().GetModel(own.id).EndDate });
+        b.Get("/User/ProPay.aspx?OID=" + others.id);
+        Assert.Equal(System.Net.HttpStatusCode.NotFound, b.Status);
+    }
+    [Fact]
+    public void UpgradeRaisesTheSQLServerAndMailLimitsOnCoreAndTheMySQLSizeAndChargesTheBalance()
+    {
+        web.Licence();
+        string name = Unique("up"), domain = name + ".test", files = Path.Combine(web.Dir, "sqlfiles") + "/";
+        Directory.CreateDirectory(files);
+        string url = "http://127.0.0.1:" + CoreFixture.FreePort() + "/", store = Path.Combine(web.Dir, domain + ".json");
+        var mailServer = new MailServer.MailApiServer(url, "corepass", store);
+        mailServer.Start();
+        try
+        {
+            int member = web.AddMember(name, 30), agent = (int)web.Rows("select AgentUserId from brabenix_Setting")[0][0];
+            int server = web.AddServer("up-" + name);
+            DBUtility.DbHelperSQL.ExecuteSql("update brabenix_Servers set Server_MailUrl='" + url + "' where id=" + server);
+            // the upgrade price of the server: 36.5 a year (0.1 a day) per MB or user
+            new BLL.ProductPrice().Add(new Model.ProductPrice { PriceId = server, PlaceId = 0, UserGrade = 0, AgentUserId = 1, ArtType = (int)Web.Lib.ArtType.HostSpacePrice, PriceType = (int)Web.Lib.PriceType.服务器, MonPrice = -1, ThPrice = -1, HfPrice = -1, YearPrice = 36.5m });
+            Func<ClassType, int, int> order = (type, control) => new BLL.Order().Add(new Model.Order { SN = Unique("us"), OrderName = type.ToString(), ClassType = (int)type, ProductId = Product(type, 0, server, 8, -1, 80), PlaceId = server, UserId = member, AgentUserId = agent,
+                ControlId = control, CanUpdate = true, DiyPar = "0", BuyDate = DateTime.Now, EndDate = DateTime.Now.AddDays(10).AddHours(1) });
+            Assert.True(web.Core.Send(ActionClass.Control, ActionSQL.CreateSQL, "20", name, "2", "5", "Adm1n!", "sa", web.Sql.Port.ToString(), files, "sqpass1", name).ReturnState);
+            int sqlOrder = order(ClassType.SQL, new BLL.SQLUser().Add(new Model.SQLUser { LoginName = name, DBName = name, LoginPass = Helper.EncryptDES("sqpass1"), db_MaxSize = 20, lg_MaxSize = 5, ServerId = server, SQLEdition = 2 }));
+            Assert.True(web.Core.Send(ActionClass.CLASS_MAIL, ActionMail.AddDomain, url, web.Dir, "corepass", domain, "10", "admin@" + domain, "adminpass", "100", "2030-01-01").ReturnState);
+            int mailOrder = order(ClassType.Mail, new BLL.MailUser().Add(new Model.MailUser { Domain = domain, PassWord = Helper.EncryptDES("dompass"), Size = 100, Num = 10, ServerId = server }));
+            Func<string, int> fileSize = file =>
+            {
+                using (var c = new System.Data.SqlClient.SqlConnection("Data Source=127.0.0.1," + web.Sql.Port + ";User ID=sa;Password=Adm1n!;Pooling=false"))
+                {
+                    c.Open();
+                    return (int)new System.Data.SqlClient.SqlCommand("select size from [" + name + "].sys.database_files where name='" + file + "'", c).ExecuteScalar();
+                }
+            };
+
+            Browser b = new Browser(web.Url);
+            b.MemberCookie(name);
+            Assert.Contains("db_MaxSize: 20", b.Get("/User/proupdate.aspx?OrderId=" + sqlOrder));
+            // SQL Server: 10 MB more data and 5 MB more log for the 10 days left cost 15; Core grows both files
+            b.Post("/User/proupdate.aspx?OrderId=" + sqlOrder, Fields("UpService", "10", "UpLog", "5"));
+            Assert.Contains("产品升级成功", b.Message());
+            Model.SQLUser sql = new BLL.SQLUser().GetModel("LoginName='" + name + "'");
+            Assert.Equal(new object[] { 30, 10, 15m }, new object[] { sql.db_MaxSize, sql.lg_MaxSize, Money(member) });
+            Assert.Equal(new[] { 30 * 128 * 128, 10 * 128 * 128 }, new[] { fileSize(name), fileSize(name + "_log") });
+            // mail: 5 users and 10 MB more cost 10; the mail server's domain takes both limits
+            Assert.Contains("Num: 10", b.Get("/User/proupdate.aspx?OrderId=" + mailOrder));
+            b.Post("/User/proupdate.aspx?OrderId=" + mailOrder, Fields("UpNum", "5", "UpSize", "10"));
+            Assert.Contains("产品升级成功", b.Message());
+            Assert.Equal(5m, Money(member));
+            var stored = Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(store)).First(d => (string)d["Name"] == domain);
+            Assert.Equal(new[] { 15, 110 }, new[] { (int)stored["MaxUsers"], (int)stored["MaxSizeMB"] });
+            // MySQL: the row's size only, as the code has it (no Core call); 5 MB cost the last 5
+            int mysqlOrder = order(ClassType.MySQL, new BLL.MySQLUser().Add(new Model.MySQLUser { LoginName = name, DBName = name, LoginPass = Helper.EncryptDES("x"), db_MaxSize = 50, ServerId = server }));
+            b.Post("/User/proupdate.aspx?OrderId=" + mysqlOrder, Fields("UpService", "5"));
+            Assert.Contains("产品升级成功", b.Message());
+            Assert.Equal(new object[] { 55, 0m }, new object[] { new BLL.MySQLUser().GetModel("LoginName='" + name + "'").db_MaxSize, Money(member) });
+            // nothing asked for; then more than the balance left
+            b.Post("/User/proupdate.aspx?OrderId=" + sqlOrder, Fields("UpService", "0", "UpLog", "0"));
+            Assert.Contains("没有指定升级的大小", b.Message());
+            b.Post("/User/proupdate.aspx?OrderId=" + sqlOrder, Fields("UpService", "10", "UpLog", "0"));
+            Assert.Contains("balanceAvailable.notEnough", b.Message());
+            Assert.Equal(new object[] { 30, 0m }, new object[] { new BLL.SQLUser().GetModel(sql.id).db_MaxSize, Money(member) });
+        }
+        finally
+        {
+            mailServer.Stop();
+        }
+    }
+    [Fact]
+    public void TransferInIsAppliedForAndPaidAtTheRenewalPriceAndMailed()
+    {
+        web.Licence();
+        string name = Unique("ti");
+        if (new BLL.APISetting().GetRecordCount("UseType=2 and UseThis=1") == 0)
+            new BLL.APISetting().Add(new Model.APISetting { APIType = 4, UseType = 2, AgentUserId = 1, APIUser = "qzuser", APIPassWord = Helper.EncryptDES("qzpass"), UseThis = true });
+        int api = (int)web.Rows("select APIType from brabenix_APISetting where UseType=2 and UseThis=1")[0][0];
+        new BLL.DomainPrice().Add(new Model.DomainPrice { APIType = api, Price = 50, UpdatePrice = 20, UserGrade = 0, DomainRoot = ".com", AgentUserId = 1, DomainType = (int)DomainType.NET });
+        new BLL.DomainPrice().Add(new Model.DomainPrice { APIType = api, Price = 40, UpdatePrice = 15, UserGrade = 0, DomainRoot = ".net", AgentUserId = 1, DomainType = (int)DomainType.NET });
+        int member = web.AddMember(name, 60);
+        web.AddMember(name + "x", 60);
+        Browser b = new Browser(web.Url), other = new Browser(web.Url);
+        b.MemberCookie(name);
+        other.MemberCookie(name + "x");
+        Assert.Contains("name=\"IntoPassword\"", b.Get("/User/intodomain.aspx?action=add"));
+        b.Post("/User/intodomain.aspx?action=add", Fields("DomainName", name + ".com", "IntoPassword", "code1"));
+        Assert.Contains("提交成功", b.Message());
+        b.Post("/User/intodomain.aspx?action=add", Fields("DomainName", name + ".net", "IntoPassword", "code2"));
+        Assert.Contains("提交成功", b.Message());
+        Assert.Equal(25m, Money(member));
+        Assert.Equal(2, web.Rows("select count(*) from brabenix_Order o join brabenix_DomainUser d on d.id = o.ControlId and o.ClassType = 2 where o.UserId=" + member)[0][0]);
+        Assert.Contains(web.Mails(), m => m.Contains("admin@example.com") && m.Contains("transfer of " + name + ".net"));
+        string list = b.Get("/User/intodomain.aspx");
+        Assert.Contains(name + ".com", list);
+        Assert.Contains(name + ".net", list);
+        int id = (int)web.Rows("select id from brabenix_DomainInto where DomainName='" + name + ".com'")[0][0];
+        Assert.Contains(name + ".com", b.Get("/User/intodomain.aspx?action=info&id=" + id));
+        other.Get("/User/intodomain.aspx?action=info&id=" + id);
+        Assert.Equal(System.Net.HttpStatusCode.NotFound, other.Status);
+        // paying the request takes the renewal price again; then the balance is too little for another
+        b.Get("/User/intodomain.aspx?action=pay&id=" + id);
+        Assert.Contains("提交成功", b.Message());
+        Assert.Equal(5m, Money(member));
+        Assert.Equal(1, web.Rows("select count(*) from brabenix_DomainInto where DomainName='" + name + ".com'")[0][0]);
+        b.Post("/User/intodomain.aspx?action=add", Fields("DomainName", name + "b.com", "IntoPassword", "code3"));
+        Assert.Contains("余额不足", b.Message());
+        Assert.Equal(0, web.Rows("select count(*) from brabenix_DomainInto where DomainName='" + name + "b.com'")[0][0]);
+    }
+    [Fact]
+    public void FreeAddOnsListTheDiskAndBandwidthProductsForTheMembersOwnHost()
+    {
+        web.Licence();
+        string name = Unique("fr");
+        int member = web.AddMember(name, 0), other = web.AddMember(name + "x", 0);
+        Func<int, int> host = user =>
+        {
+            int id = new BLL.HostUser().Add(new Model.HostUser { HostName = name + user, FtpUser = name + user, Space = 500 });
+            new BLL.Order().Add(new Model.Order { SN = Unique("fs"), OrderName = "host", ClassType = (int)ClassType.虚拟主机, UserId = user, ControlId = id, BuyDate = DateTime.Now, EndDate = DateTime.Now.AddYears(1) });
+            return id;
+        };
+        int own = host(member), others = host(other);
+        foreach (var p in new[] { Tuple.Create(ClassType.SSD, "ssd" + name), Tuple.Create(ClassType.硬盘, "disk" + name), Tuple.Create(ClassType.带宽, "band" + name) })
+            new BLL.Product().Add(new Model.Product { ProductName = p.Item2, ClassType = (int)p.Item1, ClassId = 1, PlaceIds = "", ProductSN = "PI1" });
+        Browser b = new Browser(web.Url);
+        b.MemberCookie(name);
+        string body = b.Get("/User/free.aspx?ProType=1&id=" + own);
+        Assert.Contains("HostName: " + name + member, body);
+        foreach (string p in new[] { "ssd", "disk", "band" }) Assert.Matches(p + ": [0-9]+ " + p + name, body);
+        b.Get("/User/free.aspx?ProType=1&id=" + others);
+        Assert.Equal(System.Net.HttpStatusCode.NotFound, b.Status);
+    }
+    [Fact]
+    public void HostPanelBindsDomainsAndSetsMIMEAndISAPIMapsOnTheIISSite()
+    {
+        web.Licence();
+        string name = Unique("ac"), iis = Path.Combine(web.Core.Dir, "applicationHost.xml"), config = Path.Combine(web.Dir, name, "web.config");
+        Model.HostUser host = HostOrder(name, "ftp1");
+        DBUtility.DbHelperSQL.ExecuteSql("update brabenix_Servers set DomainBindCheckBeian=0 where id=" + host.ServerId);
+        Browser b = new Browser(web.Url);
+        b.Post("/manage/host/default.aspx", Fields("UserName", name, "Password", "ftp1"));
+        Assert.Contains("Domains: " + name + ".test", b.Get("/manage/host/access.aspx"));
+
+        b.Post("/manage/host/access.aspx?action=Default", Fields("DomainName", "www." + name + ".test"));
+        Assert.Contains("添加成功", b.Message());
+        Assert.Contains("*:80:www." + name + ".test", File.ReadAllText(iis));
+        Assert.Equal(name + ".test,www." + name + ".test", new BLL.HostUser().GetModel(host.id).Domains);
+        b.Post("/manage/host/access.aspx?action=Default", Fields("DomainName", "bad_domain"));
+        Assert.Contains("请输入正确的域名", b.Message());
+        b.Get("/manage/host/access.aspx?action=DelDomain&DomainName=www." + name + ".test");
+        Assert.Contains("删除成功", b.Message());
+        Assert.DoesNotContain("www." + name + ".test", File.ReadAllText(iis));
+        Assert.Contains("*:80:" + name + ".test", File.ReadAllText(iis));
+
+        b.Post("/manage/host/access.aspx?action=MIMEAdd", Fields("extension", ".mp4", "value", "video/mp4"));
+        Assert.Contains("添加成功", b.Message());
+        b.Post("/manage/host/access.aspx?action=MIMEAdd", Fields("extension", ".flv", "value", "video/x-flv"));
+        Assert.Contains("添加成功", b.Message());
+        Assert.Contains("fileExtension=\".flv\" mimeType=\"video/x-flv\"", File.ReadAllText(config));
+        b.Post("/manage/host/access.aspx?action=MIMEAdd", Fields("extension", ".mp4", "value", "video/mp4"));
+        Assert.Contains("请勿重复添加", b.Message());
+        b.Get("/manage/host/access.aspx?action=MIMEDel&extension=.mp4");
+        Assert.Contains("删除成功", b.Message());
+        Assert.DoesNotContain(".mp4", File.ReadAllText(config));
+        Assert.Equal(".flv&video/x-flv", new BLL.HostUser().GetModel(host.id).MIME);
+
+        b.Post("/manage/host/access.aspx?action=ISAPIAdd", Fields("name", "php", "path", "cgi/php"));
+        Assert.Contains("添加成功", b.Message());
+        b.Post("/manage/host/access.aspx?action=ISAPIAdd", Fields("name", "asp", "path", "cgi/asp"));
+        Assert.Contains("添加成功", b.Message());
+        Assert.Contains("fileExtension=\"asp\"", File.ReadAllText(iis));
+        b.Post("/manage/host/access.aspx?action=ISAPIAdd", Fields("name", "php", "path", "cgi/php"));
+        Assert.Contains("已存在", b.Message());
+        b.Get("/manage/host/access.aspx?action=ISAPIDel&name=php");
+        Assert.Contains("删除成功", b.Message());
+        Assert.DoesNotContain("fileExtension=\"php\"", File.ReadAllText(iis));
+        Assert.Equal("asp,cgi/asp", new BLL.HostUser().GetModel(host.id).ISAPI);
+    }
+
+    [Fact]
+    public void HostDomainsOnACheckedServerWaitInTheQueueUntilTheAdminPassesThem()
+    {
+        web.Licence();
+        string name = Unique("aq"), iis = Path.Combine(web.Core.Dir, "applicationHost.xml");
+        Model.HostUser host = HostOrder(name, "ftp1");
+        Browser b = new Browser(web.Url);
+        b.Post("/manage/host/default.aspx", Fields("UserName", name, "Password", "ftp1"));
+        foreach (string d in new[] { "a", "b" })
+        {
+            b.Post("/manage/host/access.aspx?action=Default", Fields("DomainName", d + "." + name + ".test"));
+            Assert.Contains("绑定成功，我们将会在3个工作日内完成绑定", b.Message());
+        }
+        b.Post("/manage/host/access.aspx?action=Default", Fields("DomainName", "a." + name + ".test"));
+        Assert.Contains("请等待审核", b.Message());
+        Assert.DoesNotContain("a." + name + ".test", File.ReadAllText(iis));
+        string page = b.Get("/manage/host/access.aspx");
+        Assert.Contains("b." + name + ".test", page);
+        var queued = new BLL.HostDomainBindVerify().GetModelList("PlaceId=" + host.id + " and BindType=1").ToDictionary(v => v.BindDomain, v => v.id);
+
+        b.Get("/manage/host/access.aspx?action=DelVerify&id=" + queued["b." + name + ".test"]);
+        Assert.Contains("删除成功", b.Message());
+        Assert.Contains("a." + name + ".test", web.Admin.Get("/AdminManager/Product/DomainBindVerify.aspx"));
+        web.Admin.Get("/AdminManager/Product/DomainBindVerify.aspx?Action=Pass&id=" + queued["a." + name + ".test"]);
+        Assert.Contains("操作已完成", web.Admin.Message());
+        Assert.Contains("*:80:a." + name + ".test", File.ReadAllText(iis));
+        Assert.Equal(name + ".test,a." + name + ".test", new BLL.HostUser().GetModel(host.id).Domains);
+        Assert.Equal(0, new BLL.HostDomainBindVerify().GetRecordCount("PlaceId=" + host.id + " and BindType=1"));
+    }
+    /// <summary>A sub-site as CreateVPath would leave it (Core has no method for that step): its own IIS site on Core's host and the VPath row.</summary>
+    private int SubSite(Model.HostUser host, string sub)
+    {
+        string folder = Path.Combine(web.Dir, host.FtpUser, "sub");
+        Directory.CreateDirectory(folder);
+        Assert.True(web.Core.Send(ActionClass.Create, ActionHost.Host_CreateSite, sub, "0", ":80:" + sub, "index.htm", host.FtpUser, "ftp1", "0", "", folder, host.FtpUser, "").ReturnState);
+        return new BLL.VPath().Add(new Model.VPath { PathName = sub, BindDomain = sub, BindPath = "sub", HostUserId = host.id });
+    }
+
+    [Fact]
+    public void HostPanelSubSitesTakeDomainsOnTheirIISSiteAndGoWithIt()
+    {
+        web.Licence();
+        string name = Unique("vp"), sub = "sub." + name + ".test", iis = Path.Combine(web.Core.Dir, "applicationHost.xml");
+        Model.HostUser host = HostOrder(name, "ftp1");
+        DBUtility.DbHelperSQL.ExecuteSql("update brabenix_Servers set DomainBindCheckBeian=0 where id=" + host.ServerId);
+        DBUtility.DbHelperSQL.ExecuteSql("update brabenix_HostUser set vPath=2 where id=" + host.id);
+        Browser b = new Browser(web.Url);
+        b.Post("/manage/host/default.aspx", Fields("UserName", name, "Password", "ftp1"));
+        // Core has no method to create a sub-site: its error is the page's failure reason
+        b.Post("/manage/host/vpath.aspx?action=addvpath", Fields("txtBindDomain", sub, "txtBindPath", "sub"));
+        Assert.Contains("操作失败！错误原因：" + (int)ErrorCode.命令错误, b.Message());
+        b.Post("/manage/host/vpath.aspx?action=addvpath", Fields("txtBindDomain", "bad_domain", "txtBindPath", "sub"));
+        Assert.Contains(((int)Web.Lib.WebErr.域名格式不正确).ToString(), b.Message());
+
+        int vp = SubSite(host, sub);
+        Assert.Contains("sub: " + vp + " " + sub, b.Get("/manage/host/vpath.aspx"));
+        foreach (string d in new[] { "www." + sub, "img." + sub })
+        {
+            b.Get("/manage/host/vpath.aspx?action=addbind&You_Id=" + vp + "&BindDomain=" + d);
+            Assert.Equal("操作提示", b.Body);
+            Assert.Contains("*:80:" + d, File.ReadAllText(iis));
+        }
+        Assert.Equal(sub + ",www." + sub + ",img." + sub, b.Get("/manage/host/vpath.aspx?action=getbindlist&You_Id=" + vp));
+        b.Get("/manage/host/vpath.aspx?action=delbind&PathId=" + vp + "&BindDomain=www." + sub);
+        Assert.Contains("操作成功", b.Message());
+        Assert.DoesNotContain("www." + sub, File.ReadAllText(iis));
+        b.Get("/manage/host/vpath.aspx?action=delbind&PathId=" + vp + "&BindDomain=" + sub);
+        Assert.Contains("子站根目录域名无法取消绑定", b.Message());
+
+        b.Get("/manage/host/vpath.aspx?action=delvpath&You_Id=" + vp);
+        Assert.Contains("操作成功", b.Message());
+        Assert.DoesNotContain("img." + sub, File.ReadAllText(iis));
+        Assert.Null(new BLL.VPath().GetModel(vp));
+        b.Get("/manage/host/vpath.aspx?action=getbindlist&You_Id=" + vp);
+        Assert.Equal(System.Net.HttpStatusCode.NotFound, b.Status);
+    }
+
+    [Fact]
+    public void SubSitesAndTheirDomainsOnACheckedServerWaitInTheQueue()
+    {
+        web.Licence();
+        string name = Unique("vq"), sub = "sub." + name + ".test", iis = Path.Combine(web.Core.Dir, "applicationHost.xml");
+        Model.HostUser host = HostOrder(name, "ftp1");
+        DBUtility.DbHelperSQL.ExecuteSql("update brabenix_HostUser set vPath=2 where id=" + host.id);
+        Browser b = new Browser(web.Url);
+        b.Post("/manage/host/default.aspx", Fields("UserName", name, "Password", "ftp1"));
+        foreach (string d in new[] { "a", "b" })
+        {
+            b.Post("/manage/host/vpath.aspx?action=addvpath", Fields("txtBindDomain", d + "." + name + ".test", "txtBindPath", d));
+            Assert.Contains("操作成功", b.Message());
+        }
+        // the queued sub-sites count against the host's limit of two
+        b.Post("/manage/host/vpath.aspx?action=addvpath", Fields("txtBindDomain", "c." + name + ".test", "txtBindPath", "c"));
+        Assert.Contains(((int)Web.Lib.WebErr.子站个数超出数量限制).ToString(), b.Message());
+        var sites = new BLL.HostDomainBindVerify().GetModelList("PlaceId=" + host.id + " and BindType=3").ToDictionary(v => v.BindDomain, v => v.id);
+        Assert.Contains("verify: " + sites["b." + name + ".test"], b.Get("/manage/host/vpath.aspx"));
+        b.Get("/manage/host/vpath.aspx?action=delverify&You_Id=" + sites["b." + name + ".test"]);
+        Assert.Contains("操作成功", b.Message());
+        Assert.Equal(1, new BLL.HostDomainBindVerify().GetRecordCount("PlaceId=" + host.id + " and BindType=3"));
+
+        // a domain for a sub-site waits too; the admin's pass binds it on the sub-site's IIS site
+        int vp = SubSite(host, sub);
+        foreach (string d in new[] { "www." + sub, "img." + sub })
+        {
+            b.Get("/manage/host/vpath.aspx?action=addbind&You_Id=" + vp + "&BindDomain=" + d);
+            Assert.Contains("需要进行审核操作", b.Message());
+        }
+        var domains = new BLL.HostDomainBindVerify().GetModelList("PlaceId=" + vp + " and BindType=2").ToDictionary(v => v.BindDomain, v => v.id);
+        Assert.EndsWith("#" + domains["img." + sub], b.Get("/manage/host/vpath.aspx?action=getbindlist&You_Id=" + vp));
+        b.Get("/manage/host/vpath.aspx?action=delpathverify&You_Id=" + domains["img." + sub]);
+        Assert.Contains("操作成功", b.Message());
+        web.Admin.Get("/AdminManager/Product/DomainBindVerify.aspx?Action=Pass&id=" + domains["www." + sub]);
+        Assert.Contains("操作已完成", web.Admin.Message());
+        Assert.Contains("*:80:www." + sub, File.ReadAllText(iis));
+        Assert.DoesNotContain("img." + sub, File.ReadAllText(iis));
+        Assert.Equal(sub + ",www." + sub, new BLL.VPath().GetModel(vp).BindDomain);
+    }
+    private static Registrar.RegistrarServer registrar;
+
+    [Fact]
+    public void RenewingADomainOrderFromTheBalanceExtendsItAtTheRegistrar()
+    {
+        web.Licence();
+        lock (typeof(WebPanelTests))
+        {
+            if (registrar == null || registrar.Port != web.RegistrarPort)
+            {
+                registrar = new Registrar.RegistrarServer(web.RegistrarPort, Path.Combine(web.Dir, "registrar.txt"));
+                registrar.Start();
+            }
+        }
+        if (new BLL.APISetting().GetRecordCount("UseType=2 and UseThis=1 and APIType=4") == 0)
+            new BLL.APISetting().Add(new Model.APISetting { APIType = 4, UseType = 2, AgentUserId = 1, APIUser = "qzuser", APIPassWord = Helper.EncryptDES("qzpass"), UseThis = true });
+        string name = Unique("rd");
+        new BLL.DomainPrice().Add(new Model.DomainPrice { APIType = 4, Price = 30, UpdatePrice = 20, UserGrade = 0, DomainRoot = ".org", AgentUserId = 1, DomainType = (int)DomainType.NET });
+        int member = web.AddMember(name, 50), agent = (int)web.Rows("select AgentUserId from brabenix_Setting")[0][0];
+        // a domain order as registering leaves it: the registrar's record, DomainUser and Order
+        new System.Net.WebClient().DownloadString("http://127.0.0.1:" + registrar.Port + "/qzsys/partner/domains/create?years=1&domainname=" + name + "&extension=.org");
+        string expiry = registrar.Domains[name + ".org"][1];
+        int du = new BLL.DomainUser().Add(new Model.DomainUser { Domain = name, DomainRoot = ".org", DomainType = (int)DomainType.NET, APIType = 4, State = (int)OrderState.已支付, BuyTime = 1, PassWord = Helper.EncryptDES("first1"), AddDate = DateTime.Now, RegDate = DateTime.Now });
+        var o = new Model.Order { SN = Unique("ds"), OrderName = name + ".org", ClassType = (int)ClassType.Domain, UserId = member, AgentUserId = agent, ControlId = du, DiyPar = "", BuyDate = DateTime.Today, EndDate = DateTime.Today.AddYears(1) };
+        o.id = new BLL.Order().Add(o);
+        Browser b = new Browser(web.Url);
+        b.MemberCookie(name);
+        Assert.Contains("YearPrice: 20", b.Get("/User/ProPay.aspx?OID=" + o.id));
+        b.Post("/User/ProPay.aspx?OID=" + o.id, Fields("ippotcont", "2", "timetype", "1"));
+        Assert.Contains("提交成功", b.Message());
+        Assert.Equal(new object[] { 10m, o.EndDate.AddYears(2), DateTime.Parse(expiry).AddYears(2).ToString("yyyy-MM-dd") },
+            new object[] { Money(member), new BLL.Order().GetModel(o.id).EndDate, registrar.Domains[name + ".org"][1] });
+        b.Post("/User/ProPay.aspx?OID=" + o.id, Fields("ippotcont", "1", "timetype", "1"));
+        Assert.Contains("余额不足", b.Message());
+        Assert.Equal(new object[] { 10m, o.EndDate.AddYears(2) }, new object[] { Money(member), new BLL.Order().GetModel(o.id).EndDate });
     }
 }
