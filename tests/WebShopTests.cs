@@ -258,12 +258,13 @@ public class WebShopTests : IClassFixture<WebFixture>
         Browser b = Member("vpsbuyer", 20);
         b.Get("/VPS/Show.aspx?id=" + product);
         Assert.Contains("vps 2G", b.Body);
-        var order = Browser.Fields("productnum", "1", "Cancel", "true", "ServerHomeId", room.ToString(), "VPSdatetype", "1", "SystemType", "1", "cpu", "1");
+        var order = Browser.Fields("productnum", "1", "Cancel", "true", "ServerHomeId", room.ToString(), "VPSdatetype", "1", "SystemType", "1", "cpu", "1", "memory", "512", "ip", "1");
         b.Post("/VPS/Show.aspx?id=" + product, order);
         Assert.Contains("操作成功", b.Message());
         var o = Orders("vpsbuyer", CommonLib.Enums.ClassType.VPS)[0];
         Assert.Equal(product, o[0]);
-        Assert.Equal(new object[] { 3, 2048, room }, web.Rows("select CPUNum, DDR, ServerHome from brabenix_IDC_VPSUser where id=" + o[1])[0].ItemArray);
+        // each extra is added to its own resource
+        Assert.Equal(new object[] { 3, 2560, 2, room }, web.Rows("select CPUNum, DDR, IpNum, ServerHome from brabenix_IDC_VPSUser where id=" + o[1])[0].ItemArray);
         Assert.Equal(2m, Money("vpsbuyer"));
         // the terms not accepted; then the balance left is too little
         order["Cancel"] = "false";

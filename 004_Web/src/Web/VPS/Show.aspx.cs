@@ -1,4 +1,4 @@
-/*
+﻿/*
  * Renders a VPS product page and places rental orders from it. A GET request loads the product,
  * data centres, prices, articles, reviews and system types into the template `th` and displays it.
  * Any other method is treated as an order submission: the posted fields are checked and clamped,
@@ -190,8 +190,9 @@ namespace Web.VPS
                 cpu = cpu < 0 ? 0 : cpu;
 
 
-                // The array is positional: memory, disk, bandwidth, ip, port, cpu.
-                int[] DiyPar = new int[6] { memory, disk, bandwidth, ip, port, cpu };
+                // The array is positional in the order OrderControl.VPS and Fast.GetBuyPrice read it:
+                // ip, bandwidth, flow (port), memory (DDR), disk (SATA), cpu.
+                int[] DiyPar = new int[6] { ip, bandwidth, port, memory, disk, cpu };
 
 
 
