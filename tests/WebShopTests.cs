@@ -285,12 +285,15 @@ public class WebShopTests : IClassFixture<WebFixture>
         Browser b = Member("shopbuyer", 10);
         b.Get("/shop/show.aspx?id=" + product);
         Assert.Contains("shop box", b.Body);
-        var order = Browser.Fields("BuyTimeLength", "1", "isDate", "true", "DateType", "1", "isFree", "false");
+        var order = Browser.Fields("BuyTimeLength", "1", "isDate", "true", "DateType", "1", "isFree", "false", "qq", "12345");
         b.Post("/shop/show.aspx?id=" + product, order);
         Assert.Contains("下单成功", b.Message());
         var o = Orders("shopbuyer", CommonLib.Enums.ClassType.普通商品)[0];
         Assert.Equal(product, o[0]);
-        Assert.Contains("colour", (string)web.Rows("select Attr from brabenix_ShopUser where id=" + o[1])[0][0]);
+        var u = web.Rows("select Attr, UserAttr from brabenix_ShopUser where id=" + o[1])[0];
+        Assert.Contains("colour", (string)u[0]);
+        // the buyer's answer to the template's field
+        Assert.Contains("qq:12345", (string)u[1]);
         Assert.Equal(1m, Money("shopbuyer"));
         // no period chosen; then the balance left is too little
         order["isDate"] = "false";

@@ -63,10 +63,10 @@ namespace Web.shop
                 string UserAttr = "";
                 if (m != null)
                 {
-                    string[] array = new Regex("\r\n").Split(m.UserAttr);
+                    string[] array = new Regex(";").Split(m.UserAttr);
                     foreach (string item1 in array)
                     {
-                        string[] item2 = new Regex(":").Split(item1);
+                        string[] item2 = new Regex("\\|").Split(item1);
                         string vv = item2[0];
                         var vvv = Request.Params.GetValues(vv);
                         if (vvv != null)
