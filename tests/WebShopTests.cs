@@ -156,6 +156,14 @@ public class WebShopTests : IClassFixture<WebFixture>
         int temp = new BLL.HostTemp().Add(new Model.HostTemp { ModelName = "host 1G", AppPoolTempId = pool, Space = 1000, UserPath = web.Dir, ScriptMaps = "", Port = 80, defaultDOC = "index.htm" });
         int product = AddProduct(CommonLib.Enums.ClassType.虚拟主机, temp, server, 10, 100);
         Browser b = Member("hostbuyer", 50);
+        // the product page lists the servers of the product's list (f_split) with the domains to bind
+        int other = web.AddServer("web host 2");
+        DBUtility.DbHelperSQL.ExecuteSql("update brabenix_Servers set Server_HostBindDomain='host.example.com' where id in (" + server + "," + other + ")");
+        DBUtility.DbHelperSQL.ExecuteSql("update brabenix_Product set PlaceIds='" + server + "," + other + "' where id=" + product);
+        string page = b.Get("/Host/show.aspx?id=" + product);
+        Assert.Contains("host 1G", page);
+        Assert.Contains("web host 2", page);
+        Assert.Contains("host.example.com", page);
         var order = new Dictionary<string, string> { { "ftpuser", "hostu1" }, { "bindname", "example.com" }, { "ftppass", "pass123" }, { "ftppass2", "pass123" }, { "isagree", "true" }, { "buytime", "1" }, { "serverid", server.ToString() }, { "bindip", "127.0.0.1" }, { "datetype", "1" } };
         b.Post("/Host/show.aspx?id=" + product, order);
         string m = b.Message();

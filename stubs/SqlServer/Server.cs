@@ -19,7 +19,7 @@ namespace SqlServerStandIn
         static readonly string[] ServerRoles = { "sysadmin", "serveradmin", "securityadmin", "processadmin", "setupadmin", "bulkadmin", "diskadmin", "dbcreator", "public" };
         const string Views = @"create temp view sysobjects as select rowid as id, name collate nocase as name,
 case type when 'table' then 'U' else 'V' end as xtype, case type when 'table' then 'U' else 'V' end as type, 1 as uid
-from main.sqlite_master where type in ('table', 'view') and name not like 'sqlite%';
+from main.sqlite_master where type in ('table', 'view') and name not like 'sqlite%' and name <> 'sysfunctions';
 create temp view syscolumns as select m.rowid as id, p.name collate nocase as name, p.cid + 1 as colid, 0 as cdefault
 from main.sqlite_master m join pragma_table_info(m.name, 'main') p where m.type in ('table', 'view');";
 

@@ -215,6 +215,15 @@ namespace SqlServerStandIn
                         o.Add(new Tok('o', ")"));
                     }
                     else if (f == "scope_identity") o.AddRange(Tokenize("last_insert_rowid()"));
+                    else if (f == "string_split" && args.Count == 2)
+                    {
+                        // the parts of a string as rows of column value: SQLite's json_each over the string made a JSON array
+                        o.AddRange(Tokenize("(select value from json_each('[\"' || replace("));
+                        o.AddRange(Translate(args[0], db, inMaster));
+                        o.Add(new Tok('o', ","));
+                        o.AddRange(Translate(args[1], db, inMaster));
+                        o.AddRange(Tokenize(", '\",\"') || '\"]'))"));
+                    }
                     else
                     {
                         o.Add(Renames.ContainsKey(f) ? new Tok('w', Renames[f]) : k);

@@ -204,9 +204,21 @@ namespace SqlServerStandIn
                 else w.Done(0, 0, 0);
                 return;
             }
+            if (w0 == "create" && st.Count > 2 && st[1].Is("function"))
+            {
+                // an inline table-valued function (create function f(@p ...) returns table as return (select ...)):
+                // its parameters and body are kept in the database, and a call in FROM is replaced by the body
+                int open = st.FindIndex(x => x.IsOp("(")), ret = st.FindIndex(x => x.Is("return"));
+                conn.Exec("create table if not exists sysfunctions(name nvarchar(128) collate nocase primary key, params nvarchar(4000), body nvarchar(4000))");
+                conn.Run("insert into sysfunctions values (@n, @p, @b)", Server.Args("n", st[open - 1].Text,
+                    "p", string.Join(",", st.GetRange(open, TSql.Match(st, open) - open).Where(x => x.Kind == 'v').Select(x => x.Text)), "b", TSql.Join(st.GetRange(ret + 1, st.Count - ret - 1))));
+                w.Done(0, 0, 0);
+                return;
+            }
             Result r = srv.Admin(this, st);
             if (r == null)
             {
+                st = Inline(st);
                 List<Tok> tr = TSql.Translate(st, Db, inMaster);
                 string table = null;
                 if (w0 == "create" && tr[1].Is("table"))
@@ -227,6 +239,32 @@ namespace SqlServerStandIn
             if (r.Names.Count > 0) w.Result(r);
             else if (cmd != 0xC1) w.Done(0x10, cmd, r.Changes);
             else w.Done(0, 0, 0);
+        }
+
+        /// <summary>Calls of the database's inline table-valued functions after FROM or JOIN, each replaced by the
+        /// function's body with its parameters replaced by the call's arguments.</summary>
+        List<Tok> Inline(List<Tok> st)
+        {
+            for (int i = 1; i + 1 < st.Count; i++)
+            {
+                if (!(st[i - 1].Is("from") || st[i - 1].Is("join")) || !st[i].IsName || !st[i + 1].IsOp("(")
+                    || conn.Run("select count(*) from main.sqlite_master where name = 'sysfunctions'", null).Rows[0][0].ToString() == "0")
+                    continue;
+                Result f = conn.Run("select params, body from sysfunctions where name = @n", Server.Args("n", st[i].Text));
+                if (f.Rows.Count == 0) continue;
+                int close = TSql.Match(st, i + 1);
+                List<List<Tok>> args = TSql.Args(st, i + 1, close);
+                List<string> pars = ((string)f.Rows[0][0]).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+                List<Tok> body = new List<Tok>();
+                foreach (Tok t in TSql.Tokenize((string)f.Rows[0][1]))
+                {
+                    int p = t.Kind == 'v' ? pars.FindIndex(x => x.Equals(t.Text, StringComparison.OrdinalIgnoreCase)) : -1;
+                    if (p < 0 || p >= args.Count) body.Add(t);
+                    else body.AddRange(new[] { new Tok('o', "(") }.Concat(args[p]).Concat(new[] { new Tok('o', ")") }));
+                }
+                st = st.GetRange(0, i).Concat(body).Concat(st.GetRange(close + 1, st.Count - close - 1)).ToList();
+            }
+            return st;
         }
 
         /// <summary>Values written into bit and datetime columns are converted as SQL Server converts them.</summary>

@@ -999,3 +999,7 @@ from [brabenix_Product] p join [brabenix_ProductPrice] pp on pp.[PriceId] = p.[i
 create view [V_Package] as
 select p.[id] as [KeyID], p.[ProductName] as [ProShowName], t.[ModelName] as [PackageName], p.[ClassId], p.[id] as [ProductId], p.[MonPrice] as [Agent0Money], p.[UserGrade], p.[ClassName], p.[AgentUserId], p.[ClassType], p.[weight]
 from [V_Product] p left join [brabenix_HostTemp] t on t.[id] = p.[TempId]
+-->
+-- Host/show.aspx (servers of a host product): f_split, the parts of a delimited list (a product's PlaceIds) as rows of column col
+create function [f_split](@c nvarchar(max), @split nvarchar(10)) returns table as return
+(select [value] as [col] from string_split(@c, @split))

@@ -99,7 +99,7 @@ namespace Web.Host
                 return;
             }
 
-            System.Data.DataRowCollection drs = new BLL.Product().GetList("", -1, "classid=" + this.AgentUserId + " and " + UserGrade + "<=grade and id=" + productid, " id desc").Tables[0].Rows;
+            System.Data.DataRowCollection drs = new BLL.Product().GetList("", -1, "id=" + productid, " id desc").Tables[0].Rows;
             if (drs.Count > 0)
             {
                 th.Put("product", drs[0]);
@@ -110,9 +110,9 @@ namespace Web.Host
             }
             
             List<Model.Servers> serverlist = null;
-            if (!string.IsNullOrEmpty(drs[0]["serverid"].ToString()))
+            if (!string.IsNullOrEmpty(drs[0]["PlaceIds"].ToString()))
             {
-                serverlist = new BLL.Servers().GetModelList(" id in (select * from f_split(" + drs[0]["serverid"] + ",','))");
+                serverlist = new BLL.Servers().GetModelList(" id in (select * from f_split('" + drs[0]["PlaceIds"] + "',','))");
                 th.Put("serverlist", serverlist);
             }
             else
@@ -130,26 +130,26 @@ namespace Web.Host
                 Lib.Fast.ShowMsg("提示", "对不起，没有找到可绑定域名，请联系客服！", "");
             }
 
-            th.Put("articlelist", new BLL.Article().GetList("", 30, "classid=" + this.AgentUserId + " and typeid=5","").Tables[0].Rows);
+            th.Put("articlelist", new BLL.Article().GetList("", 30, "AgentUserId=" + this.AgentUserId,"").Tables[0].Rows);
 
             //模型
             var allclassbll = new BLL.AllClass();
-            Model.AllClass hostallclassm = allclassbll.GetModel((int)drs[0]["allclassid"]);//取得产品所在的根目录
+            Model.AllClass hostallclassm = allclassbll.GetModel((int)drs[0]["ClassId"]);//取得产品所在的根目录
 
             th.Put("allclass", hostallclassm);
-            th.Put("allclasslist", allclassbll.GetList("typeid=" + ((int)CommonLib.Enums.ClassType.产品)).Tables[0].Rows);//产品类型的列表
+            th.Put("allclasslist", allclassbll.GetList("ClassType=" + ((int)CommonLib.Enums.ClassType.产品)).Tables[0].Rows);//产品类型的列表
 
-            string weeksql = "select * from " + CommonLib.Configs.TablePrefix + "ProductPrice where productid=" + serverlist[0].Id;
-            weeksql += " and pricetypeid=" + (int)Web.Lib.PriceType.服务器;
-            weeksql = weeksql + " and " + UserGrade + ">=[grade] and ([classid]=0 or [classid]=" + AgentUserId;
-            th.Put("week", new BLL.ProductPrice().GetList(weeksql).Tables[0].Rows);
+            string weeksql = "select * from " + CommonLib.Configs.TablePrefix + "ProductPrice where PriceId=" + serverlist[0].Id;
+            weeksql += " and PriceType=" + (int)Web.Lib.PriceType.服务器;
+            weeksql = weeksql + " and " + UserGrade + ">=[UserGrade] and ([AgentUserId]=0 or [AgentUserId]=" + AgentUserId + ")";
+            th.Put("week", new BLL.ProductPrice().GetListBySQL(weeksql).Tables[0].Rows);
 
             th.Put("hostbindlist", serverlist[0].Server_HostBindDomain.Split(','));
-            th.Put("agenclass", new BLL.HostTemp().GetList("", -1, "title=" + drs[0]["agencyclass"], "").Tables[0].Rows[0]);
+            th.Put("agenclass", new BLL.HostTemp().GetList("", -1, "id=" + drs[0]["TempId"], "").Tables[0].Rows[0]);
 
             th.Put("server", serverlist[0]);//默认第一台
 
-            th.Put("commentlist", new BLL.Comment().GetList("", -1, "uid=" + productid, "").Tables[0].Rows);
+            th.Put("commentlist", new BLL.Comment().GetList("", -1, "ProductId=" + productid, "").Tables[0].Rows);
 
             th.Display(@"show.html");
         }
