@@ -37,13 +37,23 @@ public class CoreFixture : IDisposable
         Mail.Start();
     }
 
+    private static int nextPort = 20000 + new Random().Next(10000);
+
+    /// <summary>A free port below the ephemeral range, so that no outgoing connection takes it before its server starts.</summary>
     public static int FreePort()
     {
-        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return port;
+        while (true)
+        {
+            int port = System.Threading.Interlocked.Increment(ref nextPort);
+            try
+            {
+                TcpListener l = new TcpListener(IPAddress.Loopback, port);
+                l.Start();
+                l.Stop();
+                return port;
+            }
+            catch (SocketException) { }
+        }
     }
 
     /// <summary>

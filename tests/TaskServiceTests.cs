@@ -27,7 +27,7 @@ public class TaskServiceTests : IDisposable
 
     public TaskServiceTests()
     {
-        int port = FreePort();
+        int port = CoreFixture.FreePort();
         server = new SystemQuery.QueryServer("http://127.0.0.1:" + port + "/", Db);
         server.CreateSchema(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Task_Plan.sql"));
         server.Start();
@@ -106,7 +106,7 @@ public class TaskServiceTests : IDisposable
     public void TaskServiceSendsMailToTheConfiguredServer()
     {
         string dir = Path.Combine(Path.GetTempPath(), name);
-        Smtp.SmtpServer smtp = new Smtp.SmtpServer("127.0.0.1", FreePort(), dir);
+        Smtp.SmtpServer smtp = new Smtp.SmtpServer("127.0.0.1", CoreFixture.FreePort(), dir);
         smtp.Start();
         NameValueCollection settings = ConfigurationManager.AppSettings;
         PropertyInfo readOnly = typeof(NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.NonPublic | BindingFlags.Instance);
@@ -170,12 +170,4 @@ public class TaskServiceTests : IDisposable
         return done();
     }
 
-    private static int FreePort()
-    {
-        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return port;
-    }
 }
