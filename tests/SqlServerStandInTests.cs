@@ -8,6 +8,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>Core's SQL Server commands (Core.SQL.Manage) on the SQL Server stand-in.</summary>
+    [Collection("web")]
     public class SqlServerStandInTests : IDisposable
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "sqlstandin-" + Guid.NewGuid().ToString("N"));
@@ -99,7 +100,7 @@ namespace Tests
             m.SQLPwd = "p2";
             Assert.True(Core.SQL.Manage.ChangePwd(m).ReturnState);
             Assert.Throws<SqlException>(() => new SqlConnection(Cs("cust1", "cust1", "p1")).Open());
-            new SqlConnection(Cs("cust1", "cust1", "p2")).Open();
+            using (SqlConnection c = new SqlConnection(Cs("cust1", "cust1", "p2"))) c.Open();
             Assert.True(Core.SQL.Manage.DelAccess(m));
             Assert.True(Core.SQL.Manage.DropSQLUser(m));
             Assert.False(Core.SQL.Manage.DropSQLUser(m));
