@@ -102,8 +102,7 @@ namespace CommonLib
 
         public static string GetHTML(string GetUrl, NameValueCollection Pars, Method m, string encoding)
         {
-            // a form content type (application/x-www-form-urlencoded) in place of a charset: the form is sent as UTF-8
-            return GetHTML(GetUrl, Pars, m, encoding.Contains("/") ? Encoding.UTF8 : Encoding.GetEncoding(encoding));
+            return GetHTML(GetUrl, Pars, m, Encoding.GetEncoding(encoding));
         }
 
         /// <summary>

@@ -77,7 +77,7 @@ namespace Web.API.Domain
             ds = ds.Trim(',');
             NameValueCollection pub = new NameValueCollection();
             pub.Add("domainName", ds);
-            string result = Helper.GetHTML(url, pub, Method.POST, "application/x-www-form-urlencoded");
+            string result = Helper.GetHTML(url, pub, Method.POST, System.Text.Encoding.UTF8);
             string[] toks = new Regex(Environment.NewLine).Split(result);
             foreach (string tok in toks)
             {
@@ -158,7 +158,7 @@ namespace Web.API.Domain
             Par.Add("registrantContact", "yes");
             Par.Add("registrantAcceptAgreement", "yes");
 
-            string result = Helper.GetHTML(APIUrl, Par, Method.POST, "application/x-www-form-urlencoded");
+            string result = Helper.GetHTML(APIUrl, Par, Method.POST, System.Text.Encoding.UTF8);
 
             string state = Helper.strCut(result, "<strResult>", "</strResult>", 2);
 
@@ -208,7 +208,7 @@ namespace Web.API.Domain
             DateTime endTime = ToObj.GetDateTime(((string[])rmReg.BackInfo)[1], model.EndDate);//域名到期时间
             Par.Add("registryRegistrationExpirationDate", endTime.AddYears(MOR.BuyTime).ToString("yyyy-MM-dd"));//续费后的域名到期时间
             Par.Add("registrationPeriod", MOR.BuyTime.ToString());//年限
-            string result = Helper.GetHTML(APIUrl, Par, Method.POST, "application/x-www-form-urlencoded");
+            string result = Helper.GetHTML(APIUrl, Par, Method.POST, System.Text.Encoding.UTF8);
             string state = Helper.strCut(result, "<strResult>", "</strResult>", 2);
             if (state == "200")
             {
@@ -244,7 +244,7 @@ namespace Web.API.Domain
             Par.Add("API_Function", "domain/getdomaindetails");
             Par.Add("domainName", mdu.Domain + mdu.DomainRoot);
 
-            string result = Helper.GetHTML(APIUrl, Par, Method.POST, "application/x-www-form-urlencoded");
+            string result = Helper.GetHTML(APIUrl, Par, Method.POST, System.Text.Encoding.UTF8);
             string state = Helper.strCut(result, "<strResult>", "</strResult>", 2);
             if (state != "200")
             {
@@ -300,7 +300,7 @@ namespace Web.API.Domain
             string domainPass = Helper.DecryptDES(mdu.PassWord);
             Par.Add("domainPass", domainPass);//新域名密码
 
-            string result = Helper.GetHTML(APIUrl, Par, Method.POST, "application/x-www-form-urlencoded");
+            string result = Helper.GetHTML(APIUrl, Par, Method.POST, System.Text.Encoding.UTF8);
 
             string state = Helper.strCut(result, "<strResult>", "</strResult>", 2);
             if (state == "200")

@@ -15,9 +15,8 @@ namespace Web.CommAPI.SYS
         /// <summary>
         /// 数据库所在服务器的MySQL管理账号、端口、密码(Core的参数开头)
         /// </summary>
-        private string ServerPars(System.Data.DataRow dr)
+        private string ServerPars(Model.Servers server)
         {
-            Model.Servers server = new BLL.Servers().GetModel((int)dr["ServerId"]);
             return server.Server_MySQLAdmin + ConfigKeys.ACTION_API_SplitStr + server.Server_MySQLPort + ConfigKeys.ACTION_API_SplitStr + Helper.DecryptDES(server.Server_MySQLPwd) + ConfigKeys.ACTION_API_SplitStr;
         }
 
@@ -28,7 +27,7 @@ namespace Web.CommAPI.SYS
             System.Data.DataRowCollection drc = new BLL.MySQLUser().GetList("*", -1, "LoginName='" + userName.Replace("'", "''") + "'", "").Tables[0].Rows;
             ReturnModel rm = Fast.SendMsg(Enums.ActionClass.MySQLSrc,
                 Enums.ActionMySQL.DeleteHost,
-                ServerPars(drc[0]) +
+                ServerPars(new BLL.Servers().GetModel((int)drc[0]["ServerId"])) +
                 drc[0]["LoginName"] + ConfigKeys.ACTION_API_SplitStr +
                 drc[0]["DBName"], (int)drc[0]["ServerId"]);
             Fast.ShowMsg(rm);
@@ -41,7 +40,7 @@ namespace Web.CommAPI.SYS
             System.Data.DataRowCollection drc = new BLL.MySQLUser().GetList("*", -1, "LoginName='" + userName.Replace("'", "''") + "'", "").Tables[0].Rows;
             ReturnModel rm = Fast.SendMsg(Enums.ActionClass.MySQLSrc,
                 Enums.ActionMySQL.SetHostACL,
-                ServerPars(drc[0]) +
+                ServerPars(new BLL.Servers().GetModel((int)drc[0]["ServerId"])) +
                 drc[0]["LoginName"] + ConfigKeys.ACTION_API_SplitStr +
                 drc[0]["DBName"], (int)drc[0]["ServerId"]);
             Fast.ShowMsg(rm);
@@ -52,10 +51,11 @@ namespace Web.CommAPI.SYS
         {
             string dbName = GetRequest.GetString("DbName", Method.GetAndPost, "");
             System.Data.DataRowCollection drc = new BLL.MySQLUser().GetList("*", -1, "DBName='" + dbName.Replace("'", "''") + "'", "").Tables[0].Rows;
+            Model.Servers server = new BLL.Servers().GetModel((int)drc[0]["ServerId"]);
             ReturnModel rm = Fast.SendMsg(Enums.ActionClass.MySQLSrc,
                 Enums.ActionMySQL.GetUsedSpace,
-                ServerPars(drc[0]) +
-                new BLL.Servers().GetModel((int)drc[0]["ServerId"]).Server_MySQLDataPath + ConfigKeys.ACTION_API_SplitStr +
+                ServerPars(server) +
+                server.Server_MySQLDataPath + ConfigKeys.ACTION_API_SplitStr +
                 drc[0]["DBName"], (int)drc[0]["ServerId"]);
             Fast.ShowMsg(rm);
         }
