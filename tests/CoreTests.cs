@@ -208,7 +208,7 @@ public class CoreTests : IClassFixture<CoreFixture>
         }
     }
 
-    private static bool SqlLogin(string port, string user, string pass)
+    internal static bool SqlLogin(object port, string user, string pass)
     {
         try
         {

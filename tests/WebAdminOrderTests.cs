@@ -225,10 +225,10 @@ public class WebAdminOrderTests : IClassFixture<WebFixture>
             int mailUser = new BLL.MailUser().Add(new Model.MailUser { Domain = d + ".test", PassWord = CommonLib.Helper.EncryptDES("dompass"), Size = 100, Num = 10, ServerId = server });
             Model.Order mo = AddOrder(fay, (int)ClassType.Mail, mailUser, "mail" + d);
 
-            Assert.True(SqlLogin("l" + d, "p1"));
+            Assert.True(CoreTests.SqlLogin(web.Sql.Port, "l" + d, "p1"));
             web.Admin.Get("/AdminManager/Product/Orders.aspx?action=del&id=" + sql.id);
             Assert.Contains("操作成功", web.Admin.Message());
-            Assert.False(SqlLogin("l" + d, "p1"));
+            Assert.False(CoreTests.SqlLogin(web.Sql.Port, "l" + d, "p1"));
             Assert.Null(new BLL.SQLUser().GetModel(sqlUser));
             web.Admin.Get("/AdminManager/Product/Orders.aspx?action=del&id=" + mo.id);
             Assert.Contains("操作成功", web.Admin.Message());
@@ -359,12 +359,4 @@ public class WebAdminOrderTests : IClassFixture<WebFixture>
         Assert.Null(new BLL.Order().GetModel("SN='bad" + d + "'"));
     }
 
-    private bool SqlLogin(string user, string pass)
-    {
-        try
-        {
-            using (var c = new System.Data.SqlClient.SqlConnection("Data Source=127.0.0.1," + web.Sql.Port + ";User ID=" + user + ";Password=" + pass + ";Pooling=false")) { c.Open(); return true; }
-        }
-        catch (System.Data.SqlClient.SqlException) { return false; }
-    }
 }

@@ -132,6 +132,15 @@ public class WebFixture : IDisposable
         });
     }
 
+    /// <summary>A new member with this balance and a browser signed in as them.</summary>
+    public Browser Member(string name, decimal money = 0)
+    {
+        AddMember(name, money);
+        Browser b = new Browser(Url);
+        b.MemberCookie(name);
+        return b;
+    }
+
     /// <summary>Rows of a query on the site's database.</summary>
     public DataRowCollection Rows(string sql)
     {

@@ -45,15 +45,6 @@ public class WebMemberTests : IClassFixture<WebFixture>
         new BLL.APISetting().Add(new Model.APISetting { APIType = (int)type, UseType = (int)CommonLib.API.APIUseType.在线支付接口, APIUser = user, APIPassWord = CommonLib.Helper.EncryptDES(key), APIEmail = "pay@example.com", UseThis = true, AgentUserId = 1 });
     }
 
-    private Browser Member(string name, decimal money = 0)
-    {
-        web.AddMember(name, money);
-        Browser b = new Browser(web.Url);
-        b.MemberCookie(name);
-        return b;
-    }
-
-
     /// <summary>The decoded text of the last mail sent to the address.</summary>
     private string MailTo(string to)
     {
@@ -143,7 +134,7 @@ public class WebMemberTests : IClassFixture<WebFixture>
     [Fact]
     public void HomeProfileAndPriceList()
     {
-        Browser b = Member("m17home", 20);
+        Browser b = web.Member("m17home", 20);
         DBUtility.DbHelperSQL.ExecuteSql("insert into brabenix_DomainList(ProductName, DomainRoot, Orders) values('国际域名17', '.com', 1)");
         Assert.Contains("20", b.Get("/User/default.aspx"));
         Assert.Contains("国际域名17", b.Get("/User/pricelist.aspx"));
@@ -161,7 +152,7 @@ public class WebMemberTests : IClassFixture<WebFixture>
     [Fact]
     public void MoneyCardIsRedeemedOnceAndLogged()
     {
-        Browser b = Member("m17card", 5);
+        Browser b = web.Member("m17card", 5);
         int id = (int)web.Rows("select id from brabenix_Member where UserName='m17card'")[0][0];
         // a card as the admin's money card page makes it
         var card = new Model.MoneyCard { AddTime = DateTime.Now.Date, CardMoney = 50, CardNO = CommonLib.Helper.getGUID(16), ExpireTime = DateTime.Now.Date.AddDays(30), UsedTime = DateTime.Now.Date, UserName = "", AgentUserId = 1 };
@@ -211,7 +202,7 @@ public class WebMemberTests : IClassFixture<WebFixture>
     [Fact]
     public void OnlineTopUpGoesToTheGatewayStandInAndStaysUnpaid()
     {
-        Browser b = Member("m17online", 0);
+        Browser b = web.Member("m17online", 0);
         int id = (int)web.Rows("select id from brabenix_Member where UserName='m17online'")[0][0];
         string list = b.Get("/User/pay.aspx");
         Assert.Contains("value=\"2\"", list);
@@ -241,7 +232,7 @@ public class WebMemberTests : IClassFixture<WebFixture>
     [Fact]
     public void TenpayNotifyCreditsOnlyAPaidOrderAndOnlyOnce()
     {
-        Browser b = Member("m17tenpay", 0);
+        Browser b = web.Member("m17tenpay", 0);
         int id = (int)web.Rows("select id from brabenix_Member where UserName='m17tenpay'")[0][0];
         b.Post("/User/pay.aspx", Fields("balance", "30", "paytypeid", ((int)CommonLib.API.Pay_APIType.财付通).ToString()));
         Gateway(b.Location, null);
@@ -288,7 +279,7 @@ public class WebMemberTests : IClassFixture<WebFixture>
     [Fact]
     public void MessagesListReadAndDelete()
     {
-        Browser b = Member("m17msg", 0);
+        Browser b = web.Member("m17msg", 0);
         int id = (int)web.Rows("select id from brabenix_Member where UserName='m17msg'")[0][0];
         int other = web.AddMember("m17msg2", 0);
         foreach (var m in new[] { Tuple.Create(id, "第一封17"), Tuple.Create(id, "第二封17"), Tuple.Create(other, "别人的17") })
@@ -315,7 +306,7 @@ public class WebMemberTests : IClassFixture<WebFixture>
     [Fact]
     public void AgentSavesApiKeyAndIpList()
     {
-        Browser b = Member("m17agent", 0);
+        Browser b = web.Member("m17agent", 0);
         int id = (int)web.Rows("select id from brabenix_Member where UserName='m17agent'")[0][0];
         b.Get("/User/AgentControlPanel.aspx");
         Assert.Equal(HttpStatusCode.NotFound, b.Status);
@@ -332,7 +323,7 @@ public class WebMemberTests : IClassFixture<WebFixture>
     [Fact]
     public void TicketThreadTakesRepliesUntilTheMemberClosesIt()
     {
-        Browser b = Member("m17ticket", 0);
+        Browser b = web.Member("m17ticket", 0);
         int id = (int)web.Rows("select id from brabenix_Member where UserName='m17ticket'")[0][0];
         int other = web.AddMember("m17ticket2", 0);
         // tickets as the page's add action stores them (the add form and the list read the class through hidden strings)

@@ -50,22 +50,6 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
         return user;
     }
 
-    private bool SqlLogin(string user, string pass)
-    {
-        try
-        {
-            using (var c = new System.Data.SqlClient.SqlConnection("Data Source=127.0.0.1," + web.Sql.Port + ";User ID=" + user + ";Password=" + pass + ";Pooling=false"))
-            {
-                c.Open();
-                return true;
-            }
-        }
-        catch (System.Data.SqlClient.SqlException)
-        {
-            return false;
-        }
-    }
-
     private static bool MySQLLogin(string user, string pass)
     {
         try
@@ -292,8 +276,8 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
         Assert.Contains(Helper.Decode("5L2/55So5ZKM5bCP57yW5a+G56CB5LiN57u05oyH77yB"), b.Message());
         b.Post("/manage/sql/pwd.aspx", Fields(passField, "sqpass2", pass2Field, "sqpass2"));
         Assert.Contains(Web.Lib.WebErr.管理员信息修改成功.ToString(), b.Message());
-        Assert.True(SqlLogin(name, "sqpass2"));
-        Assert.False(SqlLogin(name, "sqpass1"));
+        Assert.True(CoreTests.SqlLogin(web.Sql.Port, name, "sqpass2"));
+        Assert.False(CoreTests.SqlLogin(web.Sql.Port, name, "sqpass1"));
         Assert.Equal("sqpass2", Helper.DecryptDES(new BLL.SQLUser().GetModel("LoginName='" + name + "'").LoginPass));
 
         // Core backs up and then opens a Serv-U FTP account on the backup folder (OleDb, not under Mono): its error is shown

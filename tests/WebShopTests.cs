@@ -12,8 +12,6 @@ public class WebShopTests : IClassFixture<WebFixture>
     public WebShopTests(WebFixture web)
     {
         this.web = web;
-        // Core's setup.ini holds no user key (a free Core): the site's SN is typed with the free module, as Core's version check needs
-        web.Admin.Post("/Tools/setup.aspx", new Dictionary<string, string> { { "member", "tester" }, { "date", "2030-01-01" }, { "module", "1" } });
         // the mail settings as the admin's settings page leaves them
         DBUtility.DbHelperSQL.ExecuteSql("update brabenix_Setting set SmtpServer='127.0.0.1', SmtpSender='shop@example.com', SmtpUserName='shop', AdminMail='admin@example.com'");
     }
@@ -30,10 +28,7 @@ public class WebShopTests : IClassFixture<WebFixture>
     private Browser Member(string name, decimal money)
     {
         web.Licence();
-        web.AddMember(name, money);
-        Browser b = new Browser(web.Url);
-        b.MemberCookie(name);
-        return b;
+        return web.Member(name, money);
     }
 
     private decimal Money(string name)
