@@ -1,4 +1,4 @@
-﻿/*
+/*
  * Renders a VPS product page and places rental orders from it. A GET request loads the product,
  * data centres, prices, articles, reviews and system types into the template `th` and displays it.
  * Any other method is treated as an order submission: the posted fields are checked and clamped,
