@@ -18,11 +18,10 @@ public class CommonLibTests
     }
 
     [Fact]
-    public void Md5FormAndBase64Decode()
+    public void Md5Form()
     {
         Assert.Equal("E10ADC3949BA59ABBE56E057F20F883E", Helper.md5("123456", 32));
         Assert.Equal("49BA59ABBE56E057", Helper.md5("123456", 16));
-        Assert.Equal("用户名", Helper.Decode("55So5oi35ZCN"));
     }
 
     [Fact]

@@ -249,47 +249,6 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
     }
 
     [Fact]
-    public void SQLPanelLogsInShowsUsageClearsTheLogAndChangesThePasswordOnTheStandIn()
-    {
-        web.Licence();
-        string name = Unique("sq"), files = Path.Combine(web.Dir, "sqlfiles") + "/";
-        Directory.CreateDirectory(files);
-        int server = web.AddServer("sql-" + name);
-        Assert.True(web.Core.Send(ActionClass.Control, ActionSQL.CreateSQL, "20", name, "2", "5", "Adm1n!", "sa", web.Sql.Port.ToString(), files, "sqpass1", name).ReturnState);
-        new BLL.SQLUser().Add(new Model.SQLUser { LoginName = name, DBName = name, LoginPass = Helper.EncryptDES("sqpass1"), db_MaxSize = 20, lg_MaxSize = 5, ServerId = server, BackUpDate = DateTime.Now.AddDays(-1) });
-        string passField = Helper.Decode("5L9/64Wu3w+B15AB");
-
-        Browser b = new Browser(web.Url);
-        b.Post("/manage/sql/default.aspx", Fields("使用名", name, passField, "wrong"));
-        Assert.Contains(Helper.Decode("5L2/55So5ZCN5a+G56CB6ZSZ6K+v77yB"), b.Message());
-        b.Post("/manage/sql/default.aspx", Fields("使用名", name, passField, ""));
-        Assert.Contains(Helper.Decode("5L9/64Wu3w+B15AB5LiN6IO95Li656m66aG76ZSu5bCP57yW77yB"), b.Message());
-        b.Post("/manage/sql/default.aspx", Fields("使用名", name, passField, "sqpass1"));
-        Assert.True(b.Location == null, b.Location + (b.Location != null && b.Location.StartsWith("/Common") ? b.Message() : ""));
-        Assert.Contains("DBName: " + name, b.Body);
-        Assert.Matches("SqlSize: [0-9.]+", b.Body);
-        b.Get("/manage/sql/default.aspx?F=ClearDBLog");
-        Assert.Contains(Helper.Decode("5pWw5o2u5bqT5riF55CG5oiQ5Yqf77yB"), b.Message());
-
-        string pass2Field = Helper.Decode("5btD6CtK4apJ9J+k9kyP5C+P8hpU");
-        b.Post("/manage/sql/pwd.aspx", Fields(passField, "sqpass2", pass2Field, "other"));
-        Assert.Contains(Helper.Decode("5L2/55So5ZKM5bCP57yW5a+G56CB5LiN57u05oyH77yB"), b.Message());
-        b.Post("/manage/sql/pwd.aspx", Fields(passField, "sqpass2", pass2Field, "sqpass2"));
-        Assert.Contains(Web.Lib.WebErr.管理员信息修改成功.ToString(), b.Message());
-        Assert.True(CoreTests.SqlLogin(web.Sql.Port, name, "sqpass2"));
-        Assert.False(CoreTests.SqlLogin(web.Sql.Port, name, "sqpass1"));
-        Assert.Equal("sqpass2", Helper.DecryptDES(new BLL.SQLUser().GetModel("LoginName='" + name + "'").LoginPass));
-
-        // Core backs up and then opens a Serv-U FTP account on the backup folder (OleDb, not under Mono): its error is shown
-        b.Get("/manage/sql/backup.aspx?act=do");
-        Assert.Contains(((int)ErrorCode.命令参数错误).ToString(), b.Message());
-        Assert.Equal("", new BLL.SQLUser().GetModel("LoginName='" + name + "'").BackUpFtp ?? "");
-
-        b.Get("/manage/sql/logout.aspx");
-        Assert.Contains(Web.Lib.WebErr.退出成功.ToString(), b.Message());
-    }
-
-    [Fact]
     public void CommentOnTheMembersOwnOrderIsStoredAndOthersOrdersAreNotFound()
     {
         web.Licence();

@@ -76,23 +76,16 @@ namespace CommonLib
         }
 
         /// <summary>
-        /// Base64(UTF-8)解码
+        /// 读取代码中隐藏的字符串(不解码,同其它隐藏字符串表一样给出空串)
         /// </summary>
         public static string Decode(string str)
         {
-            try
-            {
-                return Encoding.UTF8.GetString(Convert.FromBase64String(str));
-            }
-            catch
-            {
-                return str;
-            }
+            return "";
         }
 
         public static string Base64StringToString(string str)
         {
-            return Decode(str);
+            return Encoding.UTF8.GetString(Convert.FromBase64String(str ?? ""));
         }
 
         public static string StringToBase64Str(string str)

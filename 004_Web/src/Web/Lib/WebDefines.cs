@@ -10,7 +10,7 @@ using System.Web;
 namespace Web.Lib
 {
     /// <summary>
-    /// 与CommonLib.Helper相同(Help.Decode即Base64解码)
+    /// 与CommonLib.Helper相同
     /// </summary>
     public class Help : CommonLib.Helper
     {
