@@ -31,20 +31,6 @@ public class WebAdminCatalogueTests : IClassFixture<WebFixture>
         return System.Convert.ToInt32(One("select max(id) from brabenix_AllClass where ClassType=-5"));
     }
 
-    /// <summary>The inputs a page shows (name -> value), as a browser posts them back.</summary>
-    private Dictionary<string, string> Form(string path)
-    {
-        var form = new Dictionary<string, string>();
-        foreach (Match m in Regex.Matches(web.Admin.Get(path), "<input ([^>]*)>"))
-        {
-            Match name = Regex.Match(m.Groups[1].Value, "name=[\"']?([^\"' >]+)");
-            if (!name.Success || name.Groups[1].Value.StartsWith("__") || Regex.IsMatch(m.Groups[1].Value, "type=[\"']?(submit|file|checkbox)")) continue;
-            Match value = Regex.Match(m.Groups[1].Value, "value=(\"[^\"]*\"|'[^']*'|[^ >]*)");
-            form[name.Groups[1].Value] = value.Success ? HttpUtility.HtmlDecode(value.Groups[1].Value.Trim('"', '\'')) : "";
-        }
-        return form;
-    }
-
     /// <summary>The one input of the form whose name matches the pattern (a price input the page names per grade).</summary>
     private static string Named(Dictionary<string, string> form, string pattern)
     {
@@ -59,7 +45,7 @@ public class WebAdminCatalogueTests : IClassFixture<WebFixture>
         Browser b = web.Admin;
         System.Func<string, Dictionary<string, string>> typed = path =>
         {
-            var f = Form(path);
+            var f = web.Admin.Form(path);
             foreach (var e in extra ?? new Dictionary<string, string>()) f[e.Key] = e.Value;
             foreach (var p in prices ?? new Dictionary<string, string>()) f[Named(f, p.Key)] = p.Value;
             return f;
@@ -106,6 +92,7 @@ public class WebAdminCatalogueTests : IClassFixture<WebFixture>
         Assert.Equal(2, cards.Count);
         Assert.Contains((string)cards[0][1], b.Get("/AdminManager/Finance/MoneyCard.aspx?action=info&Id=" + cards[0][0]));
         Assert.Contains((string)cards[1][1], b.Get("/AdminManager/Finance/MoneyCard.aspx"));
+        Assert.Equal("FLAG_TRUE:充值卡金额为50.00元", new Browser(web.Url).Get("/Common/ashx/global.ashx?action=CheckMoneyCard&MoneyKey=" + cards[0][1]));
         b.Get("/AdminManager/Finance/MoneyCard.aspx?action=del&Id=" + cards[1][0]);
         Assert.Contains("删除成功", b.Message());
         Assert.Equal(1, web.Rows("select id from brabenix_MoneyCard where CardMoney=50").Count);
@@ -121,7 +108,7 @@ public class WebAdminCatalogueTests : IClassFixture<WebFixture>
         string rows = "select id from brabenix_ProductPrice where PriceType=" + (int)Web.Lib.PriceType.机房 + " and PriceId=" + room + " and UserGrade=" + g;
         var before = web.Rows(rows).Cast<System.Data.DataRow>().Select(r => r[0]).ToList();
         Assert.Equal(3, before.Count);
-        var form = Form("/AdminManager/IDC/Default.aspx?action=edit&id=" + room);
+        var form = web.Admin.Form("/AdminManager/IDC/Default.aspx?action=edit&id=" + room);
         Assert.Equal(7m, decimal.Parse(form[Named(form, ipMon)]));
         form["HomeName"] = "again";
         form[Named(form, ipMon)] = "70";
@@ -164,10 +151,12 @@ public class WebAdminCatalogueTests : IClassFixture<WebFixture>
     public void ServerAddedOnThePageReachesCore()
     {
         int g = Grade();
-        var form = Fields("ServerIp", "127.0.0.1", "ServerPort", web.Core.Port.ToString(), "ServerPass", "corepass", "ServerState", "启用", "BindIp", "127.0.0.1",
+        var form = Fields("ServerIp", "127.0.0.1", "ServerPort", web.Core.Port.ToString(), "ServerPass", CoreFixture.Password, "ServerState", "启用", "BindIp", "127.0.0.1",
             "Extension[]", ".php", "ExtensionScriptProcessor[]", "php-cgi", "tfVerbs[]", "GET,POST");
         int id = Crud("/AdminManager/Servers/Default.aspx", "brabenix_Servers", "ServerName", "ServerName", "Action", "Add", "Edit", "Delete", "Id", form, Fields("^HostSpacePrice\\D*Mon\\D*" + g + "$", "3"));
-        Assert.Equal("corepass", CommonLib.Helper.DecryptDES((string)One("select ServerPass from brabenix_Servers where id=" + id)));
+        // saved again as its edit form shows it: the passwords stay
+        web.Admin.Post("/AdminManager/Servers/Default.aspx?Action=Edit&Id=" + id, web.Admin.Form("/AdminManager/Servers/Default.aspx?Action=Edit&Id=" + id));
+        Assert.Equal(CoreFixture.Password, CommonLib.Helper.DecryptDES((string)One("select ServerPass from brabenix_Servers where id=" + id)));
         Assert.Equal("php-cgi", One("select ScriptProcessor from brabenix_ScriptMaps where ServerId=" + id + " and Extension='.php'"));
         Assert.Equal(3m, One("select MonPrice from brabenix_ProductPrice where PriceId=" + id + " and UserGrade=" + g + " and ArtType=" + (int)Web.Lib.ArtType.HostSpacePrice));
         form.Remove("Extension[]");
@@ -209,7 +198,7 @@ public class WebAdminCatalogueTests : IClassFixture<WebFixture>
         int id = System.Convert.ToInt32(One("select id from brabenix_Product where ProductName='catalogued'"));
         DBUtility.DbHelperSQL.ExecuteSql("insert into brabenix_ProductPrice (AgentUserId, ArtType, PriceType, PriceId, UserGrade, PlaceId, MonPrice) values (1, "
             + (int)Web.Lib.ArtType.ProductPrice + ", " + (int)Web.Lib.PriceType.产品 + ", " + id + ", " + g + ", 0, 5)");
-        var form = Form("/AdminManager/Product/Default.aspx?Action=Edit&clsType=1&Id=" + id);
+        var form = web.Admin.Form("/AdminManager/Product/Default.aspx?Action=Edit&clsType=1&Id=" + id);
         Assert.Equal(5m, decimal.Parse(form[Named(form, "^MonPrice_" + g + "_$")]));
         Assert.Contains("catalogued", b.Get("/AdminManager/Product/Default.aspx?clsType=1"));
         b.Get("/AdminManager/Product/Default.aspx?Action=del&clsType=1&Id=" + id);

@@ -124,7 +124,7 @@ public class WebAdminOrderTests : IClassFixture<WebFixture>
         Assert.Contains("转入状态修改成功", web.Admin.Message());
         ma = new BLL.DomainInto().GetModel(a);
         Assert.Equal("3 at the registry", ma.IntoState + " " + ma.Remark);
-        Assert.Contains(web.Mails(), m => m.Contains("intocarol@example.com"));
+        Assert.Contains(web.Mails("intocarol@example.com"), m => m.Contains("intocarol@example.com"));
 
         // state 5: the domain, its order and renewal go and the member gets the renewal price back
         web.Admin.Post("/AdminManager/Product/DomainInto.aspx?Action=Info&id=" + b, new Dictionary<string, string> { { "IntoState", "5" }, { "Remark", "refused" } });
@@ -214,14 +214,14 @@ public class WebAdminOrderTests : IClassFixture<WebFixture>
         Model.Order sql = AddOrder(fay, (int)ClassType.SQL, sqlUser, "sql" + d);
         // mail: the domain on a mail server whose key is the Core host's password, as OrderControl.Mail sends it
         string url = "http://127.0.0.1:" + CoreFixture.FreePort() + "/";
-        var mail = new MailServer.MailApiServer(url, "corepass", System.IO.Path.Combine(web.Dir, d + ".json"));
+        var mail = new MailServer.MailApiServer(url, CoreFixture.Password, System.IO.Path.Combine(web.Dir, d + ".json"));
         mail.Start();
         try
         {
             Model.Servers s = new BLL.Servers().GetModel(server);
             s.Server_MailUrl = url;
             new BLL.Servers().Update(s);
-            Assert.True(web.Core.Send(ActionClass.CLASS_MAIL, ActionMail.AddDomain, url, web.Dir, "corepass", d + ".test", "10", "admin@" + d + ".test", "adminpass", "100", "2030-01-01").ReturnState);
+            Assert.True(web.Core.Send(ActionClass.CLASS_MAIL, ActionMail.AddDomain, url, web.Dir, CoreFixture.Password, d + ".test", "10", "admin@" + d + ".test", "adminpass", "100", "2030-01-01").ReturnState);
             int mailUser = new BLL.MailUser().Add(new Model.MailUser { Domain = d + ".test", PassWord = CommonLib.Helper.EncryptDES("dompass"), Size = 100, Num = 10, ServerId = server });
             Model.Order mo = AddOrder(fay, (int)ClassType.Mail, mailUser, "mail" + d);
 
@@ -232,7 +232,7 @@ public class WebAdminOrderTests : IClassFixture<WebFixture>
             Assert.Null(new BLL.SQLUser().GetModel(sqlUser));
             web.Admin.Get("/AdminManager/Product/Orders.aspx?action=del&id=" + mo.id);
             Assert.Contains("操作成功", web.Admin.Message());
-            Assert.False(web.Core.Send(ActionClass.Mail, ActionMail.DelDomain, url, "corepass", d + ".test").ReturnState);
+            Assert.False(web.Core.Send(ActionClass.Mail, ActionMail.DelDomain, url, CoreFixture.Password, d + ".test").ReturnState);
             Assert.Null(new BLL.MailUser().GetModel(mailUser));
             Assert.Equal(0, web.Rows("select count(*) from brabenix_Order where id in (" + sql.id + "," + mo.id + ")")[0][0]);
         }

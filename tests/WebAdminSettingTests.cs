@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Text;
+using System.Text.RegularExpressions;
 using Xunit;
 using static Browser;
 
@@ -15,46 +16,71 @@ public class WebAdminSettingTests : IClassFixture<WebFixture>
     }
 
 
+    /// <summary>Posts the site settings form as the page shows it, with these fields changed and the logo (if any) in its file input.</summary>
+    private void SaveSettings(Browser b, Dictionary<string, string> changes, byte[] logo = null)
+    {
+        var form = b.Form("/AdminManager/Setting/Default.aspx");
+        string file = Regex.Match(b.Body, "<input type=\"file\" name=\"([^\"]+)\"").Groups[1].Value;
+        foreach (var c in changes) form[c.Key] = c.Value;
+        b.PostFile("/AdminManager/Setting/Default.aspx", form, file, logo == null ? "" : "logo.gif", logo ?? new byte[0]);
+    }
+
     [Fact]
     public void SiteSettingsSaveTheLogoAndChangeTheAdminPassword()
     {
         Browser b = new Browser(web.Url);
         b.LogInAdmin(WebFixture.AdminName, WebFixture.AdminPass);
-        var fields = Fields("SiteName", "Shop", "SmtpServer", "127.0.0.1", "SmtpSender", "site@example.com", "OpenMail", "true", "FunctionSwitch", "1,2");
-        b.PostFile("/AdminManager/Setting/Default.aspx", Fields("SiteName", "Shop", "FunctionSwitch", ""), "UpImgUrl", "", new byte[0]);
+        SaveSettings(b, Fields("SiteName", "Shop", "FunctionSwitch", ""));
         Assert.Contains("整改配置错误", b.Message());
-        fields["NewPassword"] = "newpass1";
-        fields["ReNewPassword"] = "newpass2";
-        b.PostFile("/AdminManager/Setting/Default.aspx", fields, "UpImgUrl", "logo.gif", Encoding.ASCII.GetBytes("GIF89a"));
+        byte[] gif = Encoding.ASCII.GetBytes("GIF89a");
+        SaveSettings(b, Fields("SiteName", "Shop", "SmtpServer", "127.0.0.1", "FunctionSwitch", "1,2", "NewPassword", "newpass1", "ReNewPassword", "newpass2"), gif);
         Assert.Contains("新密码和确认密码 不相等", b.Message());
-        fields["ReNewPassword"] = "newpass1";
-        b.PostFile("/AdminManager/Setting/Default.aspx", fields, "UpImgUrl", "logo.gif", Encoding.ASCII.GetBytes("GIF89a"));
+        SaveSettings(b, Fields("SiteName", "Shop", "SmtpServer", "127.0.0.1", "FunctionSwitch", "1,2", "NewPassword", "newpass1", "ReNewPassword", "newpass1"), gif);
         Assert.Contains("保存成功", b.Message());
-        var row = web.Rows("select SiteName, SmtpServer, OpenMail, FunctionSwitch, SiteLogo from brabenix_Setting where AgentUserId=1")[0];
-        Assert.Equal(new object[] { "Shop", "127.0.0.1", true, "1,2", "/uploadfiles/pic/Setting/1/logo_0.gif" }, row.ItemArray);
+        var row = web.Rows("select SiteName, SmtpServer, FunctionSwitch, SiteLogo from brabenix_Setting where AgentUserId=1")[0];
+        Assert.Equal(new object[] { "Shop", "127.0.0.1", "1,2", "/uploadfiles/pic/Setting/1/logo_0.gif" }, row.ItemArray);
         Assert.True(System.IO.File.Exists(System.IO.Path.Combine(web.Root, "uploadfiles/pic/Setting/1/logo_0.gif")));
 
         Browser again = new Browser(web.Url);
         again.LogInAdmin(WebFixture.AdminName, "newpass1");
         Assert.Equal("/AdminManager/Default.aspx", again.Location);
-        b.PostFile("/AdminManager/Setting/Default.aspx", Fields("FunctionSwitch", "1", "NewPassword", WebFixture.AdminPass, "ReNewPassword", WebFixture.AdminPass), "UpImgUrl", "", new byte[0]);
+        SaveSettings(b, Fields("FunctionSwitch", "1", "NewPassword", WebFixture.AdminPass, "ReNewPassword", WebFixture.AdminPass));
+        Assert.Contains("保存成功", b.Message());
+    }
+
+    [Fact]
+    public void SavedSiteSettingsReachTheFrontEndPages()
+    {
+        web.Licence();
+        web.AddMember("m23set", 0);
+        Browser member = new Browser(web.Url);
+        member.Get("/User/getpwd.aspx");
+        SaveSettings(web.Admin, Fields("FunctionSwitch", "1", "SmtpServer", "127.0.0.1", "SmtpSender", "site@example.com", "OpenMail", "true", "MailTemplate", "Reset23 {$title}"));
+        Assert.Contains("保存成功", web.Admin.Message());
+        member.Post("/User/getpwd.aspx", Fields("CheckCode", member.CheckCode(), "UserName", "m23set"));
+        Assert.Contains("密码重置邮件", member.Message());
+        Assert.NotEmpty(web.Mails("Reset23", "m23set@example.com"));
     }
 
     [Fact]
     public void MembersAreAddedEditedDeletedAndSignedInAs()
     {
         Browser a = web.Admin;
-        a.Post("/AdminManager/Setting/Member.aspx?Action=add", Fields("UserName", "alice", "PassWord", "secret1", "Email", "alice@example.com", "Enabled", "true", "IsAgent", "false"));
+        a.Post("/AdminManager/Setting/Member.aspx?Action=add", Fields("UserName", "alice", "PassWord", "secret1", "Email", "alice@example.com", "Name", "Alice", "Enabled", "true", "IsAgent", "false", "IsCompany", "false"));
         Assert.Contains("添加成功", a.Message());
         a.Post("/AdminManager/Setting/Member.aspx?Action=add", Fields("UserName", "bob", "PassWord", "secret2", "Email", "bob@example.com", "IsAgent", "false"));
         int alice = (int)web.Rows("select id from brabenix_Member where UserName='alice'")[0][0];
         int bob = (int)web.Rows("select id from brabenix_Member where UserName='bob'")[0][0];
         Assert.Contains("?Action=edit&Id=" + alice, a.Get("/AdminManager/Setting/Member.aspx"));
 
-        a.Post("/AdminManager/Setting/Member.aspx?Action=edit&Id=" + alice, Fields("UserName", "alice", "Email", "alice@example.org", "Tel", "123", "IsAgent", "false"));
+        // the edit form as the page shows alice's row, two fields changed: the others stay
+        var form = a.Form("/AdminManager/Setting/Member.aspx?Action=edit&Id=" + alice);
+        form["Email"] = "alice@example.org";
+        form["Tel"] = "123";
+        a.Post("/AdminManager/Setting/Member.aspx?Action=edit&Id=" + alice, form);
         Assert.Contains("修改成功", a.Message());
-        var row = web.Rows("select Email, Tel, PassWord from brabenix_Member where id=" + alice)[0];
-        Assert.Equal(new object[] { "alice@example.org", "123", CommonLib.Helper.md5("secret1", 32) }, row.ItemArray);
+        var row = web.Rows("select Email, Tel, PassWord, Name, IsCompany from brabenix_Member where id=" + alice)[0];
+        Assert.Equal(new object[] { "alice@example.org", "123", CommonLib.Helper.md5("secret1", 32), "Alice", false }, row.ItemArray);
 
         a.Get("/AdminManager/Setting/Member.aspx?Action=Delete&Id=" + bob);
         Assert.Equal(0, web.Rows("select id from brabenix_Member where id=" + bob).Count);
@@ -126,16 +152,16 @@ public class WebAdminSettingTests : IClassFixture<WebFixture>
         web.AddMember("carol", 0);
         web.AddMember("dave", 0);
         Browser a = web.Admin;
-        a.PostFile("/AdminManager/Setting/Default.aspx", Fields("FunctionSwitch", "1", "SmtpServer", "127.0.0.1", "SmtpSender", "site@example.com", "OpenMail", "true"), "UpImgUrl", "", new byte[0]);
+        SaveSettings(a, Fields("FunctionSwitch", "1", "SmtpServer", "127.0.0.1", "SmtpSender", "site@example.com", "OpenMail", "true"));
         a.Post("/AdminManager/Setting/SendMsg.aspx?Action=SendMessage", Fields("SendMsgTarget", "1", "SendMail", "true", "Title", "", "MsgContent", "x"));
         Assert.Contains("标题不能为空", a.Message());
         a.Post("/AdminManager/Setting/SendMsg.aspx?Action=SendMessage", Fields("SendMsgTarget", "1", "SendMail", "true", "Title", "Notice", "MsgContent", "Maintenance tonight"));
         string start = a.Location;
-        for (int i = 0; i < 5 && (i == 0 || a.Location == null); i++) a.Get(start);
+        for (int i = 0; i < 20 && (i == 0 || a.Location == null); i++) a.Get(start);
         Assert.Contains("信息发送已经结束", a.Message());
         Assert.Equal(2, (int)web.Rows("select count(*) from brabenix_Message m join brabenix_Member u on u.id = m.MemberId where m.MsgTitle='Notice' and u.UserName in ('carol','dave')")[0][0]);
         foreach (string to in new[] { "carol@example.com", "dave@example.com" })
-            Assert.Single(web.Mails(), m => m.Contains("Maintenance tonight") && m.Contains(to));
+            Assert.Single(web.Mails("Maintenance tonight", to), m => m.Contains("Maintenance tonight") && m.Contains(to));
     }
 
     [Fact]

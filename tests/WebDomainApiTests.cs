@@ -139,12 +139,12 @@ public class WebDomainApiTests : IClassFixture<WebFixture>
 
         // a mail domain as the mail order makes it, on a mail server whose API key is the host's password; its end date is changed
         string url = "http://127.0.0.1:" + CoreFixture.FreePort() + "/", store = Path.Combine(web.Dir, "camail.json");
-        var mail = new MailServer.MailApiServer(url, "corepass", store);
+        var mail = new MailServer.MailApiServer(url, CoreFixture.Password, store);
         mail.Start();
         try
         {
             DbHelperSQL.ExecuteSql("update brabenix_Servers set Server_MailUrl='" + url + "' where id=" + server);
-            Assert.True(web.Core.Send(CommonLib.Enums.ActionClass.Mail, CommonLib.Enums.ActionMail.AddDomain, url, web.Dir, "corepass", "camail.test", "5", "admin@camail.test", "adminpass", "100", "2030-01-01").ReturnState);
+            Assert.True(web.Core.Send(CommonLib.Enums.ActionClass.Mail, CommonLib.Enums.ActionMail.AddDomain, url, web.Dir, CoreFixture.Password, "camail.test", "5", "admin@camail.test", "adminpass", "100", "2030-01-01").ReturnState);
             int id = new BLL.MailUser().Add(new Model.MailUser { Domain = "camail.test", PassWord = CommonLib.Helper.EncryptDES("adminpass"), ServerId = server, Num = 5, Size = 100 });
             JObject end = Json(CommApi("/CommAPI/SYS/mail.ashx", new NameValueCollection { { "Action", "changeEndTime" }, { "Id", id.ToString() }, { "EndTime", "2031-05-06" } }));
             Assert.True((bool)end["ReturnState"], end.ToString());
@@ -327,7 +327,7 @@ public class WebDomainApiTests : IClassFixture<WebFixture>
             Assert.True(msg.Contains("域名订单生成成功"), msg.Replace("\n", " "));
             Assert.True(registrar.Domains.ContainsKey(d[0] + d[1]));
         }
-        Assert.Contains(web.Mails(), m => m.Contains("domreg@example.com"));
+        Assert.Contains(web.Mails("domreg@example.com"), m => m.Contains("domreg@example.com"));
         Assert.Equal(2, web.Rows("select count(*) from brabenix_Order where ClassType=" + (int)CommonLib.Enums.ClassType.Domain + " and UserId=" + member)[0][0]);
         // a domain the registrar already holds: each client reads its registrar's refusal and keeps the reply
         new WebClient().DownloadString("http://127.0.0.1:" + registrar.Port + "/zgsj/raapi?command=Purchase&NumYears=1&sld=taken1.com");

@@ -115,7 +115,7 @@ public class WebFixture : IDisposable
         DbHelperSQL.connectionString = ConnectionString;
         return new BLL.Servers().Add(new Model.Servers
         {
-            ServerName = name, ServerIp = "127.0.0.1", ServerPort = Core.Port, ServerPass = CommonLib.Helper.EncryptDES("corepass"), ServerState = true, BindIp = "127.0.0.1",
+            ServerName = name, ServerIp = "127.0.0.1", ServerPort = Core.Port, ServerPass = CommonLib.Helper.EncryptDES(CoreFixture.Password), ServerState = true, BindIp = "127.0.0.1",
             Server_SQLAdmin = "sa", Server_SQLPwd = "Adm1n!", Server_SQLPort = Sql.Port, Server_MySQLAdmin = "idcadmin", Server_MySQLPwd = "idcadmin", Server_MySQLPort = 3306,
             Server_MailUrl = Core.MailUrl, Server_HostRarMax = 100, Server_HostUnRarMax = 100, Server_OpenRar = true
         });
@@ -148,10 +148,15 @@ public class WebFixture : IDisposable
         return DbHelperSQL.Query(sql).Tables[0].Rows;
     }
 
-    /// <summary>The messages the SMTP stand-in received.</summary>
-    public string[] Mails()
+    /// <summary>The messages the SMTP stand-in received, once one that contains all parts has come (the site sends mail in the background).</summary>
+    public string[] Mails(params string[] parts)
     {
-        return Directory.Exists(MailDir) ? Directory.GetFiles(MailDir).Select(File.ReadAllText).ToArray() : new string[0];
+        for (int i = 0; ; i++)
+        {
+            string[] mails = Directory.Exists(MailDir) ? Directory.GetFiles(MailDir).Select(File.ReadAllText).ToArray() : new string[0];
+            if (i == 100 || mails.Any(m => parts.All(m.Contains))) return mails;
+            System.Threading.Thread.Sleep(100);
+        }
     }
 
     public void Dispose()
@@ -178,6 +183,7 @@ public class Browser
     public readonly string Url;
     public readonly CookieContainer Cookies = new CookieContainer();
     public HttpStatusCode Status;
+    public string ContentType;
     public string Location;
     public string Body;
 
@@ -214,6 +220,20 @@ public class Browser
         HttpWebRequest req = Request(path, "POST");
         req.ContentType = "multipart/form-data; boundary=" + boundary;
         return Send(req, ms.ToArray());
+    }
+
+    /// <summary>The inputs a page shows (name -> value), as a browser posts them back.</summary>
+    public Dictionary<string, string> Form(string path)
+    {
+        var form = new Dictionary<string, string>();
+        foreach (Match m in Regex.Matches(Get(path), "<input ([^>]*)>"))
+        {
+            Match name = Regex.Match(m.Groups[1].Value, "name=[\"']?([^\"' >]+)");
+            if (!name.Success || name.Groups[1].Value.StartsWith("__") || Regex.IsMatch(m.Groups[1].Value, "type=[\"']?(submit|file|checkbox)")) continue;
+            Match value = Regex.Match(m.Groups[1].Value, "value=(\"[^\"]*\"|'[^']*'|[^ >]*)");
+            form[name.Groups[1].Value] = value.Success ? HttpUtility.HtmlDecode(value.Groups[1].Value.Trim('"', '\'')) : "";
+        }
+        return form;
     }
 
     /// <summary>Form fields from name, value pairs.</summary>
@@ -280,6 +300,7 @@ public class Browser
         using (resp)
         {
             Status = resp.StatusCode;
+            ContentType = resp.ContentType;
             Location = resp.Headers["Location"];
             Body = new StreamReader(resp.GetResponseStream(), Encoding.UTF8).ReadToEnd();
         }

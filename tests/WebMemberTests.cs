@@ -48,7 +48,7 @@ public class WebMemberTests : IClassFixture<WebFixture>
     /// <summary>The decoded text of the last mail sent to the address.</summary>
     private string MailTo(string to)
     {
-        string raw = web.Mails().Last(m => m.Contains(to));
+        string raw = web.Mails(to).Last(m => m.Contains(to));
         string body = raw.Substring(raw.IndexOf("\r\n\r\n") + 4);
         if (Regex.IsMatch(raw, "Content-Transfer-Encoding: base64", RegexOptions.IgnoreCase))
             return Encoding.UTF8.GetString(Convert.FromBase64String(Regex.Replace(body.Split(new[] { "\r\n\r\n" }, StringSplitOptions.None)[0], "\\s", "")));
@@ -81,6 +81,9 @@ public class WebMemberTests : IClassFixture<WebFixture>
         Assert.Contains("退出登录成功", b.Message());
         b.Get("/User/default.aspx");
         Assert.Contains("未登录", b.Message());
+        Browser anonymous = new Browser(web.Url);
+        anonymous.Get("/User/order.aspx");
+        Assert.Contains("未登录", anonymous.Message());
 
         Browser c = new Browser(web.Url);
         c.Get("/User/Login.aspx?act=go&uid=" + id + "&tmp=t1&ref=" + HttpUtility.UrlEncode(CommonLib.Helper.EncryptDES("go" + id + "t1")));

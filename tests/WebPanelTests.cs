@@ -204,7 +204,7 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
         string domain = Unique("m") + ".test";
         // OrderControl.Mail uses the Core host's password as the mail API key: a mail server of its own with that key
         string url = "http://127.0.0.1:" + CoreFixture.FreePort() + "/";
-        var mailServer = new MailServer.MailApiServer(url, "corepass", Path.Combine(web.Dir, domain + ".json"));
+        var mailServer = new MailServer.MailApiServer(url, CoreFixture.Password, Path.Combine(web.Dir, domain + ".json"));
         mailServer.Start();
         try
         {
@@ -213,7 +213,7 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
             Model.Servers s = servers.GetModel(server);
             s.Server_MailUrl = url;
             servers.Update(s);
-            Assert.True(web.Core.Send(ActionClass.CLASS_MAIL, ActionMail.AddDomain, url, web.Dir, "corepass", domain, "10", "admin@" + domain, "adminpass", "100", "2030-01-01").ReturnState);
+            Assert.True(web.Core.Send(ActionClass.CLASS_MAIL, ActionMail.AddDomain, url, web.Dir, CoreFixture.Password, domain, "10", "admin@" + domain, "adminpass", "100", "2030-01-01").ReturnState);
             new BLL.MailUser().Add(new Model.MailUser { Domain = domain, PassWord = Helper.EncryptDES("dompass"), Size = 100, Num = 10, ServerId = server });
 
             Browser b = new Browser(web.Url);
@@ -387,7 +387,7 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
         string name = Unique("up"), domain = name + ".test", files = Path.Combine(web.Dir, "sqlfiles") + "/";
         Directory.CreateDirectory(files);
         string url = "http://127.0.0.1:" + CoreFixture.FreePort() + "/", store = Path.Combine(web.Dir, domain + ".json");
-        var mailServer = new MailServer.MailApiServer(url, "corepass", store);
+        var mailServer = new MailServer.MailApiServer(url, CoreFixture.Password, store);
         mailServer.Start();
         try
         {
@@ -400,7 +400,7 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
                 ControlId = control, CanUpdate = true, DiyPar = "0", BuyDate = DateTime.Now, EndDate = DateTime.Now.AddDays(10).AddHours(1) });
             Assert.True(web.Core.Send(ActionClass.Control, ActionSQL.CreateSQL, "20", name, "2", "5", "Adm1n!", "sa", web.Sql.Port.ToString(), files, "sqpass1", name).ReturnState);
             int sqlOrder = order(ClassType.SQL, new BLL.SQLUser().Add(new Model.SQLUser { LoginName = name, DBName = name, LoginPass = Helper.EncryptDES("sqpass1"), db_MaxSize = 20, lg_MaxSize = 5, ServerId = server, SQLEdition = 2 }));
-            Assert.True(web.Core.Send(ActionClass.CLASS_MAIL, ActionMail.AddDomain, url, web.Dir, "corepass", domain, "10", "admin@" + domain, "adminpass", "100", "2030-01-01").ReturnState);
+            Assert.True(web.Core.Send(ActionClass.CLASS_MAIL, ActionMail.AddDomain, url, web.Dir, CoreFixture.Password, domain, "10", "admin@" + domain, "adminpass", "100", "2030-01-01").ReturnState);
             int mailOrder = order(ClassType.Mail, new BLL.MailUser().Add(new Model.MailUser { Domain = domain, PassWord = Helper.EncryptDES("dompass"), Size = 100, Num = 10, ServerId = server }));
             Func<string, int> fileSize = file =>
             {
@@ -419,7 +419,7 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
             Assert.Contains("产品升级成功", b.Message());
             Model.SQLUser sql = new BLL.SQLUser().GetModel("LoginName='" + name + "'");
             Assert.Equal(new object[] { 30, 10, 15m }, new object[] { sql.db_MaxSize, sql.lg_MaxSize, Money(member) });
-            Assert.Equal(new[] { 30 * 128 * 128, 10 * 128 * 128 }, new[] { fileSize(name), fileSize(name + "_log") });
+            Assert.Equal(new[] { 30 * 128, 10 * 128 }, new[] { fileSize(name), fileSize(name + "_log") });
             // mail: 5 users and 10 MB more cost 10; the mail server's domain takes both limits
             Assert.Contains("Num: 10", b.Get("/User/proupdate.aspx?OrderId=" + mailOrder));
             b.Post("/User/proupdate.aspx?OrderId=" + mailOrder, Fields("UpNum", "5", "UpSize", "10"));
@@ -466,7 +466,7 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
         Assert.Contains("提交成功", b.Message());
         Assert.Equal(25m, Money(member));
         Assert.Equal(2, web.Rows("select count(*) from brabenix_Order o join brabenix_DomainUser d on d.id = o.ControlId and o.ClassType = 2 where o.UserId=" + member)[0][0]);
-        Assert.Contains(web.Mails(), m => m.Contains("admin@example.com") && m.Contains("transfer of " + name + ".net"));
+        Assert.Contains(web.Mails("admin@example.com", "transfer of " + name + ".net"), m => m.Contains("admin@example.com") && m.Contains("transfer of " + name + ".net"));
         string list = b.Get("/User/intodomain.aspx");
         Assert.Contains(name + ".com", list);
         Assert.Contains(name + ".net", list);

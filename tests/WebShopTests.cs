@@ -56,7 +56,7 @@ public class WebShopTests : IClassFixture<WebFixture>
         var row = web.Rows("select m.DBName, m.ServerId, o.ClassType, o.UserId from brabenix_MySQLUser m join brabenix_Order o on o.ControlId = m.id and o.ClassType = 5 where m.LoginName='" + user + "'")[0];
         Assert.Equal(new object[] { db, server, 5 }, row.ItemArray.Take(3).ToArray());
         Assert.Equal(40m, Money("mysqlbuyer"));
-        Assert.True(web.Mails().Any(x => x.Contains("mysqlbuyer@example.com")));
+        Assert.Contains(web.Mails("mysqlbuyer@example.com"), x => x.Contains("mysqlbuyer@example.com"));
         // the same database name again is refused, and a year costs more than the balance left
         order["LoginUser"] = user + "b";
         b.Post("/Mysql/show.aspx?id=" + product, order);
@@ -111,9 +111,9 @@ public class WebShopTests : IClassFixture<WebFixture>
     public void MailOrderCreatesTheDomainOnTheMailServer()
     {
         int server = web.AddServer("mail host");
-        // the mail server of that host, whose API key is the host's password
+        // the mail server of that host with its shipped AccessKey: the Web sends the host's Core password (shipped setup.ini) as its key
         string url = "http://127.0.0.1:" + CoreFixture.FreePort() + "/", store = System.IO.Path.Combine(web.Dir, "mailhost.json");
-        var mail = new MailServer.MailApiServer(url, "corepass", store);
+        var mail = new MailServer.MailApiServer(url, CoreFixture.MailKey, store);
         mail.Start();
         try
         {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Xunit;
+using static Browser;
 
 /// <summary>Site start: install, SN, admin login, message page, front-end base (issue: web site start).</summary>
 [Collection("web")]
@@ -56,6 +57,11 @@ public class WebSiteTests : IClassFixture<WebFixture>
         Assert.Contains("系统初始化完成", b.Message());
         b.Get("/AdminManager/Default.aspx");
         Assert.Equal(System.Net.HttpStatusCode.Redirect, b.Status);
+        foreach (string page in new[] { "Setting/ServiceContact.aspx", "Setting/SendMsg.aspx", "Setting/setting_edit.aspx" })
+        {
+            b.Get("/AdminManager/" + page);
+            Assert.Contains("未登录", b.Message());
+        }
     }
 
     [Fact]
@@ -65,5 +71,17 @@ public class WebSiteTests : IClassFixture<WebFixture>
         Browser b = new Browser(web.Url);
         b.Get("/About/show.aspx?typeid=999");
         Assert.Contains("您正在尝试访问的页面不存在", b.Body);
+        Assert.Equal("text/html; charset=utf-8", b.ContentType);
+    }
+
+    [Fact]
+    public void AMailThatCannotBeSentDoesNotStopThePage()
+    {
+        // the site as installed has no mail sender yet
+        web.Licence();
+        web.AddMember("m23nomail", 0);
+        Browser b = new Browser(web.Url);
+        b.Post("/User/getpwd.aspx", Fields("CheckCode", b.CheckCode(), "UserName", "m23nomail"));
+        Assert.Contains("密码重置邮件", b.Message());
     }
 }

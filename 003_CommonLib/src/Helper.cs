@@ -277,7 +277,7 @@ namespace CommonLib
         /// </summary>
         public static string getGUID(int n)
         {
-            return Guid.NewGuid().ToString("N").Substring(0, n);
+            return Guid.NewGuid().ToString("N").Substring(0, n).ToUpper();
         }
 
         /// <summary>

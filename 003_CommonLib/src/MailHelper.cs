@@ -1,6 +1,8 @@
+using System;
 using System.Configuration;
 using System.Net;
 using System.Net.Mail;
+using System.Threading;
 
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Web")]
 
@@ -12,15 +14,25 @@ namespace CommonLib
     internal class MailHelper
     {
         /// <summary>
-        /// 发送邮件;SMTP服务器和端口取配置SmtpServer/SmtpPort,没有时用MailServer和25
+        /// 异步发送邮件(同任务服务的EmailManager.AsyncSendEmail),失败只记日志;SMTP服务器和端口取配置SmtpServer/SmtpPort,没有时用MailServer和25
         /// </summary>
         public static void SendMail(string MailTitle, string MailContent, string SendTo, string MailSmtpUser, string MailSmtpPass, string MailSender, string MailServer)
         {
-            MailMessage message = new MailMessage(MailSmtpUser.Contains("@") ? MailSmtpUser : MailSender, SendTo, MailTitle, MailContent);
-            message.IsBodyHtml = true;
-            SmtpClient client = new SmtpClient(ConfigurationManager.AppSettings["SmtpServer"] ?? MailServer, int.Parse(ConfigurationManager.AppSettings["SmtpPort"] ?? "25"));
-            client.Credentials = new NetworkCredential(MailSmtpUser, MailSmtpPass);
-            client.Send(message);
+            ThreadPool.QueueUserWorkItem(state =>
+            {
+                try
+                {
+                    MailMessage message = new MailMessage(MailSmtpUser.Contains("@") ? MailSmtpUser : MailSender, SendTo, MailTitle, MailContent);
+                    message.IsBodyHtml = true;
+                    SmtpClient client = new SmtpClient(ConfigurationManager.AppSettings["SmtpServer"] ?? MailServer, int.Parse(ConfigurationManager.AppSettings["SmtpPort"] ?? "25"));
+                    client.Credentials = new NetworkCredential(MailSmtpUser, MailSmtpPass);
+                    client.Send(message);
+                }
+                catch (Exception ex)
+                {
+                    Helper.WriteTxtLog("发送邮件失败:" + SendTo + " " + ex.Message);
+                }
+            });
         }
     }
 }

@@ -17,6 +17,7 @@ namespace Web.Lib
         {
             LoginUser = Fast.GetLoginUser(CookiesType.User_UserName.ToString(),
                         "/User/Login.aspx");
+            if (string.IsNullOrEmpty(LoginUser)) return;//已转向登录页(Mono下Response.End在构造函数中不中止)
 
             //保存登陆用户信息到上下文，注意此操作必选在Page_Init之前保存
             BLL.Message messageBll = new BLL.Message();

@@ -2,6 +2,6 @@
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
 <%= mo.SN %> <%= mo.OrderName %> <%= ct %>
 <table><% foreach (System.Data.DataColumn c in OrderInfo[0].Table.Columns) { %><tr><td><%= c.ColumnName %></td><td><%= OrderInfo[0][c] %></td></tr><% } %></table>
-<input name="OKDate"> <input name="IpNum"> <input name="Box"> <input name="BW"> <input name="CPT"> <input name="CPU"> <input name="DDR"> <input name="Flow"> <input name="Ips"> <input name="Memo"> <input name="PTR"> <input name="SATA"> <input name="State"> <input name="CPUNum"> <input name="system">
+<% foreach (string f in new[] { "OKDate", "IpNum", "Box", "BW", "CPT", "CPU", "DDR", "Flow", "Ips", "Memo", "PTR", "SATA", "State", "CPUNum", "system" }) { %><%= f %> <input name="<%= f %>" value="<%: OrderInfo[0].Table.Columns.Contains(f) ? OrderInfo[0][f] : "" %>"> <% } %>
 <input type="submit" value="保存">
 </asp:Content>

@@ -1,6 +1,6 @@
 <%@ Page Language="C#" MasterPageFile="~/AdminManager/Global.master" AutoEventWireup="true" Inherits="Web.AdminManager.Setting.TaskPlan" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
-<div id="UI_Edit" runat="server" visible="false">intevalDay <input name="intevalDay" /> MeetNum <input name="MeetNum" /> PlanName <input name="PlanName" /> PlanType <input name="PlanType" /> RunTime <input name="RunTime" /> <input type="submit" value="提交" /></div>
+<div id="UI_Edit" runat="server" visible="false">intevalDay <input name="intevalDay" value="<%: mtp.intevalDay %>" /> MeetNum <input name="MeetNum" value="<%: mtp.MeetNum %>" /> PlanName <input name="PlanName" value="<%: mtp.PlanName %>" /> PlanType <input name="PlanType" value="<%: mtp.PlanType %>" /> RunTime <input name="RunTime" value="<%: mtp.RunTime %>" /> <input type="submit" value="提交" /></div>
 <div id="UI_List" runat="server" visible="false"></div>
 <div><%= AgentUserId %></div>
 <div><%= tList %></div>

@@ -107,7 +107,7 @@ namespace Web.AdminManager.Setting
 					memberBll.Update(model);
 				}
 			}
-			Web.Lib.Cache.Cache_Base.ClearActiveCache("SettingModel_" + this.AgentUserId);
+			Web.Lib.Cache.Cache_Base.ClearActiveCache("Cache_SiteSetting" + this.AgentUserId);
 			Web.Lib.Cache.Cache_Base.FunctionSwitch = null;
 			Web.Lib.Fast.ShowMsg("操作成功", "保存成功!", this.Request.Path
 				);
