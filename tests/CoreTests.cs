@@ -24,16 +24,27 @@ public class CoreFixture : IDisposable
     public readonly string MailUrl;
     private readonly Core.Listeners listeners;
 
+    /// <summary>Core's password as 002_Core/setup.ini ships it, which the Web also sends as the mail API's key.</summary>
+    public static readonly string Password = Helper.DecryptDES(Shipped("002_Core/setup.ini", "hostpwd=(.*)"));
+    /// <summary>The mail stand-in's AccessKey as its MailServer.exe.config ships it.</summary>
+    public static readonly string MailKey = Shipped("stubs/MailServer/App.config", "key=\"AccessKey\" value=\"([^\"]*)\"");
+
+    private static string Shipped(string file, string pattern)
+    {
+        string repo = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../.."));
+        return System.Text.RegularExpressions.Regex.Match(File.ReadAllText(Path.Combine(repo, file)), pattern).Groups[1].Value.Trim();
+    }
+
     public CoreFixture()
     {
         Directory.CreateDirectory(Dir);
         Environment.SetEnvironmentVariable("IIS_CONFIG_FILE", Path.Combine(Dir, "applicationHost.xml"));
         File.WriteAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "setup.ini"),
-            "[system]\nhostport=" + Port + "\nhostpwd=" + Helper.EncryptDES("corepass") + "\nuserkey=\n");
+            "[system]\nhostport=" + Port + "\nhostpwd=" + Helper.EncryptDES(Password) + "\nuserkey=\n");
         listeners = new Core.Listeners();
         listeners.OnStart();
         MailUrl = "http://127.0.0.1:" + FreePort() + "/";
-        Mail = new MailServer.MailApiServer(MailUrl, "mailkey", Path.Combine(Dir, "mail.json"));
+        Mail = new MailServer.MailApiServer(MailUrl, MailKey, Path.Combine(Dir, "mail.json"));
         Mail.Start();
     }
 
@@ -74,7 +85,7 @@ public class CoreFixture : IDisposable
 
     public ReturnModel Send(ActionClass cls, object action, params string[] pars)
     {
-        return SendAs("corepass", Version, cls, action, pars);
+        return SendAs(CoreFixture.Password, Version, cls, action, pars);
     }
 
     public void Dispose()
@@ -103,7 +114,7 @@ public class CoreTests : IClassFixture<CoreFixture>
     public void RefusesBadPasswordVersionAndCommand()
     {
         AssertCode(core.SendAs("wrong", CoreFixture.Version, ActionClass.Host, ActionHost.CreateFolder, core.Dir), false, ErrorCode.被控密码错误);
-        Assert.EndsWith(",5.94|Free,5.94|", core.SendAs("corepass", "5.94|", ActionClass.Host, ActionHost.CreateFolder, core.Dir).BackInfo.ToString());
+        Assert.EndsWith(",5.94|Free,5.94|", core.SendAs(CoreFixture.Password, "5.94|", ActionClass.Host, ActionHost.CreateFolder, core.Dir).BackInfo.ToString());
         AssertCode(core.Send(ActionClass.Host, "NoSuchAction", core.Dir), false, ErrorCode.命令错误);
         AssertCode(core.Send(ActionClass.Domain, ActionHost.CreateFolder, core.Dir), false, ErrorCode.命令错误);
         AssertCode(core.Send(ActionClass.Host, ActionHost.ReMoveFloder, core.Dir), false, ErrorCode.命令参数错误);
@@ -163,13 +174,13 @@ public class CoreTests : IClassFixture<CoreFixture>
     [Fact]
     public void MailDomainAndUser()
     {
-        string[] domain = { core.MailUrl, core.Dir, "mailkey", "corp.test", "10", "admin@corp.test", "adminpass", "100", "2030-01-01" };
+        string[] domain = { core.MailUrl, core.Dir, CoreFixture.MailKey, "corp.test", "10", "admin@corp.test", "adminpass", "100", "2030-01-01" };
         AssertCode(core.Send(ActionClass.CLASS_MAIL, ActionMail.AddDomain, domain), true, ErrorCode.Mail创建成功);
-        Assert.True(core.Send(ActionClass.Mail, ActionMail.AddMailUser, core.MailUrl, "mailkey", "bob@corp.test", "bobpass", "10").ReturnState);
-        AssertCode(core.Send(ActionClass.Mail, ActionMail.DelMail, core.MailUrl, "mailkey", "bob@corp.test"), true, ErrorCode.Mail用户删除成功);
-        AssertCode(core.Send(ActionClass.Mail, ActionMail.DelMail, core.MailUrl, "mailkey", "bob@corp.test"), false, ErrorCode.Mail用户删除失败);
+        Assert.True(core.Send(ActionClass.Mail, ActionMail.AddMailUser, core.MailUrl, CoreFixture.MailKey, "bob@corp.test", "bobpass", "10").ReturnState);
+        AssertCode(core.Send(ActionClass.Mail, ActionMail.DelMail, core.MailUrl, CoreFixture.MailKey, "bob@corp.test"), true, ErrorCode.Mail用户删除成功);
+        AssertCode(core.Send(ActionClass.Mail, ActionMail.DelMail, core.MailUrl, CoreFixture.MailKey, "bob@corp.test"), false, ErrorCode.Mail用户删除失败);
         AssertCode(core.Send(ActionClass.Mail, ActionMail.DelDomain, core.MailUrl, "wrongkey", "corp.test"), false, ErrorCode.Mail域名删除失败);
-        AssertCode(core.Send(ActionClass.Mail, ActionMail.DelDomain, core.MailUrl, "mailkey", "corp.test"), true, ErrorCode.Mail域名删除成功);
+        AssertCode(core.Send(ActionClass.Mail, ActionMail.DelDomain, core.MailUrl, CoreFixture.MailKey, "corp.test"), true, ErrorCode.Mail域名删除成功);
     }
 
     [Fact]

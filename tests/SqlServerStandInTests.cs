@@ -80,9 +80,11 @@ namespace Tests
             DataTable sizes = Query("master", "use [cust1] select size,physical_name from sys.database_files;");
             Assert.Equal(20 * 128, (int)sizes.Rows[0]["size"]);
             Assert.EndsWith("cust1_log.LDF", (string)sizes.Rows[1]["physical_name"]);
+            // the new sizes in MB; the same sizes again are refused as SQL Server refuses them
+            m.db_MaxSize = 30; m.lg_MaxSize = 10;
             Assert.True(Core.SQL.Manage.ChangetMaxSize(m).ReturnState);
             Assert.False(Core.SQL.Manage.ChangetMaxSize(m).ReturnState);
-            Assert.Equal(640 * 128, (int)Query("master", "select size,physical_name from [cust1].sys.database_files;").Rows[1]["size"]);
+            Assert.Equal(10 * 128, (int)Query("master", "select size,physical_name from [cust1].sys.database_files;").Rows[1]["size"]);
 
             // BackUpData / ReStoreDataBase statements (their FTP steps aside)
             string files = (dir + "/files/").Replace('/', '\\'), bak = files + "cust1.bak";

@@ -103,25 +103,25 @@ public class WebToolsTests : IClassFixture<WebFixture>
     [Fact]
     public void ConnectionChecksReachCoreTheMailApiAndMariaDB()
     {
-        Assert.Equal("1", Global("Check_IpConn&ip=127.0.0.1&port=" + web.Core.Port + "&psw=corepass"));
+        Assert.Equal("1", Global("Check_IpConn&ip=127.0.0.1&port=" + web.Core.Port + "&psw=" + CoreFixture.Password));
         Assert.Equal(((int)CommonLib.Enums.ErrorCode.密码不正确).ToString(), Global("Check_IpConn&ip=127.0.0.1&port=" + web.Core.Port + "&psw=wrong"));
         Assert.Equal("IP错误", Global("Check_IpConn&ip=300.1.1.1"));
 
         // MySQL: the admin account of MariaDB, checked by Core
         Browser b = new Browser(web.Url);
-        Func<string, string, string> mysql = (user, pwd) => b.Post("/Common/ashx/MySQL.ashx", new Dictionary<string, string> { { "action", "SendData" }, { "serverIp", "127.0.0.1" }, { "serverPort", web.Core.Port.ToString() }, { "serverUser", "corepass" }, { "server", user }, { "port", "3306" }, { "serverPassword", pwd }, { "database", web.Core.Dir } });
+        Func<string, string, string> mysql = (user, pwd) => b.Post("/Common/ashx/MySQL.ashx", new Dictionary<string, string> { { "action", "SendData" }, { "serverIp", "127.0.0.1" }, { "serverPort", web.Core.Port.ToString() }, { "serverUser", CoreFixture.Password }, { "server", user }, { "port", "3306" }, { "serverPassword", pwd }, { "database", web.Core.Dir } });
         Assert.Equal("OK", mysql("idcadmin", "idcadmin"));
         Assert.Equal(((int)CommonLib.Enums.ErrorCode.MySQL_Test_Error).ToString(), mysql("idcadmin", "wrong"));
 
         // mail: the mail API stand-in, its access key being Core's password here
         string mailUrl = "http://127.0.0.1:" + CoreFixture.FreePort() + "/";
-        MailServer.MailApiServer api = new MailServer.MailApiServer(mailUrl, "corepass", Path.Combine(web.Core.Dir, "mail19.json"));
+        MailServer.MailApiServer api = new MailServer.MailApiServer(mailUrl, CoreFixture.Password, Path.Combine(web.Core.Dir, "mail19.json"));
         api.Start();
         try
         {
             Func<string, string, string> mail = (url, pass) => b.Post("/Common/ashx/Mail.ashx", new Dictionary<string, string> { { "action", "SendMail" }, { "serverIp", "127.0.0.1" }, { "serverPort", web.Core.Port.ToString() }, { "serverUser", pass }, { "username", web.Core.Dir + "/" }, { "password", url } });
-            Assert.Equal("OK", mail(mailUrl, "corepass"));
-            Assert.Equal(((int)CommonLib.Enums.ErrorCode.Mail_MailServerErr).ToString(), mail("http://127.0.0.1:1/", "corepass"));
+            Assert.Equal("OK", mail(mailUrl, CoreFixture.Password));
+            Assert.Equal(((int)CommonLib.Enums.ErrorCode.Mail_MailServerErr).ToString(), mail("http://127.0.0.1:1/", CoreFixture.Password));
             Assert.Equal(((int)CommonLib.Enums.ErrorCode.密码不正确).ToString(), mail(mailUrl, "wrong"));
         }
         finally { api.Stop(); }

@@ -833,15 +833,15 @@ namespace Core.SQL
             {
                 if (MSSQL.Edition == ((int)CommonLib.Enums.SqlEdition.SqlExpress).ToString())
                 {
-                    helper.ExecuteSql(@"ALTER DATABASE [" + SafeName(MSSQL.SQLUser) + "] MODIFY FILE ( NAME = N'" + SafeText(MSSQL.SQLUser) + "_log', SIZE = " + MSSQL.lg_MaxSize * 128 + ")");
+                    helper.ExecuteSql(@"ALTER DATABASE [" + SafeName(MSSQL.SQLUser) + "] MODIFY FILE ( NAME = N'" + SafeText(MSSQL.SQLUser) + "_log', SIZE = " + MSSQL.lg_MaxSize + "MB)");
 
-                    helper.ExecuteSql(@"ALTER DATABASE [" + SafeName(MSSQL.SQLUser) + "] MODIFY FILE ( NAME = N'" + SafeText(MSSQL.SQLUser) + "', SIZE = " + MSSQL.db_MaxSize * 128 + ")");
+                    helper.ExecuteSql(@"ALTER DATABASE [" + SafeName(MSSQL.SQLUser) + "] MODIFY FILE ( NAME = N'" + SafeText(MSSQL.SQLUser) + "', SIZE = " + MSSQL.db_MaxSize + "MB)");
                 }
                 else
                 {
-                    helper.ExecuteSql(@"ALTER DATABASE [" + SafeName(MSSQL.SQLUser) + "] MODIFY FILE ( NAME = N'" + SafeText(MSSQL.SQLUser) + "_log', SIZE = " + MSSQL.lg_MaxSize * 128 + ")");
+                    helper.ExecuteSql(@"ALTER DATABASE [" + SafeName(MSSQL.SQLUser) + "] MODIFY FILE ( NAME = N'" + SafeText(MSSQL.SQLUser) + "_log', SIZE = " + MSSQL.lg_MaxSize + "MB)");
 
-                    helper.ExecuteSql(@"ALTER DATABASE [" + SafeName(MSSQL.SQLUser) + "] MODIFY FILE ( NAME = N'" + SafeText(MSSQL.SQLUser) + "', SIZE = " + MSSQL.db_MaxSize * 128 + ")");
+                    helper.ExecuteSql(@"ALTER DATABASE [" + SafeName(MSSQL.SQLUser) + "] MODIFY FILE ( NAME = N'" + SafeText(MSSQL.SQLUser) + "', SIZE = " + MSSQL.db_MaxSize + "MB)");
                 }
 
 
