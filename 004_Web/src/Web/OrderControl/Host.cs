@@ -552,7 +552,7 @@ namespace Web.OrderControl
             }
 
             BLL.MySQLUser bmyusr = new BLL.MySQLUser();
-            Model.MySQLUser mmymdel = bmyusr.GetModel("ClassType=" + ClassType.VM.GetHashCode() + " AND ControlId=" + this.OrderModel.ControlId);
+            Model.MySQLUser mmymdel = bmyusr.GetModel("FreeClassType=" + ClassType.VM.GetHashCode() + " AND FreeControlId=" + this.OrderModel.ControlId);
             if (mmymdel != null)
             {
 
@@ -563,8 +563,8 @@ namespace Web.OrderControl
                 Helper.GetHTML(SystemAPIUrl + "/SystemAPI/Controls.ashx", mSystemapiApi, Method.GET, Encoding.UTF8);
             }
             BLL.SQLUser bsqusr = new BLL.SQLUser();
-            Model.SQLUser msqlmod = bsqusr.GetModel("ClassType=" + ClassType.VM.GetHashCode() + " AND ControlId=" + this.OrderModel.ControlId);
-            if (mmymdel != null)
+            Model.SQLUser msqlmod = bsqusr.GetModel("FreeClassType=" + ClassType.VM.GetHashCode() + " AND FreeControlId=" + this.OrderModel.ControlId);
+            if (msqlmod != null)
             {
 
                 mSystemapiApi = new NameValueCollection();
@@ -574,11 +574,11 @@ namespace Web.OrderControl
                 Helper.GetHTML(SystemAPIUrl + "/SystemAPI/Controls.ashx", mSystemapiApi, Method.GET, Encoding.UTF8);
             }
             BLL.MailUser bml = new BLL.MailUser();
-            Model.MailUser mmail_mod = bml.GetModel("ClassType=" + ClassType.VM.GetHashCode() + " AND ControlId=" + this.OrderModel.ControlId);
-            if (mmymdel != null)
+            Model.MailUser mmail_mod = bml.GetModel("FreeClassType=" + ClassType.VM.GetHashCode() + " AND FreeControlId=" + this.OrderModel.ControlId);
+            if (mmail_mod != null)
             {
                 BLL.OrderRenew mblrenew = new BLL.OrderRenew();
-                Model.OrderRenew mmrnew = mblrenew.GetModel("OrderSN='" + EscapeSql(this.ReNewSN) + "' ");
+                Model.OrderRenew mmrnew = mblrenew.GetModel("SN='" + EscapeSql(this.ReNewSN) + "' ");
                 DateTime newbuyend = GetBuyEndDate(this.OrderModel.EndDate, this.OrderModel.ClassType, mmrnew.BuyTime, mmrnew.DateType);
                 mSystemapiApi = new NameValueCollection();
                 mSystemapiApi.Add("Id", this.OrderModel.ControlId.ToString());

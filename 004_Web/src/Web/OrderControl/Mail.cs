@@ -297,15 +297,15 @@ namespace Web.OrderControl
         public override CommonLib.ReturnModel Renew()
         {
             BLL.OrderRenew blOrderRenew = new BLL.OrderRenew();
-            Model.OrderRenew mOrderRenew = blOrderRenew.GetModel("ReNewSN='" + (ReNewSN ?? "").Replace("'", "''") + "'");
+            Model.OrderRenew mOrderRenew = blOrderRenew.GetModel("SN='" + (ReNewSN ?? "").Replace("'", "''") + "'");
 
             DateTime EndTime = GetBuyEndDate(OrderModel.EndDate, OrderModel.ClassType, mOrderRenew.BuyTime, mOrderRenew.DateType);
             NameValueCollection pars = new NameValueCollection();
             pars.Add("id", OrderModel.ControlId.ToString());
-            pars.Add("so", "mail");
-            pars.Add("bt", EndTime.ToString("yyyy-MM-dd"));
+            pars.Add("Action", "changeEndTime");
+            pars.Add("EndTime", EndTime.ToString("yyyy-MM-dd"));
             pars.Add("sign", Web.Lib.Fast.GetSign(pars));
-            string backhtml = CommonLib.Helper.GetHTML(SystemAPIUrl + "api/renew/", pars, CommonLib.Method.MethodGET, System.Text.Encoding.UTF8);
+            string backhtml = CommonLib.Helper.GetHTML(SystemAPIUrl + "CommAPI/SYS/mail.ashx", pars, CommonLib.Method.MethodGET, System.Text.Encoding.UTF8);
             CommonLib.ReturnModel r = new CommonLib.ReturnModel();
             try
             {

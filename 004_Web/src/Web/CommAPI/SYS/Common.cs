@@ -24,7 +24,7 @@ namespace Web.CommAPI.SYS
         /// <summary>
         /// 签名与Fast.GetSign算出的一致时为真
         /// </summary>
-        protected bool CheckSign()
+        public bool CheckSign()
         {
             string sign = Pars["sign"];
             return !string.IsNullOrEmpty(sign) && sign == Fast.GetSign(Pars);
