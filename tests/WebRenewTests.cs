@@ -128,7 +128,7 @@ public class WebRenewTests : IClassFixture<WebFixture>
         int product = Product(ClassType.邮局, new BLL.MailTemp().Add(new Model.MailTemp { ModelName = "mail renew", mxUser = 5, mxSize = 100 }), server);
         Browser b = web.Member("mailrenew", 50);
         string domain = Unique("rn") + ".test";
-        var mail = new MailServer.MailApiServer(url, "corepass", store);
+        var mail = new MailServer.MailApiServer(url, CoreFixture.Password, store);
         mail.Start();
         try
         {
