@@ -18,9 +18,21 @@ namespace Core
             return iniFiles.GetString("system", "servudb", "");
         }
 
+        /// <summary>
+        /// 连接Serv-U用户库；未设servudb时不建连接(Mono的OleDbConnection连其终结器都抛异常，会结束进程)
+        /// </summary>
+        private static OleDbConnection Connection()
+        {
+            if (string.IsNullOrEmpty(connectionString))
+            {
+                throw new InvalidOperationException("setup.ini: servudb");
+            }
+            return new OleDbConnection(connectionString);
+        }
+
         public static int ExecuteSql(string SQLString, params OleDbParameter[] cmdParms)
         {
-            using (OleDbConnection connection = new OleDbConnection(connectionString))
+            using (OleDbConnection connection = Connection())
             using (OleDbCommand cmd = new OleDbCommand(SQLString, connection))
             {
                 cmd.Parameters.AddRange(cmdParms);
@@ -31,7 +43,7 @@ namespace Core
 
         public static bool Exists(string strSql, params OleDbParameter[] cmdParms)
         {
-            using (OleDbConnection connection = new OleDbConnection(connectionString))
+            using (OleDbConnection connection = Connection())
             using (OleDbCommand cmd = new OleDbCommand(strSql, connection))
             {
                 cmd.Parameters.AddRange(cmdParms);
@@ -42,7 +54,7 @@ namespace Core
 
         public static DataSet Query(string SQLString)
         {
-            using (OleDbConnection connection = new OleDbConnection(connectionString))
+            using (OleDbConnection connection = Connection())
             {
                 DataSet ds = new DataSet();
                 new OleDbDataAdapter(SQLString, connection).Fill(ds, "ds");

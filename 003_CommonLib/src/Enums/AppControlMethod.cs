@@ -16,7 +16,6 @@ namespace CommonLib.Enums
         /// <summary>
         /// Web使用的别名，与上面同义的取同一值
         /// </summary>
-        StartApp = Start, StopApp = Stop, RecycleApp = Recycle, DeleteApp = Remove, Delete = Remove,
-        计划获取文件信息 = 5
+        StartApp = Start, StopApp = Stop, RecycleApp = Recycle, DeleteApp = Remove, Delete = Remove
     }
 }
