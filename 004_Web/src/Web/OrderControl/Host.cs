@@ -182,7 +182,7 @@ namespace Web.OrderControl
             string userpath = (model3.UserPath + "\\" + this.FtpUser).Replace("\\\\", "\\");
             ReturnModel result = null;
 
-            result = Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_CreateUser, ftpname + "|" + hostname, this.ServerId);
+            result = Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_CreateUser, ftpname + ConfigKeys.ACTION_API_SplitStr + hostname + ConfigKeys.ACTION_API_SplitStr + "Guests", this.ServerId);
 
             if (!result.ReturnState)
             {
@@ -196,13 +196,13 @@ namespace Web.OrderControl
                 return result;
             }
 
-            result = Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_SetUserOwn, userpath + "|" + this.FtpUser + "|" + FileSystemRights.FullControl.ToString(), this.ServerId);
+            result = Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_SetUserOwn, userpath + ConfigKeys.ACTION_API_SplitStr + this.FtpUser + ConfigKeys.ACTION_API_SplitStr + FileSystemRights.FullControl.ToString(), this.ServerId);
             if (!result.ReturnState)
             {
                 this.ClearHost(this.FtpUser, this.FtpUser + "." + this.FreeDomain, userpath);
                 return result;
             }
-            result = Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_SetUserOwn, (userpath + "|" + ftpname + "|" + FileSystemRights.FullControl.ToString()), this.ServerId);
+            result = Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_SetUserOwn, (userpath + ConfigKeys.ACTION_API_SplitStr + ftpname + ConfigKeys.ACTION_API_SplitStr + FileSystemRights.FullControl.ToString()), this.ServerId);
             if (!result.ReturnState)
             {
                 this.ClearHost(this.FtpUser, this.FtpUser + "." + this.FreeDomain, userpath);
@@ -211,7 +211,7 @@ namespace Web.OrderControl
             Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_CreatePath, userpath + "\\", this.ServerId);
             Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_CreatePath, userpath + "\\help.htm", this.ServerId);
             Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_CreatePath, (userpath + "\\Start.htm"), this.ServerId);
-            Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_SetAccessLimit, userpath + "\\error.html", this.ServerId);
+            Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_SetAccessLimit, userpath + "\\error.html" + ConfigKeys.ACTION_API_SplitStr + ftpname + ConfigKeys.ACTION_API_SplitStr + FileSystemRights.Read, this.ServerId);
             StringBuilder appinfo = new StringBuilder();
             BLL.AppPoolUser blmtusr = new BLL.AppPoolUser();
             string apname = model3.AppPoolTempId.ToString().PadLeft(5, '0');
@@ -225,24 +225,24 @@ namespace Web.OrderControl
             {
                 apname = this.FtpUser + "." + this.FreeDomain;
             }
-            appinfo.Append(apname).Append("|");
-            appinfo.Append(model4.AppPoolQueueLength.ToString()).Append("|");
-            appinfo.Append(model4.CPULimit).Append("|");
-            appinfo.Append(model4.CPUResetInterval).Append("|");
-            appinfo.Append(model4.CPUAction).Append("|");
-            appinfo.Append(model4.PeriodicRestartMemory).Append("|");
-            appinfo.Append(model4.PeriodicRestartPrivateMemory).Append("|");
-            appinfo.Append(model4.PeriodicRestartRequests).Append("|");
-            appinfo.Append(model4.PeriodicRestartSchedule).Append("|");
-            appinfo.Append(model4.PingingEnabled).Append("|");
-            appinfo.Append(model4.PingInterval).Append("|");
-            appinfo.Append(model4.RapidFailProtection).Append("|");
-            appinfo.Append(model4.RapidFailProtectionInterval).Append("|");
-            appinfo.Append(model4.RapidFailProtectionMaxCrashes).Append("|");
-            appinfo.Append(model4.ShutdownTimeLimit).Append("|");
-            appinfo.Append(model4.StartupTimeLimit).Append("|");
-            appinfo.Append(model3.ShareSiteNum).Append("|");
-            appinfo.Append(version == DotNetEdition.Dotnet2 ? Lib.DefineConfigRead.NetVersion2 : Lib.DefineConfigRead.NetVersion4).Append("|");
+            appinfo.Append(apname).Append(ConfigKeys.ACTION_API_SplitStr);
+            appinfo.Append(model4.AppPoolQueueLength.ToString()).Append(ConfigKeys.ACTION_API_SplitStr);
+            appinfo.Append(model4.CPULimit).Append(ConfigKeys.ACTION_API_SplitStr);
+            appinfo.Append(model4.CPUResetInterval).Append(ConfigKeys.ACTION_API_SplitStr);
+            appinfo.Append(model4.CPUAction).Append(ConfigKeys.ACTION_API_SplitStr);
+            appinfo.Append(model4.PeriodicRestartMemory).Append(ConfigKeys.ACTION_API_SplitStr);
+            appinfo.Append(model4.PeriodicRestartPrivateMemory).Append(ConfigKeys.ACTION_API_SplitStr);
+            appinfo.Append(model4.PeriodicRestartRequests).Append(ConfigKeys.ACTION_API_SplitStr);
+            appinfo.Append(model4.PeriodicRestartSchedule).Append(ConfigKeys.ACTION_API_SplitStr);
+            appinfo.Append(model4.PingingEnabled).Append(ConfigKeys.ACTION_API_SplitStr);
+            appinfo.Append(model4.PingInterval).Append(ConfigKeys.ACTION_API_SplitStr);
+            appinfo.Append(model4.RapidFailProtection).Append(ConfigKeys.ACTION_API_SplitStr);
+            appinfo.Append(model4.RapidFailProtectionInterval).Append(ConfigKeys.ACTION_API_SplitStr);
+            appinfo.Append(model4.RapidFailProtectionMaxCrashes).Append(ConfigKeys.ACTION_API_SplitStr);
+            appinfo.Append(model4.ShutdownTimeLimit).Append(ConfigKeys.ACTION_API_SplitStr);
+            appinfo.Append(model4.StartupTimeLimit).Append(ConfigKeys.ACTION_API_SplitStr);
+            appinfo.Append(model3.ShareSiteNum).Append(ConfigKeys.ACTION_API_SplitStr);
+            appinfo.Append(version == DotNetEdition.Dotnet2 ? Lib.DefineConfigRead.NetVersion2 : Lib.DefineConfigRead.NetVersion4).Append(ConfigKeys.ACTION_API_SplitStr);
             appinfo.Append(model4.enable32BitAppOnWin64);
             ReturnModel apret = Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_CreateApp, appinfo.ToString(), this.ServerId);
             if (!apret.ReturnState)
@@ -279,16 +279,16 @@ namespace Web.OrderControl
 
             StringBuilder optvar = new StringBuilder();
 
-            optvar.Append(this.FtpUser + "." + this.FreeDomain).Append("|");
-            optvar.Append(mybandwidth).Append("|");
-            optvar.Append(this.BindIp + ":" + model3.Port + ":" + this.FtpUser + "." + this.FreeDomain).Append("|");
-            optvar.Append(model3.defaultDOC).Append("|");
-            optvar.Append(ftpname).Append("|");
-            optvar.Append(hostname).Append("|");
-            optvar.Append(myiis).Append("|");
-            optvar.Append(ScriptMap.Replace("MyAppPath", "MainfatOfCoreKsWingsRn")).Append("|");
-            optvar.Append(userpath + "\\").Append("|");
-            optvar.Append(apret.BackInfo).Append("|");
+            optvar.Append(this.FtpUser + "." + this.FreeDomain).Append(ConfigKeys.ACTION_API_SplitStr);
+            optvar.Append(mybandwidth).Append(ConfigKeys.ACTION_API_SplitStr);
+            optvar.Append(this.BindIp + ":" + model3.Port + ":" + this.FtpUser + "." + this.FreeDomain).Append(ConfigKeys.ACTION_API_SplitStr);
+            optvar.Append(model3.defaultDOC).Append(ConfigKeys.ACTION_API_SplitStr);
+            optvar.Append(ftpname).Append(ConfigKeys.ACTION_API_SplitStr);
+            optvar.Append(hostname).Append(ConfigKeys.ACTION_API_SplitStr);
+            optvar.Append(myiis).Append(ConfigKeys.ACTION_API_SplitStr);
+            optvar.Append(ScriptMap.Replace("MyAppPath", "MainfatOfCoreKsWingsRn")).Append(ConfigKeys.ACTION_API_SplitStr);
+            optvar.Append(userpath + "\\").Append(ConfigKeys.ACTION_API_SplitStr);
+            optvar.Append(apret.BackInfo).Append(ConfigKeys.ACTION_API_SplitStr);
             optvar.Append(model3.HttpErrors);
             ReturnModel sitedata = Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_CreateSite, optvar.ToString(), this.ServerId);
             int siteid = 0;
@@ -313,22 +313,22 @@ namespace Web.OrderControl
             }
             siteid = ToObj.GetInt32(sitesResults[0], 0);
             StringBuilder ftpvar = new StringBuilder();
-            ftpvar.Append(FtpName.Both).Append("|");
-            ftpvar.Append("").Append("|");
-            ftpvar.Append("").Append("|");
-            ftpvar.Append("").Append("|");
-            ftpvar.Append(model5.Server_FTPFree).Append("|");
-            ftpvar.Append(userpath).Append("|");
-            ftpvar.Append(siteid).Append("|");
-            ftpvar.Append("").Append("|");
-            ftpvar.Append(model5.Server_FTPMaxDown).Append("|");
-            ftpvar.Append(model5.Server_FTPMaxUp).Append("|");
-            ftpvar.Append(FtpName.User).Append("|");
-            ftpvar.Append(this.FtpPass).Append("|");
-            ftpvar.Append("").Append("|");
-            ftpvar.Append(myspace).Append("|");
-            ftpvar.Append(model5.Server_FTPSameip).Append("|");
-            ftpvar.Append(FtpName.User).Append("|");
+            ftpvar.Append(FtpName.Both).Append(ConfigKeys.ACTION_API_SplitStr);
+            ftpvar.Append("").Append(ConfigKeys.ACTION_API_SplitStr);
+            ftpvar.Append("").Append(ConfigKeys.ACTION_API_SplitStr);
+            ftpvar.Append("").Append(ConfigKeys.ACTION_API_SplitStr);
+            ftpvar.Append(model5.Server_FTPFree).Append(ConfigKeys.ACTION_API_SplitStr);
+            ftpvar.Append(userpath).Append(ConfigKeys.ACTION_API_SplitStr);
+            ftpvar.Append(siteid).Append(ConfigKeys.ACTION_API_SplitStr);
+            ftpvar.Append("").Append(ConfigKeys.ACTION_API_SplitStr);
+            ftpvar.Append(model5.Server_FTPMaxDown).Append(ConfigKeys.ACTION_API_SplitStr);
+            ftpvar.Append(model5.Server_FTPMaxUp).Append(ConfigKeys.ACTION_API_SplitStr);
+            ftpvar.Append(FtpName.User).Append(ConfigKeys.ACTION_API_SplitStr);
+            ftpvar.Append(this.FtpPass).Append(ConfigKeys.ACTION_API_SplitStr);
+            ftpvar.Append("").Append(ConfigKeys.ACTION_API_SplitStr);
+            ftpvar.Append(myspace).Append(ConfigKeys.ACTION_API_SplitStr);
+            ftpvar.Append(model5.Server_FTPSameip).Append(ConfigKeys.ACTION_API_SplitStr);
+            ftpvar.Append(FtpName.User).Append(ConfigKeys.ACTION_API_SplitStr);
             ftpvar.Append(FtpUser);
             ReturnModel ftpRet = Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_CreateFtpUser, ftpvar.ToString(), this.ServerId);
 
@@ -393,9 +393,9 @@ namespace Web.OrderControl
         {
 
 
-            Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_DelSite, "Ft$" + FtpName, this.ServerId);//删除 站点
-            Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_DelVir, HostName + "/", this.ServerId);//删除虚拟目录
-            Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_AppControl, HostName + "|" + AppControlMethod.Recycle.ToString(), this.ServerId);
+            Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_DelSite, HostName, this.ServerId);//删除 站点
+            Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_DelVir, HostName, this.ServerId);//删除虚拟目录
+            Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_AppControl, HostName + ConfigKeys.ACTION_API_SplitStr + AppControlMethod.Recycle.ToString(), this.ServerId);
             Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_DelPath, HostName, this.ServerId);//删除 主机目录
             Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_RemoveUser, HostName, this.ServerId);//删除 主机用户
             string[] tstr = UserPath.Split('\\');
@@ -406,7 +406,7 @@ namespace Web.OrderControl
                 patchnew += tstr[i] + "\\";
             }
             patchnew = patchnew + delpath;
-            UserPath = UserPath + "|";
+            UserPath = UserPath + ConfigKeys.ACTION_API_SplitStr;
             UserPath += patchnew;
             Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_fixPath, UserPath, this.ServerId);
             BLL.Common.Execute("  delete from  FtpUser where FtpUser='" + EscapeSql(FtpName) + "' ");
@@ -420,47 +420,44 @@ namespace Web.OrderControl
                 return false;
             }
             Model.Servers mModelsvrLocal = new BLL.Servers().GetModel(mmodel_host_local.ServerId);
-            string ftpname_delusr = "Ft$" + mmodel_host_local.FtpUser;
             StringBuilder optvarTem2 = new StringBuilder();
             
             //删除虚拟目录
-            List<Model.VPath> mmodelVPathlist = new BLL.VPath().GetModelList("HostId=" + this.OrderModel.ControlId);
+            List<Model.VPath> mmodelVPathlist = new BLL.VPath().GetModelList("HostUserId=" + this.OrderModel.ControlId);
             foreach (Model.VPath model in mmodelVPathlist)
             {
                 optvarTem2 = new StringBuilder();
                 optvarTem2.Append(model.PathName);
-                optvarTem2.Append("/");
                 Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_DelVir, optvarTem2.ToString(), mmodel_host_local.ServerId);
-                Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_AppControl, model.PathName + "|" + AppControlMethod.Stop.GetHashCode().ToString(), mmodel_host_local.ServerId);
-                Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_AppControl, model.PathName + "|" + AppControlMethod.Delete.GetHashCode().ToString(), mmodel_host_local.ServerId);
+                Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_AppControl, model.PathName + ConfigKeys.ACTION_API_SplitStr + AppControlMethod.Stop.GetHashCode().ToString(), mmodel_host_local.ServerId);
+                Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_AppControl, model.PathName + ConfigKeys.ACTION_API_SplitStr + AppControlMethod.Delete.GetHashCode().ToString(), mmodel_host_local.ServerId);
                 optvarTem2 = new StringBuilder();
                 optvarTem2.Append(model.PathName);
                 Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_DelPath, optvarTem2.ToString(), mmodel_host_local.ServerId);
-                new BLL.VPath().Delete(this.OrderModel.ControlId);
+                new BLL.VPath().Delete(model.id);
             }
 
 
             optvarTem2 = new StringBuilder();
             optvarTem2.Append(mmodel_host_local.HostName);
-            optvarTem2.Append("/");
             Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_DelVir, optvarTem2.ToString(), mmodel_host_local.ServerId);
             optvarTem2 = new StringBuilder();
             optvarTem2.Append(mmodel_host_local.HostName);
-            optvarTem2.Append("|");
+            optvarTem2.Append(ConfigKeys.ACTION_API_SplitStr);
             optvarTem2.Append(AppControlMethod.Stop.ToString());
             Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_AppControl, optvarTem2.ToString(), mmodel_host_local.ServerId);
             optvarTem2 = new StringBuilder();
             optvarTem2.Append(mmodel_host_local.HostName);
-            optvarTem2.Append("|");
+            optvarTem2.Append(ConfigKeys.ACTION_API_SplitStr);
             optvarTem2.Append(AppControlMethod.Delete.ToString());
             Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_AppControl, optvarTem2.ToString(), mmodel_host_local.ServerId);
             optvarTem2 = new StringBuilder();
-            optvarTem2.Append(ftpname_delusr);
+            optvarTem2.Append(mmodel_host_local.HostName);
             Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_DelSite, optvarTem2.ToString(), mmodel_host_local.ServerId);//删除 站点
-            string tmdelpath = mmodel_host_local.UserPath + "|" + DateTime.Now.ToString("yyyyMMdd");
+            string tmdelpath = mmodel_host_local.UserPath + "_del" + DateTime.Now.ToString("yyyyMMdd");
             optvarTem2 = new StringBuilder();
             optvarTem2.Append(mmodel_host_local.UserPath);
-            optvarTem2.Append("|");
+            optvarTem2.Append(ConfigKeys.ACTION_API_SplitStr);
             optvarTem2.Append(tmdelpath);
             Lib.Fast.SendMsg(ActionClass.Create, ActionHost.Host_fixPath, optvarTem2.ToString(), mmodel_host_local.ServerId);
             optvarTem2 = new StringBuilder();

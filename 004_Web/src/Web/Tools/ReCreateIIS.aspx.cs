@@ -237,11 +237,11 @@ namespace Web.Tools
                 }
                 newbindingDomailName = newbindingDomailName.Trim(',');
 
-                Fast.SendMsg(CommonLib.Enums.ActionClass.Create, CommonLib.Enums.ActionHost.BindingDomain, "" + mhu.HostName + "" + CommonLib.ConfigKeys.ACTION_API_SplitStr + newbindingDomailName.Replace(",", "*") + CommonLib.ConfigKeys.ACTION_API_SplitStr + abc.GetType().ToString(), ServerId);
+                Fast.SendMsg(CommonLib.Enums.ActionClass.Create, CommonLib.Enums.ActionHost.BindingDomain, "" + mhu.HostName + "" + CommonLib.ConfigKeys.ACTION_API_SplitStr + "Bindings" + CommonLib.ConfigKeys.ACTION_API_SplitStr + newbindingDomailName.Replace(",", "|") + CommonLib.ConfigKeys.ACTION_API_SplitStr + abc.GetType().ToString(), ServerId);
                 //网站MIME信息
-                Fast.SendMsg(CommonLib.Enums.ActionClass.Create, CommonLib.Enums.ActionHost.BindingDomain, "" + mhu.HostName + "" + CommonLib.ConfigKeys.ACTION_API_SplitStr + "网站MIME" + CommonLib.ConfigKeys.ACTION_API_SplitStr + mhu.MIME + "", ServerId);
+                Fast.SendMsg(CommonLib.Enums.ActionClass.Create, CommonLib.Enums.ActionHost.BindingDomain, "" + mhu.HostName + "" + CommonLib.ConfigKeys.ACTION_API_SplitStr + "MimeMap" + CommonLib.ConfigKeys.ACTION_API_SplitStr + mhu.MIME + CommonLib.ConfigKeys.ACTION_API_SplitStr + typeof(List<System.Collections.Specialized.NameValueCollection>).ToString(), ServerId);
                 //ISAPI_CGI回收信息
-                Fast.SendMsg(CommonLib.Enums.ActionClass.Create, CommonLib.Enums.ActionHost.BindingDomain, "" + mhu.HostName + "" + CommonLib.ConfigKeys.ACTION_API_SplitStr + "网站ISAPI信息" + CommonLib.ConfigKeys.ACTION_API_SplitStr + mhu.ISAPI + CommonLib.ConfigKeys.ACTION_API_SplitStr + "".GetType().ToString() + "", ServerId);
+                Fast.SendMsg(CommonLib.Enums.ActionClass.Create, CommonLib.Enums.ActionHost.BindingDomain, "" + mhu.HostName + "" + CommonLib.ConfigKeys.ACTION_API_SplitStr + "IIsFilters" + CommonLib.ConfigKeys.ACTION_API_SplitStr + mhu.ISAPI + CommonLib.ConfigKeys.ACTION_API_SplitStr + "".GetType().ToString() + "", ServerId);
                 //添加一个FtpApi系统用来修改FTP信息
                 System.Text.StringBuilder FtpSpace = new System.Text.StringBuilder();
                 FtpSpace.Append("DOMAND|网站域名").Append(CommonLib.ConfigKeys.ACTION_API_SplitStr);
@@ -291,7 +291,7 @@ namespace Web.Tools
                         newbindingDomailName2 += mhu.BindIp + ":" + mhu.Port + ":" + thisbindingDomailName + ",";
                     }
                     newbindingDomailName2 = newbindingDomailName2.Trim(',');
-                    Fast.SendMsg(CommonLib.Enums.ActionClass.Create, CommonLib.Enums.ActionHost.BindingDomain, "" + vpath.PathName + "" + CommonLib.ConfigKeys.ACTION_API_SplitStr + newbindingDomailName2.Replace(",", "*") + CommonLib.ConfigKeys.ACTION_API_SplitStr + abc.GetType().ToString(), ServerId);
+                    Fast.SendMsg(CommonLib.Enums.ActionClass.Create, CommonLib.Enums.ActionHost.BindingDomain, "" + vpath.PathName + "" + CommonLib.ConfigKeys.ACTION_API_SplitStr + "Bindings" + CommonLib.ConfigKeys.ACTION_API_SplitStr + newbindingDomailName2.Replace(",", "|") + CommonLib.ConfigKeys.ACTION_API_SplitStr + abc.GetType().ToString(), ServerId);
                 }
             }
         }

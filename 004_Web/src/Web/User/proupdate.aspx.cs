@@ -501,31 +501,31 @@ namespace Web.User
                 string info;
                 // The messages carry saved totals: first 修改 with the bandwidth total, then 更新 with
                 // FtpUser and Space.
-                info = dm.HostName + "|带宽|" + dm.BandWidth + "|" + upSpace.GetType().ToString();
+                info = dm.HostName + CommonLib.ConfigKeys.ACTION_API_SplitStr + "BandWidth" + CommonLib.ConfigKeys.ACTION_API_SplitStr + dm.BandWidth + CommonLib.ConfigKeys.ACTION_API_SplitStr + upSpace.GetType().ToString();
                 Lib.Fast.SendMsg(CommonLib.Enums.ActionClass.HOST, CommonLib.Enums.ActionHost.修改, info, mo.PlaceId);
-                info = dm.FtpUser + "|" + dm.Space;
+                info = dm.FtpUser + CommonLib.ConfigKeys.ACTION_API_SplitStr + dm.Space;
                 Lib.Fast.SendMsg(CommonLib.Enums.ActionClass.HOST, CommonLib.Enums.ActionHost.更新, info, mo.PlaceId);
                 // A second 修改 carries the IIS total, and the 更新 with FtpUser and Space is sent
                 // again after it.
-                info = dm.HostName + "|iis|" + dm.IIS + "|" + upVpath.GetType().ToString();
+                info = dm.HostName + CommonLib.ConfigKeys.ACTION_API_SplitStr + "iis" + CommonLib.ConfigKeys.ACTION_API_SplitStr + dm.IIS + CommonLib.ConfigKeys.ACTION_API_SplitStr + upVpath.GetType().ToString();
                 Lib.Fast.SendMsg(CommonLib.Enums.ActionClass.HOST, CommonLib.Enums.ActionHost.修改, info, mo.PlaceId);
-                info = dm.FtpUser + "|" + dm.Space;
+                info = dm.FtpUser + CommonLib.ConfigKeys.ACTION_API_SplitStr + dm.Space;
                 Lib.Fast.SendMsg(CommonLib.Enums.ActionClass.HOST, CommonLib.Enums.ActionHost.更新, info, mo.PlaceId);
                 // 获取Byte is sent to dm.ServerId, and its BackInfo is read as a number with 0 as
                 // the fallback value.
-                cm = Lib.Fast.SendMsg(CommonLib.Enums.ActionClass.HOST, CommonLib.Enums.ActionHost.获取Byte, dm.FtpUser + "|", dm.ServerId);
+                cm = Lib.Fast.SendMsg(CommonLib.Enums.ActionClass.HOST, CommonLib.Enums.ActionHost.获取Byte, dm.FtpUser + CommonLib.ConfigKeys.ACTION_API_SplitStr, dm.ServerId);
                 // The reply is divided by 1024 twice before the comparison; for example 52428800
                 // becomes 50.
                 decimal tSpcae = (CommonLib.ToObj.GetDecimal(cm.BackInfo.ToString(), 0) / 1024 / 1024);
                 // When Space is below that figure, 恢复 is sent with the host name; otherwise 修改 is
-                // sent with 停用 and the record's UserPath.
+                // sent to set the site's WwwRoot to the record's UserPath.
                 if (dm.Space < tSpcae)
                 {
-                    Lib.Fast.SendMsg(CommonLib.Enums.ActionClass.HOST, CommonLib.Enums.ActionHost.恢复, dm.HostName + "|权限为NTFS", dm.ServerId);
+                    Lib.Fast.SendMsg(CommonLib.Enums.ActionClass.HOST, CommonLib.Enums.ActionHost.恢复, dm.HostName + CommonLib.ConfigKeys.ACTION_API_SplitStr + "权限为NTFS", dm.ServerId);
                 }
                 else
                 {
-                    info = dm.HostName + "|停用|" + dm.UserPath + "|类型|" + "根目录".GetType().ToString();
+                    info = dm.HostName + CommonLib.ConfigKeys.ACTION_API_SplitStr + "WwwRoot" + CommonLib.ConfigKeys.ACTION_API_SplitStr + dm.UserPath + CommonLib.ConfigKeys.ACTION_API_SplitStr + "根目录".GetType().ToString();
                     Lib.Fast.SendMsg(CommonLib.Enums.ActionClass.HOST, CommonLib.Enums.ActionHost.修改, info, mo.PlaceId);
                 }
                 #endregion

@@ -32,7 +32,7 @@ namespace Web.CommAPI.SYS
                 rm.BackInfo = "找不到用户信息";
                 Fast.ShowMsg(rm);
             }
-            ReturnModel sm = Fast.SendMsg(Enums.ActionClass.HostSrc, Enums.ActionHost.getFileDirSize + "," + password, userName, model.ServerId);
+            ReturnModel sm = Fast.SendMsg(Enums.ActionClass.HostSrc, Enums.ActionHost.getFileDirSize, userName + ConfigKeys.ACTION_API_SplitStr + password, model.ServerId);
             Fast.ShowMsg(sm);
         }
 
@@ -43,7 +43,7 @@ namespace Web.CommAPI.SYS
             string userName = GetRequest.GetString("HostName", Method.GetAndPost, "");
             int stopType = GetRequest.GetInt32("stopType", Method.GetAndPost, 0);
             Model.HostUser model = new BLL.HostUser().GetModel("HostName='" + userName.Replace("'", "''") + "'");
-            ReturnModel rm = Fast.SendMsg(Enums.ActionClass.HostSrc, Enums.ActionHost.stopHost, model.HostName + "," + stopType, model.ServerId);
+            ReturnModel rm = Fast.SendMsg(Enums.ActionClass.HostSrc, Enums.ActionHost.stopHost, model.HostName + ConfigKeys.ACTION_API_SplitStr + stopType, model.ServerId);
             Fast.ShowMsg(rm);
         }
 
@@ -52,16 +52,16 @@ namespace Web.CommAPI.SYS
         {
             int intid = GetRequest.GetInt32("Id", Method.GetAndPost, 0);
             Model.HostUser model = new BLL.HostUser().GetModel(intid);
-            ReturnModel rm = Fast.SendMsg(Enums.ActionClass.HostSrc, Enums.ActionHost.getFileDirSize, model.FtpUser + ",ashx,", model.ServerId);
+            ReturnModel rm = Fast.SendMsg(Enums.ActionClass.HostSrc, Enums.ActionHost.getFileDirSize, model.FtpUser + ConfigKeys.ACTION_API_SplitStr + "ashx" + ConfigKeys.ACTION_API_SplitStr, model.ServerId);
             decimal usedSpace = ToObj.GetDecimal(rm.BackInfo.ToString(), 0) / 1024 / 1024;
             if (model.Space < usedSpace&&model.Space!=0)
             {
-                rm = Fast.SendMsg(Enums.ActionClass.HostSrc, Enums.ActionHost.stopHost, model.HostName + ",space,ashx,", model.ServerId);
+                rm = Fast.SendMsg(Enums.ActionClass.HostSrc, Enums.ActionHost.stopHost, model.HostName + ConfigKeys.ACTION_API_SplitStr + "space" + ConfigKeys.ACTION_API_SplitStr + "ashx" + ConfigKeys.ACTION_API_SplitStr, model.ServerId);
                 Fast.ShowMsg(rm);
                 return;
             }
 
-            string body = model.HostName + ",stop,ashx," + model.UserPath + ",s," + ("111").GetType().ToString();
+            string body = model.HostName + ConfigKeys.ACTION_API_SplitStr + "WwwRoot" + ConfigKeys.ACTION_API_SplitStr + model.UserPath + ConfigKeys.ACTION_API_SplitStr + ("111").GetType().ToString();
             Fast.SendMsg(Enums.ActionClass.HostSrc, Enums.ActionHost.setHostState, body, model.ServerId);
             rm.ReturnState = false;
             rm.BackInfo = "Del";
@@ -84,11 +84,9 @@ namespace Web.CommAPI.SYS
             }
             System.Text.StringBuilder data = new System.Text.StringBuilder();
             data.Append(model.HostName);
-            data.Append(",");
-            data.Append("updateDriver,");
-            data.Append(",");
-            data.Append(model.UserPath + ",");
-            data.Append(",");
+            data.Append(ConfigKeys.ACTION_API_SplitStr);
+            data.Append("WwwRoot" + ConfigKeys.ACTION_API_SplitStr);
+            data.Append(model.UserPath + ConfigKeys.ACTION_API_SplitStr);
             string msg = "";
             data.Append(msg.GetType().ToString());
             ReturnModel sm = Fast.SendMsg(Enums.ActionClass.HostSrc, Enums.ActionHost.setHostState, data.ToString(), model.ServerId);

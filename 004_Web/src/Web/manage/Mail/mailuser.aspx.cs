@@ -101,7 +101,7 @@ namespace Web.manage.Mail
                 var result = Fast.SendMsg(ActionClass.SendMail, ActionMail.UserName, MailServer.Server_MailUrl + ConfigKeys.ACTION_API_SplitStr + Helper.DecryptDES(MailServer.ServerPass) + ConfigKeys.ACTION_API_SplitStr + mail, (int)MailUser[0]["ServerId"]);
                 context.Put("space", result.BackInfo);
                 result = Fast.SendMsg(ActionClass.SendMail, ActionMail.BackUpMail, MailServer.Server_MailUrl + ConfigKeys.ACTION_API_SplitStr + Helper.DecryptDES(MailServer.ServerPass) + ConfigKeys.ACTION_API_SplitStr + mail, (int)MailUser[0]["ServerId"]);
-                context.Put("Backup", result);
+                context.Put("Backup", result.BackInfo);
             }
         }
 

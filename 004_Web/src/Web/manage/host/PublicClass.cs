@@ -2,8 +2,8 @@
  * Helpers shared by the host pages that push IIS changes to the hosting server's agent and store
  * them through the BLL only when the agent reports success. Each helper reads just the first
  * account row, taking its bind ip, port, site name and the ServerId that selects the agent. Domain
- * bindings are sent as the site's Bindings, ip:port:domain entries joined by '|', and creating a
- * virtual directory packs one long caret-separated message.
+ * bindings are sent as the site's Bindings, ip:port:domain entries joined by '|', and a sub-site
+ * is created as a site of its own.
  */
 using System;
 using System.Linq;
@@ -45,36 +45,35 @@ namespace Web.manage.host
             return model;
         }
         /// <summary>
-        /// Creates a virtual directory named after Domain. The fields go in a fixed order: name,
-        /// public base, binding, pool, path, user, password, script maps, physical path, default
-        /// documents and error pages. The agent reads them by position, so reordering them breaks
-        /// the message.
+        /// Creates a sub-site named after Domain as a site of its own, in the form the agent's
+        /// CreateWebSite reads by position (as /Tools/ReCreateIIS.aspx rebuilds sub-sites): name,
+        /// bandwidth, binding, default documents, user, password, connections, script maps,
+        /// physical path, pool and error pages.
         /// </summary>
         public static ReturnModel CreateVPath(DataRowCollection HostUser, string Domain, string BindPath)
         {
             StringBuilder sb = new StringBuilder();
 
             //创建虚拟目录
-            sb.Append(Domain).Append("^");
-            sb.Append(HostUser[0]["HostName"].ToString()).Append("^");
-            sb.Append(HostUser[0]["BindIp"] + "^" + HostUser[0]["Port"] + "^" + Domain).Append("^");
+            sb.Append(Domain).Append(ConfigKeys.ACTION_API_SplitStr);
+            sb.Append(HostUser[0]["BandWidth"]).Append(ConfigKeys.ACTION_API_SplitStr);
+            sb.Append(HostUser[0]["BindIp"] + ":" + HostUser[0]["Port"] + ":" + Domain).Append(ConfigKeys.ACTION_API_SplitStr);
+            sb.Append(HostUser[0]["defaultDOC"]).Append(ConfigKeys.ACTION_API_SplitStr);
 
             //创建虚拟目录应用
-            sb.Append(HostUser[0]["AppPoolId"]).Append("^");
-            sb.Append(@"/" + HostUser[0]["FtpUser"]).Append("^");
-            sb.Append(HostUser[0]["FtpUser"].ToString().ToUpper() + "|*|").Append("^");
-            sb.Append(HostUser[0]["FtpPass"]).Append("^");
+            sb.Append(HostUser[0]["FtpUser"]).Append(ConfigKeys.ACTION_API_SplitStr);
+            sb.Append(Helper.DecryptDES(HostUser[0]["FtpPass"].ToString())).Append(ConfigKeys.ACTION_API_SplitStr);
+            sb.Append(HostUser[0]["IIS"]).Append(ConfigKeys.ACTION_API_SplitStr);
             DotNetEdition edition = DotNetEdition.Net4;
             // The script maps are chosen from the row's ServerId and Scriptmaps, and edition goes in
             // as Net4 by ref.
             string ScriptMaps = Fast.GetServerScriptMaps((int)HostUser[0]["ServerId"], HostUser[0]["Scriptmaps"].ToString(), ref edition);
-            sb.Append(ScriptMaps.Replace("null", "")).Append("^");
-            // Backslashes in BindPath become pipes and doubled pipes collapse. For example,
-            // \web\img becomes |web|img, appended to the site's UserPath plus the literal
-            // MonitorUserPath.
-            string phy = (HostUser[0]["UserPath"] + @"MonitorUserPath" + BindPath.Replace("\\", "|")).Replace("||", "|");
-            sb.Append(phy.Trim('\\')).Append("^");
-            sb.Append(HostUser[0]["defaultDOC"]).Append("^");
+            sb.Append(ScriptMaps.Replace("null", "")).Append(ConfigKeys.ACTION_API_SplitStr);
+            // The sub-site's folder is BindPath under the site's UserPath: /web/img gives UserPath\web\img.
+            string phy = (HostUser[0]["UserPath"] + "\\" + BindPath.Replace("/", "\\")).Replace("\\\\", "\\");
+            sb.Append(phy).Append(ConfigKeys.ACTION_API_SplitStr);
+            Model.AppPoolUser pool = new BLL.AppPoolUser().GetModel((int)HostUser[0]["AppPoolId"]);
+            sb.Append(pool == null ? "DefaultAppPool" : pool.AppName).Append(ConfigKeys.ACTION_API_SplitStr);
             sb.Append(HostUser[0]["HttpErrors"]);
 
             ReturnModel model = Fast.SendMsg(ActionClass.Update, ActionHost.CreateVPath, sb.ToString(), (int)HostUser[0]["ServerId"]);

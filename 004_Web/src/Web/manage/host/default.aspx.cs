@@ -44,12 +44,12 @@ namespace Web.manage.host
             ReturnModel model;
             if (Action == "syncFiles")
             {
-                model = Lib.Fast.SendMsg(Enums.ActionClass.Host, Enums.ActionHost.同步文件列表, dr1[0]["ServerId"].ToString() + CommonLib.ConfigKeys.ACTION_API_SplitStr + ((int)CommonLib.Enums.AppControlMethod.计划获取文件信息).GetHashCode().ToString(), (CommonLib.ToObj.GetInt32(dr1[0]["ServerId"].ToString())));
+                model = Lib.Fast.SendMsg(Enums.ActionClass.Host, Enums.ActionHost.同步文件列表, user + CommonLib.ConfigKeys.ACTION_API_SplitStr + "1", (CommonLib.ToObj.GetInt32(dr1[0]["ServerId"].ToString())));
                 if (!model.ReturnState) Fast.ShowMsg("同步服务器文件列表错误", "同步服务器文件列表失败！", "");
                 Fast.ShowMsg("同步服务器文件列表错误", "同步服务器文件列表成功！", "");
             }
             ReturnModel model1;
-            model1 = Lib.Fast.SendMsg(Enums.ActionClass.Host, Enums.ActionHost.GetDiskSum, user + "\\", CommonLib.ToObj.GetInt32(dr1[0]["ServerId"].ToString()));
+            model1 = Lib.Fast.SendMsg(Enums.ActionClass.Host, Enums.ActionHost.GetDiskSum, user + CommonLib.ConfigKeys.ACTION_API_SplitStr, CommonLib.ToObj.GetInt32(dr1[0]["ServerId"].ToString()));
             th.Put("Model", dr1[0]);
             th.Put("DiskSum", Math.Round(CommonLib.ToObj.GetDecimal((model1.BackInfo).ToString()) / 1024 / 1024, 2).ToString());
             th.Display("ftp.htm");
