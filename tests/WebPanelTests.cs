@@ -123,7 +123,7 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
         Assert.Contains("请输入登录密码！", b.Message());
         b.Post("/manage/host/default.aspx", Fields("UserName", name, "Password", "ftp1"));
         Assert.Contains("HostName: " + name, b.Body);
-        // Core has no method for the file-list sync the page names: its refusal is the page's failure message
+        // the file-list sync recounts the used space in Serv-U (OleDb), which does not run here: the page's failure message
         b.Get("/manage/host/default.aspx?action=syncFiles");
         Assert.Contains("同步服务器文件列表失败！", b.Message());
 
@@ -623,7 +623,7 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
         Assert.Equal(name + ".test,a." + name + ".test", new BLL.HostUser().GetModel(host.id).Domains);
         Assert.Equal(0, new BLL.HostDomainBindVerify().GetRecordCount("PlaceId=" + host.id + " and BindType=1"));
     }
-    /// <summary>A sub-site as CreateVPath would leave it (Core has no method for that step): its own IIS site on Core's host and the VPath row.</summary>
+    /// <summary>A sub-site as CreateVPath leaves it: its own IIS site on Core's host and the VPath row.</summary>
     private int SubSite(Model.HostUser host, string sub)
     {
         string folder = Path.Combine(web.Dir, host.FtpUser, "sub");
@@ -642,9 +642,9 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
         DBUtility.DbHelperSQL.ExecuteSql("update brabenix_HostUser set vPath=2 where id=" + host.id);
         Browser b = new Browser(web.Url);
         b.Post("/manage/host/default.aspx", Fields("UserName", name, "Password", "ftp1"));
-        // Core has no method to create a sub-site: its error is the page's failure reason
+        // Core makes a sub-site in an existing folder only: its error is the page's failure reason
         b.Post("/manage/host/vpath.aspx?action=addvpath", Fields("txtBindDomain", sub, "txtBindPath", "sub"));
-        Assert.Contains("操作失败！错误原因：" + (int)ErrorCode.命令错误, b.Message());
+        Assert.Contains("操作失败！错误原因：" + (int)ErrorCode.APP_FOLDER_NOTEXISTS, b.Message());
         b.Post("/manage/host/vpath.aspx?action=addvpath", Fields("txtBindDomain", "bad_domain", "txtBindPath", "sub"));
         Assert.Contains(((int)Web.Lib.WebErr.域名格式不正确).ToString(), b.Message());
 
