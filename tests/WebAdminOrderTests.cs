@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
 using CommonLib.Enums;
 using DBUtility;
 using MySql.Data.MySqlClient;
@@ -265,11 +267,13 @@ public class WebAdminOrderTests : IClassFixture<WebFixture>
     {
         Registrar();
         string d = Guid.NewGuid().ToString("N").Substring(0, 4);
+        // the price inputs as the form renders them: one per registrar (zgsj 5, qzsys 4) and grade (0: no grades set up)
+        string[] price = Regex.Matches(web.Admin.Get("/AdminManager/Product/Domain.aspx?Action=Add"), "name='(ValviBex_DomainPrice_[0-9]+_[0-9]+)'").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+        Assert.Equal(new[] { "ValviBex_DomainPrice_5_0", "ValviBex_DomainPrice_4_0" }, price);
         foreach (string root in new[] { ".p" + d, ".q" + d })
         {
-            // prices per registrar (zgsj 5, qzsys 4) and grade (0: no grades set up)
             web.Admin.Post("/AdminManager/Product/Domain.aspx?Action=Add", new Dictionary<string, string> { { "ProductName", "name" + root }, { "DomainRoot", root }, { "DomainType", "1" },
-                { "ValviBex_DomainPrice_5_0", "25" }, { "ValviBex_DomainPrice_4_0", "30" } });
+                { price[0], "25" }, { price[1], "30" } });
             Assert.Contains("成功添加域名", web.Admin.Message());
         }
         Assert.Equal(2L, Convert.ToInt64(web.Rows("select count(*) from brabenix_DomainPrice where DomainRoot='.p" + d + "'")[0][0]));
@@ -280,9 +284,9 @@ public class WebAdminOrderTests : IClassFixture<WebFixture>
         Assert.Contains("name.q" + d, list);
 
         Model.DomainList p = new BLL.DomainList().GetModel("DomainRoot='.p" + d + "'"), q = new BLL.DomainList().GetModel("DomainRoot='.q" + d + "'");
-        Assert.Contains("value='0,25", web.Admin.Get("/AdminManager/Product/Domain.aspx?Action=Edit&id=" + p.id));
+        Assert.Contains("name='" + price[0] + "' id='" + price[0] + "' value='25", web.Admin.Get("/AdminManager/Product/Domain.aspx?Action=Edit&id=" + p.id));
         web.Admin.Post("/AdminManager/Product/Domain.aspx?Action=Edit&id=" + p.id, new Dictionary<string, string> { { "ProductName", "renamed" }, { "DomainRoot", ".p" + d }, { "DomainType", "1" },
-            { "ValviBex_DomainPrice_5_0", "28" }, { "ValviBex_DomainPrice_4_0", "30" } });
+            { price[0], "28" }, { price[1], "30" } });
         Assert.Contains("操作成功", web.Admin.Message());
         Assert.Equal("renamed 28", new BLL.DomainList().GetModel(p.id).ProductName + " " + Convert.ToDecimal(web.Rows("select Price from brabenix_DomainPrice where APIType=5 and DomainRoot='.p" + d + "'")[0][0]).ToString("0"));
 

@@ -46,7 +46,7 @@ namespace Web.Lib
                 // ClassType.UserGrade, then one formatted input per grade. In the template {0} is
                 // the grade name, {1} the grade id and {2} the stored Price, while {3}
                 // (UpdatePrice) is not referenced.
-                DomainPriceString += ",@" + ((CommonLib.API.Pro_APIType)Enum.Parse(typeof(CommonLib.API.Pro_APIType), ma.APIType.ToString())).ToString() + "=" + ((int)ClassType.UserGrade).ToString() + ":" + DomainPriceListToFormInputHtml(ldp, "<input type='text' name='" + InputName + "_" + ma.APIType + "' id='" + InputName + "_" + ma.APIType + "' value='{1},{2}' size='5' />'><font style='font-weight:bold;'>{0}</font></span>", AgentUserId);
+                DomainPriceString += ",@" + ((CommonLib.API.Pro_APIType)Enum.Parse(typeof(CommonLib.API.Pro_APIType), ma.APIType.ToString())).ToString() + "=" + ((int)ClassType.UserGrade).ToString() + ":" + DomainPriceListToFormInputHtml(ldp, "<input type='text' name='" + InputName + "_" + ma.APIType + "_{1}' id='" + InputName + "_" + ma.APIType + "_{1}' value='{2}' size='5' />'><font style='font-weight:bold;'>{0}</font></span>", AgentUserId);
             }
             return DomainPriceString;
         }
