@@ -348,6 +348,35 @@ public class WebDomainApiTests : IClassFixture<WebFixture>
     }
 
     [Fact]
+    public void MemberOpensTheRegistrationFormAndPostsIt()
+    {
+        web.Licence();
+        int member = web.AddMember("domform", 100);
+        // the suffix as the admin adds it, at 25 with every registrar
+        var prices = new Dictionary<string, string> { { "ProductName", "form.fm" }, { "DomainRoot", ".fm" }, { "DomainType", "1" } };
+        foreach (Match m in Regex.Matches(web.Admin.Get("/AdminManager/Product/Domain.aspx?Action=Add"), "name='(ValviBex_DomainPrice_[0-9_]+)'"))
+            prices[m.Groups[1].Value] = "25";
+        web.Admin.Post("/AdminManager/Product/Domain.aspx?Action=Add", prices);
+        Browser b = new Browser(web.Url);
+        b.MemberCookie("domform");
+        string page = b.Get("/Domain/reg.aspx?dom=formreg.fm");
+        Assert.Matches("form.fm 25(\\.00)?</p>", page);
+        Assert.Contains("<option value=\"5\">", page);
+        var form = new Dictionary<string, string>();
+        foreach (Match m in Regex.Matches(page, "<(?:input|select) name=\"([^\"]+)\"(?: value=\"([^\"]*)\")?"))
+            form[m.Groups[1].Value] = HttpUtility.HtmlDecode(m.Groups[2].Value);
+        Assert.Equal("formreg .fm", form["Domain"] + " " + form["DomainRoot"]);
+        foreach (var f in new[] { "uname1=单位", "uname2=Unit Co", "rname1=张三", "rname2=Zhang San", "uaddr1=1 Road", "uaddr2=一路", "uemail=z@example.com", "uteln=123456", "ufaxn=123456", "uzip=100000", "ctcode=110000", "APIType=5" })
+            form[f.Split('=')[0]] = f.Split('=')[1];
+        b.Post("/Domain/reg.aspx?dom=formreg.fm", form);
+        Assert.Contains("域名订单生成成功", b.Message());
+        Assert.True(registrar.Domains.ContainsKey("formreg.fm"));
+        Assert.Equal(75m, (decimal)web.Rows("select UserMoney from brabenix_Member where id=" + member)[0][0]);
+        // the next form starts from the registrant of the member's last domain
+        Assert.Contains("name=\"uname2\" value=\"Unit Co\"", b.Get("/Domain/reg.aspx?dom=formreg2.fm"));
+    }
+
+    [Fact]
     public void DomainPriceListShowsEachPricedSuffix()
     {
         web.Licence();

@@ -25,6 +25,15 @@ namespace BLL
             return GetList(strWhere, -1, strAnd, "Sorting").Tables[0].Rows;
         }
         #endregion
+        #region 域名及其价格
+        /// <summary>
+        /// 域名(d,域名类型)连同各代理商、级别的价格(b)与后缀(c.PostFix)
+        /// </summary>
+        public new DataSet GetList(string selRow, int topNum, string condition, string order)
+        {
+            return dal.GetList("brabenix_DomainList d left join brabenix_DomainPrice b on b.DomainRoot=d.DomainRoot and b.DomainType=d.DomainType join (select id, DomainRoot as PostFix from brabenix_DomainList) c on c.id=d.id", topNum, condition, order, "");
+        }
+        #endregion
         #region 是否存在该记录
         /// <summary>
         /// 是否存在该记录

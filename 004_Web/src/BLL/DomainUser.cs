@@ -265,6 +265,15 @@ namespace BLL
             return true;
         }
         #endregion
+        #region 域名及其订单
+        /// <summary>
+        /// 域名连同其订单(o):会员 MemberId、到期 ExpirationTime;站内没有自动续费,AutoRenew 都为 0
+        /// </summary>
+        public new DataSet GetList(string selRow, int topNum, string condition, string order)
+        {
+            return dal.GetList("brabenix_DomainUser left join (select ControlId, UserId as MemberId, EndDate as ExpirationTime, 0 as AutoRenew from brabenix_Order where ClassType=" + (int)CommonLib.Enums.ClassType.Domain + ") o on o.ControlId=brabenix_DomainUser.id", topNum, condition, order, "");
+        }
+        #endregion
 
         private static string RandomDigits(int length)
         {

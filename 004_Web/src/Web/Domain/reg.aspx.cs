@@ -80,7 +80,7 @@ namespace Web.Domain
                 if (userdomain.Count > 0)
                 {
                     th.Put("userdomain", userdomain[0]);
-                    th.Put("CTSelect", CityHelper.GetCTSelect("Agree1", "Agree1", userdomain[0]["Agree1"].ToString()));
+                    th.Put("CTSelect", CityHelper.GetCTSelect("ctcode", "Agree1", userdomain[0]["CTCode"].ToString()));
 
                 }
                 else
@@ -89,7 +89,7 @@ namespace Web.Domain
                     // and its default region code.
                     Model.DomainUser baet = new Model.DomainUser();
                     th.Put("userdomain", baet);
-                    th.Put("CTSelect", CityHelper.GetCTSelect("Agree1", "Agree1", baet.CTCode));
+                    th.Put("CTSelect", CityHelper.GetCTSelect("ctcode", "Agree1", baet.CTCode));
                 }
             }
             else
