@@ -417,6 +417,20 @@ public class WebDomainApiTests : IClassFixture<WebFixture>
     }
 
     [Fact]
+    public void MemberManageLinkFollowsEachRegistrarsReply()
+    {
+        web.Licence();
+        int member = web.AddMember("manageowner", 0);
+        int zg = DomainOrder(member, "manage1", ".com", 5), nc = DomainOrder(member, "manage2", ".com", 2);
+        Browser b = new Browser(web.Url);
+        b.MemberCookie("manageowner");
+        // zgsj answers a link: the member is sent to the registrar's panel; netcn answers a note, which is shown
+        b.Get("/User/procontrol.aspx?OID=" + zg);
+        Assert.Contains("manage1.com expires", new WebClient().DownloadString(b.Location));
+        Assert.Contains("万网不提供此功能", b.Get("/User/procontrol.aspx?OID=" + nc));
+    }
+
+    [Fact]
     public void GlobalHandlerChecksDomainsAtTheRegistrar()
     {
         DomainOrder(web.AddMember("checkowner", 0), "checked1", ".com", 5);

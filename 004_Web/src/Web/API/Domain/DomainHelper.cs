@@ -6,6 +6,8 @@
  * a full domain into name and root, and the locationModel address shape.
  */
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Web;
 using System.Web.Security;
 using System.Web.UI;
@@ -175,7 +177,18 @@ namespace Web.API.Domain
             }
             s = GetSender(mdu.APIType);
             s.mdu = mdu;
-            return s.GoToManage();
+            rm = s.GoToManage();
+            // 各注册商用各自的两个键答复(方式,地址或说明):有http地址的跳转过去,否则显示最后一项;三处读取者的键在此一并给出
+            Dictionary<string, string> dic = rm.BackInfo as Dictionary<string, string>;
+            if (rm.ReturnState && dic != null && dic.Count > 0)
+            {
+                string link = dic.Values.FirstOrDefault(v => (v ?? "").StartsWith("http")), text = link ?? dic.Values.Last();
+                dic["areadyBand"] = link != null ? "true" : "false";
+                dic["format"] = link != null ? "跳转" : "";
+                dic["returnType"] = link != null ? "url" : "";
+                dic["url"] = dic["param"] = dic["returnString"] = text;
+            }
+            return rm;
         }
 
         /// <summary>

@@ -251,10 +251,6 @@ public class zgsj : Sender
             Dictionary<String, string> dic = new Dictionary<String, string>();
             dic.Add("openmethod", "blank");
             dic.Add("openurl", url);
-            dic.Add("format", "跳转");
-            dic.Add("param", url);
-            dic.Add("returnType", "url");
-            dic.Add("returnString", url);
             rm.ReturnState = true;
             rm.BackInfo = dic;
             return rm;

@@ -225,13 +225,6 @@ namespace Web.API.Domain
             string mystr = Helper.GetHTML(this.APIUrl + "/partner/domains/httpsconsole", Pars, Method.GET, Encoding.UTF8);
             ReturnModel rm = JsonConvert.DeserializeObject<ReturnModel>(mystr);
             rm.BackInfo = JsonConvert.DeserializeObject<Dictionary<string, string>>(rm.BackInfo.ToString());
-            if (rm.ReturnState)
-            {
-                ((Dictionary<string, string>)rm.BackInfo)["format"] = "跳转";
-                ((Dictionary<string, string>)rm.BackInfo)["param"] = ((Dictionary<string, string>)rm.BackInfo)["url"];
-                ((Dictionary<string, string>)rm.BackInfo)["returnType"] = "url";
-                ((Dictionary<string, string>)rm.BackInfo)["returnString"] = ((Dictionary<string, string>)rm.BackInfo)["url"];
-            }
             return rm;
         }
 
