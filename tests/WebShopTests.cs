@@ -52,6 +52,7 @@ public class WebShopTests : IClassFixture<WebFixture>
         try
         {
         Assert.Contains("挂载成功", b.Message());
+        Assert.Contains(db, Link(b));
         using (var c = new MySqlConnection("server=127.0.0.1;Port=3306;UID=" + user + ";password=pass123;database=" + db)) c.Open();
         var row = web.Rows("select m.DBName, m.ServerId, o.ClassType, o.UserId from brabenix_MySQLUser m join brabenix_Order o on o.ControlId = m.id and o.ClassType = 5 where m.LoginName='" + user + "'")[0];
         Assert.Equal(new object[] { db, server, 5 }, row.ItemArray.Take(3).ToArray());
@@ -189,9 +190,17 @@ public class WebShopTests : IClassFixture<WebFixture>
     }
 
     /// <summary>The member's orders of a class: product id and the IDC/shop row it controls.</summary>
+    /// <summary>The page the link of the message page leads to (after Message()).</summary>
+    private static string Link(Browser b)
+    {
+        string page = b.Get(System.Text.RegularExpressions.Regex.Match(b.Body, "<a href=\"([^\"]*)\">").Groups[1].Value);
+        Assert.Equal(System.Net.HttpStatusCode.OK, b.Status);
+        return page;
+    }
+
     private System.Data.DataRowCollection Orders(string name, CommonLib.Enums.ClassType type)
     {
-        return web.Rows("select o.ProductId, o.ControlId from brabenix_Order o join brabenix_Member m on m.id = o.UserId where m.UserName='" + name + "' and o.ClassType=" + (int)type);
+        return web.Rows("select o.ProductId, o.ControlId, o.SN from brabenix_Order o join brabenix_Member m on m.id = o.UserId where m.UserName='" + name + "' and o.ClassType=" + (int)type);
     }
 
     [Fact]
@@ -209,6 +218,7 @@ public class WebShopTests : IClassFixture<WebFixture>
         b.Post("/Rent/show.aspx?id=" + product, order);
         Assert.Contains("测试机提交成功", b.Message());
         var o = Orders("rentbuyer", CommonLib.Enums.ClassType.服务器租用)[0];
+        Assert.Contains((string)o[2], Link(b));
         Assert.Equal(product, o[0]);
         var u = web.Rows("select IpNum, PTR, ServerHome from brabenix_IDC_RentUser where id=" + o[1])[0];
         Assert.Equal(new object[] { 2, "ptr-month", room }, u.ItemArray);
@@ -238,6 +248,7 @@ public class WebShopTests : IClassFixture<WebFixture>
         b.Post("/TTS/Show.aspx?id=" + product, order);
         Assert.Contains("订单已建立", b.Message());
         var o = Orders("ttsbuyer", CommonLib.Enums.ClassType.服务器托管)[0];
+        Assert.Contains((string)o[2], Link(b));
         Assert.Equal(product, o[0]);
         Assert.Equal(new object[] { 2, 7, room }, web.Rows("select IpNum, BW, ServerHome from brabenix_IDC_TTSUser where id=" + o[1])[0].ItemArray);
         Assert.Equal(10m, Money("ttsbuyer"));
@@ -265,6 +276,7 @@ public class WebShopTests : IClassFixture<WebFixture>
         b.Post("/VPS/Show.aspx?id=" + product, order);
         Assert.Contains("操作成功", b.Message());
         var o = Orders("vpsbuyer", CommonLib.Enums.ClassType.VPS)[0];
+        Assert.Contains((string)o[2], Link(b));
         Assert.Equal(product, o[0]);
         // each extra is added to its own resource
         Assert.Equal(new object[] { 3, 2560, 2, room }, web.Rows("select CPUNum, DDR, IpNum, ServerHome from brabenix_IDC_VPSUser where id=" + o[1])[0].ItemArray);

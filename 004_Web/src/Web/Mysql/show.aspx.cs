@@ -284,7 +284,7 @@ namespace Web.Mysql
             // MailReceiveAddress.
             Fast.SendMail(SiteSetting, "数据库挂载", MailValue, BASE_Member["" + BLL.Member_Attr._Email].ToString());
             Fast.SendMail(SiteSetting, "数据库挂载", MailValue, SiteSetting[0]["" + BLL.SiteSetting_Attr.MailReceiveAddress].ToString());
-            Fast.ShowMsg("购买成功", "挂载成功,后台运行放心使用", "/member/ProductBuy/orderdom.aspx");
+            Fast.ShowMsg("购买成功", "挂载成功,后台运行放心使用", "/User/pro.aspx?Action=" + (int)CommonLib.Enums.ClassType.MySQL);
         }
     }
 }

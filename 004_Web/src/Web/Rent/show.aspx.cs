@@ -142,7 +142,7 @@ namespace Web.Rent
                     Fast.ShowMsg("参数错误", "您填写的采购数量不正确，请从新填写");
                 }
 
-                Fast.ShowMsg("操作成功", "测试机提交成功，请联系审核人员", "/user/center.aspx");
+                Fast.ShowMsg("操作成功", "测试机提交成功，请联系审核人员", "/User/pro.aspx?Action=" + (int)CommonLib.Enums.ClassType.服务器租用);
             }
         }
     }

@@ -114,7 +114,7 @@ namespace Web.TTS
 
                     Web.Lib.Fast.ShowMsg("errormsg", @"创建订单失败!错误信息：" + retrunObj.BackInfo, "");
                 }
-                Web.Lib.Fast.ShowMsg("nextmsg", "订单已建立！", "/myspace/Default.aspx");
+                Web.Lib.Fast.ShowMsg("nextmsg", "订单已建立！", "/User/pro.aspx?Action=" + (int)CommonLib.Enums.ClassType.服务器托管);
             }
 
         }

@@ -49,9 +49,8 @@ namespace Web.User
                 model.StarNum = CommonLib.GetRequest.GetInt32("StarNum", CommonLib.Method.Form, 0);
                 model.SiteUrl = Server.HtmlEncode(WebSiteUrl(CommonLib.GetRequest.GetString("SiteUrl", CommonLib.Method.Form, "")));
                 b.Update(model);
-                // The third argument swaps the page name in the request path, e.g.
-                // /user/procomment.aspx with ClassType 7 becomes /user/pro7.aspx.
-                Fast.ShowMsg("操作成功", "/user/comments.aspx", Request.Path.ToLower().Replace("procomment.aspx", "pro" + mo.ClassType + ".aspx"));
+                // The third argument is the member's list of orders of this ClassType.
+                Fast.ShowMsg("操作成功", "/user/comments.aspx", "/User/pro.aspx?Action=" + mo.ClassType);
             }
             th.Put("model", mo);
             th.Put("pingjia", model);

@@ -211,8 +211,8 @@ namespace Web.VPS
                 // On failure the returned BackInfo is shown to the user.
                 if (!result.ReturnState)
                     ShowMsg("" + result.BackInfo);
-                // On success the user is sent to /user/VpsRent.aspx.
-                ShowMsg("操作成功", false, "/user/VpsRent.aspx");
+                // On success the user is sent to the member's VPS orders.
+                ShowMsg("操作成功", false, "/User/pro.aspx?Action=" + (int)CommonLib.Enums.ClassType.VPS);
 
             }
         }
