@@ -227,6 +227,12 @@ public class WebMemberTests : IClassFixture<WebFixture>
         Assert.Equal(YeeMer, orders[2].Fields["p1_MerId"]);
         Assert.EndsWith("/Common/CallBack/YeePay/ForthWith/CallBack.aspx", orders[2].Fields["p8_Url"]);
         Assert.Equal(0m, Money(id));
+
+        // the Tenpay request page sends the browser to the same pay page, for the order and price it is given
+        string req = HttpUtility.HtmlDecode(Regex.Match(b.Get("/Common/CallBack/Tenpay/ForthWith/payRequest.aspx?order_no=R17&order_price=5"), "requestUrl:([^<]*)<").Groups[1].Value);
+        Assert.StartsWith("http://127.0.0.1:" + pay.Port + "/tenpay?", req);
+        Assert.Contains("unpaid: R17", Gateway(req, null));
+        Assert.Equal("500", pay.Orders.Last().Amount);
     }
 
     [Fact]

@@ -60,7 +60,7 @@ namespace Web.Common.CallBack.Tenpay.ForthWith
             //-----------------------------
             //设置支付网关地址
             //设置支付网关
-            reqHandler.setGateUrl("https://gw.tenpay.com/gateway/pay.htm");
+            reqHandler.setGateUrl(Web.API.Pay.PayAccount.Gateway("Tenpay"));
 
             //-----------------------------
             //设置支付参数
