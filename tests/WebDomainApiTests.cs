@@ -194,12 +194,6 @@ public class WebDomainApiTests : IClassFixture<WebFixture>
         Assert.False((bool)Json(OpenApi("/OpenAPI/Domain/GetProductKey.ashx", member, "partnerkey", new NameValueCollection { { "DomainName", "nosuch" }, { "DomainExten", ".com" } }))["ReturnState"]);
     }
 
-    /// <summary>Waits for the next second: order and renewal serial numbers are the time to the second, and a renewal finds its order by that number.</summary>
-    private static void NextSecond()
-    {
-        System.Threading.Thread.Sleep(1050 - System.DateTime.Now.Millisecond);
-    }
-
     /// <summary>The other registrar clients, each in its own reply format (west, netcn, w22cn, x4y, yunhosting, sundns), through the site.</summary>
     [Theory]
     [InlineData(7)]
@@ -221,7 +215,6 @@ public class WebDomainApiTests : IClassFixture<WebFixture>
         var form = new Dictionary<string, string> { { "Time", "1" }, { "Domain", name }, { "DomainRoot", ".com" }, { "APIType", apiType.ToString() },
             { "uname1", "单位" }, { "uname2", "Unit Co" }, { "rname1", "张三" }, { "rname2", "Zhang San" }, { "uaddr1", "1 Road" }, { "uaddr2", "一路" }, { "uemail", "z@example.com" },
             { "CTCode", "110000" }, { "ust", "CN" }, { "uzip", "100000" }, { "utelc", "86" }, { "uteln", "123456" }, { "ufaxc", "86" }, { "ufaxn", "123456" }, { "isTheSame", "True" } };
-        NextSecond();
         b.Post("/Domain/reg.aspx?dom=" + d, form);
         string msg = b.Message();
         Assert.True(msg.Contains("域名订单生成成功"), msg + web.Rows("select APIBackStr from brabenix_DomainUser where Domain='" + name + "'")[0][0]);
@@ -261,7 +254,6 @@ public class WebDomainApiTests : IClassFixture<WebFixture>
         var reg = new NameValueCollection { { "Domain", "openreg" }, { "DomainRoot", ".com" }, { "BuyTime", "1" }, { "uname1", "单位" }, { "uname2", "Unit Co" }, { "rname1", "张三" }, { "rname2", "Zhang San" },
             { "uaddr1", "1 Road" }, { "uaddr2", "一路" }, { "uemail", "z@example.com" }, { "location", "bj" }, { "uname3", "danwei" }, { "uname4", "DW" }, { "ufaxn", "123456" }, { "uteln", "123456" },
             { "CTCode", "110000" }, { "AppState", "yes" }, { "ust", "CN" }, { "uzip", "100000" } };
-        NextSecond();
         JObject r = Json(OpenApi("/OpenAPI/Domain/Register.ashx", member, "key2", new NameValueCollection(reg)));
         Assert.True((bool)r["ReturnState"], r.ToString());
         Assert.True(registrar.Domains.ContainsKey("openreg.com"));

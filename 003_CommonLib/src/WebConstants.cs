@@ -5,7 +5,7 @@ namespace CommonLib
     /// </summary>
     public class Globals
     {
-        public const string DDTT = "yyyyMMddHHmmss";
+        public const string DDTT = "yyyyMMddHHmmssffff";
     }
 
     public class ConstSQL
