@@ -194,12 +194,6 @@ public class WebDomainApiTests : IClassFixture<WebFixture>
         Assert.False((bool)Json(OpenApi("/OpenAPI/Domain/GetProductKey.ashx", member, "partnerkey", new NameValueCollection { { "DomainName", "nosuch" }, { "DomainExten", ".com" } }))["ReturnState"]);
     }
 
-    /// <summary>Waits for the next second: order and renewal serial numbers are the time to the second, and a renewal finds its order by that number.</summary>
-    private static void NextSecond()
-    {
-        System.Threading.Thread.Sleep(1050 - System.DateTime.Now.Millisecond);
-    }
-
     /// <summary>The other registrar clients, each in its own reply format (west, netcn, w22cn, x4y, yunhosting, sundns), through the site.</summary>
     [Theory]
     [InlineData(7)]
@@ -221,7 +215,6 @@ public class WebDomainApiTests : IClassFixture<WebFixture>
         var form = new Dictionary<string, string> { { "Time", "1" }, { "Domain", name }, { "DomainRoot", ".com" }, { "APIType", apiType.ToString() },
             { "uname1", "单位" }, { "uname2", "Unit Co" }, { "rname1", "张三" }, { "rname2", "Zhang San" }, { "uaddr1", "1 Road" }, { "uaddr2", "一路" }, { "uemail", "z@example.com" },
             { "CTCode", "110000" }, { "ust", "CN" }, { "uzip", "100000" }, { "utelc", "86" }, { "uteln", "123456" }, { "ufaxc", "86" }, { "ufaxn", "123456" }, { "isTheSame", "True" } };
-        NextSecond();
         b.Post("/Domain/reg.aspx?dom=" + d, form);
         string msg = b.Message();
         Assert.True(msg.Contains("域名订单生成成功"), msg + web.Rows("select APIBackStr from brabenix_DomainUser where Domain='" + name + "'")[0][0]);
@@ -261,7 +254,6 @@ public class WebDomainApiTests : IClassFixture<WebFixture>
         var reg = new NameValueCollection { { "Domain", "openreg" }, { "DomainRoot", ".com" }, { "BuyTime", "1" }, { "uname1", "单位" }, { "uname2", "Unit Co" }, { "rname1", "张三" }, { "rname2", "Zhang San" },
             { "uaddr1", "1 Road" }, { "uaddr2", "一路" }, { "uemail", "z@example.com" }, { "location", "bj" }, { "uname3", "danwei" }, { "uname4", "DW" }, { "ufaxn", "123456" }, { "uteln", "123456" },
             { "CTCode", "110000" }, { "AppState", "yes" }, { "ust", "CN" }, { "uzip", "100000" } };
-        NextSecond();
         JObject r = Json(OpenApi("/OpenAPI/Domain/Register.ashx", member, "key2", new NameValueCollection(reg)));
         Assert.True((bool)r["ReturnState"], r.ToString());
         Assert.True(registrar.Domains.ContainsKey("openreg.com"));
@@ -348,6 +340,35 @@ public class WebDomainApiTests : IClassFixture<WebFixture>
     }
 
     [Fact]
+    public void MemberOpensTheRegistrationFormAndPostsIt()
+    {
+        web.Licence();
+        int member = web.AddMember("domform", 100);
+        // the suffix as the admin adds it, at 25 with every registrar
+        var prices = new Dictionary<string, string> { { "ProductName", "form.fm" }, { "DomainRoot", ".fm" }, { "DomainType", "1" } };
+        foreach (Match m in Regex.Matches(web.Admin.Get("/AdminManager/Product/Domain.aspx?Action=Add"), "name='(ValviBex_DomainPrice_[0-9_]+)'"))
+            prices[m.Groups[1].Value] = "25";
+        web.Admin.Post("/AdminManager/Product/Domain.aspx?Action=Add", prices);
+        Browser b = new Browser(web.Url);
+        b.MemberCookie("domform");
+        string page = b.Get("/Domain/reg.aspx?dom=formreg.fm");
+        Assert.Matches("form.fm 25(\\.00)?</p>", page);
+        Assert.Contains("<option value=\"5\">", page);
+        var form = new Dictionary<string, string>();
+        foreach (Match m in Regex.Matches(page, "<(?:input|select) name=\"([^\"]+)\"(?: value=\"([^\"]*)\")?"))
+            form[m.Groups[1].Value] = HttpUtility.HtmlDecode(m.Groups[2].Value);
+        Assert.Equal("formreg .fm", form["Domain"] + " " + form["DomainRoot"]);
+        foreach (var f in new[] { "uname1=单位", "uname2=Unit Co", "rname1=张三", "rname2=Zhang San", "uaddr1=1 Road", "uaddr2=一路", "uemail=z@example.com", "uteln=123456", "ufaxn=123456", "uzip=100000", "ctcode=110000", "APIType=5" })
+            form[f.Split('=')[0]] = f.Split('=')[1];
+        b.Post("/Domain/reg.aspx?dom=formreg.fm", form);
+        Assert.Contains("域名订单生成成功", b.Message());
+        Assert.True(registrar.Domains.ContainsKey("formreg.fm"));
+        Assert.Equal(75m, (decimal)web.Rows("select UserMoney from brabenix_Member where id=" + member)[0][0]);
+        // the next form starts from the registrant of the member's last domain
+        Assert.Contains("name=\"uname2\" value=\"Unit Co\"", b.Get("/Domain/reg.aspx?dom=formreg2.fm"));
+    }
+
+    [Fact]
     public void DomainPriceListShowsEachPricedSuffix()
     {
         web.Licence();
@@ -385,6 +406,20 @@ public class WebDomainApiTests : IClassFixture<WebFixture>
         Assert.Contains("未找到域名对应信息", b.Message());
         b.Post("/manage/domain/default.aspx", new Dictionary<string, string> { { "domain", "bad_panel" }, { "Password", "first1" } });
         Assert.Contains("不符合规范", b.Message());
+    }
+
+    [Fact]
+    public void MemberManageLinkFollowsEachRegistrarsReply()
+    {
+        web.Licence();
+        int member = web.AddMember("manageowner", 0);
+        int zg = DomainOrder(member, "manage1", ".com", 5), nc = DomainOrder(member, "manage2", ".com", 2);
+        Browser b = new Browser(web.Url);
+        b.MemberCookie("manageowner");
+        // zgsj answers a link: the member is sent to the registrar's panel; netcn answers a note, which is shown
+        b.Get("/User/procontrol.aspx?OID=" + zg);
+        Assert.Contains("manage1.com expires", new WebClient().DownloadString(b.Location));
+        Assert.Contains("万网不提供此功能", b.Get("/User/procontrol.aspx?OID=" + nc));
     }
 
     [Fact]
