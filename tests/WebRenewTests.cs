@@ -152,17 +152,34 @@ public class WebRenewTests : IClassFixture<WebFixture>
     }
 
     [Fact]
-    public void HostRenewalHandlerStartsTheStoppedSiteOnCore()
+    public void HostRenewalByTheMemberAndTheAdminsApprovalStartTheStoppedSiteOnCore()
     {
         string name = Unique("rh");
         Assert.True(web.Core.Send(ActionClass.Create, ActionHost.Host_CreateApp, name, "1000", "0", "5", "0", "0", "0", "0", "03:00", "true", "5", "true", "5", "5", "90", "90", "1", "v4.0", "false").ReturnState);
         Assert.True(web.Core.Send(ActionClass.Create, ActionHost.Host_CreateSite, name, "0", ":80:" + name + ".test", "index.htm", name, "ftp1", "0", "", web.Dir, name, "").ReturnState);
-        int host = new BLL.HostUser().Add(new Model.HostUser { FtpUser = name, HostName = name, UserPath = web.Dir, ServerId = web.AddServer("renew host") });
+        int server = web.AddServer("renew host");
+        int host = new BLL.HostUser().Add(new Model.HostUser { FtpUser = name, HostName = name, UserPath = web.Dir, ServerId = server });
+        Browser b = web.Member(name, 50);
+        var o = new Model.Order { SN = name, OrderName = name, ClassType = (int)ClassType.虚拟主机, ProductId = Product(ClassType.虚拟主机, 0, server), PlaceId = server, UserId = new BLL.Member().GetModel("UserName='" + name + "'").id, AgentUserId = 1, ControlId = host, DiyPar = "0", BuyDate = DateTime.Now, EndDate = DateTime.Today.AddMonths(1) };
+        o.id = new BLL.Order().Add(o);
         // expiry stopped the site
         Assert.True(web.Core.Send(ActionClass.Host, ActionHost.StopSite, name, "stop").ReturnState);
         Assert.Equal(WrongSign, Signed("/SystemAPI/Controls.ashx", new NameValueCollection { { "Id", host.ToString() }, { "Action", "Host_DoRenew" } }, "0000"));
         Assert.Equal(ObjectState.Stopped, new ServerManager().Sites[name].State);
-        Assert.Contains("\"ReturnState\":true", Signed("/SystemAPI/Controls.ashx", new NameValueCollection { { "Id", host.ToString() }, { "Action", "Host_DoRenew" } }));
+        Assert.Contains("提交成功", Renew(b, o));
         Assert.Equal(ObjectState.Started, new ServerManager().Sites[name].State);
+        Assert.Equal(new object[] { 40m, o.EndDate.AddMonths(1) }, new object[] { new BLL.Member().GetModel(o.UserId).UserMoney, new BLL.Order().GetModel(o.id).EndDate });
+        // stopped again; a renewal left to the admin approved
+        Assert.True(web.Core.Send(ActionClass.Host, ActionHost.StopSite, name, "stop").ReturnState);
+        int pending = new BLL.OrderRenew().Add(new Model.OrderRenew { OrderSN = o.SN, SN = "r" + o.SN, BuyTime = 1, DateType = 1, Success = false, AddDate = DateTime.Now, OKDate = DateTime.Now, Msg = "" });
+        web.Admin.Post("/AdminManager/Product/ReNewOrders.aspx?action=save&id=" + pending, Fields());
+        Assert.Contains("订单已处理", web.Admin.Message());
+        Assert.Equal(ObjectState.Started, new ServerManager().Sites[name].State);
+        Assert.Equal(o.EndDate.AddMonths(2), new BLL.Order().GetModel(o.id).EndDate);
+        // the renewal list's next page opens from its own link
+        for (int i = 0; i < 10; i++)
+            new BLL.OrderRenew().Add(new Model.OrderRenew { OrderSN = o.SN, SN = "p" + i + o.SN, BuyTime = 1, DateType = 1, Success = true, AddDate = DateTime.Now, OKDate = DateTime.Now, Msg = "" });
+        string next = System.Text.RegularExpressions.Regex.Match(web.Admin.Get("/AdminManager/Product/ReNewOrders.aspx"), "href=['\"]?([^'\" >]*ID=2)").Groups[1].Value;
+        Assert.Contains(o.SN, web.Admin.Get(System.Net.WebUtility.HtmlDecode(next)));
     }
 }

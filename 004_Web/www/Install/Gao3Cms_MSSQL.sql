@@ -478,6 +478,7 @@ create table [brabenix_MailTemp] (
   [mxSize] int null
 )
 -->
+-- OrderControl/OrderControl.cs Renew, AdminManager/Product/ReNewOrders.aspx: a renewed host's users (UCID, ControlClassType, ControlId, ProductId, UserName)
 create table [brabenix_MailUser] (
   [id] int identity(1,1) primary key,
   [Domain] nvarchar(max) null,
@@ -486,7 +487,12 @@ create table [brabenix_MailUser] (
   [Num] int null,
   [ServerId] int null,
   [FreeClassType] int null,
-  [FreeControlId] int null
+  [FreeControlId] int null,
+  [UCID] int null,
+  [ControlClassType] int null,
+  [ControlId] int null,
+  [ProductId] int null,
+  [UserName] nvarchar(max) null
 )
 -->
 create table [brabenix_Member] (
@@ -623,6 +629,7 @@ create table [brabenix_MoneyLog] (
   [AgentUserId] int null
 )
 -->
+-- OrderControl/OrderControl.cs Renew, AdminManager/Product/ReNewOrders.aspx: a renewed host's users (UCID, ControlClassType, ControlId, ProductId, UserName)
 create table [brabenix_MySQLUser] (
   [id] int identity(1,1) primary key,
   [LoginName] nvarchar(max) null,
@@ -631,7 +638,12 @@ create table [brabenix_MySQLUser] (
   [db_MaxSize] int null,
   [ServerId] int null,
   [FreeClassType] int null,
-  [FreeControlId] int null
+  [FreeControlId] int null,
+  [UCID] int null,
+  [ControlClassType] int null,
+  [ControlId] int null,
+  [ProductId] int null,
+  [UserName] nvarchar(max) null
 )
 -->
 create table [brabenix_MySqlTemp] (
@@ -706,6 +718,7 @@ create table [brabenix_ProductPrice] (
   [AgentUserId] int null
 )
 -->
+-- OrderControl/OrderControl.cs Renew, AdminManager/Product/ReNewOrders.aspx: a renewed host's users (UCID, ControlClassType, ControlId, ProductId, UserName)
 create table [brabenix_SQLUser] (
   [BackUpDate] datetime null,
   [BackUpFtp] nvarchar(max) null,
@@ -721,7 +734,12 @@ create table [brabenix_SQLUser] (
   [lg_MaxSize] int null,
   [ServerId] int null,
   [FreeClassType] int null,
-  [FreeControlId] int null
+  [FreeControlId] int null,
+  [UCID] int null,
+  [ControlClassType] int null,
+  [ControlId] int null,
+  [ProductId] int null,
+  [UserName] nvarchar(max) null
 )
 -->
 create table [brabenix_Setting] (
@@ -1003,3 +1021,16 @@ from [V_Product] p left join [brabenix_HostTemp] t on t.[id] = p.[TempId]
 -- Host/show.aspx (servers of a host product): f_split, the parts of a delimited list (a product's PlaceIds) as rows of column col
 create function [f_split](@c nvarchar(max), @split nvarchar(10)) returns table as return
 (select [value] as [col] from string_split(@c, @split))
+-->
+-- OrderControl/OrderControl.cs Renew: A_UC_FTP, the end time of a renewed host's users by their UCID
+create table [A_UC_FTP] (
+  [id] int identity(1,1) primary key,
+  [EndTIme] datetime null
+)
+-->
+-- AdminManager/Product/ReNewOrders.aspx: t_UnwriteUsers, the end date of a renewed host's users by their UserName
+create table [t_UnwriteUsers] (
+  [id] int identity(1,1) primary key,
+  [UserName] nvarchar(max) null,
+  [EndDate] datetime null
+)

@@ -50,7 +50,7 @@ namespace Web.AdminManager.Product
                 whereString = whereString + " OrderSN in (select OrderSN from t_order where UserId in (" + this.AgentIds + ")) and ";
             }
             int recordCount = this.bor.GetRecordCount("t_OrderRenew", whereString + "1=1");
-            this.PagerString = Fast.GetPagerString("t_OrderRenew", recordCount, 10, "ID", "DateTime");
+            this.PagerString = Fast.GetPagerString(Request.Path, recordCount, 10, "ID", "DateTime");
             int[] pagerIndex = Fast.GetPagerIndex(recordCount, 10, "ID");
             System.Data.DataRowCollection rows = this.bor.GetListByPage("t_OrderRenew", whereString + "1=1", "ID asc", pagerIndex[0], pagerIndex[1]).Tables[0].Rows;
             foreach (System.Data.DataRow row in rows)
