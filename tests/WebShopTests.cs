@@ -52,7 +52,9 @@ public class WebShopTests : IClassFixture<WebFixture>
         try
         {
         Assert.Contains("挂载成功", b.Message());
-        Assert.Contains(db, Link(b));
+        string list = Link(b);
+        Assert.Contains(db, list);
+        Assert.DoesNotContain("$", list);
         using (var c = new MySqlConnection("server=127.0.0.1;Port=3306;UID=" + user + ";password=pass123;database=" + db)) c.Open();
         var row = web.Rows("select m.DBName, m.ServerId, o.ClassType, o.UserId from brabenix_MySQLUser m join brabenix_Order o on o.ControlId = m.id and o.ClassType = 5 where m.LoginName='" + user + "'")[0];
         Assert.Equal(new object[] { db, server, 5 }, row.ItemArray.Take(3).ToArray());
@@ -129,6 +131,7 @@ public class WebShopTests : IClassFixture<WebFixture>
             b.Post("/Mail/show.aspx?Id=" + product, order);
             string m = b.Message();
             Assert.Contains("订购成功", m);
+            Assert.Contains(domain, Link(b));
             Assert.Contains(domain, System.IO.File.ReadAllText(store));
             Assert.Equal(1, web.Rows("select count(*) from brabenix_MailUser u join brabenix_Order o on o.ControlId = u.id and o.ClassType = 3 where u.Domain='" + domain + "' and u.Num=5")[0][0]);
             Assert.Equal(20m, Money("mailbuyer"));
@@ -200,7 +203,7 @@ public class WebShopTests : IClassFixture<WebFixture>
 
     private System.Data.DataRowCollection Orders(string name, CommonLib.Enums.ClassType type)
     {
-        return web.Rows("select o.ProductId, o.ControlId, o.SN from brabenix_Order o join brabenix_Member m on m.id = o.UserId where m.UserName='" + name + "' and o.ClassType=" + (int)type);
+        return web.Rows("select o.ProductId, o.ControlId, o.SN, o.id from brabenix_Order o join brabenix_Member m on m.id = o.UserId where m.UserName='" + name + "' and o.ClassType=" + (int)type);
     }
 
     [Fact]
@@ -263,7 +266,7 @@ public class WebShopTests : IClassFixture<WebFixture>
     }
 
     [Fact]
-    public void VpsOrderWritesTheVPSUserAndChargesTheBalance()
+    public void VpsOrderWritesTheVPSUserChargesTheBalanceAndItsControlLinkShowsIt()
     {
         int room = AdminAdd("/AdminManager/IDC/Default.aspx?action=add", "brabenix_IDC_ServerHome", "HomeName", "HomeName", "vps room", "NetType", "BGP");
         int temp = AdminAdd("/AdminManager/IDC/VPS.aspx?Action=add", "brabenix_IDC_VPS", "VPSName", "VPSName", "vps 2G", "system", "1", "CPUNum", "2", "DDR", "2048", "SATA", "40", "Ips", "1", "BW", "10");
@@ -280,6 +283,8 @@ public class WebShopTests : IClassFixture<WebFixture>
         Assert.Equal(product, o[0]);
         // each extra is added to its own resource
         Assert.Equal(new object[] { 3, 2560, 2, room }, web.Rows("select CPUNum, DDR, IpNum, ServerHome from brabenix_IDC_VPSUser where id=" + o[1])[0].ItemArray);
+        // its control link shows that row
+        Assert.Contains("ServerHome: " + room + " system: 1 CPUNum: 3 DDR: 2560", b.Get("/User/procontrol.aspx?OID=" + o[3]));
         Assert.Equal(2m, Money("vpsbuyer"));
         // the terms not accepted; then the balance left is too little
         order["Cancel"] = "false";

@@ -114,7 +114,7 @@ namespace Web.Domain
                     if (order_re.BackInfo.ToString() == "余额不足")
                     {
 
-                        Fast.ShowMsg("系统通知", "购买域名失败:" + order_re.BackInfo.ToString(), "/ZalneRix/ZalneRix/Area/Client/Pages/viewmoney.aspx");
+                        Fast.ShowMsg("系统通知", "购买域名失败:" + order_re.BackInfo.ToString(), "/User/pay.aspx");
                     }
                     else
                     {
@@ -129,7 +129,7 @@ namespace Web.Domain
                     ock_c = SiteSetting[0]["MailTemplate"].ToString().Replace("[内容]", ock_c);
                     Fast.SendMail(SiteSetting, "订单付款通知", ock_c, BASE_Member["Email"].ToString());
                     Fast.SendMail(SiteSetting, "订单付款通知", ock_c, SiteSetting[0]["AdminMail"].ToString());
-                    Fast.ShowMsg("系统通知", "域名订单生成成功~请付款继续操作，系统正为您跳转...", "/ZalneRix/ZalneRix/Area/Client/Pages/viewmoney.aspx");
+                    Fast.ShowMsg("系统通知", "域名订单生成成功~请付款继续操作，系统正为您跳转...", "/User/pay.aspx");
                 }
 
             }

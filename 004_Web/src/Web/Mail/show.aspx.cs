@@ -252,7 +252,7 @@ namespace Web.Mail
             Fast.SendMail(SiteSetting, "邮箱服务开通", cont, BASE_Member["Email"].ToString());
             Fast.SendMail(SiteSetting, "邮箱服务开通", cont, SiteSetting[0]["AdminMail"].ToString());
 
-            Fast.ShowMsg("恭喜您，订购成功！", "/Products/Detail/Info-mysql.aspx?Id=" + iMailNum, "点击进入邮箱管理");
+            Fast.ShowMsg("恭喜您，订购成功！", "点击进入邮箱管理", "/User/pro.aspx?Action=" + (int)CommonLib.Enums.ClassType.邮局);
         }
         #endregion
     }
