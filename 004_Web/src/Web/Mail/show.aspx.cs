@@ -243,7 +243,6 @@ namespace Web.Mail
             }
 
             string[] orderInfo = rt.BackInfo.ToString().Split(':');
-            int iMailNum = 1;
 
             //发送邮件信息
             string cont = "您订购邮箱产品信息如下：<br>邮箱域名：" + Domain + "，邮箱密码为：" + Password;
