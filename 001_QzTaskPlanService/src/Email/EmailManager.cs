@@ -20,15 +20,17 @@ namespace QzTaskPlanService.Email
         /// <param name="emailSetting">邮箱配置</param>
         public static void SendEmail(Email email, EmailSetting emailSetting)
         {
+            SmtpClient smtpClient = null;
+            MailMessage message = null;
             try
             {
                 if (emailSetting == null)
                 {
                     emailSetting = new EmailSetting();
                 }
-                SmtpClient smtpClient = new SmtpClient(emailSetting.SmtpServer, emailSetting.Port);
+                smtpClient = new SmtpClient(emailSetting.SmtpServer, emailSetting.Port);
                 smtpClient.Credentials = new NetworkCredential(emailSetting.UserName, emailSetting.Password);
-                MailMessage message = new MailMessage(emailSetting.EmailAddress, email.ToEmailAddress, email.Subject, email.Content);
+                message = new MailMessage(emailSetting.EmailAddress, email.ToEmailAddress, email.Subject, email.Content);
 
                 message.Priority = email.Priority;
                 message.IsBodyHtml = email.IsBodyHtml;
@@ -51,6 +53,17 @@ namespace QzTaskPlanService.Email
             {
                 QzTaskPlanService.Helper.FastLib.WriteTxtLog(ex.ToString() + System.Environment.NewLine + JsonConvert.SerializeObject(email) + System.Environment.NewLine + JsonConvert.SerializeObject(emailSetting == null ? null : new { emailSetting.UserName, emailSetting.EmailAddress, emailSetting.SmtpServer, emailSetting.Port }));
             }
+            finally
+            {
+                if (message != null)
+                {
+                    message.Dispose();
+                }
+                if (smtpClient != null)
+                {
+                    smtpClient.Dispose();
+                }
+            }
 
         }
         /// <summary>
@@ -68,7 +81,13 @@ namespace QzTaskPlanService.Email
         public static void AsyncCallBack(IAsyncResult ar)
         {
             SendEmailHandler callback = ar.AsyncState as SendEmailHandler;
-            callback.EndInvoke(ar);
+            try
+            {
+                callback.EndInvoke(ar);
+            }
+            catch (Exception)
+            {
+            }
         }
     }
 }
