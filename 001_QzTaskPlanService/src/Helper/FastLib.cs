@@ -148,7 +148,12 @@ namespace QzTaskPlanService.Helper
                         EndPosition = strContent.IndexOf(EndStr, StartPosition) + EndStr.Length;
                         break;
                     case 2:
-                        StartPosition = strContent.IndexOf(StartStr) + StartStr.Length;
+                        StartPosition = strContent.IndexOf(StartStr);
+                        if (StartPosition < 0)
+                        {
+                            return "";
+                        }
+                        StartPosition += StartStr.Length;
                         EndPosition = strContent.IndexOf(EndStr, StartPosition);
                         break;
                 }
@@ -322,8 +327,9 @@ where NextRunTime<='" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + @"' " + (
                     sHtml = wc.DownloadString(GetUrl);
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                WriteTxtLog("GetHTML error: " + ex.ToString());
             }
             return sHtml;
         }
