@@ -287,9 +287,16 @@ namespace QzTaskPlanService.Helper {
         {
             // The delegate is recovered from the Remoting AsyncResult, which holds only for
             // results of a delegate's BeginInvoke. EndInvoke completes the call and rethrows any
-            // exception the stop method threw, here on a thread pool thread.
+            // exception the stop method threw, here on a thread pool thread, where it is logged.
             DELEGATE_StopService delegateService = (DELEGATE_StopService)((AsyncResult) result).AsyncDelegate;
-            delegateService.EndInvoke(result);
+            try
+            {
+                delegateService.EndInvoke(result);
+            }
+            catch (Exception ex)
+            {
+                FastLib.WriteTxtLog(ex.ToString());
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -779,9 +786,16 @@ namespace QzTaskPlanService.Helper {
         protected static void StopOutPlaceCallBack(IAsyncResult result)
         {
             // Same pairing as StopServiceCallBack: every BeginInvoke ends here, and EndInvoke
-            // rethrows any exception from the over-limit stop method.
+            // rethrows any exception from the over-limit stop method, where it is logged.
             DELEGATE_StopOutPlace delegatePlace = (DELEGATE_StopOutPlace)((AsyncResult) result).AsyncDelegate;
-            delegatePlace.EndInvoke(result);
+            try
+            {
+                delegatePlace.EndInvoke(result);
+            }
+            catch (Exception ex)
+            {
+                FastLib.WriteTxtLog(ex.ToString());
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
