@@ -122,9 +122,8 @@ namespace Core.BLL
                 return Re;
             }
             RARsaveHandler save = new RARsaveHandler(RAR.Control.CompressRar);
-            save(patch, SaveRARFilePath);
-            Re.ReturnState = true;
-            Re.BackInfo = ErrorCode.RAR_NOT_EXIST;
+            Re.ReturnState = save(patch, SaveRARFilePath);
+            Re.BackInfo = Re.ReturnState ? ErrorCode.Rar压缩成功 : ErrorCode.Rar压缩失败;
             return Re;
         }
 
@@ -160,9 +159,8 @@ namespace Core.BLL
                 return Re;
             }
             unRARHandler un = new unRARHandler(RAR.Control.UnCompressRar);
-            un(unRarPatch, RARFilePath);
-            Re.ReturnState = true;
-            Re.BackInfo = ErrorCode.DECOMPRESS_SUCCESS;
+            Re.ReturnState = un(unRarPatch, RARFilePath);
+            Re.BackInfo = Re.ReturnState ? ErrorCode.DECOMPRESS_SUCCESS : ErrorCode.解压缩失败;
             return Re;
         }
 
@@ -538,8 +536,8 @@ namespace Core.BLL
                 FtpModel.MaxUsers = CommonLib.ToObj.GetInt32(AppStrs[10], 10);
                 FtpModel.Password = AppStrs[11];
 
-                FtpModel.QuotaMax = ((CommonLib.ToObj.GetInt32(AppStrs[13], 0))*1024*1024).ToString();
-                if (CommonLib.ToObj.GetInt32(FtpModel.QuotaMax, 0) > 0)
+                FtpModel.QuotaMax = ((long)(CommonLib.ToObj.GetInt32(AppStrs[13], 0))*1024*1024).ToString();
+                if (CommonLib.ToObj.GetInt32(AppStrs[13], 0) > 0)
                 {
                     FtpModel.QuotaEnable = CommonLib.ToObj.Getbool(AppStrs[12], true);
                 }
