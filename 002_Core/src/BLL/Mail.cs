@@ -31,7 +31,7 @@ namespace Core.BLL
 			}
 			catch
 			{
-				returnModel.ReturnState = true;
+				returnModel.ReturnState = false;
 				returnModel.BackInfo = ErrorCode.Mail_MailPathNotExits;
 				return returnModel;
 			}
