@@ -186,8 +186,8 @@ namespace Core.BLL
                 sqlsetting.lg_MaxSize = SQLStr[3].GetInt32(0);
                 sqlsetting.ManagePwd = SQLStr[4];
                 sqlsetting.ManageUser = SQLStr[5];
-                // Passes 0 where the other methods pass 1433, the SQL Server default port.
-                sqlsetting.Port = SQLStr[6].GetInt32(0);
+                // Falls back to 1433, the SQL Server default port, like the other methods.
+                sqlsetting.Port = SQLStr[6].GetInt32(1433);
                 sqlsetting.SQLFilePath = SQLStr[7];
                 sqlsetting.SQLPwd = SQLStr[8];
                 sqlsetting.SQLUser = SQLStr[9];
