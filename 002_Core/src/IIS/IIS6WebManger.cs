@@ -229,7 +229,7 @@ public override int CreateNewWebSite(CommonLib.Model.WebSite siteInfo)
                 //IIS根目录配置信息 
                 root.Properties["AppPoolId"].Value = siteInfo.AppPoolId;
                 root.Properties["Path"].Value = siteInfo.WwwRoot;
-                root.Properties["AccessFlags"].Value = "AccessRead|AccessWrite|AccessScript|AccessNoRemoteExecute"; //写入访问权限
+                root.Properties["AccessFlags"].Value = "AccessRead|AccessScript|AccessNoRemoteExecute"; //访问权限
                 root.Invoke("AppCreate", true);
                 root.CommitChanges();
                 #endregion
