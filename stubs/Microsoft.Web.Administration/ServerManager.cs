@@ -125,6 +125,7 @@ namespace Microsoft.Web.Administration
         public long Id
         {
             get { return GetLong("id", 0); }
+            set { this["id"] = value; }
         }
 
         public ObjectState State

@@ -264,6 +264,7 @@ namespace Core.IIS
                 // The port 80 binding is only needed to create the site; it is cleared and
                 // replaced with siteInfo.Bindings below.
                 webSite = sm.Sites.Add(siteInfo.ServerComment, siteInfo.WwwRoot, 80);
+                webSite.Id = sid.GetInt32(0);
 
                 Configuration mainConfig = sm.GetApplicationHostConfiguration();
 
@@ -381,20 +382,19 @@ namespace Core.IIS
                 webNode.RemoveAll();
                 if (!string.IsNullOrEmpty(siteInfo.HttpErrors))
                 {
+                    ((XmlElement)webNode).SetAttribute("errorMode", "Custom");
+                    ((XmlElement)webNode).SetAttribute("existingResponse", "Replace");
                     List<NameValueCollection> retItem = new List<NameValueCollection>();
                     NameValueCollection nv = new NameValueCollection();
-                    nv.Add("errorMode", "Custom");
-                    nv.Add("existingResponse", "Replace");
+                    nv.Add("statusCode", "404");
                     retItem.Add(nv);
                     xmlWLay.AddItem(webNode, "remove", retItem);
 
 
                     // Both lists are cleared and refilled after the remove element is added, so
-                    // the error element carries only its own four attributes.
+                    // the error element carries only its own attributes.
                     retItem.Clear();
                     nv.Clear();
-                    nv.Add("errorMode", "Custom");
-                    nv.Add("exists", "");
                     // CR/LF pairs are stripped from the path here; UpdateWebSite writes the path
                     // as given.
                     nv.Add("path", siteInfo.HttpErrors.Replace("\r\n", ""));
@@ -539,8 +539,8 @@ namespace Core.IIS
                 }
                 else
                 {
-                    // A httpErrors section with no children reads back as "404", not as empty.
-                    sim.HttpErrors = "404";
+                    // A httpErrors section with no children reads back as empty.
+                    sim.HttpErrors = "";
 
                 }
 
@@ -654,17 +654,16 @@ namespace Core.IIS
                 webNode.RemoveAll();
                 if (!string.IsNullOrEmpty(wsim.HttpErrors))
                 {
+                    ((XmlElement)webNode).SetAttribute("errorMode", "Custom");
+                    ((XmlElement)webNode).SetAttribute("existingResponse", "Replace");
                     List<NameValueCollection> retItem = new List<NameValueCollection>();
                     NameValueCollection nv = new NameValueCollection();
-                    nv.Add("errorMode", "Custom");
-                    nv.Add("existingResponse", "Replace");
+                    nv.Add("statusCode", "404");
                     retItem.Add(nv);
                     xmlWLay.AddItem(webNode, "remove", retItem);
 
                     retItem.Clear();
                     nv.Clear();
-                    nv.Add("errorMode", "Custom");
-                    nv.Add("exists", "");
                     nv.Add("path", wsim.HttpErrors);
                     nv.Add("statusCode", "404");
                     retItem.Add(nv);
@@ -737,11 +736,12 @@ namespace Core.IIS
                             {
 
                                 Helper.WriteTxtLog("IIS请求筛选数据添加到字典报错CreateNewWebSite：" + iilfItem[1] + "原因:" + e.Message);
+                                continue;
 
                             }
 
-                            // The element is added even when setting its attributes threw; that
-                            // failure is only logged.
+                            // An element whose attributes could not be set is logged above and
+                            // not added.
                             iilfcoll.Add(coll1);
 
 
@@ -1157,7 +1157,7 @@ namespace Core.IIS
             AppPoolModel.AppPoolQueueLength = (int)objPool.QueueLength;
 
             AppPoolModel.CPULimit = (int)objPool.Cpu.Limit;
-            AppPoolModel.CPUResetInterval = objPool.Cpu.ResetInterval.Minutes;
+            AppPoolModel.CPUResetInterval = (int)objPool.Cpu.ResetInterval.TotalMinutes;
             // This yields the enum's numeric value, the same form CreateAppPool parses back
             // through Enum.Parse.
             AppPoolModel.CPUAction = (objPool.Cpu.Action).GetHashCode();
@@ -1167,10 +1167,10 @@ namespace Core.IIS
             AppPoolModel.PeriodicRestartRequests = (int)objPool.Recycling.PeriodicRestart.Requests;
 
             AppPoolModel.PingingEnabled = objPool.ProcessModel.PingingEnabled;
-            AppPoolModel.PingInterval = objPool.ProcessModel.PingInterval.Seconds;
+            AppPoolModel.PingInterval = (int)objPool.ProcessModel.PingInterval.TotalSeconds;
             AppPoolModel.RapidFailProtection = objPool.Failure.RapidFailProtection;
-            AppPoolModel.StartupTimeLimit = objPool.ProcessModel.StartupTimeLimit.Seconds;
-            AppPoolModel.ShutdownTimeLimit = objPool.ProcessModel.ShutdownTimeLimit.Seconds;
+            AppPoolModel.StartupTimeLimit = (int)objPool.ProcessModel.StartupTimeLimit.TotalSeconds;
+            AppPoolModel.ShutdownTimeLimit = (int)objPool.ProcessModel.ShutdownTimeLimit.TotalSeconds;
             if (Helper.GetOSBit() == 64)
             {
                 AppPoolModel.Enable32BitAppOnWin64 = objPool.Enable32BitAppOnWin64;
@@ -1187,7 +1187,7 @@ namespace Core.IIS
             }
 
             AppPoolModel.PeriodicRestartSchedule = asr;
-            AppPoolModel.RapidFailProtectionInterval = objPool.Failure.RapidFailProtectionInterval.Minutes;
+            AppPoolModel.RapidFailProtectionInterval = (int)objPool.Failure.RapidFailProtectionInterval.TotalMinutes;
             AppPoolModel.RapidFailProtectionMaxCrashes = (int)objPool.Failure.RapidFailProtectionMaxCrashes;
             AppPoolModel.AppPoolAutoStart = objPool.AutoStart;
 
