@@ -99,8 +99,8 @@ namespace Core
                 ListenerUser user = new ListenerUser(newClient);
 
                 Thread threadReceive = new Thread(ReceiveData);
+                lock (userList) { userList.Add(user); }
                 threadReceive.Start(user);
-                userList.Add(user);
             }
         }
         /// <summary>
@@ -223,7 +223,7 @@ namespace Core
         private void RemoveUser(ListenerUser user)
         {
             user.Close();
-            userList.Remove(user);
+            lock (userList) { userList.Remove(user); }
 
         }
         //停止监听
@@ -231,9 +231,12 @@ namespace Core
         {
 
             isNormalExit = true;
-            for (int i = userList.Count - 1; i >= 0; i--)
+            lock (userList)
             {
-                RemoveUser(userList[i]);
+                for (int i = userList.Count - 1; i >= 0; i--)
+                {
+                    RemoveUser(userList[i]);
+                }
             }
             myListener.Stop();
             myThread.Abort();
