@@ -28,11 +28,13 @@ namespace Core.NTControl
         public static bool GroupExists(string GroupName)
         {
 
-            DirectoryEntry MyDirectoryEntry = new DirectoryEntry("WinNT://" + Environment.MachineName);
-            DirectoryEntry MyChildDirectoryEntry = MyDirectoryEntry.Children.Find(GroupName, "Group");
-            if (MyChildDirectoryEntry.Name != "")
+            using (DirectoryEntry MyDirectoryEntry = new DirectoryEntry("WinNT://" + Environment.MachineName))
+            using (DirectoryEntry MyChildDirectoryEntry = MyDirectoryEntry.Children.Find(GroupName, "Group"))
             {
-                return true;
+                if (MyChildDirectoryEntry.Name != "")
+                {
+                    return true;
+                }
             }
 
             return false;
@@ -45,25 +47,37 @@ namespace Core.NTControl
             try
             {
                 MyDirectoryEntry = new DirectoryEntry("WinNT://" + Environment.MachineName + "/Users");
-                DirectoryEntry MyChildDirectoryEntry = MyDirectoryEntry.Children.Add(Username, "User");
-                MyChildDirectoryEntry.Properties["FullName"].Add(Username);
-                MyChildDirectoryEntry.Invoke("SetPassword", new object[] { Userpassword });
-                MyChildDirectoryEntry.Invoke("Put", new object[] { "Description", "" });
-                MyChildDirectoryEntry.Invoke("Put", new object[] { "userflags", 66049 });
-                MyChildDirectoryEntry.CommitChanges();
-                // The account is already committed at this point, so a failure in the group step
-                // returns false with the account left in place.
-                MyDirectoryEntry = new DirectoryEntry("WinNT://" + Environment.MachineName);
-                DirectoryEntry UserGroups = MyDirectoryEntry.Children.Find(UserGroup, "Group");
-                if (UserGroups.Name != "")
+                using (DirectoryEntry MyChildDirectoryEntry = MyDirectoryEntry.Children.Add(Username, "User"))
                 {
-                    UserGroups.Invoke("add", new object[] { MyChildDirectoryEntry.Path.ToString() });
+                    MyChildDirectoryEntry.Properties["FullName"].Add(Username);
+                    MyChildDirectoryEntry.Invoke("SetPassword", new object[] { Userpassword });
+                    MyChildDirectoryEntry.Invoke("Put", new object[] { "Description", "" });
+                    MyChildDirectoryEntry.Invoke("Put", new object[] { "userflags", 66049 });
+                    MyChildDirectoryEntry.CommitChanges();
+                    // The account is already committed at this point, so a failure in the group step
+                    // returns false with the account left in place.
+                    MyDirectoryEntry.Dispose();
+                    MyDirectoryEntry = new DirectoryEntry("WinNT://" + Environment.MachineName);
+                    using (DirectoryEntry UserGroups = MyDirectoryEntry.Children.Find(UserGroup, "Group"))
+                    {
+                        if (UserGroups.Name != "")
+                        {
+                            UserGroups.Invoke("add", new object[] { MyChildDirectoryEntry.Path.ToString() });
+                        }
+                    }
                 }
                 return true;
             }
             catch
             {
                 return false;
+            }
+            finally
+            {
+                if (MyDirectoryEntry != null)
+                {
+                    MyDirectoryEntry.Dispose();
+                }
             }
 
         }
@@ -110,10 +124,12 @@ namespace Core.NTControl
         {
             try
             {
-                DirectoryEntry directoryEntry = new DirectoryEntry("WinNT://" + Environment.MachineName);
+                using (DirectoryEntry directoryEntry = new DirectoryEntry("WinNT://" + Environment.MachineName))
                 // Find throws for an unknown name, so deleting a missing account returns false.
-                DirectoryEntry user = directoryEntry.Children.Find(Username, "User");
-                directoryEntry.Children.Remove(user);
+                using (DirectoryEntry user = directoryEntry.Children.Find(Username, "User"))
+                {
+                    directoryEntry.Children.Remove(user);
+                }
                 return true;
             }
             catch
@@ -124,8 +140,8 @@ namespace Core.NTControl
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool InitNTPwd(string Username, string Userpassword)
         {
-            DirectoryEntry MyDirectoryEntry;
-            DirectoryEntry MyChildDirectoryEntry;
+            DirectoryEntry MyDirectoryEntry = null;
+            DirectoryEntry MyChildDirectoryEntry = null;
             try
             {
                 MyDirectoryEntry = new DirectoryEntry("WinNT://" + Environment.MachineName);
@@ -139,6 +155,17 @@ namespace Core.NTControl
             catch
             {
                 return false;
+            }
+            finally
+            {
+                if (MyChildDirectoryEntry != null)
+                {
+                    MyChildDirectoryEntry.Close();
+                }
+                if (MyDirectoryEntry != null)
+                {
+                    MyDirectoryEntry.Close();
+                }
             }
         }
     }
