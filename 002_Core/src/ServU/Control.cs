@@ -139,8 +139,8 @@ namespace Core.ServU
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void UpdateUserQuotaMax(string User, int QuotaSize)
 		{
-			QuotaSize = QuotaSize * 1024 * 1024;
-			DbHelperOleDb.ExecuteSql(string.Format("update vuser set QuotaMax='{0}' where User='{1}'", QuotaSize.ToString(), (User ?? string.Empty).Replace("'", "''")));
+			long QuotaBytes = (long)QuotaSize * 1024 * 1024;
+			DbHelperOleDb.ExecuteSql(string.Format("update vuser set QuotaMax='{0}' where User='{1}'", QuotaBytes.ToString(), (User ?? string.Empty).Replace("'", "''")));
 		}
 		/// <summary>
 		/// 检查用户文件夹大小并更新QuotaMax。
