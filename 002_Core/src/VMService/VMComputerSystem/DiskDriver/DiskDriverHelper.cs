@@ -232,7 +232,7 @@ namespace Core.VMService.VMComputerSystem.DiskDriver
 
             var vhdDrive = (ManagementObject)ret.BackInfo;
 
-            ManagementObject vhdsasd = Utility.GetResourceAllocationsettingDataDefault(scope, 21, "Msvm_StorageAllocationSettingData", null);
+            ManagementObject vhdsasd = Utility.GetResourceAllocationsettingDataDefault(scope, 21, "Microsoft Virtual Hard Disk", null);
 
             vhdsasd["ElementName"] = "Virtual Hard Disk";//虚拟机设置中显示的设备类型
             vhdsasd["Parent"] = vhdDrive.Path.Path;
