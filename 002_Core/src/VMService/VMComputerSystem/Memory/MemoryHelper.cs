@@ -27,7 +27,12 @@ namespace Core.VMService.VMComputerSystem.Memory
 
             ManagementObject targetComputer = (ManagementObject)retModel.BackInfo;
             // The setting lookup matches InstanceIDs that begin with this value.
-            string vmInstanceID = (string)targetComputer["SettingData.InstanceID"];
+            string vmInstanceID = null;
+            foreach (ManagementObject settingData in targetComputer.GetRelated("Msvm_VirtualSystemSettingData", "Msvm_SettingsDefineState", null, null, null, null, false, null))
+            {
+                vmInstanceID = (string)settingData["InstanceID"];
+                break;
+            }
 
             retModel = VMHelper.GetVirtualSystemSyntheticSetting(vmInstanceID, "Microsoft:Hyper-V:Synthetic Memory");
             if (!retModel.ReturnState)
