@@ -14,7 +14,7 @@ namespace Core.VMService.VMComputerSystem.NicPort
         /// <returns></returns>
         static ManagementScope scope = new ManagementScope(Utility.HyperVNamespace, null);
         /// <summary>
-        /// A null address clears StaticMacAddress and empties DynamicMacAddress. Any other value,
+        /// A null address clears StaticMacAddress and empties Address. Any other value,
         /// including an empty string, sets StaticMacAddress and is stored as given, with no format
         /// check.
         /// </summary>
@@ -38,12 +38,12 @@ namespace Core.VMService.VMComputerSystem.NicPort
             if (address == null)
             {
                 syntheticNic["StaticMacAddress"] = false;
-                syntheticNic["DynamicMacAddress"] = "";
+                syntheticNic["Address"] = "";
             }
             else
             {
                 syntheticNic["StaticMacAddress"] = true;
-                syntheticNic["DynamicMacAddress"] = address;
+                syntheticNic["Address"] = address;
             }
             // The service takes each setting as embedded CIM-DTD 2.0 text, so the edited object is
             // serialized before the call.
