@@ -23,7 +23,12 @@ namespace Core.VMService.VMComputerSystem.Processor
             if (!retModel.ReturnState)
                 return retModel;
             ManagementObject targetComputer = (ManagementObject)retModel.BackInfo;
-            string vmInstanceID = (string)targetComputer["SettingData.InstanceID"];
+            string vmInstanceID = null;
+            foreach (ManagementObject settingData in targetComputer.GetRelated("Msvm_VirtualSystemSettingData", "Msvm_SettingsDefineState", null, null, null, null, false, null))
+            {
+                vmInstanceID = (string)settingData["InstanceID"];
+                break;
+            }
 
             retModel = VMHelper.GetVirtualSystemSyntheticSetting(vmInstanceID, "Microsoft:Hyper-V:Processor");
             if (!retModel.ReturnState)
