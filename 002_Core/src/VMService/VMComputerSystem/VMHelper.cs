@@ -191,6 +191,8 @@ namespace Core.VMService.VMComputerSystem
                 retModel.ReturnState = true;
                 break;
             }
+            WMIquery.Dispose();
+            collection.Dispose();
             return retModel;
         }
 
@@ -215,9 +217,8 @@ namespace Core.VMService.VMComputerSystem
             if ((UInt32)outParams["ReturnValue"] == 4096)
             {
                 retModel = Utility.JobCompleted(outParams, scope);
-                if (!retModel.ReturnState)
-                    return retModel;
-                retModel.BackInfo = (object)"Modify Succeed";
+                if (retModel.ReturnState)
+                    retModel.BackInfo = (object)"Modify Succeed";
             }
             else if ((UInt32)outParams["ReturnValue"] == 0)
             {
