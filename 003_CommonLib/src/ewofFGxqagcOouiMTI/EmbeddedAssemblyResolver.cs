@@ -140,10 +140,12 @@ namespace ewofFGxqagcOouiMTI
 								{
 									Directory.CreateDirectory (Path.GetDirectoryName (filePath));
 									
-									FileStream fileStream = new FileStream (filePath, FileMode.Create, FileAccess.Write);
+									using ( FileStream fileStream = new FileStream (filePath, FileMode.Create, FileAccess.Write) )
+									{
 									
 									fileStream.Write (data, 0, data.Length);
 									fileStream.Close ();
+									}
 								}
 
 								loaded = Assembly.LoadFile (filePath);
