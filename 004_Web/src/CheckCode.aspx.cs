@@ -43,8 +43,9 @@ public partial class CheckCode : System.Web.UI.Page
     #region  生成图片
     public void CreateImage(string code)
     {
-        Bitmap img = new Bitmap(60, 20);
-        Graphics g = Graphics.FromImage(img);
+        using (Bitmap img = new Bitmap(60, 20))
+        using (Graphics g = Graphics.FromImage(img))
+        {
         WebColorConverter webColorConverter = new WebColorConverter();
         g.Clear((Color)webColorConverter.ConvertFromString("#dadfec"));
         Random r = new Random();
@@ -56,12 +57,14 @@ public partial class CheckCode : System.Web.UI.Page
             int x2 = r.Next(img.Width);
             int y1 = r.Next(img.Height);
             int y2 = r.Next(img.Height);
-            g.DrawLine(new Pen(Color.LightGray), x1, y1, x2, y2);
+            using (Pen pen = new Pen(Color.LightGray)) g.DrawLine(pen, x1, y1, x2, y2);
         }
-        Font font = new Font("Arial", 15, (FontStyle.Bold | FontStyle.Italic));
-        LinearGradientBrush brush = new LinearGradientBrush(new Rectangle(0, 0, img.Width, img.Height),
-         Color.Blue, Color.Gray, 1.2f, true);
+        using (Font font = new Font("Arial", 15, (FontStyle.Bold | FontStyle.Italic)))
+        using (LinearGradientBrush brush = new LinearGradientBrush(new Rectangle(0, 0, img.Width, img.Height),
+         Color.Blue, Color.Gray, 1.2f, true))
+        {
         g.DrawString(code, font, brush, 0, 0);
+        }
 
         MemoryStream ms = new MemoryStream();
         img.Save(ms, ImageFormat.Gif);
@@ -70,6 +73,7 @@ public partial class CheckCode : System.Web.UI.Page
         Response.BinaryWrite(ms.ToArray());
         g.Dispose();
         img.Dispose();
+        }
     }
 
     #endregion
