@@ -231,7 +231,7 @@ namespace DBUtility.Base
                 if (atte != null && atte.IsKeyFiled)
                 {
                     Sql = CreateUpdateSql(TableName, string.Format(" where {0} = @{0}", atte.FieldName), parameter);
-                    parameter.Insert(0, new SqlParameter("ID", info.GetValue(entity, null)));
+                    parameter.Insert(0, new SqlParameter(atte.FieldName, info.GetValue(entity, null)));
                     break;
                 }
             }
@@ -361,11 +361,11 @@ namespace DBUtility.Base
         /// <returns>DataSet集合</returns>
         public DataSet GetList(string tableName, int topNum, string condition, string order, string selRows)
         {
-            Sql = string.Format(@"select {3} * from {0} {1} {2} {4}",
+            Sql = string.Format(@"select {3} {4} from {0} {1} {2}",
                 string.IsNullOrEmpty(tableName) ? TableName : tableName,
                 condition == string.Empty ? string.Empty : " where " + condition,
                 order == string.Empty ? string.Empty : " order by " + order,
-                topNum > 0 ? "top " + topNum : "", selRows);
+                topNum > 0 ? "top " + topNum : "", string.IsNullOrEmpty(selRows) ? "*" : selRows);
 
 
             return DbHelperSQL.Query(Sql, new List<SqlParameter>());
@@ -521,7 +521,7 @@ WHERE ROWINDEX between {2}+1 and {2}+{3}";
             }
             insertSql = "insert into " + table + "(" + columns;
             insertSql = insertSql + ") values(" + values + ")";
-            insertSql = insertSql + " select IDENT_CURRENT('" + table + "');";
+            insertSql = insertSql + " select SCOPE_IDENTITY();";
             return insertSql;
         }
         /// <summary>
@@ -622,7 +622,7 @@ WHERE ROWINDEX between {2}+1 and {2}+{3}";
         public DataSet GetDataSetByRange(string condition,string lng, string lat, int size, int index)
         {
             DataSet ds = new DataSet();
-            Sql = string.Format(@"select 12742 * asin(sqrt(2*sin(0.0174532925*({2}-gps_x)/2)*sin(0.0174532925*({2}-gps_x)/2)+2*sin(0.0174532925*({3}-gps_y)/2)*sin(0.0174532925*({3}-gps_y)/2)*cos(0.0174532925*gps_x)*cos(0.0174532925*{2})))*1000 as dist,* from {0} {1} and gps_x <={2}+0.1 and  gps_x >={2}-0.1 and gps_y>={3}-0.1 and gps_y<={3}+0.1", TableName, condition == string.Empty ? string.Empty : " where " + condition, ToCoordinate(lng), ToCoordinate(lat));
+            Sql = string.Format(@"select 12742 * asin(sqrt(sin(0.0174532925*({3}-gps_y)/2)*sin(0.0174532925*({3}-gps_y)/2)+sin(0.0174532925*({2}-gps_x)/2)*sin(0.0174532925*({2}-gps_x)/2)*cos(0.0174532925*gps_y)*cos(0.0174532925*{3})))*1000 as dist,* from {0} {1} and gps_x <={2}+0.1 and  gps_x >={2}-0.1 and gps_y>={3}-0.1 and gps_y<={3}+0.1", TableName, condition == string.Empty ? " where 1=1" : " where " + condition, ToCoordinate(lng), ToCoordinate(lat));
             string strOrder = "dist desc";
             string ParaSql = GetPagedSQL(Sql,strOrder, size, index);
             ds = DbHelperSQL.Query(ParaSql, new List<SqlParameter>());
