@@ -137,15 +137,16 @@ namespace EmbeddedAssemblies
                                     // from exnYuFjoV.
                                     string dirName = System.IO.Path.Combine(System.IO.Path.GetTempPath(), resourceName);
                                     string fileName = System.IO.Path.Combine(dirName, shortName + eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(184708));
-                                    // An existing file is reused as is, so the bytes written by an
-                                    // earlier run stay in place.
-                                    if (!System.IO.File.Exists(fileName))
+                                    // An existing file is reused only when its bytes match the
+                                    // embedded ones; otherwise it is written again.
+                                    if (!FileMatches(fileName, assemblyBytes))
                                     {
                                         System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(fileName));
-                                        System.IO.FileStream fs = new System.IO.FileStream(fileName, System.IO.FileMode.Create, System.IO.FileAccess.Write);
-
-                                        fs.Write(assemblyBytes, 0, assemblyBytes.Length);
-                                        fs.Close();
+                                        using (System.IO.FileStream fs = new System.IO.FileStream(fileName, System.IO.FileMode.Create, System.IO.FileAccess.Write))
+                                        {
+                                            fs.Write(assemblyBytes, 0, assemblyBytes.Length);
+                                            fs.Close();
+                                        }
                                     }
 
                                     loadedAssembly = System.Reflection.Assembly.LoadFile(fileName);
@@ -185,6 +186,21 @@ namespace EmbeddedAssemblies
         }
 
         static bool initialized = false;
+
+        static private bool FileMatches(string path, byte[] bytes)
+        {
+            if (!System.IO.File.Exists(path))
+                return false;
+            byte[] existing = System.IO.File.ReadAllBytes(path);
+            if (existing.Length != bytes.Length)
+                return false;
+            for (int i = 0; i < bytes.Length; i++)
+            {
+                if (existing[i] != bytes[i])
+                    return false;
+            }
+            return true;
+        }
 
         /// <summary>
         /// Keeps the text before the first comma. For example, "MySql.Data, Culture=neutral" gives
