@@ -130,7 +130,7 @@ namespace Model
             // as True or False. For example, AgentUserId 5, UseType 1, id 2, APIType 3, UseThis
             // true and DefaultAPI false give a string that starts 用户id5--使用类型：1--id2--接口API3 and
             // ends --是否启用True--默认接口False.
-            return "用户id"+AgentUserId+"--使用类型："+UseType+"--id"+id+"--接口API"+APIType+"--用户"+APIUser+"--密码"+APIPassWord+"--邮箱"+APIEmail+"--是否启用"+UseThis+"--默认接口"+DefaultAPI;
+            return "用户id"+AgentUserId+"--使用类型："+UseType+"--id"+id+"--接口API"+APIType+"--用户"+APIUser+"--密码"+"******"+"--邮箱"+APIEmail+"--是否启用"+UseThis+"--默认接口"+DefaultAPI;
         }
 		#endregion
     }
