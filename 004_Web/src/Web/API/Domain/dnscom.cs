@@ -128,17 +128,20 @@ namespace Web.API.Domain
             // GetProductKey also sets the client's domain name (Domain plus DomainRoot) and its
             // charset. It also rewrites and saves mdu.PassWord with the code it fetched, all
             // before the change request is built.
+            string newpass = mdu.PassWord;
             CommonLib.ReturnModel rmgp = GetProductKey();//先获取域名的信息
             if (!rmgp.ReturnState)//如果获取出错
             {
                 return rmgp;
             }
             // BackInfo[0] is the plain code just fetched and it goes to setCipher. domainSetCipher
-            // receives the decrypted mdu.PassWord as it stands after GetProductKey's update.
+            // receives the decrypted mdu.PassWord as the caller set it before GetProductKey ran.
             this.oDomain.setCipher(((string[])rmgp.BackInfo)[0]);
+            mdu.PassWord = newpass;
             string oldpass = Helper.DecryptDES(mdu.PassWord);
             if (this.oDomain.domainSetCipher(oldpass)) //修改域名授权码
             {
+                new BLL.DomainUser().Update(mdu);
                 rm.ReturnState = true;
                 rm.BackInfo = "操作成功";
             }
