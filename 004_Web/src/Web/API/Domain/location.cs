@@ -11,7 +11,7 @@ namespace Web.API.Domain
         {
             locationModel lm = new locationModel();
             string tmpname = Web.Lib.CityHelper.GetCTName(CTCode,",");
-            string[] strs = tmpname.Split(' ');
+            string[] strs = tmpname.Split(',');
             lm.fullCN = tmpname;
 
             lm.fullEN = HanziToPinyin.GetAllPYLetters(tmpname);
