@@ -9,7 +9,7 @@
 //   /w22cn/ (field token) -> "regist domain ok", "domain:..,status:..,expire:date time", "changeeppkey ok:code", "renew ok"
 //   /x4y/ (field url) -> lines result=1 / password:.. / expire:date time;  /yunhosting/ (field action) -> lines PD / password:.. / expire:..
 //   /sundns/ (field action, the last of its comma list) -> msg1=成功\r\n oudate=..\r\n pswd=..\r\n
-//   The west, netcn and sundns clients send a renewal without its command: it is known by the new expiry date it carries.
+//   The west, netcn and sundns clients send a renewal without its command: it is known by the expiry date it carries.
 //   /manage?domain=  the registrar's panel page the manage links open.
 // It refuses a malformed domain, a taken domain on register, and any operation on a domain it did not register.
 using System;

@@ -87,7 +87,7 @@ namespace Web.API.Domain
                 if (!String.IsNullOrEmpty(bc))
                 {
                     String[] hts = bc.Split('|');
-                    if (hts.Length != 4)
+                    if (hts.Length >= 3)
                     {
                         ht.Add(Domainname + bc + (hts[2] == "false" ? "可购买" : "不可购买"), hts[2] == "false" ? "1" : "0");
                     }
@@ -121,7 +121,7 @@ namespace Web.API.Domain
                 Par.Add("DomainProductId", GetDomainProductId(mdu.DomainRoot, mdu.DomainENC));
                 Par.Add("DomainAddress", DomainLocation.ucountry2 + "," + mdu.uaddr2);
                 Par.Add("OwnerName", mdu.uname2.Split(' ')[0]);
-                Par.Add("OwnerSurName", mdu.uname2.Split(' ')[1]);
+                Par.Add("OwnerSurName", mdu.uname2.Split(' ').Length > 1 ? mdu.uname2.Split(' ')[1] : String.Empty);
                 Par.Add("OwnerOrg", mdu.rname2);
                 Par.Add("OwnerCity", DomainLocation.ucity2);
                 Par.Add("OwnerProvince", DomainLocation.uprov2);
@@ -185,7 +185,7 @@ namespace Web.API.Domain
             BLL.Order order = new BLL.Order();
             Model.Order orderinfo = order.GetModel("ControlId=" + mdu.id + " and ClassType=" + (int)CommonLib.Enums.ClassType.UserDomain);
             DateTime enddate = CommonLib.ToObj.GetDateTime(((string[])retpro.BackInfo)[1], orderinfo.EndDate);
-            Par.Add("CurExpireDate", enddate.AddYears(MOR.BuyTime).ToString("yyyy-MM-dd"));
+            Par.Add("CurExpireDate", enddate.ToString("yyyy-MM-dd"));
             Par.Add("BuyTime", MOR.BuyTime.ToString());
             string HTML = Helper.GetHTML(APIUrl, Par, CommonLib.Method.POST, System.Text.Encoding.Default);
             string back = Helper.strCut(HTML, "<ResultCode>", "</ResultCode>", 2);
