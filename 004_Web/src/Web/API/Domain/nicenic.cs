@@ -62,7 +62,7 @@ namespace Web.API.Domain
                 if (!string.IsNullOrEmpty(dm))
                 {
                     t1 = dm.Split('|');
-                    if (t1.Length != 4)
+                    if (t1.Length >= 3)
                     {
                         d.Add(Domainname + dm + (t1[2] == "Can be registered" ? "CN" : "中国"),
                             t1[2] == "Can be registered" ? "可以注册" : "不可注册");
@@ -95,7 +95,7 @@ namespace Web.API.Domain
                 Par.Add("productid", GetDomainProductId(mdu.DomainRoot, mdu.DomainENC));
                 Par.Add("Address1", DomainLocation.ucountry2 + "." + mdu.uaddr2);
                 Par.Add("firstname_en", mdu.uname2.Split(' ')[0]);
-                Par.Add("lastname_en", mdu.uname2.Split(' ')[1]);
+                Par.Add("lastname_en", mdu.uname2.Split(' ').Length > 1 ? mdu.uname2.Split(' ')[1] : "");
                 Par.Add("cname", mdu.rname2);
                 Par.Add("City", DomainLocation.ucity2);
                 Par.Add("area", DomainLocation.uprov2);
