@@ -143,7 +143,8 @@ namespace Web.API.Domain
             {
                 mdu.RegDate = DateTime.Now;
                 mdu.State = CommonLib.Enums.OrderState.Accomplished.GetHashCode();
-                GetProductKey();
+                if (!GetProductKey().ReturnState)
+                    new BLL.DomainUser().Update(mdu);
                 return true;
             }
             else {
@@ -224,7 +225,8 @@ namespace Web.API.Domain
             Pars.Add("sign", sign);
             string mystr = Helper.GetHTML(this.APIUrl + "/partner/domains/httpsconsole", Pars, Method.GET, Encoding.UTF8);
             ReturnModel rm = JsonConvert.DeserializeObject<ReturnModel>(mystr);
-            rm.BackInfo = JsonConvert.DeserializeObject<Dictionary<string, string>>(rm.BackInfo.ToString());
+            if (rm.ReturnState)
+                rm.BackInfo = JsonConvert.DeserializeObject<Dictionary<string, string>>(rm.BackInfo.ToString());
             return rm;
         }
 
