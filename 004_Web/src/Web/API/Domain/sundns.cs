@@ -131,7 +131,7 @@ namespace Web.API.Domain
                 if (!string.IsNullOrEmpty(s))
                 {
                     string[] vals = s.Split('|');
-                    if (vals.Length != 4)
+                    if (vals.Length >= 3)
                         Patern.Add(Domainname + s + (vals[2] == ("成功") ? ".avss.cn" : ".avss.sk"), (vals[2] == ("成功") ? 0 : 0).ToString());
                 }
             }
@@ -142,7 +142,7 @@ namespace Web.API.Domain
         public override Boolean Register()
         {
             GetPublicPar();
-            Par.Add("action", "opereg");
+            Par.Set("action", "opereg");
             Par.Add("domainname", mdu.Domain + mdu.DomainRoot);
             string pw = (mdu.PassWord == null || mdu.PassWord == "" ? Helper.RandNum(6) : Helper.DecryptDES(mdu.PassWord));
             Par.Add("pwd", pw);
@@ -163,7 +163,7 @@ namespace Web.API.Domain
                 Par.Add("domainproductid", GetDomainProductId(mdu.DomainRoot, mdu.DomainENC));
                 Par.Add("usercountry", DomainLocation.ucountry2 + " " + mdu.uaddr2);
                 Par.Add("userfirstname", mdu.uname2.Split(' ')[0]);
-                Par.Add("userlastname", mdu.uname2.Split(' ')[1]);
+                Par.Add("userlastname", mdu.uname2.Split(' ').Length > 1 ? mdu.uname2.Split(' ')[1] : mdu.uname2);
                 Par.Add("userorganization", mdu.rname2);
                 Par.Add("usercity", DomainLocation.ucity2);
                 Par.Add("userstate", DomainLocation.uprov2);
@@ -228,7 +228,7 @@ namespace Web.API.Domain
             BLL.Order bor = new BLL.Order();
             Model.Order ord = bor.GetModel(" ControlId=" + mdu.id + " and ClassType=" + ((int)CommonLib.Enums.ClassType.域名服务));
             DateTime endtime = ToObj.GetDateTime(((string[])key.BackInfo)[1], ord.EndDate);
-            Par.Add("curexpirydate", endtime.AddYears(MOR.BuyTime).ToString("yyyyMMdd"));//到期日期例如19990101
+            Par.Add("curexpirydate", endtime.ToString("yyyyMMdd"));//到期日期例如19990101
 
             Par.Add("buyyears", MOR.BuyTime.ToString());
             string str = Helper.GetHTML(APIUrl, Par, Method.POST, Encoding.Default);
@@ -257,7 +257,7 @@ namespace Web.API.Domain
         {
             ReturnModel reu = new ReturnModel();
             GetPublicPar();
-            Par.Add("action", "opereu");
+            Par.Set("action", "opereu");
             Par.Add("domainname", mdu.Domain + mdu.DomainRoot);
             string str = Helper.GetHTML(APIUrl, Par, Method.POST, Encoding.Default);
             string backstatus = Helper.strCut(str, "msg1=", "\r", 2);
@@ -284,9 +284,9 @@ namespace Web.API.Domain
         public override ReturnModel GoToManage()
         {
             ReturnModel reu = new ReturnModel();
-            string url = "https://spdc.sundns.com/clientRedirect.htm*suid=YOUR_SUID";
-            url += "&action=domainDetail&name=" + mdu.Domain + mdu.DomainRoot + "&";
-            url += "pwd=" + Helper.DecryptDES(mdu.PassWord) + "&";
+            string url = "https://spdc.sundns.com/clientRedirect.htm?suid=YOUR_SUID";
+            url += "&action=domainDetail&name=" + HttpUtility.UrlEncode(mdu.Domain + mdu.DomainRoot) + "&";
+            url += "pwd=" + HttpUtility.UrlEncode(Helper.DecryptDES(mdu.PassWord)) + "&";
             url += "v=1";
             url += "&d=";
             Dictionary<string, string> data = new Dictionary<string, string>();
@@ -301,7 +301,7 @@ namespace Web.API.Domain
         {
             ReturnModel reu = new ReturnModel();
             GetPublicPar();
-            Par.Add("action", "modDomainPasswd");
+            Par.Set("action", "modDomainPasswd");
             Par.Add("domainname", mdu.Domain + mdu.DomainRoot);
             string PW = Helper.DecryptDES(mdu.PassWord);
             Par.Add("pwd", PW);
