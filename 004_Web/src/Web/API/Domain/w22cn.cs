@@ -80,8 +80,8 @@ namespace Web.API.Domain
         /// <summary>
         /// Posts the registration using contact fields from mdu and region names looked up by its
         /// CTCode. On success it sets RegDate and the paid state, then calls GetProductKey, which
-        /// is what saves mdu. That call's result is ignored, so Register still returns true if it
-        /// stops early, and RegDate and State then stay unsaved here.
+        /// is what saves mdu. If that call stops early, Register saves mdu itself and still
+        /// returns true.
         /// </summary>
         public override bool Register()
         {
@@ -146,7 +146,8 @@ namespace Web.API.Domain
             {
                 mdu.RegDate = DateTime.Now;
                 mdu.State = CommonLib.Enums.OrderState.已支付.GetHashCode();
-                GetProductKey();
+                if (!GetProductKey().ReturnState)
+                    new BLL.DomainUser().Update(mdu);
                 return true;
             }
             else
