@@ -84,7 +84,7 @@ namespace Web.API.Domain
                 if (!String.IsNullOrEmpty(tok))
                 {
                     string[] strs = tok.Split('|');
-                    if (strs.Length != 4)
+                    if (strs.Length >= 3)
                     {
                         ret.Add(Domainname + tok + (strs[2] == "0" ? "1|1年|1" : "2|1年|2"), (strs[2] == "0" ? "已注册" : "可注册"));
                     }
@@ -126,7 +126,7 @@ namespace Web.API.Domain
             //以下表示域名持有者（域名实名认证者）的信息：
             Par.Add("registrantCountry", DomainLocation.ucountry2 + " " + mdu.uaddr2);
             Par.Add("registrantFirstName", mdu.uname2.Split(' ')[0]);
-            Par.Add("registrantLastName", mdu.uname2.Split(' ')[1]);
+            Par.Add("registrantLastName", mdu.uname2.Split(' ').Length > 1 ? mdu.uname2.Split(' ')[1] : "");
             Par.Add("registrantOrg", mdu.rname2);//公司名称
 
 
@@ -144,7 +144,7 @@ namespace Web.API.Domain
             Par.Add("contactCity", DomainLocation.ucity1);
             Par.Add("contactProvince", DomainLocation.uprov1);
             Par.Add("contactName", mdu.rname1);
-            Par.Add("contactEmail", mdu.trade);//公司证件号
+            Par.Add("contactEmail", mdu.uemail);//联系人邮箱
             
 
             Par.Add("contactPostalCode", mdu.uzip);
