@@ -178,9 +178,12 @@ namespace Web.API.Domain
             {
                 mdu.RegDate = System.DateTime.Now;
                 mdu.State = CommonLib.Enums.OrderState.已注册.GetHashCode();
-                // On success, mdu reaches storage only through GetProductKey, which saves it only
-                // when both of its requests succeed. The result of that call is not checked here.
-                GetProductKey();
+                // On success, GetProductKey saves mdu when both of its requests succeed. If it
+                // fails, the record is saved here instead.
+                if (!GetProductKey().ReturnState)
+                {
+                    new BLL.DomainUser().Update(mdu);
+                }
                 return true;
             }
             // On failure, the raw reply is kept on the record for inspection, and false is
