@@ -206,7 +206,7 @@ public override ReturnModel GoToManage()
             System.Collections.Generic.Dictionary<string, string> form = new System.Collections.Generic.Dictionary<string, string>();
 
             form.Add("action", "domainlogin");
-            form.Add("loginurl", "cp_login.cgi?r=" + HttpContext.Current.Server.UrlEncode(mdu.Domain + mdu.DomainRoot) + "&pw=" + CommonLib.Helper.DecryptDES(mdu.PassWord));
+            form.Add("loginurl", "cp_login.cgi?r=" + HttpContext.Current.Server.UrlEncode(mdu.Domain + mdu.DomainRoot) + "&pw=" + HttpContext.Current.Server.UrlEncode(CommonLib.Helper.DecryptDES(mdu.PassWord)));
             r.ReturnState = true;
             r.BackInfo = form;
             return r;
@@ -228,7 +228,7 @@ public override ReturnModel Renew()
             param.Add("name", Domain);
             param.Add("pcode", GetProductCode(mdu.DomainENC, mdu.DomainRoot));
             param.Add("licence_len", MOR.BuyTime.ToString());
-            param.Add("pass", ((string[])r1.BackInfo)[1]);
+            param.Add("pass", ((string[])r1.BackInfo)[0]);
             string otime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
             param.Add("otime", otime);
             param.Add("sign", GetSign(api.APIUser, api.APIPassWord, otime, Domain));
