@@ -14,8 +14,8 @@ namespace Web.API.Pay.ChinaBank
     public class PayForm
     {
         /// <summary>
-        /// Input from the caller. It is parsed and checked only in CreateForm. The digest uses this
-        /// text exactly as given.
+        /// Input from the caller. It is parsed and checked only in CreateForm. The digest uses the
+        /// amount rounded to two places, exactly as it is posted.
         /// </summary>
         public string v_amount;         //订单实际支付金额，以元为单位.精度到小数点后两位
         protected string v_moneytype;     //币种，订单实际支付币种，
@@ -81,7 +81,8 @@ namespace Web.API.Pay.ChinaBank
             // hashed and kept as upper-case MD5 hex.
             v_moneytype = "0";
             //进行摘要签名，供平台校验用
-            string v_md5str = v_amount + v_moneytype + v_oid + v_mid + v_url + pay_md5;
+            string v_amountText = Math.Round(ToObj.GetDecimal(v_amount, 0), 2).ToString();
+            string v_md5str = v_amountText + v_moneytype + v_oid + v_mid + v_url + pay_md5;
             //MD5
             v_md5info = System.Web.Security.FormsAuthentication.HashPasswordForStoringInConfigFile(v_md5str, "md5").ToUpper();
             System.Text.StringBuilder sbHtml = new System.Text.StringBuilder();
@@ -114,7 +115,7 @@ namespace Web.API.Pay.ChinaBank
             }
             // Math.Round to two places uses banker's rounding, so 12.345 is written as 12.34 and
             // 12.355 as 12.36.
-            sbHtml.Append("<input type='hidden' name='v_amount' value='" + Math.Round(ToObj.GetDecimal(v_amount, 0), 2).ToString() + "'>");
+            sbHtml.Append("<input type='hidden' name='v_amount' value='" + System.Web.HttpUtility.HtmlAttributeEncode(v_amountText) + "'>");
             if (string.IsNullOrEmpty(v_moneytype))
             {
                 Lib.Fast.ShowMsg("交易类型为空值");
@@ -145,7 +146,7 @@ namespace Web.API.Pay.ChinaBank
             sbHtml.Append("<input type='hidden' name='v_orderpost' value='" + System.Web.HttpUtility.HtmlAttributeEncode(v_orderpost) + "'>");      //订货人邮编
             sbHtml.Append("<input type='hidden' name='v_orderemail' value='" + System.Web.HttpUtility.HtmlAttributeEncode(v_orderemail) + "'>");    //订货人Email
             sbHtml.Append("<input type='hidden' name='v_ordermobile' value='" + System.Web.HttpUtility.HtmlAttributeEncode(v_ordermobile) + "'>");  //订货人手机
-            sbHtml.Append("</FORM></BODY></HTML>");
+            sbHtml.Append("</FORM><script type='text/javascript'>document.forms['E_FORM'].submit();</script></BODY></HTML>");
             System.Web.HttpContext.Current.Response.Write(sbHtml.ToString());
             // Response.End stops the request by raising ThreadAbortException, so statements after
             // the CreateForm call do not run.
