@@ -44,13 +44,13 @@ namespace Web.API.Pay.YeePay.utils
                     request.Method = "GET";
 
 
-                    System.Net.ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3;
+                    System.Net.ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12 | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls;
 
-                    HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-
-                    StreamReader sr = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding("gb2312"));
-
-                    responseTxt = sr.ReadToEnd();
+                    using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+                    using (StreamReader sr = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding("gb2312")))
+                    {
+                        responseTxt = sr.ReadToEnd();
+                    }
                 }
                 catch (Exception error)
                 {
@@ -72,7 +72,7 @@ namespace Web.API.Pay.YeePay.utils
                 request.Method = "POST";
                 request.ContentType = "application/x-www-form-urlencoded";
 
-                System.Net.ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3;
+                System.Net.ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12 | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls;
                 #region 分析参数，使中文等特殊字符按GB2312进行UrlEncode
 
 
@@ -115,14 +115,17 @@ namespace Web.API.Pay.YeePay.utils
                     Stream stream = response.GetResponseStream();
                     Byte[] read = new Byte[512];
 
+                    MemoryStream ms = new MemoryStream();
                     int bytes = stream.Read(read, 0, 512);
                     while (bytes > 0)
                     {
-                        Encoding encode = System.Text.Encoding.GetEncoding("gb2312");
-                        responseTxt += encode.GetString(read, 0, bytes);
+                        ms.Write(read, 0, bytes);
 
                         bytes = stream.Read(read, 0, 512);
                     }
+                    Encoding encode = System.Text.Encoding.GetEncoding("gb2312");
+                    responseTxt += encode.GetString(ms.ToArray());
+                    response.Close();
 
                     return responseTxt;
                 }
