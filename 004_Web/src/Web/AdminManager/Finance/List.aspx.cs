@@ -27,8 +27,8 @@ namespace Web.AdminManager.Finance
             
             sUserName = GetRequest.GetString("UserName", Method.All, "");
             sType = GetRequest.GetInt32("sType", Method.All, 0);
-            StartTime = (DateTime)GetRequest.GetDateTime("StartTime", Method.Post, DateTime.Parse(SysConstant.MinDateTime.ToString()));
-            EndTime = (DateTime)GetRequest.GetDateTime("EndTime", Method.Post, DateTime.Parse(SysConstant.MinDateTime.ToString()));
+            StartTime = (DateTime)GetRequest.GetDateTime("StartTime", Method.All, DateTime.Parse(SysConstant.MinDateTime.ToString()));
+            EndTime = (DateTime)GetRequest.GetDateTime("EndTime", Method.All, DateTime.Parse(SysConstant.MinDateTime.ToString()));
             if (!string.IsNullOrEmpty(sUserName))
             {
                 SqlWhere +=" and UserName='"+ sUserName.Replace("'", "''") + "'";
@@ -49,7 +49,7 @@ namespace Web.AdminManager.Finance
             {
                 SqlWhere += " and AddTime<'" + EndTime + "'";
             }
-            RequestURL = RequestURL + "?sUserName=" + sUserName+ "&sType="+sType+"&StartTime="+StartTime.ToString("yyyy-MM-dd")+"&EndTime="+EndTime.ToString("yyyy-MM-dd");
+            RequestURL = RequestURL + "?UserName=" + sUserName+ "&sType="+sType+"&StartTime="+StartTime.ToString("yyyy-MM-dd")+"&EndTime="+EndTime.ToString("yyyy-MM-dd");
 
             RequestURL =Web.Lib.Fast.UrlToUrlEnCode( RequestURL);
             //加载列表:
