@@ -94,7 +94,7 @@ namespace Web.AdminManager.Finance
             int pagerSize = 20;
             int totalRecords = bmc.GetRecordCount(sWhere);
             int[] pagerIndex = Web.Lib.Fast.GetPagerIndex(totalRecords, pagerSize, "id");
-            Pager.InnerHtml = Web.Lib.Fast.GetPagerString("MoneyCard.aspx?sKey=" + Server.UrlEncode(sKey) + "&stype=" + stype + "&sCardMoney=" + sCardMoney + "&sstate=" + sstate, totalRecords, pagerSize, "id", SysConstant.OrderBy);
+            Pager.InnerHtml = Web.Lib.Fast.GetPagerString("MoneyCard.aspx?sKey=" + Server.UrlEncode(sKey) + "&stype=" + stype + "&CardMoney=" + sCardMoney + "&sstate=" + sstate, totalRecords, pagerSize, "id", SysConstant.OrderBy);
             var list = bmc.GetModelListByPage(sWhere, SysConstant.GetColumn, pagerIndex[0], pagerIndex[1]);
             foreach (var item in list)
             {
