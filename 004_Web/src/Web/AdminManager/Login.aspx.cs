@@ -68,6 +68,7 @@ namespace Web.AdminManager
                 if (Session["CheckCode"] != null)
                 {
                     strSessionCheckCode = Session["CheckCode"].ToString();
+                    Session.Remove("CheckCode");
                 }
                 if (strCheckCode != strSessionCheckCode)
                 {
