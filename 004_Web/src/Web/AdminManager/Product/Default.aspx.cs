@@ -75,10 +75,10 @@ namespace Web.AdminManager.Product
             mp.BuyAgreement = GetRequest.GetInt32("BuyAgreement", Method.Form, 0);
             #endregion
             mp.PlaceIds = GetRequest.GetString("PlaceIds", Method.Form, ",");
-            mp.ClassType = GetRequest.GetInt32("sys_classtype", Method.Url, 0);
+            mp.ClassType = GetRequest.GetInt32("sys_classtype", Method.Url, mp.ClassType);
             mp.ProductInfo = GetRequest.GetString("ProductInfo", Method.Form, "");
             mp.TitleColor = GetRequest.GetString("TitleColor", Method.Form, "");
-            mp.IsOneOf = bool.Parse(GetRequest.GetString("isOneOf", Method.Form, ""));
+            mp.IsOneOf = bool.Parse(GetRequest.GetString("isOneOf", Method.Form, "False"));
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected void BindProductPrice(int Id, string PlaceIds)
