@@ -54,6 +54,7 @@ namespace Web.AdminManager.Product
         {
             int id = GetRequest.GetInt32("id", Method.Get, 0);
             mhdbv = bhdb.GetModel(id);
+            if (mhdbv == null) { Fast.ShowMsg("操作失败!", "绑定出错!", ""); }
             DataRowCollection drc;
             BLL.HostUser hu = new BLL.HostUser();
             CommonLib.ReturnModel returnModel = new CommonLib.ReturnModel();
@@ -79,7 +80,7 @@ namespace Web.AdminManager.Product
                     if (VPM == null) { Fast.ShowMsg("操作失败!", "绑定出错!", ""); }
                     drc = hu.GetList("id=" + VPM.HostUserId).Tables[0].Rows;
                     if (drc.Count <= 0) { Fast.ShowMsg("操作失败!", "绑定出错!", ""); }
-                    returnModel = Web.manage.host.PublicClass.BindVpathDomain(drc, VPM.BindDomain + "," + mhdbv.BindDomain, VPM);
+                    returnModel = Web.manage.host.PublicClass.BindVpathDomain(drc, (VPM.BindDomain + "," + mhdbv.BindDomain).Trim(','), VPM);
                     if (!returnModel.ReturnState) { Fast.ShowMsg("操作失败!", returnModel.BackInfo + "", ""); }
                     break;
             }
