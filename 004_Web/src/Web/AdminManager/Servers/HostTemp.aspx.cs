@@ -213,7 +213,7 @@ namespace Web.AdminManager.Servers
                 }
                 // Each checkbox has the name DefaultExTempId, so all ticked ids post under the one
                 // field that BindModel reads.
-                DefaultExTempList += "<label class=\"checkbox\"><input type=\"checkbox\" name=\"DefaultExTempId\" " + sels + " value='" + dft[i].id + "'/><span>" + HttpUtility.HtmlEncode(dft[i].ExName);
+                DefaultExTempList += "<label class=\"checkbox\"><input type=\"checkbox\" name=\"DefaultExTempId\" " + sels + " value='" + dft[i].id + "'/><span>" + HttpUtility.HtmlEncode(dft[i].ExName) + "</span></label>";
                 sel++;
                 if (sel == 1)
                 {
