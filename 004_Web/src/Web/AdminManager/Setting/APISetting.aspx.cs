@@ -30,7 +30,7 @@ namespace Web.AdminManager.Setting
             ma.UseThis = bool.Parse(GetRequest.GetString("UseThis", Method.Form, "false"));
             if (ma.DefaultAPI)
             {
-                var T = ba.GetModel("APIType=" + APIType + "and UseType=" + utype);
+                var T = ba.GetModel("DefaultAPI=1 and UseType=" + utype + (utype == API.APIUseType.Agent.GetHashCode() ? (" and AgentUserId=" + AgentUserId) : ""));
                 if (T != null && T.id != ma.id)
                 {
                     Web.Lib.Fast.ShowMsg("平台接口错误", "默认接口已经被占用", "");
