@@ -122,11 +122,11 @@ namespace Web.AdminManager.Setting
         {
             BLL.AdPlace bap = new BLL.AdPlace();
             // When the slot does not allow several ads, the count checks whether one already
-            // exists. The count filters by slot only, not by agent.
+            // exists. The count filters by agent and slot together.
             Model.AdPlace map = bap.GetModel(AdPlaceId);
             if (!map.IsPlural)
             {
-                int count = ba.GetRecordCount("AdPlaceId=" + AdPlaceId);
+                int count = ba.GetRecordCount("AgentUserId=" + AgentUserId + " and AdPlaceId=" + AdPlaceId);
                 if (count >= 1)
                 {
                     Lib.Fast.ShowMsg("警告","该广告位只能插入1个广告","");
