@@ -116,7 +116,7 @@ namespace Web.AdminManager.Setting
             }
             BLL.Setting s = new BLL.Setting();
             Model.Setting set = s.GetModel("AgentUserId=" + mm.AgentUserId);
-            string bindDomain = set.BindDomain;
+            string bindDomain = set == null ? "" : set.BindDomain;
             if (string.IsNullOrEmpty(bindDomain))
             {
                 bindDomain = Request.Url.Authority;
@@ -139,8 +139,8 @@ namespace Web.AdminManager.Setting
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected void Page_Load(object sender, EventArgs e)
         {
-            string UrlParams = "?sUserName=" + sUserName + "&sMail=" + sMail + "&sUserGrade=" + sUserGrade;
-            string back = UrlParams + "&page=" + page;
+            string UrlParams = "?sUserName=" + HttpUtility.UrlEncode(sUserName) + "&sMail=" + HttpUtility.UrlEncode(sMail) + "&sUserGrade=" + HttpUtility.UrlEncode(sUserGrade);
+            string back = UrlParams.Substring(1) + "&page=" + HttpUtility.UrlEncode(page);
             id = CommonLib.GetRequest.GetInt32("mID", Method.Get, 0);
             string UserName = CommonLib.GetRequest.GetString("UserName", Method.Get, "");
             #region 单独执行的Action
@@ -191,7 +191,7 @@ namespace Web.AdminManager.Setting
                             ms.BindDomain = bind;
                             bs.Update(ms);
                         }
-                        Lib.Fast.ShowMsg("successful", "编辑用户成功。", Request.Path + "?Action=list" + back);
+                        Lib.Fast.ShowMsg("successful", "编辑用户成功。", Request.Path + "?Action=list&" + back);
                     }
                     else
                     {
@@ -243,8 +243,8 @@ namespace Web.AdminManager.Setting
                         for (int i = 0; i < ml.Count; i++)
                         {
                             ShowList += "<tr>";
-                            ShowList = ShowList + "<td>" + ml[i].UserName + "</td>";
-                            ShowList = ShowList + "<td>" + (string.IsNullOrEmpty(ml[i].QQ) ? "" : ("<A target=_blank href=\"tencent://message/?Uin=" + ml[i].QQ + "&Menu=yes\">" + ml[i].QQ + "</A>")) + "</td>";
+                            ShowList = ShowList + "<td>" + HttpUtility.HtmlEncode(ml[i].UserName) + "</td>";
+                            ShowList = ShowList + "<td>" + (string.IsNullOrEmpty(ml[i].QQ) ? "" : ("<A target=_blank href=\"tencent://message/?Uin=" + HttpUtility.HtmlEncode(ml[i].QQ) + "&Menu=yes\">" + HttpUtility.HtmlEncode(ml[i].QQ) + "</A>")) + "</td>";
                             ShowList = ShowList + "<td>" + Math.Round(ml[i].UserMoney, 2) + "</td>";
                             ShowList = ShowList + "<td>" + (ml[i].UserGrade == 0 ? "默认会员" : Lib.ClassHelper.GetClassName(ml[i].UserGrade)) + "</td>";
                             ShowList = ShowList + "<td>" + (ml[i].IsAgent ? "是代理商" : "不是代理商") + "</td>";
