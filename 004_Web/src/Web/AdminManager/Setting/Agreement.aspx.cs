@@ -36,6 +36,11 @@ namespace Web.AdminManager.Setting
                 case "Update":
                     UI_Edit.Visible = true;
                     mam = bam.GetModel("AgentUserId=" + AgentUserId + " and id=" + AgreeId);
+                    if (mam == null)
+                    {
+                        Web.Lib.Fast.ShowMsg("操作失败", "记录不存在", Request.Path);
+                        break;
+                    }
                     if (Request.HttpMethod.ToLower() == "post")
                     {
                         BindModel();
