@@ -61,7 +61,9 @@ namespace Web.AdminManager.Setting
 
             ma.TitleColor = CommonLib.GetRequest.GetString("TitleColor", CommonLib.Method.Post, "");
             ma.Title = CommonLib.GetRequest.GetString("Title", CommonLib.Method.Post, "");
-            ma.ShowAddTime = bool.Parse(CommonLib.GetRequest.GetString("ShowAddTime", CommonLib.Method.Get, "1"));
+            string ShowAddTime = CommonLib.GetRequest.GetString("ShowAddTime", CommonLib.Method.Get, "1");
+            bool showAddTimeValue;
+            ma.ShowAddTime = bool.TryParse(ShowAddTime, out showAddTimeValue) ? showAddTimeValue : ShowAddTime == "1";
             ma.SName = SName;
             ma.ClassId = Web.Lib.ClassHelper.GetSelectId(CommonLib.GetRequest.GetString("ClassId", CommonLib.Method.Post, "0"));
             ma.ArtContent = CommonLib.GetRequest.GetString("ArtContent", CommonLib.Method.Post, "");
@@ -94,6 +96,11 @@ namespace Web.AdminManager.Setting
                 case "Update":
                     ui_Edit.Visible = true;
                     ma =  ba.GetModel("AgentUserId="+AgentUserId+" and id=" + id);
+                    if (ma == null)
+                    {
+                        Web.Lib.Fast.ShowMsg("操作失败", "此文章不存在!", Request.Path);
+                        break;
+                    }
                     if (Request.HttpMethod.ToLower() == "post")
                     {
                         Bind();
@@ -137,13 +144,13 @@ namespace Web.AdminManager.Setting
                         foreach (Model.Article mas in modelList)
                         {
                             ShowList += @"<tr>";
-                            ShowList += @"<td>" + @"<span "+(string.IsNullOrEmpty(mas.TitleColor)?"":"style=\"color:"+mas.TitleColor+";\"")+">"+ mas.Title+"</td>";
+                            ShowList += @"<td>" + @"<span "+(string.IsNullOrEmpty(mas.TitleColor)?"":"style=\"color:"+HttpUtility.HtmlEncode(mas.TitleColor)+";\"")+">"+ HttpUtility.HtmlEncode(mas.Title)+"</td>";
                             ShowList += @"<td>" + mas.SName + "</td>";
                             ShowList += @"<td>" + mas.AddTime + "</td>";
                             Model.AllClass ClMod = new BLL.AllClass().GetModel(mas.ClassId);
                             ShowList += @"<td>" + (ClMod== null? "无分类": ClMod.ClassName) + "</td>";
                             ShowList += @"<td>" + mas.ReadCount + "</td>";
-                            ShowList += @"<td><a href=""Article.aspx?Action=Update&id=" + mas.id + @""">编辑</a>|<a href=""Article.aspx?Action=delete&id=" + mas.id + @""" onclick=""ConfirmScript('确实要删除该文章吗？');return false;"">删除</a></td>";
+                            ShowList += @"<td><a href=""Article.aspx?Action=Update&id=" + mas.id + @""">编辑</a>|<a href=""Article.aspx?Action=Delete&id=" + mas.id + @""" onclick=""ConfirmScript('确实要删除该文章吗？');return false;"">删除</a></td>";
                             ShowList += @"</tr>";
                         }
                     }
