@@ -58,12 +58,12 @@ namespace Web.AdminManager.Setting
 		this.ms.MailTemplate = CommonLib.GetRequest.GetString("MailTemplate", CommonLib.Method.POST, "");
 		this.ms.BindDomain = "";
 		this.ms.FunctionSwitch = CommonLib.GetRequest.GetString("FunctionSwitch", CommonLib.Method.POST, "");
-		if (string.IsNullOrEmpty(this.ms.FunctionSwitch))
+		if (this.IsPostBack && string.IsNullOrEmpty(this.ms.FunctionSwitch))
 		{
 			Web.Lib.Fast.ShowMsg("错误", "整改配置错误！", "");
 		}
-		Web.Lib.Cache.Cache_Base.FunctionSwitch = this.ms.FunctionSwitch.Split(','
-			);
+		Web.Lib.Cache.Cache_Base.FunctionSwitch = this.IsPostBack ? this.ms.FunctionSwitch.Split(','
+			) : null;
 		List<string> FileUrlList = Web.Lib.Fast.UploadFile("/uploadfiles/pic/Setting/"
 			 + this.AgentUserId, "logo", "image", 300L);
 		if (!string.IsNullOrEmpty(FileUrlList[0]))
