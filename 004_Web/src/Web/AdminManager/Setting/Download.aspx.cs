@@ -99,6 +99,7 @@ namespace Web.AdminManager.Setting
 			{
 				this.ui_Edit.Visible = true;
 				this.md = this.bd.GetModel("id=" + id + " and AgentUserId=" + this.AgentUserId);
+				if (this.md == null) { Web.Lib.Fast.ShowMsg("操作失败", "记录不存在", this.Request.Path); }
 				if (this.Request.HttpMethod.ToLower() == "post")
 				{
 					this.Bind();
@@ -133,9 +134,9 @@ namespace Web.AdminManager.Setting
 				{
 					this.ShowList += "<tr>";
 					this.ShowList += "<td><INPUT type=\"text\"  onchange=\"SetTiltleColor(this)\" value=\""
-						 + (string.IsNullOrEmpty(item.TitleColor) ? (""
+						 + HttpUtility.HtmlEncode(item.DownloadName) + "\" " + (string.IsNullOrEmpty(item.TitleColor) ? (""
 						) : ("style=\"color:" + HttpUtility.HtmlEncode(item.TitleColor) + "\"")) + " name=\"Title\" "
-						 + " historyvalue=\"" + HttpUtility.HtmlEncode(item.DownloadName) + "</td>";
+						 + " historyvalue=\"" + HttpUtility.HtmlEncode(item.DownloadName) + "\" /></td>";
 					classname = new BLL.AllClass().GetModel(item.ClassId);
 					this.ShowList += "<td>" + (classname == null ? ("无归属") : (HttpUtility.HtmlEncode(classname
 						.ClassName))) + "</td>";
