@@ -58,7 +58,7 @@ namespace Web.AdminManager.Setting
             mm.UserGrade = GetRequest.GetInt32("UserGrade", Method.Post, 0);
             mm.UserName = GetRequest.GetString("UserName", Method.Post, "");
 
-            if (string.IsNullOrEmpty(Action))
+            if (string.Equals(Action, "add", StringComparison.OrdinalIgnoreCase))
             {
                 int intResult = bm.GetRecordCount(" UserName='" + SqlEscape(mm.UserName) + "'");
                 if (intResult > 0)
@@ -73,7 +73,7 @@ namespace Web.AdminManager.Setting
             }
 
             mm.Zip = GetRequest.GetString("Zip", Method.Post, "");
-            mm.AddTime = DateTime.Now;
+            mm.AddTime = mm.id > 0 ? mm.AddTime : DateTime.Now;
         }
 
         protected void LoginToUser()
@@ -87,7 +87,7 @@ namespace Web.AdminManager.Setting
             }
             BLL.Setting bll = new BLL.Setting();
             Model.Setting sm = bll.GetModel("AgentUserId=" + mm.AgentUserId);
-            string domain = sm.BindDomain;
+            string domain = sm == null ? "" : sm.BindDomain;
             if (String.IsNullOrEmpty(domain))
             {
                 domain = Request.Url.Authority;
@@ -101,16 +101,16 @@ namespace Web.AdminManager.Setting
         }
         protected void Page_Load(object sender, EventArgs e)
         {
-            string strWhere = "sUserName=" + sUserName + "&sMail=" + sMail + "&sUserGrade=" + sUserGrade;
-            string strWhere2 = strWhere + "&page=" + page;
+            string strWhere = "sUserName=" + HttpUtility.UrlEncode(sUserName) + "&sMail=" + HttpUtility.UrlEncode(sMail) + "&sUserGrade=" + HttpUtility.UrlEncode(sUserGrade);
+            string strWhere2 = strWhere + "&page=" + HttpUtility.UrlEncode(page);
             id = GetRequest.GetInt32("Id", Method.Get, 0);
             string strId = GetRequest.GetString("Id", Method.Get, "");//用于关联链接
-            switch (Action)
+            switch (Action.ToLowerInvariant())
             {
                 case "logintouser":
                     LoginToUser();
                     break;
-                case "Delete":
+                case "delete":
                     Response.Write(bm.Delete("id=" + id + " and agentUserId='" + AgentUserId + "'"));
                     Response.End();
                     break;
@@ -127,7 +127,7 @@ namespace Web.AdminManager.Setting
                     if (mm.IsAgent)
                     {
                         ms = bs.GetModel("FootContact IS NOT NULL");
-                        string strFootContact = ms.FootContact;
+                        string strFootContact = ms == null ? new Model.Setting().FootContact : ms.FootContact;
 
                         ms = bs.GetModel("AgentUserId=" + mm.id);
                         if (ms == null)
@@ -201,8 +201,8 @@ namespace Web.AdminManager.Setting
                     for (int i = 0; i < lm.Count; i++)
                     {
                         ShowList += "<tr>";
-                        ShowList += "<td><p align=\"center\">" + lm[i].UserName + "</td>";
-                        ShowList += "<td><p align=\"center\">" + (String.IsNullOrEmpty(lm[i].QQ) ? "" : ("<a target=\"_blank\" href=\"http://wpa.qq.com/msgrd?v=3&uin=" + lm[i].QQ + "&site=qq&menu=yes\"><img border=\"0\" src=\"http://wpa.qq.com/pa?p=2:" + lm[i].QQ + ":5\"></a>")) + "</td>";
+                        ShowList += "<td><p align=\"center\">" + HttpUtility.HtmlEncode(lm[i].UserName) + "</td>";
+                        ShowList += "<td><p align=\"center\">" + (String.IsNullOrEmpty(lm[i].QQ) ? "" : ("<a target=\"_blank\" href=\"http://wpa.qq.com/msgrd?v=3&uin=" + HttpUtility.UrlEncode(lm[i].QQ) + "&site=qq&menu=yes\"><img border=\"0\" src=\"http://wpa.qq.com/pa?p=2:" + HttpUtility.UrlEncode(lm[i].QQ) + ":5\"></a>")) + "</td>";
                         ShowList += "<td><p align=\"center\">" + Math.Round(lm[i].UserMoney, 2) + "</td>";
                         ShowList += "<td><p align=\"center\">" + ((lm[i].UserGrade == 0) ? "接口商户" : ClassHelper.GetClassName(lm[i].UserGrade)) + "</td>";
                         ShowList += "<td><p align=\"center\">" + ((lm[i].IsAgent) ? "执行" : "不执行") + "</td>";
