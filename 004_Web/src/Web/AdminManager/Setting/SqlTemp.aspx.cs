@@ -48,6 +48,11 @@ namespace Web.AdminManager.Setting
 
                 case "Edit":
                     this.mst = this.bst.GetModel(@int);
+                    if (this.mst == null)
+                    {
+                        Web.Lib.Fast.ShowMsg("False", "失败", base.Request.Path);
+                        return;
+                    }
                     if (base.Request.HttpMethod.ToLower() != "post")
                     {
                         this.UI_Edit.Visible = true;
