@@ -72,6 +72,11 @@ namespace Web.AdminManager.Setting
                     break;
                 case "edit":
                     ms = bs.GetModel("id=" + id + " and AgentUserId=" + AgentUserId);
+                    if (ms == null)
+                    {
+                        Fast.ShowMsg("操作失败!", "主人, 该成功案例不存在!", Request.Path);
+                        break;
+                    }
                     if (Request.HttpMethod.ToLower() == "post")
                     {
                         Bind();
