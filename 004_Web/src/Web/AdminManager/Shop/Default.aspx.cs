@@ -77,6 +77,11 @@ namespace Web.AdminManager.Shop
                 case "edit":
                     {
                         mst = bst.GetModel(id);
+                        if (mst == null)
+                        {
+                            Lib.Fast.ShowMsg("记录不存在", "返回列表", Request.Path);
+                            return;
+                        }
                         if (Request.HttpMethod.ToLower() == "post")
                         {
                             BindModel();
