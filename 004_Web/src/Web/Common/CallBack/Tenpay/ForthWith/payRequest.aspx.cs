@@ -36,7 +36,11 @@ namespace Web.Common.CallBack.Tenpay.ForthWith
             {
                 money = System.Convert.ToDouble(order_price);
             }
-            catch{ }
+            catch
+            {
+                Response.End();
+                return;
+            }
 
             if (order_no == null)
             {
@@ -87,7 +91,7 @@ namespace Web.Common.CallBack.Tenpay.ForthWith
             reqHandler.setParameter("bank_billno", "1");
             reqHandler.setParameter("product_fee", "0");
             //设置自定义数据(支付反馈时将原样返回)
-            reqHandler.setParameter("attach", "");
+            reqHandler.setParameter("attach", trans_memo ?? "");
             reqHandler.setParameter("sp_billno", "0");
             reqHandler.setParameter("agent_type", "0");
             reqHandler.setParameter("time_start", System.DateTime.Now.ToString("yyyyMMddHHmmss"));
