@@ -41,7 +41,6 @@ namespace Web.Common.CallBack.YeePay.ForthWith
                             Response.Write("SUCCESS");
                             Response.End();
                         }else if(r.R9_BType=="2"){
-                            Response.Write("商户后台应答操作成功<br>");
                             int uid = 0;
                             if(r.R8_MP.Contains(":")){
                                 string[] yysz = r.R8_MP.Split(':');
@@ -61,6 +60,7 @@ namespace Web.Common.CallBack.YeePay.ForthWith
                                 BLLTradeNO.Add(TradeID);
                                 Web.Lib.Fast.ChangeUserMoney(CommonLib.Enums.MoneyType.Balance,uid, CommonLib.ToObj.GetDecimal(r.R3_Amt,0),"易宝支付宝扫码支付:"+r.R2_TrxId);
                             }
+                            Response.Write("SUCCESS");
                             Response.End();
                         }
                     }else{
