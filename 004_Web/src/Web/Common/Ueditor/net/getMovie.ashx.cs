@@ -13,8 +13,8 @@ namespace Web.Common.Ueditor.net
         public void ProcessRequest(HttpContext context)
         {
             context.Response.ContentType = "text/plain";
-            string searchKey = context.Server.HtmlEncode(context.Request.Form["searchKey"]);
-            string videoType = context.Server.HtmlEncode(context.Request.Form["videoType"]);
+            string searchKey = context.Server.UrlEncode(context.Request.Form["searchKey"]);
+            string videoType = context.Server.UrlEncode(context.Request.Form["videoType"]);
 
             Uri url = new Uri("http://api.tudou.com/v3/gw?method=item.search&appKey=myKey&format=json&kw=" + searchKey + "&pageNo=1&pageSize=20&channelId=" + videoType + "&inDays=7&media=v&sort=s");
             System.Net.WebClient wc = new WebClient();
