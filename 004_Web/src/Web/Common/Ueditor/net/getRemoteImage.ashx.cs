@@ -35,9 +35,11 @@ namespace Web.Common.Ueditor.net
             {
                 for (int i = 0, len = sourceURL.Length; i < len; i++)
                 {
+                    try
+                    {
                     //存储当前的文件名
                     strOriText = sourceURL[i];
-                    if (strOriText.Substring(0, 7) != "http://")  //不是http开头的不处理
+                    if (!strOriText.StartsWith("http://", StringComparison.Ordinal))  //不是http开头的不处理
                     {
                         tmpNames.Add("error");
                         continue;
@@ -56,21 +58,25 @@ namespace Web.Common.Ueditor.net
                     if (imgResponse.ResponseUri.Scheme.ToLower().Trim() != "http")
                     {
                         tmpNames.Add("error");
+                        imgResponse.Close();
                         continue;
                     }
                     if (imgResponse.ContentLength > filesize * 1024)
                     {
                         tmpNames.Add("error");
+                        imgResponse.Close();
                         continue;
                     }
                     if (imgResponse.StatusCode != System.Net.HttpStatusCode.OK)
                     {
                         tmpNames.Add("error");
+                        imgResponse.Close();
                         continue;
                     }
                     if (imgResponse.ContentType.IndexOf("image") == -1)
                     {
                         tmpNames.Add("error");
+                        imgResponse.Close();
                         continue;
                     }
                     imgResponse.Close();
@@ -84,6 +90,11 @@ namespace Web.Common.Ueditor.net
                     strNewFileName = DateTime.Now.ToString("yyyyMMddhhmmss") + "_" + Guid.NewGuid() + strFileExtension;
                     webClient.DownloadFile(strOriText, savepath + strNewFileName);
                     tmpNames.Add(pathbase + strNewFileName);
+                    }
+                    catch (Exception)
+                    {
+                        tmpNames.Add("error");
+                    }
                 }
             }
             catch (Exception)
@@ -103,10 +114,10 @@ namespace Web.Common.Ueditor.net
            string strNames = string.Empty;
            for (int i = 0, len = tmpNames.Count; i < len; i++)
            {
-               strNames += tmpNames[i] + "ue_separate_ue";
-               if (i == tmpNames.Count -1)
+               strNames += tmpNames[i];
+               if (i != tmpNames.Count -1)
                {
-                   strNames += tmpNames[i];
+                   strNames += "ue_separate_ue";
                }
            }
            return strNames;
