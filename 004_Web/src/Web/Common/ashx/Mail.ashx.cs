@@ -17,7 +17,13 @@ namespace Web.Common.ashx {
                     String sendmail = GetRequest.GetString("serverUser", Method.Post);
                     String username = GetRequest.GetString("username", Method.Post);
                     String password = GetRequest.GetString("password", Method.Post);
-                    IPEndPoint sendEp = new IPEndPoint(IPAddress.Parse(smtpserver), sendport);
+                    IPAddress serverAddress;
+                    if (!IPAddress.TryParse(smtpserver, out serverAddress)) {
+                        context.Response.Write("Invalid server IP address");
+                        context.Response.End();
+                        break;
+                    }
+                    IPEndPoint sendEp = new IPEndPoint(serverAddress, sendport);
                     ReturnModel sendMailModel = Fast.SendMsg(ActionClass.Mail, ActionMail.SendMail, password + ConfigKeys.ACTION_API_SplitStr + username + ConfigKeys.ACTION_API_SplitStr + sendmail, sendEp, sendmail);
                     if (sendMailModel.ReturnState) {
                         context.Response.Write("OK");
