@@ -14,12 +14,17 @@ namespace Web.Common.ashx
     /// </summary>
     public class Product : IHttpHandler
     {
-        public DataRow BASE_Member = string.IsNullOrEmpty(Web.Lib.CookiesHelper.GetCookiesValue(Web.Lib.CookiesType.User_UserName.ToString())) ? null : new BLL.Member().GetList(DESEncrypt.Base.Decode(710) + EscapeSql(Web.Lib.CookiesHelper.GetCookiesValue(Web.Lib.CookiesType.User_UserName.ToString())) + DESEncrypt.Base.Decode(1624)).Tables[0].Rows[0];
+        public DataRow BASE_Member = string.IsNullOrEmpty(Web.Lib.CookiesHelper.GetCookiesValue(Web.Lib.CookiesType.User_UserName.ToString())) ? null : FirstRow(new BLL.Member().GetList(DESEncrypt.Base.Decode(710) + EscapeSql(Web.Lib.CookiesHelper.GetCookiesValue(Web.Lib.CookiesType.User_UserName.ToString())) + DESEncrypt.Base.Decode(1624)).Tables[0]);
         protected int AgentUserId = BLL.SysApplication.AgentUser();
 
         private static string EscapeSql(string value)
         {
             return value == null ? null : value.Replace("'", "''");
+        }
+
+        private static DataRow FirstRow(DataTable table)
+        {
+            return table.Rows.Count > 0 ? table.Rows[0] : null;
         }
 
         /// <summary>
@@ -32,6 +37,11 @@ namespace Web.Common.ashx
             int Id = CommonLib.GetRequest.GetInt32(DESEncrypt.Base.Decode(1060), CommonLib.Method.Post);
             BLL.Product bProduct = new BLL.Product();
             Model.Product mProduct = bProduct.GetModel(Id);
+            if (mProduct == null)
+            {
+                Web.Lib.Fast.ShowMsg(JsonString);
+                return;
+            }
             switch ((CommonLib.Enums.ClassType)Enum.Parse(typeof(CommonLib.Enums.ClassType), (mProduct.ClassType).ToString()))
             {
                 // 虚拟空间类商品
@@ -271,6 +281,10 @@ namespace Web.Common.ashx
                     return;
                 }
                 Model.Member mMember = new BLL.Member().GetModel(DESEncrypt.Base.Decode(1382) + EscapeSql(UserName) + DESEncrypt.Base.Decode(738) + AgentUserId);
+                if (mMember == null)
+                {
+                    return;
+                }
                 int Year = CommonLib.GetRequest.GetInt32(DESEncrypt.Base.Decode(20020), CommonLib.Method.Post);
 
                 string BashId = CommonLib.GetRequest.GetString(DESEncrypt.Base.Decode(69022), CommonLib.Method.Post, "");
@@ -303,6 +317,10 @@ namespace Web.Common.ashx
                 int Year = CommonLib.GetRequest.GetInt32(DESEncrypt.Base.Decode(20020), CommonLib.Method.Post);
                 int Plan = CommonLib.GetRequest.GetInt32(DESEncrypt.Base.Decode(19540), CommonLib.Method.Post);
                 Model.DomainList mDomainList = new BLL.DomainList().GetModel(DomainId);
+                if (mMember == null || mDomainList == null)
+                {
+                    return;
+                }
                 Model.DomainPrice mDomainPrice = Web.Lib.DomainPriceHelper.GetDomainBuyPrice(mDomainList.DomainRoot, mDomainList.DomainType, mMember.id, Plan);
                 decimal NewPrice = new decimal();
                 NewPrice = (mDomainPrice.Price + (mDomainPrice.UpdatePrice * (Year - 1)));
