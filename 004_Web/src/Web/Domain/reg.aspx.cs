@@ -72,7 +72,15 @@ namespace Web.Domain
                 // Quotes in the suffix are doubled before it is placed in the SQL literal. The
                 // domain type is Chinese when the name contains Chinese characters and the postfix
                 // type otherwise, and the first matching row supplies the price.
-                th.Put("domainprice", bndlist.GetList("*", -1, "b.AgentUserId  = " + AgentUserId + " and '" + dp2.Replace("'", "''") + "'=c.PostFix and d.DomainType=" + (CommonLib.Helper.StrIsCH(domain) ? (int)CommonLib.Enums.DomainType.Chinese : (int)CommonLib.Enums.DomainType.Post) + " and b.UserGrade=" + UserGrade + "", "").Tables[0].Rows[0]);
+                DataRowCollection priceRows = bndlist.GetList("*", -1, "b.AgentUserId  = " + AgentUserId + " and '" + dp2.Replace("'", "''") + "'=c.PostFix and d.DomainType=" + (CommonLib.Helper.StrIsCH(domain) ? (int)CommonLib.Enums.DomainType.Chinese : (int)CommonLib.Enums.DomainType.Post) + " and b.UserGrade=" + UserGrade + "", "").Tables[0].Rows;
+                if (priceRows.Count == 0)
+                {
+                    Fast.ShowMsg("系统通知", "该域名后缀暂不支持注册！", "");
+                }
+                else
+                {
+                    th.Put("domainprice", priceRows[0]);
+                }
                 // Takes one record of this member, preferring auto-renewing and latest-expiring
                 // domains, to prefill the registrant and region fields.
                 DataRowCollection userdomain = new BLL.DomainUser().GetList("*", 1, "o.MemberId=" + BASE_Member["ID"].ToString() + "", "AutoRenew desc,ExpirationTime desc").Tables[0].Rows;
