@@ -44,16 +44,20 @@ namespace Web.Install
 
 
                 SqlCommand cmd = new SqlCommand();
-                SqlConnection conn = new SqlConnection(DbHelperSQL.connectionString);
-                conn.Open();
-
-                for (int i = 0; i < sqlArray.Length; i++)
+                using (SqlConnection conn = new SqlConnection(DbHelperSQL.connectionString))
                 {
-                    cmd = new SqlCommand(sqlArray[i], conn);
-                    cmd.ExecuteNonQuery();
-                }
+                    conn.Open();
 
-                conn.Close();
+                    for (int i = 0; i < sqlArray.Length; i++)
+                    {
+                        using (cmd = new SqlCommand(sqlArray[i], conn))
+                        {
+                            cmd.ExecuteNonQuery();
+                        }
+                    }
+
+                    conn.Close();
+                }
 
                 Response.Redirect("../AdminManager/Login.aspx");
             }
@@ -368,6 +372,11 @@ namespace Web.Install
 
                 BLL.Member mBll = new BLL.Member();
                 Model.Member mModel = mBll.GetModel(1);
+                if (mModel == null)
+                {
+                    Lib.Fast.ShowMsg("提示", "请先完成网站参数设置!", "?Action=Step2");
+                    return;
+                }
 
                 mModel.UserName = userName;
                 mModel.PassWord = CommonLib.Helper.md5(pwd, 32);
