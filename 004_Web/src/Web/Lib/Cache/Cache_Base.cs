@@ -11,7 +11,7 @@ namespace Web.Lib.Cache
         /// <summary>
         /// 当前激活的CACHE数据
         /// </summary>
-        private static Dictionary<string, object> ActiveCache = new Dictionary<string, object>();
+        private static Dictionary<string, object> ActiveCache = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 
         public static QzHelper QH = new QzHelper();
 
@@ -39,22 +39,25 @@ namespace Web.Lib.Cache
         /// </summary>
         public static void AddActiveCache(string Key, object value)
         {
-            bool keyExt = false;
-            foreach (string tempKey in ActiveCache.Keys)
+            lock (ActiveCache)
             {
-                if (tempKey.ToLower() == Key.ToLower())
+                bool keyExt = false;
+                foreach (string tempKey in ActiveCache.Keys)
                 {
-                    keyExt = true;
-                    break;
+                    if (tempKey.ToLower() == Key.ToLower())
+                    {
+                        keyExt = true;
+                        break;
+                    }
                 }
-            }
-            if (keyExt)
-            {
-                ActiveCache[Key] = value;
-            }
-            else
-            {
-                ActiveCache.Add(Key, value);
+                if (keyExt)
+                {
+                    ActiveCache[Key] = value;
+                }
+                else
+                {
+                    ActiveCache.Add(Key, value);
+                }
             }
         }
         /// <summary>
@@ -62,18 +65,21 @@ namespace Web.Lib.Cache
         /// </summary>
         public static void ClearActiveCache(string Key)
         {
-            bool keyExt = false;
-            foreach (string tempKey in ActiveCache.Keys)
+            lock (ActiveCache)
             {
-                if (tempKey.ToLower() == Key.ToLower())
+                bool keyExt = false;
+                foreach (string tempKey in ActiveCache.Keys)
                 {
-                    keyExt = true;
-                    break;
+                    if (tempKey.ToLower() == Key.ToLower())
+                    {
+                        keyExt = true;
+                        break;
+                    }
                 }
-            }
-            if (keyExt)
-            {
-                ActiveCache.Remove(Key);
+                if (keyExt)
+                {
+                    ActiveCache.Remove(Key);
+                }
             }
         }
         /// <summary>
@@ -81,16 +87,19 @@ namespace Web.Lib.Cache
         /// </summary>
         public static object GetActiveCache(string Key)
         {
-            bool keyExt = false;
-            foreach (string tempKey in ActiveCache.Keys)
+            lock (ActiveCache)
             {
-                if (tempKey.ToLower() == Key.ToLower())
+                bool keyExt = false;
+                foreach (string tempKey in ActiveCache.Keys)
                 {
-                    keyExt = true;
-                    break;
+                    if (tempKey.ToLower() == Key.ToLower())
+                    {
+                        keyExt = true;
+                        break;
+                    }
                 }
+                return keyExt ? ActiveCache[Key] : null;
             }
-            return keyExt ? ActiveCache[Key] : null;
         }
     }
 }
