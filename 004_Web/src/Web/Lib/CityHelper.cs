@@ -124,7 +124,7 @@ namespace Web.Lib
             string CTName = "";
             if (IsFullPath)
             {
-                for (int i = 1; i <= 3 - Regex.Split(CTCode, "00").GetUpperBound(0); i++)
+                for (int i = 1; i <= 3 - GetZeroSegmentCount(CTCode); i++)
                 {
                     string Parent = CTCode.Substring(0, i * 2); int j = 6 - i * 2;
                     for (int k = 1; k <= j; k++) Parent += "0";
@@ -143,7 +143,7 @@ namespace Web.Lib
         {//获取地区名称
             BLL.CT bcp = new BLL.CT();
             string CTName = "";
-            for (int i = 1; i <= 3 - Regex.Split(CTCode, "00").GetUpperBound(0); i++)
+            for (int i = 1; i <= 3 - GetZeroSegmentCount(CTCode); i++)
             {
                 string Parent = CTCode.Substring(0, i * 2); int j = 6 - i * 2;
                 for (int k = 1; k <= j; k++) Parent += "0";
@@ -151,6 +151,15 @@ namespace Web.Lib
                 CTName += mp.CTName + SpaceCharacter;
             }
             return CTName;
+        }
+        private static int GetZeroSegmentCount(string CTCode)
+        {
+            int n = 0;
+            for (int s = 0; s + 2 <= CTCode.Length; s += 2)
+            {
+                if (CTCode.Substring(s, 2) == "00") n++;
+            }
+            return n;
         }
         public static string GetCTCode(string CTCode)
         {
