@@ -52,7 +52,7 @@ namespace Web.Lib
             Model.DomainPrice pricemodel = Lib.DomainPriceHelper.GetDomainBuyPrice(dumo.DomainRoot, dumo.DomainType, Convert.ToInt32(BASE_Member["id"]), dumo.APIType);
             Model.ProductPrice phm = new Model.ProductPrice();
 
-            if (phm == null)
+            if (pricemodel == null)
             {
                 ReturnModel.ReturnState = false;
                 ReturnModel.BackInfo = "获取续费价格错误";
@@ -93,6 +93,12 @@ namespace Web.Lib
 
             BLL.Order orderbll = new BLL.Order();
             Model.Order mo = orderbll.GetModel(OrderId);
+            if (mo == null)
+            {
+                ReturnModel.ReturnState = false;
+                ReturnModel.BackInfo = "获取续费价格错误";
+                return ReturnModel;
+            }
 
             //域名续费价格
 
