@@ -42,13 +42,13 @@ namespace Web.Lib
                     // piece is turned into an int and compared with the server id, so "3,7" marks
                     // servers 3 and 7.
                     string[] PlaceIdStr = PlaceIdsValue.Split(',');
-                    html += "<input name=\"" + CheckBoxName + "\" type=\"checkbox\" class=\"t_need\" value=\"";
+                    html += "<input name=\"" + CheckBoxName + "\" type=\"checkbox\" class=\"t_need\" value=\"" + item.Id + "\"";
                     foreach (string iditem in PlaceIdStr)
                     {
                         int IntId = CommonLib.ToObj.GetInt32(iditem, 0);
                         if (item.Id == IntId)
                         {
-                            html = html + "checked=\"checked\"";
+                            html = html + " checked=\"checked\"";
                         }
                     }
                     html += " /> <span data-checked=\"" + item.Id + "\">" + item.ServerName + "</span>\r\n";
@@ -72,13 +72,13 @@ namespace Web.Lib
 
 
                     string[] PlaceIdStr = PlaceIdsValue.Split(',');
-                    html += "<input name=\"" + CheckBoxName + "\" type=\"checkbox\" class=\"t_need\" value=\"";
+                    html += "<input name=\"" + CheckBoxName + "\" type=\"checkbox\" class=\"t_need\" value=\"" + item.id + "\"";
                     foreach (string iditem in PlaceIdStr)
                     {
                         int IntId = CommonLib.ToObj.GetInt32(iditem, 0);
                         if (item.id == IntId)
                         {
-                            html = html + "checked=\"checked\"";
+                            html = html + " checked=\"checked\"";
                         }
                     }
                     html += " /> <span data-checked=\"" + item.id + "\">" + item.HomeName + "</span>\r\n";
