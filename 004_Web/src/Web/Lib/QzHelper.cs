@@ -317,9 +317,8 @@ namespace Web.Lib
             {
                 return null;
             }
-            // Only the dollar sign is escaped; every other character of SplitStr keeps its
-            // regular-expression meaning.
-            Regex r = new Regex(SplitStr.Replace("$", "\\$"));
+            // SplitStr is escaped in full, so every character of it is matched literally.
+            Regex r = new Regex(Regex.Escape(SplitStr));
             return r.Split(InputStr);
 
         }
