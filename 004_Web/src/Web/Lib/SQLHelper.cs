@@ -27,7 +27,7 @@ namespace Web.Lib
             strsql = "ALTER TABLE " + TableName + " ADD PRIMARY KEY CLUSTERED(" + ColumnName + ")  WITH FILLFACTOR = 80 ON [PRIMARY] ";
             DBUtility.DbHelperSQL.ExecuteSql(strsql);
 
-            strsql = "ALTER TABLE " + TableName + " ADD CONSTRAINT IX_" + ColumnName + " UNIQUE (" + ColumnName + ") ";
+            strsql = "ALTER TABLE " + TableName + " ADD CONSTRAINT IX_" + TableName + "_" + ColumnName + " UNIQUE (" + ColumnName + ") ";
             DBUtility.DbHelperSQL.ExecuteSql(strsql);
         }
 
@@ -72,7 +72,7 @@ namespace Web.Lib
                 string strsql = "Alter Table " + TableName + " Drop Column " + ColumnName;
                 DBUtility.DbHelperSQL.ExecuteSql(strsql);
             }
-            catch { }
+            catch { throw; }
         }
 
         /// <summary>
@@ -89,14 +89,14 @@ namespace Web.Lib
                 strsql = "ALTER TABLE " + TableName + " DROP CONSTRAINT default_" + TableName + "_" + ColumnName;
                 DBUtility.DbHelperSQL.ExecuteSql(strsql);
             }
-            catch { }
+            catch { DropConstraint(TableName, ColumnName); }
 
             try
             {
                 strsql = "ALTER TABLE " + TableName + " ADD CONSTRAINT default_" + TableName + "_" + ColumnName + " default(" + DefaultValue + ") for " + ColumnName + " ";
                 DBUtility.DbHelperSQL.ExecuteSql(strsql);
             }
-            catch { }
+            catch { throw; }
         }
 
         /// <summary>
