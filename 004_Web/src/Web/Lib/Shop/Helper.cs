@@ -106,7 +106,8 @@ namespace Web.Lib.Shop
             List<UserAttr> luasin = new List<UserAttr>();
             foreach (UserAttr i in luasou)
             {
-                i.AttrValue = System.Web.HttpContext.Current.Request[i.AttrName];
+                string v = System.Web.HttpContext.Current.Request[i.AttrName];
+                i.AttrValue = v == null ? null : v.Replace(";", "").Replace("|", "");
                 luasin.Add(i);
             }
             return UserAttrListToString(luasin);
