@@ -143,10 +143,13 @@ namespace Web.Lib
             // Core's Listeners splits on this token: password, "class|action", address, parameters, version
             string[] msg = msgStr.Split(new char[] { '|' }, 3);
             Send(client, CommonLib.Helper.EncryptDES(PassWord + "eMkRAGiwWjoDYbbEc1" + msg[0] + "|" + msg[1] + "eMkRAGiwWjoDYbbEc1" + remoteEP.Address + "eMkRAGiwWjoDYbbEc1" + msg[2] + "eMkRAGiwWjoDYbbEc1" + ZalviVelVer.VerNO + "|" + (IsFree ? "Free" : "")) + "eMkRAGiwWjoDYbbEc1\r\n");
-            sendDone.WaitOne();
+            sendDone.WaitOne(client.SendTimeout);
 
             Receive(client);
-            receiveDone.WaitOne();
+            if (!receiveDone.WaitOne(client.ReceiveTimeout))
+            {
+                response = Enums.ErrorCode.信息网关接收信息异常.ToString();
+            }
 
             if (client.Connected)
             {
@@ -254,7 +257,14 @@ namespace Web.Lib
             // Retrieve the socket from the state object.
             Socket client = (Socket)ar.AsyncState;
             // Complete sending the data to the remote device.
-            client.EndSend(ar);
+            try
+            {
+                client.EndSend(ar);
+            }
+            catch
+            {
+                response = Enums.ErrorCode.信息网关连接异常.ToString();
+            }
             // Signal that all bytes have been sent.
             sendDone.Set();
         }
