@@ -293,7 +293,7 @@ namespace Web.OpenAPI.Domain
                 CTCode = "1";
             }
             //是否管理人邮寄方信息和注册人一致
-            if (AppState.ToLower() != APIConstant.AppState_YES)
+            if ((AppState ?? "").ToLower() != APIConstant.AppState_YES)
             {
                 // This block runs only when AppState, lower-cased, differs from AppState_YES,
                 // meaning the admin contact is supplied separately. The Chinese admin name is then
