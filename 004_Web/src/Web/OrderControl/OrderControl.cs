@@ -312,8 +312,9 @@ namespace Web.OrderControl
         public override CommonLib.ReturnModel Renew()
         {
             Model.OrderRenew orm = new BLL.OrderRenew().GetModel("SN='" + ReNewSN + "' and Success=0");
-            string Msg = "";
-            if (API.Domain.DomainHelper.Renew(orm).ReturnState)
+            var renewResult = API.Domain.DomainHelper.Renew(orm);
+            string Msg = Convert.ToString(renewResult.BackInfo);
+            if (renewResult.ReturnState)
             {
                 CommonLib.ReturnModel rm = new CommonLib.ReturnModel();
                 rm.ReturnState = true;
@@ -544,6 +545,11 @@ namespace Web.OrderControl
             {
             BLL.Order bll_o = new BLL.Order();
             Model.Order OrderModel = bll_o.GetModel("id=" + OrderId + " and AgentUserId=" + BLL.SysApplication.AgentUser());
+            if (OrderModel == null)
+            {
+                Web.Lib.Fast.ShowMsg("错误", Web.Lib.WebErr.找不到订单信息.ToString(), "");
+                return;
+            }
             Control ControlHandle = Helper.GetOrderHandel(OrderModel.ClassType);
             ControlHandle.OrderModel = OrderModel;
             ControlHandle.GoToManager();
