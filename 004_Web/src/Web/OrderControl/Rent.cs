@@ -199,7 +199,7 @@ namespace Web.OrderControl
             // The rent record is saved first because its returned id is passed to InSertOrder as
             // the order's link to this record.
             int rentResult = rentuser.Add(ru);
-            string orderId = System.DateTime.Now.ToString("yyyyMMddHHmmssms");
+            string orderId = System.DateTime.Now.ToString("yyyyMMddHHmmssfff");
             // The charge uses the same arguments as the balance check plus the new order id and
             // the free flag; its price list is flattened into OrderPayPrice before InSertOrder
             // runs.
