@@ -126,7 +126,7 @@ namespace Web.OrderControl
 
             FormModel _formModel = new FormModel()
             {
-                action = "http://" + HttpContext.Current.Request.Url.Host + ":" + HttpContext.Current.Request.Url.Port + "/Home/Login",
+                action = HttpContext.Current.Request.Url.Scheme + "://" + HttpContext.Current.Request.Url.Host + ":" + HttpContext.Current.Request.Url.Port + "/Home/Login",
                 FormId = "form1",
                 method = Method.POST,
             };
