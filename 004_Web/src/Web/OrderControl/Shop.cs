@@ -101,7 +101,7 @@ namespace Web.OrderControl
             sModel.IsDatePro = bool.Parse(c[0]["IsDatePro"].ToString());
             // Saved before the order so that its returned id can link the order to this record.
             int dUserId = sUser.Add(sModel);
-            string orderId = System.DateTime.Now.ToString("yyyyMMddHHmmssms");
+            string orderId = System.DateTime.Now.ToString("yyyyMMddHHmmssfff");
             OrderPayPrice = BLL.ProductPrice.ListToString(Web.Lib.Fast.TakeOffMoney(ProductId, UserId, BuyTimeLength, DiyPar, DateType, orderId, 0, new List<Model.ProductPrice>(), IsFree));
             // No DiyPar extras and no room are attached to the order, and the template's IsDatePro
             // is passed where the room order passes true.
