@@ -77,7 +77,7 @@ namespace Web.Tools
                 AddAdPlace("列表页浮动图片1", (int)Model.AdPlace.PlaceIndexEnum.ListPage_FloatImg1, tid, "220*118;707*90", true);
                 AddAdPlace("列表页浮动图片2", (int)Model.AdPlace.PlaceIndexEnum.ListPage_FloatImg2, tid, "220*118;707*90", true);
                 AddAdPlace("列表页浮动图片3", (int)Model.AdPlace.PlaceIndexEnum.ListPage_FloatImg3, tid, "220*118;707*90", true);
-                DBUtility.DbHelperSQL.ExecuteSql("update T_NavSort set UseTemplate=" + back);
+                DBUtility.DbHelperSQL.ExecuteSql("update T_NavSort set UseTemplate=" + tid);
                 DBUtility.DbHelperSQL.ExecuteSql("update T_RegionSoket set TemplateId=" + tid);
                 Lib.Fast.ShowMsg("更新成功！");
                 #endregion
