@@ -128,6 +128,10 @@ namespace Web.Tools
                 foreach (string str in strarr)
                 {
                     string[] iparr = str.Split(':');
+                    if (iparr.Length < 3)
+                    {
+                        continue;
+                    }
                     bindip = iparr[0];
                     nport = CommonLib.ToObj.GetInt32(iparr[1], 0);
                     
@@ -619,7 +623,7 @@ namespace Web.Tools
                 Member.UserGrade = 0;
                 string cla = row["class"].ToString();
                 if (cla != "0") {
-                    DataRowCollection drc = ddho.Query("select * from [AgentLevel] where [agentName] = '" + (string.IsNullOrEmpty(cla) ? "0" : cla.Replace("'", "''"))).Tables[0].Rows;
+                    DataRowCollection drc = ddho.Query("select * from [AgentLevel] where [agentName] = '" + (string.IsNullOrEmpty(cla) ? "0" : cla.Replace("'", "''")) + "'").Tables[0].Rows;
                     if (drc.Count > 0) {
                         string claname = drc[0]["job"].ToString();
                         if (!string.IsNullOrEmpty(claname))
@@ -720,6 +724,7 @@ namespace Web.Tools
             }
             catch (Exception)
             {
+                throw;
 
             }
 
@@ -729,6 +734,7 @@ namespace Web.Tools
             }
             catch (Exception)
             {
+                throw;
                 
             }
 
