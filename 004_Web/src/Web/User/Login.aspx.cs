@@ -56,6 +56,7 @@ namespace Web.User
                 if (Session["CheckCode"] != null)
                 {
                     Cmanage_checkcode = Session["CheckCode"].ToString();
+                    Session.Remove("CheckCode");
                 }
 
                 if (checkCode  != Cmanage_checkcode)
