@@ -39,7 +39,7 @@ namespace Web.User
             int records = bll.GetRecordCount(where);
             int[] ary_pager = Fast.GetPagerIndex(records, size, "page");
             th.Put("list", bll.GetListByPage(where, "AddTime desc", ary_pager[0], ary_pager[1]));
-            th.Put("pagerString", Fast.GetPagerString("? logType=" + logType + "", records, size, "page", null));
+            th.Put("pagerString", Fast.GetPagerString("?logtype=" + logType + "", records, size, "page", null));
             th.Display("Site/User/member_moneylog.html");
         }
     }
