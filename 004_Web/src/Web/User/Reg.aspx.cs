@@ -32,7 +32,7 @@ namespace Web.User
                 {
                     str2 = base.Session["CheckCode"].ToString();
                 }
-                if (str != str2)
+                if (string.IsNullOrEmpty(str2) || str != str2)
                 {
                     Fast.ShowMsg(Msg5, WebErr.验证码错误.ToString(), "");
                 }
