@@ -40,7 +40,7 @@ namespace Web.User
             int records = bll.GetRecordCount(where);
             int[] ary_pager = Fast.GetPagerIndex(records, size, "page");
             th.Put("list", bll.GetListByPage(where, "BuyDate desc", ary_pager[0], ary_pager[1]));
-            th.Put("pagerString", Fast.GetPagerString("? tuijian=" + tuiJian + "", records, size, "page", null));
+            th.Put("pagerString", Fast.GetPagerString("?tuijian=" + tuiJian + "&day1=" + day1.ToString("yyyy-MM-dd") + "&day2=" + day2.ToString("yyyy-MM-dd") + "", records, size, "page", null));
             th.Display("Site/User/member_Order.html");
             
 
