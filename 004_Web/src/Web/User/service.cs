@@ -213,12 +213,12 @@ namespace Web.User
                 url += "&Title=" + Server.UrlEncode(Title);
             }
 
-            if (MastId > 0)
+            if (!string.IsNullOrEmpty(Title))
             {
-                // A positive MastId switches to search by id: Title is parsed as the ticket id,
+                // A MastId of 1 switches to search by id: Title is parsed as the ticket id,
                 // with 0 if it is not numeric. For example, Title "42" yields " and id=42" when
-                // MastId is 1 and " and (id=42)" otherwise.
-                filter += MastId == 1 ? " and id=" + ToObj.GetInt32(Title, 0) : " and (id=" + ToObj.GetInt32(Title, 0) + ")";
+                // MastId is 1; any other MastId matches Title as a substring of the ticket title.
+                filter += MastId == 1 ? " and id=" + ToObj.GetInt32(Title, 0) : " and Title like '%" + Title.Replace("'", "''") + "%'";
                 url += "&MastId=" + MastId;
             }
             // The selected class is replaced by its ChildStr inside an IN list; an unknown class
