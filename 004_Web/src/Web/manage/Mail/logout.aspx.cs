@@ -2,6 +2,7 @@ using System;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
+using System.Text.RegularExpressions;
 using Web.Lib;
 
 namespace Web.manage.Mail
@@ -11,7 +12,7 @@ namespace Web.manage.Mail
         protected void Page_Load(object sender, EventArgs e)
         {
             CookiesHelper.ClearCookies(CookiesType.Control_MailDomain.ToString(), Request.Url.Host);
-            Fast.ShowMsg("Success", WebErr.退出成功.ToString(), Request.Path.Replace("/manage/mail/logout.aspx", ""));
+            Fast.ShowMsg("Success", WebErr.退出成功.ToString(), Regex.Replace(Request.Path, Regex.Escape("/manage/mail/logout.aspx"), "", RegexOptions.IgnoreCase));
         }
     }
 }
