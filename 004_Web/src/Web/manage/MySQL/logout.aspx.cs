@@ -12,12 +12,13 @@ using CommonLib.Enums;
 using System.Data.SqlClient;
 using System.Net.Mail;
 using System.Net.Mime;
+using System.Text.RegularExpressions;
 namespace Web.manage.MySQL {
     public class logout : System.Web.UI.Page {
         protected HtmlForm form1;
         protected void Page_Load(object sender, EventArgs e) {
             CookiesHelper.ClearCookies(CookiesType.Contrl_MySQLUser.ToString(), Request.Url.Host);
-            Fast.ShowMsg("1", WebErr.退出成功.ToString(), Request.Path.Replace("mysql/logout.aspx", ""));
+            Fast.ShowMsg("1", WebErr.退出成功.ToString(), Regex.Replace(Request.Path, "mysql/logout\\.aspx", "", RegexOptions.IgnoreCase));
         }
     }
 }
