@@ -38,7 +38,7 @@ namespace Web.manage.MySQL {
                 Model.MySQLUser temp = bhu.GetModel((int)(MySQLUser[0]["ID"]));
                 temp.LoginPass = Helper.EncryptDES(pwd1);
                 bhu.Update(temp);
-                Fast.ShowMsg("1", WebErr.UpdateOK.ToString(), Request.Path.Replace("mysql/pwd.aspx", "left_top.aspx"));
+                Fast.ShowMsg("1", WebErr.UpdateOK.ToString(), Request.Path.ToLower().Replace("mysql/pwd.aspx", "left_top.aspx"));
                 return;
             }
             th.Put("MySQLUser", MySQLUser[0]);
