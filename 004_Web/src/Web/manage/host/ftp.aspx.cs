@@ -48,6 +48,8 @@ namespace Web.manage.host
         {
             string srcFile = GetRequest.GetString("srcFile", Method.FormOrQueryString, "");
             string desPath = GetRequest.GetString("desPath", Method.FormOrQueryString, "");
+            if (srcFile.Contains("|") || desPath.Contains("|"))
+                Fast.ShowMsg("解压错误", "抱歉,路径中不能包含|", "");
 
             string pwd = HostUser[0]["UserPath"].ToString();
             srcFile = pwd + "\\" + srcFile.Replace("\\", "\\");
@@ -72,6 +74,8 @@ namespace Web.manage.host
         {
             string srcFile = GetRequest.GetString("srcFile", Method.FormOrQueryString, "");
             string desPath = GetRequest.GetString("desPath", Method.FormOrQueryString, "");
+            if (srcFile.Contains("|") || desPath.Contains("|"))
+                Fast.ShowMsg("压缩错误", "抱歉,路径中不能包含|", "");
 
             string pwd = HostUser[0]["UserPath"].ToString();
             srcFile = pwd + "\\" + srcFile.Replace("\\", "\\");
