@@ -231,7 +231,7 @@ namespace Web.manage.host
 			// The stored domains are a comma-separated list; stray leading or trailing commas are
 			// removed before output.
 			ModelVPath.BindDomain = ModelVPath.BindDomain.Trim(',');
-            Fast.ShowMsg(ModelVPath.BindDomain + BindDomain);
+            Fast.ShowMsg(ModelVPath.BindDomain + (!string.IsNullOrEmpty(ModelVPath.BindDomain) && !string.IsNullOrEmpty(BindDomain) ? "," : "") + BindDomain);
 		}
 
         #region 子站接口
@@ -323,7 +323,7 @@ namespace Web.manage.host
 
             // The new domain is appended to the stored list, e.g. "a.com" plus "b.com" gives
             // "a.com,b.com", and the whole list is sent to the API.
-            string NewBindDomain = ModelVPath.BindDomain + "," + BindDomain;
+            string NewBindDomain = (ModelVPath.BindDomain + "," + BindDomain).Trim(',');
             ReturnModel ApiInfo = PublicClass.BindVpathDomain(HostUser, NewBindDomain, ModelVPath);
 
             if (ApiInfo.ReturnState)
@@ -376,7 +376,12 @@ namespace Web.manage.host
 			NewBindDomain = NewBindDomain.Trim(',');
 
             // The shortened list is sent in full, replacing the sub-site's bindings.
-            PublicClass.BindVpathDomain(HostUser, NewBindDomain, ModelVPath);
+            ReturnModel ApiInfo = PublicClass.BindVpathDomain(HostUser, NewBindDomain, ModelVPath);
+            if (!ApiInfo.ReturnState)
+            {
+                Fast.ShowMsg("操作提示", "操作失败！错误原因：" + ApiInfo.BackInfo.ToString(), Request.Path.Replace("?", ""));
+                return;
+            }
             Fast.ShowMsg("操作提示", "操作成功！", Request.Path.Replace("?", ""));
 		}
 
