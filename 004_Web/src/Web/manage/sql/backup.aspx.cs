@@ -40,7 +40,7 @@ namespace Web.manage.sql {
             Fast.ShowMsg("1", WebErr.BackUpOK.ToString(), Request.Path.Replace("sql/backup.aspx", ""));
         }
         protected void Page_Load(object sender, EventArgs e) {
-            string act = Fast.GetLoginUser(CookiesType.Control_SQLUser.ToString(), Request.Path.ToLower().Replace("/mysql/pwd.aspx", "default.aspx"));
+            string act = Fast.GetLoginUser(CookiesType.Control_SQLUser.ToString(), Request.Path.ToLower().Replace("sql/backup.aspx", "default.aspx"));
             DataRowCollection SQL = bhu.GetList("*", -1, "LoginName='" + (act ?? "").Replace("'", "''") + "'", "").Tables[0].Rows;
             string action = GetRequest.GetString("act", Method.GET, "");
             th.Put("act", action);
