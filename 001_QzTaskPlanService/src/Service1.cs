@@ -89,8 +89,15 @@ namespace QzTaskPlanService
         {
             DoTaskEventHandler myDoTask = (DoTaskEventHandler)((System.Runtime.Remoting.Messaging.AsyncResult)result).AsyncDelegate;
 
-            // EndInvoke completes the asynchronous call and rethrows any exception from DoTask.
-            myDoTask.EndInvoke(result);
+            // EndInvoke completes the asynchronous call and rethrows any exception from DoTask, which is logged.
+            try
+            {
+                myDoTask.EndInvoke(result);
+            }
+            catch (Exception ex)
+            {
+                Helper.FastLib.WriteTxtLog(ex.ToString());
+            }
         }
 
         /// <summary>
