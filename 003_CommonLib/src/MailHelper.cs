@@ -22,11 +22,13 @@ namespace CommonLib
             {
                 try
                 {
-                    MailMessage message = new MailMessage(MailSmtpUser.Contains("@") ? MailSmtpUser : MailSender, SendTo, MailTitle, MailContent);
-                    message.IsBodyHtml = true;
-                    SmtpClient client = new SmtpClient(ConfigurationManager.AppSettings["SmtpServer"] ?? MailServer, int.Parse(ConfigurationManager.AppSettings["SmtpPort"] ?? "25"));
-                    client.Credentials = new NetworkCredential(MailSmtpUser, MailSmtpPass);
-                    client.Send(message);
+                    using (MailMessage message = new MailMessage(MailSmtpUser.Contains("@") ? MailSmtpUser : MailSender, SendTo, MailTitle, MailContent))
+                    using (SmtpClient client = new SmtpClient(ConfigurationManager.AppSettings["SmtpServer"] ?? MailServer, int.Parse(ConfigurationManager.AppSettings["SmtpPort"] ?? "25")))
+                    {
+                        message.IsBodyHtml = true;
+                        client.Credentials = new NetworkCredential(MailSmtpUser, MailSmtpPass);
+                        client.Send(message);
+                    }
                 }
                 catch (Exception ex)
                 {
