@@ -56,6 +56,7 @@ namespace Web.AdminManager.Servers
             if (action == "edit")
             {
                 this.mapm = this.bapm.GetModel(getID);
+                if (this.mapm == null) { Fast.ShowMsg("操作失败", "记录不存在", base.Request.Path); }
                 if (base.Request.HttpMethod.ToLower() == "post")
                 {
                     this.BindModel();

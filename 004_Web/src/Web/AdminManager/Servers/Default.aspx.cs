@@ -272,6 +272,7 @@ namespace Web.AdminManager.Servers
                 case "Edit":
                     UI_Edit.Visible = true;
                     ms = bs.GetModel(Id);
+                    if (ms == null) { Fast.ShowMsg("失败", "记录不存在", Request.Path); }
                     if (Request.HttpMethod.ToLower() == "post")
                     {
                         if (AgentUserId == 1)

@@ -74,6 +74,7 @@ namespace Web.AdminManager.Servers
                     // The record is loaded before BindModel so that the update keeps its stored id
                     // and any fields the form does not post.
                     mdet = bdt.GetModel(id);
+                    if (mdet == null) { Lib.Fast.ShowMsg("失败", "记录不存在", Request.Path); }
                     // Lowercasing makes the POST test case-insensitive; a GET request only reveals
                     // the edit area, which reads the loaded mdet.
                     if (Request.HttpMethod.ToLower() == "post")

@@ -126,6 +126,7 @@ namespace Web.AdminManager.Servers
                     // its id is kept for the update; the pick lists below also read this loaded
                     // plan.
                     mht = bht.GetModel(id);
+                    if (mht == null) { Lib.Fast.ShowMsg("失败", "记录不存在", Request.Path); }
                     if (Request.HttpMethod.ToLower() == "post")
                     {
                         BindModel();

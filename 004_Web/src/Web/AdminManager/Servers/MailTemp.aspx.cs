@@ -57,6 +57,7 @@ namespace Web.AdminManager.Servers
                     // The stored record is loaded first, so that fields BindModel does not set,
                     // such as id, reach Update unchanged.
                     mmt = bmt.GetModel(id);
+                    if (mmt == null) { Lib.Fast.ShowMsg("失败", "记录不存在", Request.Path); }
                     if (Request.HttpMethod.ToLower() == "post")
                     {
                         BindModel();

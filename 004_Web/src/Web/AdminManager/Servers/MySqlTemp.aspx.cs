@@ -50,6 +50,7 @@ namespace Web.AdminManager.Servers
                     // Loading first keeps the record's id and unbound fields for the Update that
                     // follows.
                     mst = bst.GetModel(id);
+                    if (mst == null) { Lib.Fast.ShowMsg("失败", "记录不存在", Request.Path); }
                     if (Request.HttpMethod.ToLower() == "post")
                     {
                         BindModel();

@@ -371,6 +371,7 @@ namespace Web.AdminManager.Setting
                 case "Edit":
                     {
                         mac = bac.GetModel(Id);
+                        if (mac == null) { Web.Lib.Fast.ShowMsg("error", "记录不存在", Request.Path); }
                         if (Request.HttpMethod.ToLower() == "post")
                         {
                             int TmphsParentId = mac.ParentId;
