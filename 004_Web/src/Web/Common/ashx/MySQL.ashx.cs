@@ -15,7 +15,12 @@ namespace Web.Common.ashx {
                     String serverIp = GetRequest.GetString("serverIp", Method.Post);
                     Int32 serverPort = GetRequest.GetInt32("serverPort", Method.Post, 2390);
                     String serverUser = GetRequest.GetString("serverUser", Method.Post);
-                    IPEndPoint SocketEp = new IPEndPoint(IPAddress.Parse(serverIp), serverPort);
+                    IPAddress serverAddress;
+                    if (!IPAddress.TryParse(serverIp, out serverAddress)) {
+                        Fast.ShowMsg("Invalid server IP address");
+                        break;
+                    }
+                    IPEndPoint SocketEp = new IPEndPoint(serverAddress, serverPort);
                     String server = GetRequest.GetString("server", Method.Post, "localhost");
                     String serverPassword = GetRequest.GetString("serverPassword", Method.Post);
                     String database = GetRequest.GetString("database", Method.Post, "");
