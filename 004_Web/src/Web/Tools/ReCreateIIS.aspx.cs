@@ -44,7 +44,9 @@ namespace Web.Tools
             {
                 string txt_checkCode = CommonLib.GetRequest.GetString("CheckCode", CommonLib.Method.POST, "");
                 if (string.IsNullOrEmpty(txt_checkCode)) Lib.Fast.ShowMsg("操作失败", "请输入验证码！", "");
-                if (txt_checkCode != Convert.ToString(Session["CheckCode"])) Lib.Fast.ShowMsg("操作失败", "验证码错误，请重新输入！", "");
+                string sessionCheckCode = Convert.ToString(Session["CheckCode"]);
+                Session.Remove("CheckCode");
+                if (txt_checkCode != sessionCheckCode) Lib.Fast.ShowMsg("操作失败", "验证码错误，请重新输入！", "");
 
                 string txt_username = CommonLib.GetRequest.GetString("username", CommonLib.Method.POST, "");
                 if (!CommonLib.Helper.CheckRegex(txt_username, CommonLib.RegexString.Regex_UserName))
