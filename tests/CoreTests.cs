@@ -168,6 +168,8 @@ public class CoreTests : IClassFixture<CoreFixture>
         AssertCode(core.Send(ActionClass.Host, ActionHost.解压缩, archive, dest), true, ErrorCode.解压缩成功);
         Assert.Equal("hello", File.ReadAllText(Path.Combine(dest, "a.txt")));
         AssertCode(core.Send(ActionClass.Host, ActionHost.UNRAR, archive + ".none", dest), false, ErrorCode.压缩包文件不存在);
+        File.WriteAllText(Path.Combine(core.Dir, "bad.rar"), "not an archive");
+        AssertCode(core.Send(ActionClass.Host, ActionHost.UNRAR, core.Dir.Replace('/', '\\') + "\\bad.rar", dest), false, ErrorCode.解压缩失败);
         AssertCode(core.Send(ActionClass.Host, ActionHost.RARsave, "relative", archive), false, ErrorCode.路径格式不正确);
     }
 

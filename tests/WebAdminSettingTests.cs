@@ -68,12 +68,16 @@ public class WebAdminSettingTests : IClassFixture<WebFixture>
         Browser a = web.Admin;
         a.Post("/AdminManager/Setting/Member.aspx?Action=add", Fields("UserName", "alice", "PassWord", "secret1", "Email", "alice@example.com", "Name", "Alice", "Enabled", "true", "IsAgent", "false", "IsCompany", "false"));
         Assert.Contains("添加成功", a.Message());
+        a.Post("/AdminManager/Setting/Member.aspx?Action=add", Fields("UserName", "alice", "PassWord", "secret3", "Email", "alice2@example.com", "IsAgent", "false"));
+        Assert.Contains("已存在", a.Message());
+        Assert.Equal(1, web.Rows("select id from brabenix_Member where UserName='alice'").Count);
         a.Post("/AdminManager/Setting/Member.aspx?Action=add", Fields("UserName", "bob", "PassWord", "secret2", "Email", "bob@example.com", "IsAgent", "false"));
         int alice = (int)web.Rows("select id from brabenix_Member where UserName='alice'")[0][0];
         int bob = (int)web.Rows("select id from brabenix_Member where UserName='bob'")[0][0];
         Assert.Contains("?Action=edit&Id=" + alice, a.Get("/AdminManager/Setting/Member.aspx"));
 
         // the edit form as the page shows alice's row, two fields changed: the others stay
+        DBUtility.DbHelperSQL.ExecuteSql("update brabenix_Member set AddTime='2020-01-02' where id=" + alice);
         var form = a.Form("/AdminManager/Setting/Member.aspx?Action=edit&Id=" + alice);
         form["Email"] = "alice@example.org";
         form["Tel"] = "123";
@@ -81,6 +85,7 @@ public class WebAdminSettingTests : IClassFixture<WebFixture>
         Assert.Contains("修改成功", a.Message());
         var row = web.Rows("select Email, Tel, PassWord, Name, IsCompany from brabenix_Member where id=" + alice)[0];
         Assert.Equal(new object[] { "alice@example.org", "123", CommonLib.Helper.md5("secret1", 32), "Alice", false }, row.ItemArray);
+        Assert.Equal(2020, ((System.DateTime)web.Rows("select AddTime from brabenix_Member where id=" + alice)[0][0]).Year);
 
         a.Get("/AdminManager/Setting/Member.aspx?Action=Delete&Id=" + bob);
         Assert.Equal(0, web.Rows("select id from brabenix_Member where id=" + bob).Count);

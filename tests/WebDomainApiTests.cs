@@ -368,6 +368,8 @@ public class WebDomainApiTests : IClassFixture<WebFixture>
         Assert.Equal(75m, (decimal)web.Rows("select UserMoney from brabenix_Member where id=" + member)[0][0]);
         // the next form starts from the registrant of the member's last domain
         Assert.Contains("name=\"uname2\" value=\"Unit Co\"", b.Get("/Domain/reg.aspx?dom=formreg2.fm"));
+        b.Get("/Domain/reg.aspx?dom=formreg.zz");
+        Assert.Contains("暂不支持注册", b.Message());
     }
 
     [Fact]

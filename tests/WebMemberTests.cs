@@ -71,8 +71,11 @@ public class WebMemberTests : IClassFixture<WebFixture>
         b.CheckCode();
         b.Post("/User/Login.aspx", Fields("CheckCode", "zz", "textusername", "m17login", "textpassword", "member123"));
         Assert.Contains(Web.Lib.WebErr.验证码错误.ToString(), b.Message());
-        b.Post("/User/Login.aspx", Fields("CheckCode", b.CheckCode(), "textusername", "m17login", "textpassword", "wrong"));
+        string used = b.CheckCode();
+        b.Post("/User/Login.aspx", Fields("CheckCode", used, "textusername", "m17login", "textpassword", "wrong"));
         Assert.Contains(Web.Lib.WebErr.密码错误.ToString(), b.Message());
+        b.Post("/User/Login.aspx", Fields("CheckCode", used, "textusername", "m17login", "textpassword", "member123"));
+        Assert.Contains(Web.Lib.WebErr.验证码错误.ToString(), b.Message());
         b.Post("/User/Login.aspx", Fields("CheckCode", b.CheckCode(), "textusername", "m17login", "textpassword", "member123"));
         Assert.Contains("登录成功", b.Message());
         Assert.Contains("m17login", b.Get("/User/default.aspx"));
@@ -280,7 +283,7 @@ public class WebMemberTests : IClassFixture<WebFixture>
         call("1", "Y17", "forged");
         call("0", "Y17", YeeKey);
         Assert.Equal(0m, Money(id));
-        call("1", "Y17", YeeKey);
+        Assert.Contains("SUCCESS", call("1", "Y17", YeeKey));
         call("1", "Y17", YeeKey);
         Assert.Equal(8.5m, Money(id));
     }

@@ -164,6 +164,7 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
         string config = File.ReadAllText(Path.Combine(web.Dir, name, "web.config"));
         Assert.Contains("value=\"home.htm\"", config);
         Assert.Contains("value=\"index.php\"", config);
+        Assert.Matches("<httpErrors [^>]*errorMode=\"Custom\"", config);
         Model.HostUser row = new BLL.HostUser().GetModel("FtpUser='" + name + "'");
         Assert.Equal(new[] { "home.htm,index.php", "404.htm" }, new[] { row.defaultDOC, row.HttpErrors });
     }

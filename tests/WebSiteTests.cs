@@ -43,8 +43,11 @@ public class WebSiteTests : IClassFixture<WebFixture>
     public void AdminLoginRefusesWrongPasswordAndCaptchaAndInitClearsTheCookies()
     {
         Browser b = new Browser(web.Url);
-        b.LogInAdmin(WebFixture.AdminName, "wrongpass");
+        string used = b.CheckCode();
+        b.Post("/AdminManager/Login.aspx", new Dictionary<string, string> { { "UserName", WebFixture.AdminName }, { "PassWord", "wrongpass" }, { "CheckCode", used } });
         Assert.Contains(Web.Lib.WebErr.密码错误.ToString(), b.Message());
+        b.Post("/AdminManager/Login.aspx", new Dictionary<string, string> { { "UserName", WebFixture.AdminName }, { "PassWord", WebFixture.AdminPass }, { "CheckCode", used } });
+        Assert.Contains(Web.Lib.WebErr.验证码错误.ToString(), b.Message());
         b.Post("/AdminManager/Login.aspx", new Dictionary<string, string> { { "UserName", WebFixture.AdminName }, { "PassWord", WebFixture.AdminPass }, { "CheckCode", "zzzz" } });
         Assert.Contains(Web.Lib.WebErr.验证码错误.ToString(), b.Message());
         b.Get("/AdminManager/Default.aspx");
