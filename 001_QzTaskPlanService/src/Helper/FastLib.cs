@@ -251,8 +251,8 @@ namespace QzTaskPlanService.Helper
             HMACSHA1 hMACSHA1 = new HMACSHA1(data);
             hMACSHA1.ComputeHash(Encoding.UTF8.GetBytes(pData));
             byte[] hashResults = hMACSHA1.Hash;
-            string hashResults1 = BitConverter.ToString(hashResults).Replace("-", string.Empty).ToUpper();
-            return hashResults1;
+            string sign = BitConverter.ToString(hashResults).Replace("-", string.Empty).ToUpper();
+            return sign;
         }
 
         public static void UpdateTastPlanLastDate(string UpdateId)
