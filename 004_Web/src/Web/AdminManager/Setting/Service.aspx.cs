@@ -26,8 +26,8 @@ namespace Web.AdminManager.Setting
         protected void Info()
         {
             this.UI_Info.Visible = true;
-            int @int = CommonLib.GetRequest.GetInt32("id", CommonLib.Method.Get, 0);
-            this.ms = this.bs.GetModel("id=" + @int + " and agentuserid=" + this.AgentUserId);
+            int id = CommonLib.GetRequest.GetInt32("id", CommonLib.Method.Get, 0);
+            this.ms = this.bs.GetModel("id=" + id + " and agentuserid=" + this.AgentUserId);
             if (this.ms == null)
             {
                 Web.Lib.Fast.ShowMsg("False", "没有找到内容", "");
@@ -42,7 +42,7 @@ namespace Web.AdminManager.Setting
                 reply.AddTime = DateTime.Now;
                 reply.ClassId = 0;
                 reply.Description = CommonLib.GetRequest.GetString("sContent", CommonLib.Method.Post, "");
-                reply.MastId = @int;
+                reply.MastId = id;
                 reply.State = 1;
                 reply.Title = "";
                 reply.UserId = 0;
@@ -72,43 +72,43 @@ namespace Web.AdminManager.Setting
         protected void DefaultAction()
         {
             this.UI_List.Visible = true;
-            string str = "AgentUserId=" + this.AgentUserId;
-            string str2 = "?";
+            string strWhere = "AgentUserId=" + this.AgentUserId;
+            string queryString = "?";
             if (!string.IsNullOrEmpty(this.sKey))
             {
-                str2 = str2 + "skey=" + base.Server.UrlEncode(this.sKey);
+                queryString = queryString + "skey=" + base.Server.UrlEncode(this.sKey);
             }
             if (this.stype > 0)
             {
-                str = str + "" + ((this.stype == 1) ? (" and UserId=" + CommonLib.ToObj.GetInt32(this.sKey, 0)) : (" and UserName like '%" + (this.sKey ?? "").Replace("'", "''") + "%'"));
-                str2 = str2 + "&stype=" + this.stype;
+                strWhere = strWhere + "" + ((this.stype == 1) ? (" and UserId=" + CommonLib.ToObj.GetInt32(this.sKey, 0)) : (" and UserName like '%" + (this.sKey ?? "").Replace("'", "''") + "%'"));
+                queryString = queryString + "&stype=" + this.stype;
             }
             if (this.sClassId > 0)
             {
-                string str3 = "";
-                BLL.AllClass class2 = new BLL.AllClass();
-                Model.AllClass model = class2.GetModel(this.sClassId);
+                string classIds = "";
+                BLL.AllClass classBll = new BLL.AllClass();
+                Model.AllClass model = classBll.GetModel(this.sClassId);
                 if (model == null)
                 {
-                    str3 = "0";
+                    classIds = "0";
                 }
                 else
                 {
-                    str3 = str3 + model.ChildStr;
+                    classIds = classIds + model.ChildStr;
                 }
-                str = str + " and ClassId in (" + str3 + ")";
-                str2 = str2 + "&sClassId=" + this.sClassId;
+                strWhere = strWhere + " and ClassId in (" + classIds + ")";
+                queryString = queryString + "&sClassId=" + this.sClassId;
             }
             if (this.State > 0)
             {
-                str = str + " and State=" + this.State;
-                str2 = str2 + "&State=" + this.State;
+                strWhere = strWhere + " and State=" + this.State;
+                queryString = queryString + "&State=" + this.State;
             }
-            int num2 = 20;
-            int recordCount = this.bs.GetRecordCount("v_Service", str);
-            this.Pager.InnerHtml = Web.Lib.Fast.GetPagerString("/AdminManager/Setting/user_service.aspx" + str2, recordCount, num2, "first", "last");
-            int[] pagerIndex = Web.Lib.Fast.GetPagerIndex(recordCount, num2, "first");
-            DataRowCollection rows = this.bs.GetListByPage("v_Service", str, "id Desc", pagerIndex[0], pagerIndex[1]).Tables[0].Rows;
+            int pageSize = 20;
+            int recordCount = this.bs.GetRecordCount("v_Service", strWhere);
+            this.Pager.InnerHtml = Web.Lib.Fast.GetPagerString("/AdminManager/Setting/user_service.aspx" + queryString, recordCount, pageSize, "first", "last");
+            int[] pagerIndex = Web.Lib.Fast.GetPagerIndex(recordCount, pageSize, "first");
+            DataRowCollection rows = this.bs.GetListByPage("v_Service", strWhere, "id Desc", pagerIndex[0], pagerIndex[1]).Tables[0].Rows;
             foreach (DataRow row in rows)
             {
                 this.ServiceMsgList = string.Concat(new object[] {
@@ -136,8 +136,8 @@ namespace Web.AdminManager.Setting
 
         private void overService()
         {
-            int @int = CommonLib.GetRequest.GetInt32("id", CommonLib.Method.Get, 0);
-            Model.Service model = this.bs.GetModel("id=" + @int + " and agentuserid=" + this.AgentUserId);
+            int id = CommonLib.GetRequest.GetInt32("id", CommonLib.Method.Get, 0);
+            Model.Service model = this.bs.GetModel("id=" + id + " and agentuserid=" + this.AgentUserId);
             if (model == null)
             {
                 Web.Lib.Fast.ShowMsg("False", "没有找到内容", "");
@@ -149,9 +149,9 @@ namespace Web.AdminManager.Setting
 
         protected void Del()
         {
-            int @int = CommonLib.GetRequest.GetInt32("id", CommonLib.Method.Get, 0);
-            this.bs.Delete("agentuserid=" + this.AgentUserId + " and id=" + @int);
-            this.bs.Delete("agentuserid=" + this.AgentUserId + " and mastid=" + @int);
+            int id = CommonLib.GetRequest.GetInt32("id", CommonLib.Method.Get, 0);
+            this.bs.Delete("agentuserid=" + this.AgentUserId + " and id=" + id);
+            this.bs.Delete("agentuserid=" + this.AgentUserId + " and mastid=" + id);
             Web.Lib.Fast.ShowMsg("True", "成功", base.Request.Path);
         }
 
