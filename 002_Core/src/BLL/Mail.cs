@@ -54,8 +54,8 @@ namespace Core.BLL
 				returnModel.BackInfo = ErrorCode.Mail_MailPassNotEn;
 				return returnModel;
 			}
-			string text = Core.Mail.Manage.DelUserDomain(mail);
-			if (text.Equals("ok"))
+			string result = Core.Mail.Manage.DelUserDomain(mail);
+			if (result.Equals("ok"))
 			{
 				returnModel.ReturnState = true;
 				returnModel.BackInfo = ErrorCode.Mail_MailDelSuccess;
@@ -89,15 +89,15 @@ namespace Core.BLL
 				returnModel.BackInfo = ErrorCode.Mail_MailPassNotEn;
 				return returnModel;
 			}
-			string text = Core.Mail.Manage.AddUserDomain(mail);
-			if (text.Equals("ok"))
+			string result = Core.Mail.Manage.AddUserDomain(mail);
+			if (result.Equals("ok"))
 			{
 				returnModel.ReturnState = true;
 				returnModel.BackInfo = ErrorCode.Mail_MailAddSuccess;
 				return returnModel;
 			}
 			returnModel.ReturnState = false;
-			returnModel.BackInfo = ErrorCode.Mail_MailAddFail + ":" + text;
+			returnModel.BackInfo = ErrorCode.Mail_MailAddFail + ":" + result;
 			return returnModel;
 		}
 
@@ -118,19 +118,19 @@ namespace Core.BLL
 				returnModel.BackInfo = ErrorCode.Mail_MailPassNotEn;
 				return returnModel;
 			}
-			ReturnModel returnModel2 = CheckMailSetup(mail);
-			if (!returnModel2.ReturnState)
+			ReturnModel setupCheck = CheckMailSetup(mail);
+			if (!setupCheck.ReturnState)
 			{
-				return returnModel2;
+				return setupCheck;
 			}
-			string text = Core.Mail.Manage.TestMailServer(mail);
-			if (text.Equals("true"))
+			string result = Core.Mail.Manage.TestMailServer(mail);
+			if (result.Equals("true"))
 			{
 				returnModel.ReturnState = true;
 				returnModel.BackInfo = ErrorCode.Mail_Test_Success;
 				return returnModel;
 			}
-			if (text.Equals("false"))
+			if (result.Equals("false"))
 			{
 				returnModel.ReturnState = false;
 				returnModel.BackInfo = ErrorCode.Mail_Test_Pwd_INC;
@@ -158,15 +158,15 @@ namespace Core.BLL
 				returnModel.BackInfo = ErrorCode.Mail_MailPassNotEn;
 				return returnModel;
 			}
-			string text = Core.Mail.Manage.GetManageDomainInfo(mail);
-			string text2 = Core.Mail.Manage.GetUserByDomain(mail);
-			string[] array = new string[2]
+			string domainInfo = Core.Mail.Manage.GetManageDomainInfo(mail);
+			string domainUsers = Core.Mail.Manage.GetUserByDomain(mail);
+			string[] info = new string[2]
 			{
-				text,
-				text2
+				domainInfo,
+				domainUsers
 			};
 			returnModel.ReturnState = true;
-			returnModel.BackInfo = array;
+			returnModel.BackInfo = info;
 			return returnModel;
 		}
 
@@ -280,8 +280,8 @@ namespace Core.BLL
 				returnModel.BackInfo = ErrorCode.Mail_MailPassNotEn;
 				return returnModel;
 			}
-			string text = Core.Mail.Manage.DelMailUser(mail, userEmail);
-			if (text == "ok")
+			string result = Core.Mail.Manage.DelMailUser(mail, userEmail);
+			if (result == "ok")
 			{
 				returnModel.ReturnState = true;
 				returnModel.BackInfo = ErrorCode.Mail_MailDelUserSuccess;
