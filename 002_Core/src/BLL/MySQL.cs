@@ -56,10 +56,10 @@ namespace Core.BLL
 				returnModel.BackInfo = ErrorCode.MySQL_Params_EX;
 				return returnModel;
 			}
-			ReturnModel returnModel2 = TestSQLServer(SQLStr);
-			if (!returnModel2.ReturnState)
+			ReturnModel serverCheck = TestSQLServer(SQLStr);
+			if (!serverCheck.ReturnState)
 			{
-				return returnModel2;
+				return serverCheck;
 			}
 			Core.MYSQL.Manage.DropDB(mySQLManage);
 			Core.MYSQL.Manage.DropUser(mySQLManage);
@@ -159,8 +159,7 @@ namespace Core.BLL
 					shownConnection = shownConnection.Substring(0, passwordIndex);
 				}
 				returnModel.ReturnState = false;
-				ReturnModel returnModel2 = returnModel;
-				string[] obj = new string[8]
+				string[] messageParts = new string[8]
 				{
 					ErrorCode.MySQL_Test_Error.ToString(),
 					"-异常消息:",
@@ -171,7 +170,7 @@ namespace Core.BLL
 					shownConnection,
 					"\n"
 				};
-				returnModel2.BackInfo = string.Concat(obj);
+				returnModel.BackInfo = string.Concat(messageParts);
 				return returnModel;
 			}
 			try
