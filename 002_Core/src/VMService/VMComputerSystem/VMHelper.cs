@@ -92,13 +92,13 @@ namespace Core.VMService.VMComputerSystem
                 if (retModel.ReturnState)
                 {
                     string[] resList = (string[])outParams["ResultingSystem"];
-                    retModel.BackInfo = (object)new ManagementObject(resList[0]);
+                    retModel.BackInfo = new ManagementObject(resList[0]);
                 }
             }
             else if ((UInt32)outParams["ReturnValue"] == 0)
             {
                 string[] resList = (string[])outParams["ResultingSystem"];
-                retModel.BackInfo = (object)new ManagementObject(resList[0]);
+                retModel.BackInfo = new ManagementObject(resList[0]);
                 retModel.ReturnState = true;
             }
             else
@@ -187,7 +187,7 @@ namespace Core.VMService.VMComputerSystem
             ManagementObjectCollection collection = WMIquery.Get();
             foreach (ManagementObject item in collection)
             {
-                retModel.BackInfo = (object)item;
+                retModel.BackInfo = item;
                 retModel.ReturnState = true;
                 break;
             }
@@ -218,17 +218,17 @@ namespace Core.VMService.VMComputerSystem
             {
                 retModel = Utility.JobCompleted(outParams, scope);
                 if (retModel.ReturnState)
-                    retModel.BackInfo = (object)"Modify Succeed";
+                    retModel.BackInfo = "Modify Succeed";
             }
             else if ((UInt32)outParams["ReturnValue"] == 0)
             {
                 retModel.ReturnState = true;
-                retModel.BackInfo = (object)"Modify Succeed";
+                retModel.BackInfo = "Modify Succeed";
             }
             else
             {
                 retModel.ReturnState = false;
-                retModel.BackInfo = (object)outParams["ReturnValue"];
+                retModel.BackInfo = outParams["ReturnValue"];
             }
 
             virtualSystemManagementService.Dispose();
