@@ -1,4 +1,4 @@
-namespace ewofFGxqagcOouiMTI
+namespace EmbeddedAssemblies
 {
 	using System;
 	using System.Runtime.CompilerServices;
