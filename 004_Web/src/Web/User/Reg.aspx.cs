@@ -26,36 +26,34 @@ namespace Web.User
         {
             if (base.Request.HttpMethod.ToLower() == MsgMethod)
             {
-                string str = GetRequest.GetString("CheckCode", Method.Post, "");
-                string str2 = "";
+                string checkCode = GetRequest.GetString("CheckCode", Method.Post, "");
+                string sessionCode = "";
                 if (base.Session["CheckCode"] != null)
                 {
-                    str2 = base.Session["CheckCode"].ToString();
+                    sessionCode = base.Session["CheckCode"].ToString();
                 }
-                if (string.IsNullOrEmpty(str2) || str != str2)
+                if (string.IsNullOrEmpty(sessionCode) || checkCode != sessionCode)
                 {
                     Fast.ShowMsg(Msg5, WebErr.验证码错误.ToString(), "");
                 }
                 BLL.Member member = new BLL.Member();
-                string str3 = GetRequest.GetString("username", Method.Post, "");
-                if (!Helper.CheckRegex(str3, RegexString.Regex_UserName))
+                string userName = GetRequest.GetString("username", Method.Post, "");
+                if (!Helper.CheckRegex(userName, RegexString.Regex_UserName))
                 {
                     Fast.ShowMsg(Msg5, WebErr.用户名格式不正确.ToString(), "");
                 }
-                string str4 = GetRequest.GetString("txtEmail", Method.Post, "");
-                if (!Helper.CheckRegex(str4, RegexString.Regex_EMail))
+                string email = GetRequest.GetString("txtEmail", Method.Post, "");
+                if (!Helper.CheckRegex(email, RegexString.Regex_EMail))
                 {
                     Fast.ShowMsg(Msg5, WebErr.Email格式不正确.ToString(), "");
                 }
                 Model.Member model;
-                BLL.Member member3 = member;
-                model = member3.GetModel(string.Concat(new object[] { Msg217, MySqlHelper.EscapeString(str3), Msg215, AgentUserId }));
+                model = member.GetModel(string.Concat(new object[] { Msg217, MySqlHelper.EscapeString(userName), Msg215, AgentUserId }));
                 if (model != null)
                 {
                     Fast.ShowMsg(Msg5, WebErr.该用户名已经存在.ToString(), "");
                 }
-                BLL.Member member4 = member;
-                model = member4.GetModel(string.Concat(new object[] { Msg218, MySqlHelper.EscapeString(str4), Msg215, AgentUserId }));
+                model = member.GetModel(string.Concat(new object[] { Msg218, MySqlHelper.EscapeString(email), Msg215, AgentUserId }));
                 if (model != null)
                 {
                     Fast.ShowMsg(Msg5, WebErr.该邮箱已经存在.ToString(), "");
@@ -65,7 +63,7 @@ namespace Web.User
                 model.Address = GetRequest.GetString("address", Method.Post, "");
                 model.AddTime = DateTime.Now;
                 model.CTCode = CityHelper.GetCTCode(GetRequest.GetString("ctcode", Method.Post, "BYRQ"));
-                model.Email = str4;
+                model.Email = email;
                 model.Enabled = true;
                 model.IsAgent = false;
                 model.IsCompany = bool.Parse(GetRequest.GetString("iscompany", Method.Post, "false"));
@@ -78,7 +76,7 @@ namespace Web.User
                 model.Tel = GetRequest.GetString("tel", Method.Post, "");
                 model.UserGrade = 0;
                 model.UserMoney = 0M;
-                model.UserName = str3;
+                model.UserName = userName;
                 model.vCurrency = 0M;
                 model.Zip = GetRequest.GetString("zip", Method.Post, "");
                 if (string.IsNullOrEmpty(model.Mobile) && string.IsNullOrEmpty(model.Tel))
@@ -114,20 +112,20 @@ namespace Web.User
                 }
                 model.PassWord = Helper.md5(model.PassWord, 0x20);
                 model.id = member.Add(model);
-                string str5 = "";
+                string mailBody = "";
                 if ((bool)base.SiteSetting[0]["sitestate"])
                 {
-                    string str6 = Helper.md5(model.id + model.UserName + model.Email + Msg249, 0x20);
-                    string str7 = Msg250 + base.Request.Url.Host + Msg251 + model.id + Msg252 + str6 + Msg253;
-                    str5 = Msg211 + model.UserName + Msg2511 + str7 + Msg254 + str7 + Msg255;
-                    str5 = str5 + Msg256;
+                    string activationKey = Helper.md5(model.id + model.UserName + model.Email + Msg249, 0x20);
+                    string activationLink = Msg250 + base.Request.Url.Host + Msg251 + model.id + Msg252 + activationKey + Msg253;
+                    mailBody = Msg211 + model.UserName + Msg2511 + activationLink + Msg254 + activationLink + Msg255;
+                    mailBody = mailBody + Msg256;
                 }
                 else
                 {
-                    str5 = Msg211 + model.UserName + Msg2512 + model.UserName + Msg2513;
+                    mailBody = Msg211 + model.UserName + Msg2512 + model.UserName + Msg2513;
                 }
-                str5 = base.SiteSetting[0]["emailmsg"].ToString().Replace(Msg180, str5);
-                Fast.SendMail(base.SiteSetting, Msg257, str5, model.Email);
+                mailBody = base.SiteSetting[0]["emailmsg"].ToString().Replace(Msg180, mailBody);
+                Fast.SendMail(base.SiteSetting, Msg257, mailBody, model.Email);
                 CookiesHelper.SetCookies(CookiesType.User_UserName.ToString(), model.UserName, null, base.Request.Url.Host);
                 Fast.ShowMsg(Msg41, Msg258, Msg61);
             }
