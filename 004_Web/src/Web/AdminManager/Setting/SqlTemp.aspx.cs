@@ -27,7 +27,7 @@ namespace Web.AdminManager.Setting
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            int @int = CommonLib.GetRequest.GetInt32("id", CommonLib.Method.Get, 0);
+            int id = CommonLib.GetRequest.GetInt32("id", CommonLib.Method.Get, 0);
             switch (this.Action)
             {
                 case "Add":
@@ -42,12 +42,12 @@ namespace Web.AdminManager.Setting
                     return;
 
                 case "DEL":
-                    this.bst.Delete(@int).ToString();
+                    this.bst.Delete(id).ToString();
                     Web.Lib.Fast.ShowMsg("True", "成功", base.Request.Path);
                     return;
 
                 case "Edit":
-                    this.mst = this.bst.GetModel(@int);
+                    this.mst = this.bst.GetModel(id);
                     if (this.mst == null)
                     {
                         Web.Lib.Fast.ShowMsg("False", "失败", base.Request.Path);
