@@ -177,14 +177,14 @@ namespace Web.manage.Mail
         {
             var result = Fast.SendMsg(ActionClass.SendMail, ActionMail.GetUserInfo, MailServer.Server_MailUrl + ConfigKeys.ACTION_API_SplitStr + Helper.DecryptDES(MailServer.ServerPass) + ConfigKeys.ACTION_API_SplitStr + MailUser[0]["Domain"], (int)MailUser[0]["ServerId"]);
             string[] arry = JsonConvert.DeserializeObject<string[]>(result.BackInfo.ToString());
-            string[] str1 = arry[0].Split(':');
-            string[] str2 = arry[1].Trim(':').Split(':');
-            context.Put("MB_Name", str1[0]);
-            context.Put("MB_Username", str1[1]);
-            context.Put("space", str1[2]);
-            context.Put("MB_Space", Math.Round(ToObj.GetDecimal(str1[3], 0), 2));
-            context.Put("MB_LastLogDate", str1[4]);
-            context.Put("MB_Domain", str2);
+            string[] userInfo = arry[0].Split(':');
+            string[] domains = arry[1].Trim(':').Split(':');
+            context.Put("MB_Name", userInfo[0]);
+            context.Put("MB_Username", userInfo[1]);
+            context.Put("space", userInfo[2]);
+            context.Put("MB_Space", Math.Round(ToObj.GetDecimal(userInfo[3], 0), 2));
+            context.Put("MB_LastLogDate", userInfo[4]);
+            context.Put("MB_Domain", domains);
         }
 
         protected void Page_Load(object sender, EventArgs e)
