@@ -8,7 +8,7 @@ using MySql.Data.MySqlClient;
 using Xunit;
 
 /// <summary>
-/// Admin pages under /AdminManager/Product/ that look after what members bought (issue 13): orders,
+/// Admin pages under /AdminManager/Product/ that look after what members bought: orders,
 /// IDC order detail, renewals, domain-binding approval, transfer-in requests.
 /// </summary>
 [Collection("web")]

@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 using static Browser;
 
-/// <summary>Front-end content pages (issue 16 job 1): articles, downloads, success cases, product search.
+/// <summary>Front-end content pages: articles, downloads, success cases, product search.
 /// Classes are made on the admin's class page; articles, downloads and success cases are rows as the admin's saves
 /// store them (those saves read their class through hidden strings).</summary>
 [Collection("web")]

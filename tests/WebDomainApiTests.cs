@@ -8,7 +8,7 @@ using Newtonsoft.Json.Linq;
 using DBUtility;
 using Xunit;
 
-/// <summary>CommAPI handlers (001's signed calls), OpenAPI domain handlers (partners) and the registrar clients through the registrar stand-in (issues 14, 15).</summary>
+/// <summary>CommAPI handlers (001's signed calls), OpenAPI domain handlers (partners) and the registrar clients through the registrar stand-in.</summary>
 [Collection("web")]
 public class WebDomainApiTests : IClassFixture<WebFixture>
 {

@@ -10,7 +10,7 @@ using Newtonsoft.Json.Linq;
 using Xunit;
 using static Browser;
 
-/// <summary>The host and panel commands the Web sends to Core, in the form Core reads them (issue 24).</summary>
+/// <summary>The host and panel commands the Web sends to Core, in the form Core reads them.</summary>
 [Collection("web")]
 public class WebHostCommandTests : IClassFixture<WebFixture>
 {

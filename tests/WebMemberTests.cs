@@ -10,7 +10,7 @@ using System.Web;
 using Xunit;
 using static Browser;
 
-/// <summary>Member account and money (issue 17): log in, activation, password, profile, balance, payments, messages.</summary>
+/// <summary>Member account and money: log in, activation, password, profile, balance, payments, messages.</summary>
 [Collection("web")]
 public class WebMemberTests : IClassFixture<WebFixture>
 {

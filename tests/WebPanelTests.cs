@@ -8,7 +8,7 @@ using MySql.Data.MySqlClient;
 using Xunit;
 using static Browser;
 
-/// <summary>Member's products and the service control panels under /manage/ (issue 18), on services made on the fixture's Core.</summary>
+/// <summary>Member's products and the service control panels under /manage/, on services made on the fixture's Core.</summary>
 [Collection("web")]
 public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
 {

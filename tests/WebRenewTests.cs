@@ -9,7 +9,7 @@ using Newtonsoft.Json;
 using Xunit;
 using static Browser;
 
-/// <summary>Renewals of MySQL, SQL Server, mail and host orders through the site's own handlers (issue 25).</summary>
+/// <summary>Renewals of MySQL, SQL Server, mail and host orders through the site's own handlers.</summary>
 [Collection("web")]
 public class WebRenewTests : IClassFixture<WebFixture>
 {

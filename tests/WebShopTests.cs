@@ -3,7 +3,7 @@ using System.Linq;
 using MySql.Data.MySqlClient;
 using Xunit;
 
-/// <summary>Public catalogue and ordering of each product through Core (issue 16).</summary>
+/// <summary>Public catalogue and ordering of each product through Core.</summary>
 [Collection("web")]
 public class WebShopTests : IClassFixture<WebFixture>
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Xunit;
 using static Browser;
 
-/// <summary>Site start: install, SN, admin login, message page, front-end base (issue: web site start).</summary>
+/// <summary>Site start: install, SN, admin login, message page, front-end base.</summary>
 [Collection("web")]
 public class WebSiteTests : IClassFixture<WebFixture>
 {

@@ -4,7 +4,7 @@ using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>Site helpers and tools: global.ashx, the mail and MySQL checks, the editor handlers, ReCreateIIS, upgrade tools (issue 19).</summary>
+/// <summary>Site helpers and tools: global.ashx, the mail and MySQL checks, the editor handlers, ReCreateIIS, upgrade tools.</summary>
 [Collection("web")]
 public class WebToolsTests : IClassFixture<WebFixture>
 {
