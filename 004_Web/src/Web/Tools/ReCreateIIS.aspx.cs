@@ -60,7 +60,7 @@ namespace Web.Tools
                 if (model == null) Lib.Fast.ShowMsg("操作失败", "登陆失败", "");
                 if (CommonLib.Helper.md5(txt_userpwd, 32) != model.PassWord) Lib.Fast.ShowMsg("操作失败", "登陆失败", "");
 
-                CookiesHelper.SetCookies(CookiesType.Admin_UserId.ToString(), model.id.ToString().ToString(), null, Request.Url.Host);
+                CookiesHelper.SetCookies(CookiesType.Admin_UserId.ToString(), model.id.ToString(), null, Request.Url.Host);
                 CookiesHelper.SetCookies(CookiesType.Admin_User.ToString(), model.UserName, null, Request.Url.Host);
                 CookiesHelper.SetCookies(CookiesType.Admin_LoginFormUser.ToString(), txt_username, DateTime.Now.Date.AddDays(365), Request.Url.Host);
                 CookiesHelper.SetCookies(CookiesType.Admin_Pass.ToString(), txt_userpwd, null, Request.Url.Host);

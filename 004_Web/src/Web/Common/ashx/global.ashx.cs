@@ -100,7 +100,7 @@ namespace Web.Common.ashx
                         List<Model.DomainList> list = new BLL.DomainList().GetModelList("");
                         for (int i = 0; i < list.Count; i++)
                         {
-                            option += "<option value=\"" + list[i].id + "\" t=\"" + (int)Enum.Parse(typeof(CommonLib.Enums.DomainType), list[i].DomainType.ToString().ToString()) + "\" r=\"" + list[i].DomainRoot + "\">" + list[i].DomainRoot + "</option>";
+                            option += "<option value=\"" + list[i].id + "\" t=\"" + (int)Enum.Parse(typeof(CommonLib.Enums.DomainType), list[i].DomainType.ToString()) + "\" r=\"" + list[i].DomainRoot + "\">" + list[i].DomainRoot + "</option>";
                         }
                     }
                     else
