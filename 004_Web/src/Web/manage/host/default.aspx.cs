@@ -33,10 +33,10 @@ namespace Web.manage.host
             }
             string user = Lib.Fast.GetLoginUser(Lib.CookiesType.Control_FtpUser.ToString(), Request.Path.ToLower().Replace("/manage/host/default.aspx", "/"));
 
-            DataRowCollection dr1;
+            DataRowCollection hostRows;
             {
                 BLL.HostUser bll = new BLL.HostUser();
-                dr1 = bll.GetList("*", -1, "FtpUser='" + user.Replace("'", "''") + "' ", "ID DESC").Tables[0].Rows;
+                hostRows = bll.GetList("*", -1, "FtpUser='" + user.Replace("'", "''") + "' ", "ID DESC").Tables[0].Rows;
             }
 
             string Action = GetRequest.GetString("action", Method.Query, "");
@@ -44,14 +44,14 @@ namespace Web.manage.host
             ReturnModel model;
             if (Action == "syncFiles")
             {
-                model = Lib.Fast.SendMsg(Enums.ActionClass.Host, Enums.ActionHost.同步文件列表, user + CommonLib.ConfigKeys.ACTION_API_SplitStr + "1", (CommonLib.ToObj.GetInt32(dr1[0]["ServerId"].ToString())));
+                model = Lib.Fast.SendMsg(Enums.ActionClass.Host, Enums.ActionHost.同步文件列表, user + CommonLib.ConfigKeys.ACTION_API_SplitStr + "1", (CommonLib.ToObj.GetInt32(hostRows[0]["ServerId"].ToString())));
                 if (!model.ReturnState) Fast.ShowMsg("同步服务器文件列表错误", "同步服务器文件列表失败！", "");
                 Fast.ShowMsg("同步服务器文件列表错误", "同步服务器文件列表成功！", "");
             }
-            ReturnModel model1;
-            model1 = Lib.Fast.SendMsg(Enums.ActionClass.Host, Enums.ActionHost.GetDiskSum, user + CommonLib.ConfigKeys.ACTION_API_SplitStr, CommonLib.ToObj.GetInt32(dr1[0]["ServerId"].ToString()));
-            th.Put("Model", dr1[0]);
-            th.Put("DiskSum", Math.Round(CommonLib.ToObj.GetDecimal((model1.BackInfo).ToString()) / 1024 / 1024, 2).ToString());
+            ReturnModel diskSum;
+            diskSum = Lib.Fast.SendMsg(Enums.ActionClass.Host, Enums.ActionHost.GetDiskSum, user + CommonLib.ConfigKeys.ACTION_API_SplitStr, CommonLib.ToObj.GetInt32(hostRows[0]["ServerId"].ToString()));
+            th.Put("Model", hostRows[0]);
+            th.Put("DiskSum", Math.Round(CommonLib.ToObj.GetDecimal((diskSum.BackInfo).ToString()) / 1024 / 1024, 2).ToString());
             th.Display("ftp.htm");
         }
         #endregion

@@ -126,10 +126,10 @@ namespace Web.manage.host
             }
 
 
-            ReturnModel model1 = Lib.Fast.SendMsg(Enums.ActionClass.Host, Enums.ActionHost.GetDiskSum, user + CommonLib.ConfigKeys.ACTION_API_SplitStr, CommonLib.ToObj.GetInt32(dr[0]["ServerId"].ToString()));
+            ReturnModel diskSum = Lib.Fast.SendMsg(Enums.ActionClass.Host, Enums.ActionHost.GetDiskSum, user + CommonLib.ConfigKeys.ACTION_API_SplitStr, CommonLib.ToObj.GetInt32(dr[0]["ServerId"].ToString()));
 
             th.Put("Model", dr[0]);
-            th.Put("DiskSum", Math.Round(CommonLib.ToObj.GetDecimal((model1.BackInfo).ToString()) / 1024 / 1024, 2).ToString());
+            th.Put("DiskSum", Math.Round(CommonLib.ToObj.GetDecimal((diskSum.BackInfo).ToString()) / 1024 / 1024, 2).ToString());
             th.Display("ftpex.htm");
         }
     }
