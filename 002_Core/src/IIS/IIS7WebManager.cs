@@ -720,17 +720,17 @@ namespace Core.IIS
                         if (!string.IsNullOrEmpty(s) && !was)
                         {
 
-                            ConfigurationElement coll1 = iilfcoll.CreateElement("fileExtension");
+                            ConfigurationElement filterElement = iilfcoll.CreateElement("fileExtension");
                             // Each entry's path is built from WwwRoot, lowercased and trimmed of
                             // backslashes at both ends, plus the given relative part. For example
                             // "D:\Web\A\" with "bin" gives "d:\web\a\bin".
-                            string str1 = wsim.WwwRoot.ToLower().Trim(@"\\".ToCharArray());
-                            str1 = (str1 + @"\" + iilfItem[1]).Replace(@"\\", @"\").Replace(@"\\", @"\");
+                            string filterPath = wsim.WwwRoot.ToLower().Trim(@"\\".ToCharArray());
+                            filterPath = (filterPath + @"\" + iilfItem[1]).Replace(@"\\", @"\").Replace(@"\\", @"\");
 
                             try
                             {
-                                coll1["fileExtension"] = iilfItem[0];
-                                coll1["path"] = str1;
+                                filterElement["fileExtension"] = iilfItem[0];
+                                filterElement["path"] = filterPath;
                             }
                             catch (Exception e)
                             {
@@ -742,7 +742,7 @@ namespace Core.IIS
 
                             // An element whose attributes could not be set is logged above and
                             // not added.
-                            iilfcoll.Add(coll1);
+                            iilfcoll.Add(filterElement);
 
 
                         }
@@ -950,11 +950,11 @@ namespace Core.IIS
             else if (WSN.Count >= Model.SiteNum)
             {
                 wssnus = true;
-                string[] str1 = Model.PoolName.Split(new char[] { '_' });
+                string[] poolNameParts = Model.PoolName.Split('_');
                 // The pool is full, so a new name is made from the part before the first '_' plus
                 // a 12-digit yyMMddHHmmss stamp. The new name is not checked for existence, and
                 // two calls within the same second produce the same name.
-                Model.PoolName = str1[0] + "_" + DateTime.Now.ToString("yyMMddHHmmss");
+                Model.PoolName = poolNameParts[0] + "_" + DateTime.Now.ToString("yyMMddHHmmss");
             }
             else
             {
