@@ -380,10 +380,10 @@ namespace Core.SQL
             }
 
 
-            DataRowCollection rows1 = helper.Query(SQLstr).Tables[0].Rows;
+            DataRowCollection fileRows = helper.Query(SQLstr).Tables[0].Rows;
 
 
-            if (rows1.Count <= 0)
+            if (fileRows.Count <= 0)
             {
                 Model.ReturnState = false;
                 Model.BackInfo = "未读取到有效的 数据库文件/数据库日志 文件地址";
@@ -393,7 +393,7 @@ namespace Core.SQL
 
 
 
-            string FilePath = rows1[0]["physical_name"].ToString();
+            string FilePath = fileRows[0]["physical_name"].ToString();
             string[] path = FilePath.Split('\\');
             string DataPath = "";
 
