@@ -41,23 +41,7 @@ namespace Web.Lib.Cache
         {
             lock (ActiveCache)
             {
-                bool keyExt = false;
-                foreach (string tempKey in ActiveCache.Keys)
-                {
-                    if (tempKey.ToLower() == Key.ToLower())
-                    {
-                        keyExt = true;
-                        break;
-                    }
-                }
-                if (keyExt)
-                {
-                    ActiveCache[Key] = value;
-                }
-                else
-                {
-                    ActiveCache.Add(Key, value);
-                }
+                ActiveCache[Key] = value;
             }
         }
         /// <summary>
@@ -67,19 +51,7 @@ namespace Web.Lib.Cache
         {
             lock (ActiveCache)
             {
-                bool keyExt = false;
-                foreach (string tempKey in ActiveCache.Keys)
-                {
-                    if (tempKey.ToLower() == Key.ToLower())
-                    {
-                        keyExt = true;
-                        break;
-                    }
-                }
-                if (keyExt)
-                {
-                    ActiveCache.Remove(Key);
-                }
+                ActiveCache.Remove(Key);
             }
         }
         /// <summary>
@@ -89,16 +61,8 @@ namespace Web.Lib.Cache
         {
             lock (ActiveCache)
             {
-                bool keyExt = false;
-                foreach (string tempKey in ActiveCache.Keys)
-                {
-                    if (tempKey.ToLower() == Key.ToLower())
-                    {
-                        keyExt = true;
-                        break;
-                    }
-                }
-                return keyExt ? ActiveCache[Key] : null;
+                object value;
+                return ActiveCache.TryGetValue(Key, out value) ? value : null;
             }
         }
     }
