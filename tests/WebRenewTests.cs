@@ -99,7 +99,7 @@ public class WebRenewTests : IClassFixture<WebFixture>
     }
 
     [Fact]
-    public void SQLServerRenewalGivesTheLoginItsRolesBackOnTheStandInAndMovesTheEndDate()
+    public void SQLServerRenewalGivesTheLoginItsDatabaseBackOnTheStandInAndMovesTheEndDate()
     {
         int server = web.AddServer("renew sql");
         string files = Path.Combine(web.Dir, "renewsql") + "/";
@@ -110,12 +110,13 @@ public class WebRenewTests : IClassFixture<WebFixture>
         b.Post("/SQL/show.aspx?id=" + product, Fields("dataLogin", db, "dataPass", "pass123", "dataPass2", "pass123", "dataBaseName", db, "AcceptAgreement", "true", "BuyTimeLength", "1", "ServerId", server.ToString(), "DateType", "1"));
         Assert.Contains("您的SQL数据库云服务申请已提交", b.Message());
         Model.Order o = Order(4, "select id from brabenix_SQLUser where DBName='" + db + "'");
-        // expiry took the login's server role
+        // expiry took the login's database
         Assert.True(web.Core.Send(ActionClass.Sql, ActionSQL.删除权限, "sa", web.Sql.Port.ToString(), "Adm1n!", db, db).ReturnState);
         Assert.Equal(WrongSign, Signed("/sqljson/TimeOut.aspx", new NameValueCollection { { "ControlId", o.ControlId.ToString() }, { "OrderCode", "x" } }, "0000"));
-        Assert.DoesNotContain("sysadmin", web.Sql.CheckLogin(db, "pass123")[1]);
+        Assert.False(CoreTests.SqlLogin(web.Sql.Port, db, "pass123"));
         Assert.Contains("提交成功", Renew(b, o));
-        Assert.Contains("sysadmin", web.Sql.CheckLogin(db, "pass123")[1]);
+        Assert.True(CoreTests.SqlLogin(web.Sql.Port, db, "pass123"));
+        Assert.DoesNotContain("sysadmin", web.Sql.CheckLogin(db, "pass123")[1]);
         Assert.Equal(new object[] { 30m, o.EndDate.AddMonths(1) }, new object[] { new BLL.Member().GetModel(o.UserId).UserMoney, new BLL.Order().GetModel(o.id).EndDate });
     }
 

@@ -1,7 +1,7 @@
 // Stand-in for SQL Server, used by 004_Web (DbHelperSQL, Install page) and 002_Core (src/SQL/Manage.cs):
 // the server. It listens on a loopback TCP port and keeps the server catalog (databases and their files,
-// logins and server roles, backup history) in master.mdf, a SQLite file in the data folder. It also runs the
-// server-level statements Core sends: create/drop/alter database, logins, server roles, backup and restore.
+// logins and server roles, database owners, backup history) in master.mdf, a SQLite file in the data folder. It also runs the
+// server-level statements Core sends: create/drop/alter database, logins, server roles, database owners, backup and restore.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -38,6 +38,7 @@ from main.sqlite_master m join pragma_table_info(m.name, 'main') p where m.type 
             master.Exec(@"create table if not exists sysdatabases(name nvarchar(128) collate nocase primary key, dbid int, crdate datetime, status nvarchar(20));
 create table if not exists sysfiles(dbname nvarchar(128) collate nocase, file_id int, type int, name nvarchar(128) collate nocase, physical_name nvarchar(260), size_mb int);
 create table if not exists syslogins(name nvarchar(128) collate nocase primary key, password nvarchar(64), dbname nvarchar(128), roles nvarchar(200));
+create table if not exists dbowners(dbname nvarchar(128) collate nocase primary key, owner nvarchar(128) collate nocase);
 create table if not exists backupset(database_name nvarchar(128), backup_finish_date datetime, physical_device_name nvarchar(260));
 insert or ignore into sysdatabases values ('master', 1, getdate(), 'ONLINE'), ('tempdb', 2, getdate(), 'ONLINE'), ('model', 3, getdate(), 'ONLINE'), ('msdb', 4, getdate(), 'ONLINE');");
             master.Run("insert or replace into syslogins values (@n, @p, 'master', 'sysadmin')", Args("n", adminUser, "p", Hash(adminUser, adminPassword)));
@@ -113,6 +114,13 @@ insert or ignore into sysdatabases values ('master', 1, getdate(), 'ONLINE'), ('
             }
         }
 
+        /// <summary>Whether a login that is not sysadmin may open a database: master and tempdb, or one it owns.</summary>
+        public bool CanOpen(string user, string db)
+        {
+            lock (sync)
+                return new[] { "master", "tempdb" }.Contains(db.ToLowerInvariant()) || master.Run("select 1 from dbowners where dbname = @d and owner = @o", Args("d", db, "o", user)).Rows.Count > 0;
+        }
+
         /// <summary>Name and data file of a database that exists and is online.</summary>
         public string[] Check(string db)
         {
@@ -142,7 +150,7 @@ insert or ignore into sysdatabases values ('master', 1, getdate(), 'ONLINE'), ('
         {
             string w0 = st[0].Lower, w1 = st.Count > 1 ? st[1].Lower : "";
             bool exec = w0 == "exec" || w0 == "execute";
-            if (!(exec || w0 == "backup" || w0 == "restore" || w0 == "dbcc" || ((w0 == "create" || w0 == "drop" || w0 == "alter") && (w1 == "database" || w1 == "login"))))
+            if (!(exec || w0 == "backup" || w0 == "restore" || w0 == "dbcc" || ((w0 == "create" || w0 == "drop" || w0 == "alter") && (w1 == "database" || w1 == "login" || (w0 == "alter" && w1 == "authorization")))))
                 return null;
             if (!s.Sysadmin) throw new SqlError(15247, "User does not have permission to perform this action.");
             string name = st.Count > 2 ? st[2].Text : "";
@@ -150,6 +158,7 @@ insert or ignore into sysdatabases values ('master', 1, getdate(), 'ONLINE'), ('
             {
                 if (exec) Roles(st);
                 else if (w1 == "login") Login(w0, name, st);
+                else if (w1 == "authorization") Authorize(st);
                 else if (w0 == "create") CreateDatabase(name, st);
                 else if (w0 == "drop") DropDatabase(name);
                 else if (w0 == "alter") AlterDatabase(name, st);
@@ -241,6 +250,18 @@ insert or ignore into sysdatabases values ('master', 1, getdate(), 'ONLINE'), ('
             else if (pwd != null) master.Run("update syslogins set password = @p where name = @n", Args("n", name, "p", Hash(name, pwd)));
         }
 
+        /// <summary>ALTER AUTHORIZATION ON DATABASE::[db] TO [login]: the login becomes the database's owner.</summary>
+        void Authorize(List<Tok> st)
+        {
+            int to = st.FindIndex(t => t.Is("to"));
+            if (to < 1 || to + 1 >= st.Count) throw new SqlError(102, "Incorrect syntax near 'AUTHORIZATION'.");
+            string db = st[to - 1].Text, owner = st[to + 1].Text;
+            if (!Exists(db)) throw new SqlError(15010, "The database '" + db + "' does not exist.");
+            if (master.Run("select 1 from syslogins where name = @n", Args("n", owner)).Rows.Count == 0)
+                throw new SqlError(15151, "Cannot find the principal '" + owner + "', because it does not exist or you do not have permission.");
+            master.Run("insert or replace into dbowners values (@d, @o)", Args("d", db, "o", owner));
+        }
+
         void CreateDatabase(string name, List<Tok> st)
         {
             if (Exists(name)) throw new SqlError(1801, "Database '" + name + "' already exists. Choose a different database name.");
@@ -286,7 +307,7 @@ insert or ignore into sysdatabases values ('master', 1, getdate(), 'ONLINE'), ('
                 throw new SqlError(3708, "Cannot drop the database '" + name + "' because it is a system database.");
             if (!Exists(name)) throw new SqlError(3701, "Cannot drop the database '" + name + "', because it does not exist or you do not have permission.");
             foreach (object[] f in Files(name)) File.Delete(LocalPath((string)f[1]));
-            master.Run("delete from sysfiles where dbname = @n; delete from sysdatabases where name = @n", Args("n", name));
+            master.Run("delete from sysfiles where dbname = @n; delete from sysdatabases where name = @n; delete from dbowners where dbname = @n", Args("n", name));
         }
 
         void AlterDatabase(string name, List<Tok> st)

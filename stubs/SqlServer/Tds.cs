@@ -20,6 +20,7 @@ namespace SqlServerStandIn
         NetworkStream ns;
         int packetSize = 4096;
         string loginDb;
+        string user;
         SqliteDb conn;
         public bool Sysadmin;
         public string Db;
@@ -136,6 +137,7 @@ namespace SqlServerStandIn
             {
                 if (login == null) throw new SqlError(18456, "Login failed for user '" + user + "'.");
                 Sysadmin = login[1].Split(',').Contains("sysadmin");
+                this.user = user;
                 Use(db == "" ? login[0] : db);
                 loginDb = Db;
             }
@@ -165,6 +167,7 @@ namespace SqlServerStandIn
         void Use(string db)
         {
             string name;
+            if (!Sysadmin && !srv.CanOpen(user, db)) throw new SqlError(916, "The server principal \"" + user + "\" is not able to access the database \"" + db + "\" under the current security context.");
             SqliteDb c = srv.Open(db, out name);
             if (conn != null) conn.Dispose();
             conn = c;

@@ -143,11 +143,11 @@ namespace Core.SQL
 
             try
             {
-                helper.ExecuteSql("EXEC sp_addsrvrolemember '" + SafeText(MSSQL.SQLUser) + "', 'sysadmin'");
+                helper.ExecuteSql("ALTER AUTHORIZATION ON DATABASE::[" + SafeName(MSSQL.DBName) + "] TO [" + SafeName(MSSQL.SQLUser) + "]");
             }
             catch (Exception ex1)
             {
-                Log.WriteLog(ex1.ToString() + "设置数据库SQL账户(EXEC sp_addsrvrolemember '" + MSSQL.SQLUser + "', 'sysadmin')权限拉取权限失败，使用方法2");
+                Log.WriteLog(ex1.ToString() + "设置数据库SQL账户(ALTER AUTHORIZATION ON DATABASE::[" + MSSQL.DBName + "] TO [" + MSSQL.SQLUser + "])权限拉取权限失败，使用方法2");
 
                 //如果失败，尝试为其赋予 dbowner db_backupoperator 等用户角色
 
@@ -158,7 +158,7 @@ namespace Core.SQL
                 }
                 catch (Exception ex2)
                 {
-                    Log.WriteLog(ex2.ToString() + Environment.NewLine + "设置数据库SQL账户(2)(EXEC sp_addsrvrolemember '" + MSSQL.SQLUser + "', 'sysadmin')权限拉取权限失败，也使用方法2 用户权限无法授权");
+                    Log.WriteLog(ex2.ToString() + Environment.NewLine + "设置数据库SQL账户(2)(ALTER AUTHORIZATION ON DATABASE::[" + MSSQL.DBName + "] TO [" + MSSQL.SQLUser + "])权限拉取权限失败，也使用方法2 用户权限无法授权");
                     return false;
                 }
             }
@@ -192,7 +192,7 @@ namespace Core.SQL
                 DbHelperSQL helper = new DbHelperSQL();
                 helper.connectionString = "Data Source=127.0.0.1," + MSSQL.Port + ";Initial Catalog=" + MSSQL.DBName + ";User ID=" + MSSQL.ManageUser + ";Password=" + MSSQL.ManagePwd + "";
 
-                helper.ExecuteSql("EXEC sp_dropsrvrolemember '" + SafeText(MSSQL.SQLUser) + "', 'sysadmin'");
+                helper.ExecuteSql("ALTER AUTHORIZATION ON DATABASE::[" + SafeName(MSSQL.DBName) + "] TO [" + SafeName(MSSQL.ManageUser) + "]");
 
                 return true;
             }
