@@ -19,7 +19,7 @@ namespace Web.AdminManager.Product
         BLL.DomainInto bdi = new BLL.DomainInto();
         string Action = CommonLib.GetRequest.GetString("Action", CommonLib.Method.Get, "");
         int AgentUserId = BLL.SysApplication.AgentUser();
-        string AgentIds = SafeIdList(Lib.CookiesHelper.GetCookiesValue(Lib.CookiesType.Agent_ChildStr.ToString()));
+        string AgentIds = SafeIdList(Lib.Fast.GetUserChildIds(BLL.SysApplication.AgentUser()));
         private static string SafeIdList(string value)
         {
             return value == null ? null : Regex.Replace(value, "[^0-9,]", "");

@@ -14,7 +14,7 @@ namespace Web.AdminManager.Product
         protected BLL.Order bo = new BLL.Order();
         protected Model.Order mo = new Model.Order();
         protected int AgentUserId = BLL.SysApplication.AgentUser();
-        protected string AgentIds = SafeIdList(Lib.CookiesHelper.GetCookiesValue(Lib.CookiesType.Agent_ChildStr.ToString()));
+        protected string AgentIds = SafeIdList(Lib.Fast.GetUserChildIds(BLL.SysApplication.AgentUser()));
         protected DataRowCollection OrderInfo;
         protected ClassType ct = ClassType.TTS;
         private static string SafeIdList(string value)
