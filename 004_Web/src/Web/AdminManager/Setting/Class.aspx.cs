@@ -327,6 +327,10 @@ namespace Web.AdminManager.Setting
                             Web.Lib.Fast.ShowMsg("error", "参数(Id)错误!", "");
                         }
                         mac = bac.GetModel(Id);
+                        if (mac != null && AgentUserId != 1 && mac.AgentUserId != AgentUserId)
+                        {
+                            Web.Lib.Fast.ShowMsg("error", "参数(Id)错误!", "");
+                        }
                         if (mac != null)
                         {
                             if (mac.Child > 0)
@@ -371,7 +375,7 @@ namespace Web.AdminManager.Setting
                 case "Edit":
                     {
                         mac = bac.GetModel(Id);
-                        if (mac == null) { Web.Lib.Fast.ShowMsg("error", "记录不存在", Request.Path); }
+                        if (mac == null || (AgentUserId != 1 && mac.AgentUserId != AgentUserId)) { Web.Lib.Fast.ShowMsg("error", "记录不存在", Request.Path); }
                         if (Request.HttpMethod.ToLower() == "post")
                         {
                             int TmphsParentId = mac.ParentId;
