@@ -103,15 +103,19 @@ public class WebToolsTests : IClassFixture<WebFixture>
     [Fact]
     public void ConnectionChecksReachCoreTheMailApiAndMariaDB()
     {
-        Assert.Equal("1", Global("Check_IpConn&ip=127.0.0.1&port=" + web.Core.Port + "&psw=" + CoreFixture.Password));
-        Assert.Equal(((int)CommonLib.Enums.ErrorCode.密码不正确).ToString(), Global("Check_IpConn&ip=127.0.0.1&port=" + web.Core.Port + "&psw=wrong"));
-        Assert.Equal("IP错误", Global("Check_IpConn&ip=300.1.1.1"));
+        // the checks answer the signed-in admin alone
+        Browser b = web.Admin, anonymous = new Browser(web.Url);
+        Func<string, string> check = query => b.Get("/Common/ashx/global.ashx?action=Check_IpConn" + query);
+        Assert.Contains("页面不存在", Global("Check_IpConn&ip=127.0.0.1&port=" + web.Core.Port + "&psw=" + CoreFixture.Password));
+        Assert.Equal("1", check("&ip=127.0.0.1&port=" + web.Core.Port + "&psw=" + CoreFixture.Password));
+        Assert.Equal(((int)CommonLib.Enums.ErrorCode.密码不正确).ToString(), check("&ip=127.0.0.1&port=" + web.Core.Port + "&psw=wrong"));
+        Assert.Equal("IP错误", check("&ip=300.1.1.1"));
 
         // MySQL: the admin account of MariaDB, checked by Core
-        Browser b = new Browser(web.Url);
-        Func<string, string, string> mysql = (user, pwd) => b.Post("/Common/ashx/MySQL.ashx", new Dictionary<string, string> { { "action", "SendData" }, { "serverIp", "127.0.0.1" }, { "serverPort", web.Core.Port.ToString() }, { "serverUser", CoreFixture.Password }, { "server", user }, { "port", "3306" }, { "serverPassword", pwd }, { "database", web.Core.Dir } });
-        Assert.Equal("OK", mysql("idcadmin", "idcadmin"));
-        Assert.Equal(((int)CommonLib.Enums.ErrorCode.MySQL_Test_Error).ToString(), mysql("idcadmin", "wrong"));
+        Func<Browser, string, string, string> mysql = (by, user, pwd) => by.Post("/Common/ashx/MySQL.ashx", new Dictionary<string, string> { { "action", "SendData" }, { "serverIp", "127.0.0.1" }, { "serverPort", web.Core.Port.ToString() }, { "serverUser", CoreFixture.Password }, { "server", user }, { "port", "3306" }, { "serverPassword", pwd }, { "database", web.Core.Dir } });
+        Assert.Equal("OK", mysql(b, "idcadmin", "idcadmin"));
+        Assert.Equal(((int)CommonLib.Enums.ErrorCode.MySQL_Test_Error).ToString(), mysql(b, "idcadmin", "wrong"));
+        Assert.Contains("页面不存在", mysql(anonymous, "idcadmin", "idcadmin"));
 
         // mail: the mail API stand-in, its access key being Core's password here
         string mailUrl = "http://127.0.0.1:" + CoreFixture.FreePort() + "/";
@@ -119,10 +123,11 @@ public class WebToolsTests : IClassFixture<WebFixture>
         api.Start();
         try
         {
-            Func<string, string, string> mail = (url, pass) => b.Post("/Common/ashx/Mail.ashx", new Dictionary<string, string> { { "action", "SendMail" }, { "serverIp", "127.0.0.1" }, { "serverPort", web.Core.Port.ToString() }, { "serverUser", pass }, { "username", web.Core.Dir + "/" }, { "password", url } });
-            Assert.Equal("OK", mail(mailUrl, CoreFixture.Password));
-            Assert.Equal(((int)CommonLib.Enums.ErrorCode.Mail_MailServerErr).ToString(), mail("http://127.0.0.1:1/", CoreFixture.Password));
-            Assert.Equal(((int)CommonLib.Enums.ErrorCode.密码不正确).ToString(), mail(mailUrl, "wrong"));
+            Func<Browser, string, string, string> mail = (by, url, pass) => by.Post("/Common/ashx/Mail.ashx", new Dictionary<string, string> { { "action", "SendMail" }, { "serverIp", "127.0.0.1" }, { "serverPort", web.Core.Port.ToString() }, { "serverUser", pass }, { "username", web.Core.Dir + "/" }, { "password", url } });
+            Assert.Equal("OK", mail(b, mailUrl, CoreFixture.Password));
+            Assert.Equal(((int)CommonLib.Enums.ErrorCode.Mail_MailServerErr).ToString(), mail(b, "http://127.0.0.1:1/", CoreFixture.Password));
+            Assert.Equal(((int)CommonLib.Enums.ErrorCode.密码不正确).ToString(), mail(b, mailUrl, "wrong"));
+            Assert.Contains("页面不存在", mail(anonymous, mailUrl, CoreFixture.Password));
         }
         finally { api.Stop(); }
     }

@@ -12,6 +12,7 @@ namespace Web.Common.ashx {
             String action = GetRequest.GetString("action", Method.Post);
             switch (action) {
                 case "SendMail":
+                    Fast.GetLoginUser(CookiesType.Admin_User.ToString(), "");
                     String smtpserver = GetRequest.GetString("serverIp", Method.Post);
                     Int32 sendport = GetRequest.GetInt32("serverPort", Method.Post, 2390);
                     String sendmail = GetRequest.GetString("serverUser", Method.Post);

@@ -12,6 +12,7 @@ namespace Web.Common.ashx {
             String action = GetRequest.GetString("action", Method.Post);
             switch (action) {
                 case "SendData":
+                    Fast.GetLoginUser(CookiesType.Admin_User.ToString(), "");
                     String serverIp = GetRequest.GetString("serverIp", Method.Post);
                     Int32 serverPort = GetRequest.GetInt32("serverPort", Method.Post, 2390);
                     String serverUser = GetRequest.GetString("serverUser", Method.Post);

@@ -242,6 +242,7 @@ namespace Web.Common.ashx
                     Web.Lib.Fast.ShowMsg(cjson);
                     break;
                 case "Check_IpConn":
+                    Web.Lib.Fast.GetLoginUser(Web.Lib.CookiesType.Admin_User.ToString(), "");
                     string ip = CommonLib.GetRequest.GetString("ip", CommonLib.Method.Get, Web.Lib.WebConfig.AgentIp);
                     if (!new System.Text.RegularExpressions.Regex(CommonLib.RegexString.Regex_Ip).IsMatch(ip))
                     {
