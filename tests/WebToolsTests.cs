@@ -180,7 +180,12 @@ public class WebToolsTests : IClassFixture<WebFixture>
         b.Post("/Tools/ReCreateIIS.aspx?action=Login", new Dictionary<string, string> { { "username", WebFixture.AdminName }, { "userpwd", WebFixture.AdminPass }, { "CheckCode", "zzzz" } });
         Assert.Contains("验证码错误", b.Message());
         b.Post("/Tools/ReCreateIIS.aspx?action=Login", new Dictionary<string, string> { { "username", WebFixture.AdminName }, { "userpwd", WebFixture.AdminPass }, { "CheckCode", b.CheckCode() } });
-        Assert.Contains("<option value=\"" + server + "\">iis19</option>", b.Get("/Tools/ReCreateIIS.aspx"));
+        // signed in here or on the admin site, the cookies hold no plain password
+        foreach (Browser signedIn in new[] { b, web.Admin })
+        {
+            Assert.DoesNotContain(WebFixture.AdminPass, signedIn.Cookies.GetCookieHeader(new Uri(web.Url)));
+            Assert.Contains("<option value=\"" + server + "\">iis19</option>", signedIn.Get("/Tools/ReCreateIIS.aspx"));
+        }
         b.Post("/Tools/ReCreateIIS.aspx", new Dictionary<string, string> { { "serverid", server.ToString() } });
         Assert.Equal("ReCreateIIS.aspx?action=CreateApp&ServerId=" + server, b.Location.Substring(b.Location.LastIndexOf('/') + 1));
 

@@ -88,7 +88,7 @@ namespace Web.AdminManager
                 Web.Lib.CookiesHelper.SetCookies(Web.Lib.CookiesType.Admin_UserId.ToString(), rc[0][XField.getInstance().getUser_id].ToString(), null, Request.Url.Host);
                 Web.Lib.CookiesHelper.SetCookies(Web.Lib.CookiesType.Admin_User.ToString(), rc[0][XField.getInstance().getUsername].ToString(), null, Request.Url.Host);
                 Web.Lib.CookiesHelper.SetCookies(Web.Lib.CookiesType.Admin_LoginFormUser.ToString(), strUserName, DateTime.Now.Date.AddDays(365), Request.Url.Host);
-                Web.Lib.CookiesHelper.SetCookies(Web.Lib.CookiesType.Admin_Pass.ToString(), strPass, null, Request.Url.Host);
+                Web.Lib.CookiesHelper.SetCookies(Web.Lib.CookiesType.Admin_Pass.ToString(), CommonLib.Helper.md5(strPass, 32), null, Request.Url.Host);
                 //代理商权限写入                                                                                                                                                                                                  
                 string childStr = Web.Lib.Fast.GetUserChildIds(AgentUserId);
                 Web.Lib.CookiesHelper.SetCookies(Web.Lib.CookiesType.Agent_ChildStr.ToString(), childStr, null, Request.Url.Host);

@@ -63,7 +63,7 @@ namespace Web.Tools
                 CookiesHelper.SetCookies(CookiesType.Admin_UserId.ToString(), model.id.ToString(), null, Request.Url.Host);
                 CookiesHelper.SetCookies(CookiesType.Admin_User.ToString(), model.UserName, null, Request.Url.Host);
                 CookiesHelper.SetCookies(CookiesType.Admin_LoginFormUser.ToString(), txt_username, DateTime.Now.Date.AddDays(365), Request.Url.Host);
-                CookiesHelper.SetCookies(CookiesType.Admin_Pass.ToString(), txt_userpwd, null, Request.Url.Host);
+                CookiesHelper.SetCookies(CookiesType.Admin_Pass.ToString(), CommonLib.Helper.md5(txt_userpwd, 32), null, Request.Url.Host);
                 Response.Redirect("ReCreateIIS.aspx", true);
             }
         }
@@ -299,7 +299,7 @@ namespace Web.Tools
         }
 
         /// <summary>
-        /// 校验登录Cookie中的用户名和密码
+        /// 校验登录Cookie中的用户名和密码(md5)
         /// </summary>
         private bool CheckLoginCookies()
         {
@@ -307,7 +307,7 @@ namespace Web.Tools
             string cookiePass = CookiesHelper.GetCookiesValue(CookiesType.Admin_Pass.ToString());
             if (string.IsNullOrEmpty(cookieUser) || cookiePass == null) return false;
             Model.Member model = new BLL.Member().GetModel(" Username = '" + cookieUser.Replace("'", "''") + "'");
-            return model != null && CommonLib.Helper.md5(cookiePass, 32) == model.PassWord;
+            return model != null && cookiePass == model.PassWord;
         }
 
         protected void Page_Load(object sender, EventArgs e)
