@@ -465,13 +465,13 @@ namespace QzTaskPlanService.Helper {
             {
                 shouldAct = true;
                 int kind = ToObj.GetInt32(row[StringTable.Get(4028)].ToString(), 0);
-                // Rows of kind 2 go ahead only when their end date lies after today plus 90 days;
-                // rows of any other kind always go ahead. With today on 1 January of a non-leap
-                // year, an end date of 1 April is skipped and 2 April is processed.
+                // Rows of kind 2 go ahead only when their end date lies more than 90 days before today;
+                // rows of any other kind always go ahead. With today on 1 April of a non-leap
+                // year, an end date of 1 January is skipped and 31 December is processed.
                 if (kind == 2)
                 {
                     DateTime endTime = (DateTime)row[StringTable.Get(2780)];
-                    if (endTime.Date <= DateTime.Now.AddDays(90).Date)
+                    if (endTime.Date >= DateTime.Now.AddDays(-90).Date)
                     {
                         shouldAct = false;
                     }
