@@ -19,7 +19,7 @@ namespace Web.AdminManager.Product
         BLL.DomainInto bdi = new BLL.DomainInto();
         string Action = CommonLib.GetRequest.GetString("Action", CommonLib.Method.Get, "");
         int AgentUserId = BLL.SysApplication.AgentUser();
-        string AgentIds = SafeIdList(Lib.Fast.GetUserChildIds(BLL.SysApplication.AgentUser()));
+        string AgentIds { get { return SafeIdList(Lib.Fast.GetUserChildIds(AgentUserId)); } }
         private static string SafeIdList(string value)
         {
             return value == null ? null : Regex.Replace(value, "[^0-9,]", "");

@@ -14,7 +14,7 @@ namespace Web.AdminManager.Product
         protected BLL.Order bo = new BLL.Order();
         protected Model.Order mo = new Model.Order();
         protected int AgentUserId = BLL.SysApplication.AgentUser();
-        protected string AgentIds = SafeIdList(Lib.Fast.GetUserChildIds(BLL.SysApplication.AgentUser()));
+        protected string AgentIds { get { return SafeIdList(Lib.Fast.GetUserChildIds(AgentUserId)); } }
         protected DataRowCollection OrderInfo;
         protected ClassType ct = ClassType.TTS;
         private static string SafeIdList(string value)

@@ -19,7 +19,7 @@ namespace Web.AdminManager.Product
 	public class Orders : PageBase
 	{
 		protected int AgentUserId = BLL.SysApplication.AgentUser();
-		protected string AgentIds = SafeIds(Web.Lib.Fast.GetUserChildIds(BLL.SysApplication.AgentUser()));
+		protected string AgentIds { get { return SafeIds(Web.Lib.Fast.GetUserChildIds(AgentUserId)); } }
 		protected string ShowList = "", TheadString = "", ProductList = "";
 		private int PageSize = 20; //每页数量   
 

@@ -12,7 +12,7 @@ namespace Web.AdminManager.Product
     {
         protected string OrderListString = "";
         protected int AgentUserId = SysApplication.AgentUser();
-        protected string AgentIds = SafeIdList(Fast.GetUserChildIds(SysApplication.AgentUser()));
+        protected string AgentIds { get { return SafeIdList(Fast.GetUserChildIds(AgentUserId)); } }
         protected BLL.OrderRenew bor = new BLL.OrderRenew();
         protected System.Data.DataRowCollection mor;
         protected string PagerString = "";
