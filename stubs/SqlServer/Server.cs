@@ -150,7 +150,7 @@ insert or ignore into sysdatabases values ('master', 1, getdate(), 'ONLINE'), ('
         {
             string w0 = st[0].Lower, w1 = st.Count > 1 ? st[1].Lower : "";
             bool exec = w0 == "exec" || w0 == "execute";
-            if (!(exec || w0 == "backup" || w0 == "restore" || w0 == "dbcc" || ((w0 == "create" || w0 == "drop" || w0 == "alter") && (w1 == "database" || w1 == "login" || (w0 == "alter" && w1 == "authorization")))))
+            if (!(exec || w0 == "backup" || w0 == "restore" || w0 == "dbcc" || (w0 == "alter" && w1 == "authorization") || ((w0 == "create" || w0 == "drop" || w0 == "alter") && (w1 == "database" || w1 == "login"))))
                 return null;
             if (!s.Sysadmin) throw new SqlError(15247, "User does not have permission to perform this action.");
             string name = st.Count > 2 ? st[2].Text : "";
@@ -205,6 +205,11 @@ insert or ignore into sysdatabases values ('master', 1, getdate(), 'ONLINE'), ('
             return st[i + 2].Text;
         }
 
+        bool LoginExists(string name)
+        {
+            return master.Run("select 1 from syslogins where name = @n", Args("n", name)).Rows.Count > 0;
+        }
+
         bool Exists(string db)
         {
             return master.Run("select 1 from sysdatabases where name = @n", Args("n", db)).Rows.Count > 0;
@@ -240,7 +245,7 @@ insert or ignore into sysdatabases values ('master', 1, getdate(), 'ONLINE'), ('
 
         void Login(string verb, string name, List<Tok> st)
         {
-            bool exists = master.Run("select 1 from syslogins where name = @n", Args("n", name)).Rows.Count > 0;
+            bool exists = LoginExists(name);
             if (verb == "create" && exists) throw new SqlError(15025, "The server principal '" + name + "' already exists.");
             if (verb != "create" && !exists) throw new SqlError(15151, "Cannot " + verb + " the login '" + name + "', because it does not exist or you do not have permission.");
             Dictionary<string, List<Tok>> o = KeyValues(st, st.FindIndex(t => t.Is("with")) + 1, st.Count);
@@ -257,7 +262,7 @@ insert or ignore into sysdatabases values ('master', 1, getdate(), 'ONLINE'), ('
             if (to < 1 || to + 1 >= st.Count) throw new SqlError(102, "Incorrect syntax near 'AUTHORIZATION'.");
             string db = st[to - 1].Text, owner = st[to + 1].Text;
             if (!Exists(db)) throw new SqlError(15010, "The database '" + db + "' does not exist.");
-            if (master.Run("select 1 from syslogins where name = @n", Args("n", owner)).Rows.Count == 0)
+            if (!LoginExists(owner))
                 throw new SqlError(15151, "Cannot find the principal '" + owner + "', because it does not exist or you do not have permission.");
             master.Run("insert or replace into dbowners values (@d, @o)", Args("d", db, "o", owner));
         }
