@@ -209,10 +209,7 @@ public class WebAdminCatalogueTests : IClassFixture<WebFixture>
     [Fact]
     public void OtherAgentsCannotChangeBaseRecords()
     {
-        web.Rows("select 1");
-        DBUtility.DbHelperSQL.ExecuteSql("insert into brabenix_Setting (AgentUserId, BindDomain) values (2, 'localhost')");
-        Browser agent = new Browser(web.Url.Replace("127.0.0.1", "localhost"));
-        agent.Cookies.Add(new System.Net.Cookie(Web.Lib.CookiesType.Admin_User.ToString(), "agent2", "/", "localhost"));
+        Browser agent = web.AgentAdmin(2);
         web.Admin.Post("/AdminManager/IDC/BOX.aspx?Action=Add", Fields("BoxName", "ownerbox"));
         agent.Post("/AdminManager/IDC/BOX.aspx?Action=Add", Fields("BoxName", "agentbox"));
         Assert.Null(One("select id from brabenix_IDC_Box where BoxName='agentbox'"));

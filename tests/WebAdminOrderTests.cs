@@ -185,9 +185,7 @@ public class WebAdminOrderTests : IClassFixture<WebFixture>
         Assert.Contains(a.SN, list);
         Assert.Contains(b.SN, list);
         // another agent's admin sees only its own members' renewals, whatever ids its cookie lists
-        DBUtility.DbHelperSQL.ExecuteSql("insert into brabenix_Setting (AgentUserId, BindDomain) values (999, 'localhost')");
-        Browser agent = new Browser(web.Url.Replace("127.0.0.1", "localhost"));
-        agent.Cookies.Add(new System.Net.Cookie(Web.Lib.CookiesType.Admin_User.ToString(), "agent999", "/", "localhost"));
+        Browser agent = web.AgentAdmin(999);
         agent.Cookies.Add(new System.Net.Cookie(Web.Lib.CookiesType.Agent_ChildStr.ToString(), System.Web.HttpUtility.UrlEncode("999," + erin), "/", "localhost"));
         Assert.DoesNotContain(a.SN, agent.Get("/AdminManager/Product/ReNewOrders.aspx"));
         string info = web.Admin.Get("/AdminManager/Product/ReNewOrders.aspx?action=info&id=" + ra);

@@ -241,9 +241,7 @@ public class WebAdminSettingTests : IClassFixture<WebFixture>
         Assert.Contains("请删除分类下子类", a.Body);
 
         // another agent's admin can neither edit nor delete the site's classes
-        DBUtility.DbHelperSQL.ExecuteSql("insert into brabenix_Setting (AgentUserId, BindDomain) values (999, 'localhost')");
-        Browser agent = new Browser(web.Url.Replace("127.0.0.1", "localhost"));
-        agent.Cookies.Add(new System.Net.Cookie(Web.Lib.CookiesType.Admin_User.ToString(), "agent999", "/", "localhost"));
+        Browser agent = web.AgentAdmin(999);
         agent.Post("/AdminManager/Setting/Class.aspx?Action=Edit&Id=" + child["id"], Fields("ClassName", "taken", "ParentId", news.ToString(), "Info", "", "LinkUrl", "", "Target", "0"));
         agent.Get("/AdminManager/Setting/Class.aspx?Action=Del&Id=" + child["id"]);
         Assert.Equal("Notices", web.Rows("select ClassName from brabenix_AllClass where id=" + child["id"])[0][0]);

@@ -141,6 +141,16 @@ public class WebFixture : IDisposable
         return b;
     }
 
+    /// <summary>An agent's site bound to localhost and a browser there signed in to its admin pages.</summary>
+    public Browser AgentAdmin(int agentUserId)
+    {
+        DbHelperSQL.connectionString = ConnectionString;
+        DbHelperSQL.ExecuteSql("insert into brabenix_Setting (AgentUserId, BindDomain) values (" + agentUserId + ", 'localhost')");
+        Browser agent = new Browser(Url.Replace("127.0.0.1", "localhost"));
+        agent.Cookies.Add(new Cookie(Web.Lib.CookiesType.Admin_User.ToString(), "agent" + agentUserId, "/", "localhost"));
+        return agent;
+    }
+
     /// <summary>Rows of a query on the site's database.</summary>
     public DataRowCollection Rows(string sql)
     {
