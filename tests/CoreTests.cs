@@ -153,6 +153,8 @@ public class CoreTests : IClassFixture<CoreFixture>
         AssertCode(core.Send(ActionClass.Host, ActionHost.CreateFolder, folder), false, ErrorCode.文件夹创建时目录已存在);
         AssertCode(core.Send(ActionClass.Host, ActionHost.ReMoveFloder, folder, moved), true, ErrorCode.文件移动成功);
         Assert.True(Directory.Exists(moved) && !Directory.Exists(folder));
+        // a Windows group that this machine hasn't is reported as missing
+        AssertCode(core.Send(ActionClass.Host, ActionHost.CreateNTUser, "ntuser1", "pass1", "NoSuchGroup"), false, ErrorCode.USER_GOUREP_NOT_EXISTS);
     }
 
     [Fact]
@@ -164,7 +166,11 @@ public class CoreTests : IClassFixture<CoreFixture>
         Directory.CreateDirectory(dest);
         File.WriteAllText(Path.Combine(src, "a.txt"), "hello");
         src = src.Replace('/', '\\');
-        Assert.True(core.Send(ActionClass.Host, ActionHost.压缩, src, archive).ReturnState);
+        ReturnModel saved = core.Send(ActionClass.Host, ActionHost.压缩, src, archive);
+        AssertCode(saved, true, ErrorCode.Rar压缩成功);
+        // success is told apart from a missing target folder
+        Assert.NotEqual((long)ErrorCode.Rar存放目录不存在 + "", saved.BackInfo + "");
+        AssertCode(core.Send(ActionClass.Host, ActionHost.压缩, src, archive.Replace("site.rar", "none\\site.rar")), false, ErrorCode.Rar存放目录不存在);
         AssertCode(core.Send(ActionClass.Host, ActionHost.解压缩, archive, dest), true, ErrorCode.解压缩成功);
         Assert.Equal("hello", File.ReadAllText(Path.Combine(dest, "a.txt")));
         AssertCode(core.Send(ActionClass.Host, ActionHost.UNRAR, archive + ".none", dest), false, ErrorCode.压缩包文件不存在);

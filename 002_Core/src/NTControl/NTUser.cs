@@ -8,7 +8,7 @@ namespace Core.NTControl
 {
     /// <summary>
     /// Local Windows account helpers that work through the WinNT provider on this machine. Every
-    /// method except GroupExists returns false instead of throwing.
+    /// method returns false instead of throwing.
     /// </summary>
     public class NTUser
     {
@@ -27,14 +27,19 @@ namespace Core.NTControl
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool GroupExists(string GroupName)
         {
-
-            using (DirectoryEntry MyDirectoryEntry = new DirectoryEntry("WinNT://" + Environment.MachineName))
-            using (DirectoryEntry MyChildDirectoryEntry = MyDirectoryEntry.Children.Find(GroupName, "Group"))
+            try
             {
-                if (MyChildDirectoryEntry.Name != "")
+                using (DirectoryEntry MyDirectoryEntry = new DirectoryEntry("WinNT://" + Environment.MachineName))
+                using (DirectoryEntry MyChildDirectoryEntry = MyDirectoryEntry.Children.Find(GroupName, "Group"))
                 {
-                    return true;
+                    if (MyChildDirectoryEntry.Name != "")
+                    {
+                        return true;
+                    }
                 }
+            }
+            catch
+            {
             }
 
             return false;
