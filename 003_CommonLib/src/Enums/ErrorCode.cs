@@ -122,10 +122,7 @@ namespace CommonLib.Enums
         Mail用户删除失败 = 110013,
         Rar压缩文件夹不存在 = 111001,
         Rar存放目录不存在 = 111002,
-        /// <summary>
-        /// Has the same value, 111002, as Rar存放目录不存在.
-        /// </summary>
-        Rar压缩成功 = 111002,
+        Rar压缩成功 = 111008,
         Rar压缩失败 = 111003,
         解压缩存放目录不存在 = 111004,
         压缩包文件不存在 = 111005,
