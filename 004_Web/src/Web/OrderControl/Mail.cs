@@ -226,7 +226,7 @@ namespace Web.OrderControl
             if (IsPresent)
             {
                 BLL.Order blOrder = new BLL.Order();
-                Model.Order o = blOrder.GetModel("OrderId='" + orderId + "'");
+                Model.Order o = blOrder.GetModel("ControlId=" + i + " and ClassType=" + ModelProduct.ClassType);
                 o.EndDate = PresentEndDate;
                 blOrder.Update(o);
             }

@@ -207,7 +207,7 @@ namespace Web.OrderControl
             if (IsPresent)
             {
                 var fOrder = new BLL.Order();
-                var fOrderModel = fOrder.GetModel("CreateTime='" + time + "'");
+                var fOrderModel = fOrder.GetModel("ControlId=" + controlId + " and ClassType=" + ModelProduct.ClassType);
                 fOrderModel.EndDate = PresentEndDate;
                 fOrder.Update(fOrderModel);
             }

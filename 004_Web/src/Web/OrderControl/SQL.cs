@@ -339,7 +339,7 @@ namespace Web.OrderControl
             if (IsPresent)
             {
                 BLL.Order OrderBll = new BLL.Order();
-                Model.Order itemOrder = OrderBll.GetModel("ControlDate='" + CreateDate + "'");
+                Model.Order itemOrder = OrderBll.GetModel("ControlId=" + ControlId + " and ClassType=" + ModelProduct.ClassType);
                 itemOrder.EndDate = PresentEndDate;
                 OrderBll.Update(itemOrder);
             }
