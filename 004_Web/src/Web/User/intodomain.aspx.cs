@@ -199,6 +199,10 @@ namespace Web.User
             {
                 Web.Lib.Fast.ShowHttpError(404);
             }
+            if (m.IntoState != (int)CommonLib.Enums.DomainIntoState.待付款)
+            {
+                Web.Lib.Fast.ShowMsg("错误", "非法请求", "");
+            }
 
             string msg = "";
             string[] da = API.Domain.DomainHelper.GetDomainAndRoot(m.DomainName);
