@@ -92,25 +92,25 @@ namespace Web.Lib
                 str = "";
                 return str;
             }
-            str.Replace(",", "");
-            str.Replace("，", "");
-            str.Replace("#", "");
-            str.Replace("%", "");
-            str.Replace("$", "");
-            str.Replace("^", "");
-            str.Replace("*", "");
-            str.Replace("(", "");
-            str.Replace(")", "");
-            str.Replace("{", "");
-            str.Replace("}", "");
-            str.Replace("\\", "");
-            str.Replace("/", "");
-            str.Replace("\"", "");
-            str.Replace(";", "");
-            str.Replace("'", "");
-            str.Replace("<", "");
-            str.Replace(">", "");
-            str.Replace("&", "");
+            str = str.Replace(",", "");
+            str = str.Replace("，", "");
+            str = str.Replace("#", "");
+            str = str.Replace("%", "");
+            str = str.Replace("$", "");
+            str = str.Replace("^", "");
+            str = str.Replace("*", "");
+            str = str.Replace("(", "");
+            str = str.Replace(")", "");
+            str = str.Replace("{", "");
+            str = str.Replace("}", "");
+            str = str.Replace("\\", "");
+            str = str.Replace("/", "");
+            str = str.Replace("\"", "");
+            str = str.Replace(";", "");
+            str = str.Replace("'", "");
+            str = str.Replace("<", "");
+            str = str.Replace(">", "");
+            str = str.Replace("&", "");
             return str;
         }
 
