@@ -41,7 +41,7 @@ namespace Web.Lib
             foreach (Model.APISetting ma in lma)
             {
                 //读取数据中得价格信息
-                List<Model.DomainPrice> ldp = new BLL.DomainPrice().GetModelList("UserGrade=0 and APIType=" + ma.APIType + " and DomainRoot='" + EscapeSql(mdl.DomainRoot) + "' and DomainType=" + mdl.DomainType + " and AgentUserId=" + AgentUserId);
+                List<Model.DomainPrice> ldp = new BLL.DomainPrice().GetModelList("APIType=" + ma.APIType + " and DomainRoot='" + EscapeSql(mdl.DomainRoot) + "' and DomainType=" + mdl.DomainType + " and AgentUserId=" + AgentUserId);
                 // The segment holds the provider enum name, the integer value of
                 // ClassType.UserGrade, then one formatted input per grade. In the template {0} is
                 // the grade name, {1} the grade id and {2} the stored Price, while {3}
