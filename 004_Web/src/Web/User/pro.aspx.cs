@@ -308,7 +308,6 @@ namespace Web.User
             SeachStr += "&ETime=" + Server.UrlEncode(EndTime.ToString("yyyy-MM-dd hh:mm:ss"));
             th.Put("Days", Days);
             SeachStr += "&Days=" + Days;
-            CEC = (CommonLib.Enums.ClassType)Enum.Parse(typeof(CommonLib.Enums.ClassType), Action);
             if (Days > 0)
             {
                 strWhere += " AND EndTime <= '" + DateTime.Now.AddDays(Days) + "' AND EndTime >= '" +
@@ -317,6 +316,7 @@ namespace Web.User
             th.Put("Action", Action);
             if (CommonLib.Helper.IsNumeric(Action))
             {
+                CEC = (CommonLib.Enums.ClassType)Enum.Parse(typeof(CommonLib.Enums.ClassType), Action);
                 switch (CEC)
                 {
                     case CommonLib.Enums.ClassType.Domain:
