@@ -66,7 +66,12 @@ namespace Web.TTS
                 sql += @" and UserGrade=" + UserGrade + " and AgentUserId=" + this.AgentUserId;
                 th.Put("priceRow", new BLL.ProductPrice().GetList(sql).Tables[0].Rows);
                 th.Put("commentList", new BLL.Comment().GetList("*", -1, " and ProductId=" + id, " id desc").Tables[0].Rows);
-                th.Put("RowTTS", new BLL.IDC_TTS().GetList("", -1, " id=" + Producrow[0]["TempId"], "id desc").Tables[0].Rows[0]);
+                DataRowCollection RowTTS = new BLL.IDC_TTS().GetList("", -1, " id=" + Producrow[0]["TempId"], "id desc").Tables[0].Rows;
+                if (RowTTS.Count <= 0)
+                {
+                    Web.Lib.Fast.ShowMsg("errormsg", "对不起没有数据", "");
+                }
+                th.Put("RowTTS", RowTTS[0]);
 
 
                 th.Put("listsv1", listsv[0]);
