@@ -187,8 +187,8 @@ namespace Web.User
             // Unlike the other helpers the amount is passed unrounded, so 12.345 goes out as
             // "12.345".
             PayForm.v_amount = paymoney.ToString();
-            // The order number is an eight-digit day stamp followed by the member ID, not a GUID.
-            PayForm.v_oid = DateTime.Now.ToString("yyyyMMdd") + BASE_Member["id"];
+            // The order number is a time stamp to the ten-thousandth of a second followed by the member ID, not a GUID.
+            PayForm.v_oid = DateTime.Now.ToString("yyyyMMddHHmmssffff") + BASE_Member["id"];
             PayForm.CreateForm();
         }
         #endregion
