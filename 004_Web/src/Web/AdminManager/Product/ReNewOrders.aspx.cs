@@ -175,7 +175,7 @@ namespace Web.AdminManager.Product
                         DBUtility.DbHelperSQL.ExecuteSql(string.Concat(updateSql));
                     }
                 }
-                Fast.ShowMsg("操作成功", "订单已处理", Request.Path + "?action=Info&id=" + id);
+                Fast.ShowMsg("操作成功", "订单已处理", Request.Path + "?action=info&id=" + id);
             }
             else
             {
