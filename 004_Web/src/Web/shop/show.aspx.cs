@@ -96,7 +96,7 @@ namespace Web.shop
                         {
                             Lib.Fast.ShowMsg("error", "下单失败!" + res.BackInfo, "");
                         }
-                        Lib.Fast.ShowMsg("success", "下单成功!", "'/domain/'+res.BackInfo");
+                        Lib.Fast.ShowMsg("success", "下单成功!", "/domain/" + res.BackInfo);
                     }
                 }
             }
