@@ -640,7 +640,7 @@ namespace Web.AdminManager.Setting
                                             {
                                                 hsParentId = hsTmpModel.ParentId;
                                                 hsTmpModel = bac.GetModel(hsParentId);
-                                                hsTmpModel.Child = mac.Child + hs2;
+                                                hsTmpModel.Child = hsTmpModel.Child + hs2;
                                                 bac.Update(hsTmpModel);
                                             }
                                         }
