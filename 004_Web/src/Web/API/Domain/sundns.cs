@@ -132,7 +132,7 @@ namespace Web.API.Domain
                 {
                     string[] vals = s.Split('|');
                     if (vals.Length >= 3)
-                        Patern.Add(Domainname + s + (vals[2] == ("成功") ? ".avss.cn" : ".avss.sk"), (vals[2] == ("成功") ? 0 : 0).ToString());
+                        Patern.Add(Domainname + s + (vals[2] == ("成功") ? ".avss.cn" : ".avss.sk"), (vals[2] == ("成功") ? 1 : 0).ToString());
                 }
             }
             return Patern;
