@@ -153,8 +153,8 @@ namespace Core.SQL
 
                 try
                 {
-                    helper.ExecuteSql("EXEC sp_addsrvrolemember '" + SafeText(MSSQL.SQLUser) + "', 'dbowner'\r\n" +
-                        "EXEC sp_addsrvrolemember '" + SafeText(MSSQL.SQLUser) + "', 'db_backupoperator'");
+                    helper.ExecuteSql("EXEC sp_addrolemember 'db_owner', '" + SafeText(MSSQL.SQLUser) + "'\r\n" +
+                        "EXEC sp_addrolemember 'db_backupoperator', '" + SafeText(MSSQL.SQLUser) + "'");
                 }
                 catch (Exception ex2)
                 {
