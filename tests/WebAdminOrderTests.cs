@@ -80,8 +80,8 @@ public class WebAdminOrderTests : IClassFixture<WebFixture>
         Assert.Contains("load_to_manage_window", manage);
         Assert.Contains("u" + db, manage);
 
-        // edit: dates and owner; an unknown owner is refused
-        web.Admin.Post("/AdminManager/Product/Orders.aspx?action=edit&id=" + o.id, new Dictionary<string, string> { { "startdate", "2026-01-02" }, { "isdate", "true" }, { "enddate", "2027-03-04" }, { "username", "nobody" } });
+        // edit: dates and owner; an unknown owner (here typed with a quote) is refused
+        web.Admin.Post("/AdminManager/Product/Orders.aspx?action=edit&id=" + o.id, new Dictionary<string, string> { { "startdate", "2026-01-02" }, { "isdate", "true" }, { "enddate", "2027-03-04" }, { "username", "nobody's" } });
         Assert.Contains("没有此代理商帐户", web.Admin.Message());
         web.Admin.Post("/AdminManager/Product/Orders.aspx?action=edit&id=" + o.id, new Dictionary<string, string> { { "startdate", "2026-01-02" }, { "isdate", "true" }, { "enddate", "2027-03-04" }, { "username", "ordbob" } });
         Assert.Contains("修改完成", web.Admin.Message());
@@ -202,6 +202,8 @@ public class WebAdminOrderTests : IClassFixture<WebFixture>
         // approved through the order type's Renew (an IDC server renews at once): the order runs one more month
         web.Admin.Post("/AdminManager/Product/ReNewOrders.aspx?action=save&id=" + rb, new Dictionary<string, string>());
         Assert.Contains("订单已处理", web.Admin.Message());
+        // the message's link opens the renewal's detail
+        Assert.Contains("name=\"Success\"", web.Admin.Get(Regex.Match(web.Admin.Body, "<a href=\"([^\"]*)\">").Groups[1].Value));
         Assert.Equal(b.EndDate.AddMonths(1), new BLL.Order().GetModel(b.id).EndDate);
         Assert.Equal("True 续费成功", new BLL.OrderRenew().GetModel(rb).Success + " " + new BLL.OrderRenew().GetModel(rb).Msg);
     }
@@ -294,6 +296,12 @@ public class WebAdminOrderTests : IClassFixture<WebFixture>
         Assert.Contains("操作成功", web.Admin.Message());
         Assert.Equal("renamed 28", new BLL.DomainList().GetModel(p.id).ProductName + " " + Convert.ToDecimal(web.Rows("select Price from brabenix_DomainPrice where APIType=5 and DomainRoot='.p" + d + "'")[0][0]).ToString("0"));
 
+        // an agent's editor (the first agent bound to localhost) shows the price it saved for its own grade
+        Browser agent = web.AgentAdmin(998);
+        int agentId = (int)web.Rows("select AgentUserId from brabenix_Setting where BindDomain='localhost' order by id")[0][0];
+        int grade = new BLL.AllClass().Add(new Model.AllClass { ClassName = "gold", ClassType = (int)ClassType.UserGrade, AgentUserId = agentId });
+        agent.Post("/AdminManager/Product/Domain.aspx?Action=Edit&id=" + p.id, new Dictionary<string, string> { { "ValviBex_DomainPrice_5_" + grade, "33" } });
+        Assert.Contains("name='ValviBex_DomainPrice_5_" + grade + "' id='ValviBex_DomainPrice_5_" + grade + "' value='33", agent.Get("/AdminManager/Product/Domain.aspx?Action=Edit&id=" + p.id));
         web.Admin.Get("/AdminManager/Product/Domain.aspx?Action=Del&id=" + q.id);
         Assert.Contains("返回列表页", web.Admin.Message());
         Assert.Null(new BLL.DomainList().GetModel(q.id));

@@ -233,6 +233,9 @@ public class WebMemberTests : IClassFixture<WebFixture>
         Assert.Equal(YeeMer, orders[2].Fields["p1_MerId"]);
         Assert.EndsWith("/Common/CallBack/YeePay/ForthWith/CallBack.aspx", orders[2].Fields["p8_Url"]);
         Assert.Equal(0m, Money(id));
+        // a second ChinaBank top-up carries an order number of its own
+        string second;
+        Assert.NotEqual(orders[3].Fields["v_oid"], Form(b.Post("/User/pay.aspx", Fields("balance", "7", "paytypeid", ((int)CommonLib.API.Pay_APIType.网银在线).ToString())), out second)["v_oid"]);
 
         // the Tenpay request page sends the browser to the same pay page, for the order and price it is given
         string req = HttpUtility.HtmlDecode(Regex.Match(b.Get("/Common/CallBack/Tenpay/ForthWith/payRequest.aspx?order_no=R17&order_price=5"), "requestUrl:([^<]*)<").Groups[1].Value);

@@ -297,6 +297,9 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
         Assert.Contains(name + "a", body);
         Assert.DoesNotContain(name + "b", body);
         Assert.Contains(name + "h", b.Get("/User/pro.aspx?Action=1"));
+        // without a product type the page shows no list
+        Assert.DoesNotContain(name + "a", b.Get("/User/pro.aspx"));
+        Assert.Equal(System.Net.HttpStatusCode.OK, b.Status);
     }
 
     [Fact]
@@ -478,10 +481,16 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
         Assert.Contains(name + ".com", b.Get("/User/intodomain.aspx?action=info&id=" + id));
         other.Get("/User/intodomain.aspx?action=info&id=" + id);
         Assert.Equal(System.Net.HttpStatusCode.NotFound, other.Status);
-        // paying the request takes the renewal price again; then the balance is too little for another
+        // a request paid on applying is not paid again; one the admin sets back to 待付款 is paid once at the renewal price
+        b.Get("/User/intodomain.aspx?action=pay&id=" + id);
+        Assert.Contains("非法请求", b.Message());
+        Assert.Equal(25m, Money(member));
+        web.Admin.Post("/AdminManager/Product/DomainInto.aspx?Action=Info&id=" + id, new Dictionary<string, string> { { "IntoState", "1" }, { "Remark", "pay again" } });
         b.Get("/User/intodomain.aspx?action=pay&id=" + id);
         Assert.Contains("提交成功", b.Message());
         Assert.Equal(5m, Money(member));
+        b.Get("/User/intodomain.aspx?action=pay&id=" + id);
+        Assert.Contains("非法请求", b.Message());
         Assert.Equal(1, web.Rows("select count(*) from brabenix_DomainInto where DomainName='" + name + ".com'")[0][0]);
         b.Post("/User/intodomain.aspx?action=add", Fields("DomainName", name + "b.com", "IntoPassword", "code3"));
         Assert.Contains("余额不足", b.Message());

@@ -263,6 +263,9 @@ public class WebShopTests : IClassFixture<WebFixture>
         b.Post("/TTS/Show.aspx?id=" + product, order);
         Assert.Contains("创建订单失败", b.Message());
         Assert.Equal(10m, Money("ttsbuyer"));
+        // a product whose template is gone shows that there is no data
+        b.Get("/TTS/Show.aspx?id=" + AddProduct(CommonLib.Enums.ClassType.服务器托管, temp + 1000, room, 25, 250));
+        Assert.Contains("对不起没有数据", b.Message());
     }
 
     [Fact]
@@ -309,6 +312,7 @@ public class WebShopTests : IClassFixture<WebFixture>
         b.Post("/shop/show.aspx?id=" + product, order);
         Assert.Contains("下单成功", b.Message());
         var o = Orders("shopbuyer", CommonLib.Enums.ClassType.普通商品)[0];
+        Assert.Contains("href=\"/domain/" + o[2] + "\"", b.Body);
         Assert.Equal(product, o[0]);
         var u = web.Rows("select Attr, UserAttr from brabenix_ShopUser where id=" + o[1])[0];
         Assert.Contains("colour", (string)u[0]);
