@@ -167,6 +167,7 @@ public class WebHostCommandTests : IClassFixture<WebFixture>
         Model.Order order = HostOrder(host, web.AddMember(name, 0));
         Browser b = new Browser(web.Url);
         b.MemberCookie(name);
+        Assert.Contains("name=\"UpBandWidth\"", b.Get("/User/proupdate.aspx?OrderId=" + order.id));
         b.Post("/User/proupdate.aspx?OrderId=" + order.id, Fields("UpBandWidth", "512", "UpIIS", "50"));
         Assert.Contains("产品升级成功", b.Message());
         Site site = new ServerManager().Sites[name];

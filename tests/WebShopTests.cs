@@ -201,6 +201,15 @@ public class WebShopTests : IClassFixture<WebFixture>
         return page;
     }
 
+    /// <summary>The member's upgrade page of an order that may be upgraded, with the price rows it lists.</summary>
+    private string Upgrade(Browser b, object order)
+    {
+        DBUtility.DbHelperSQL.ExecuteSql("update brabenix_Order set CanUpdate=1 where id=" + order);
+        string page = b.Get("/User/proupdate.aspx?OrderId=" + order);
+        Assert.Equal(System.Net.HttpStatusCode.OK, b.Status);
+        return page;
+    }
+
     private System.Data.DataRowCollection Orders(string name, CommonLib.Enums.ClassType type)
     {
         return web.Rows("select o.ProductId, o.ControlId, o.SN, o.id from brabenix_Order o join brabenix_Member m on m.id = o.UserId where m.UserName='" + name + "' and o.ClassType=" + (int)type);
@@ -226,6 +235,8 @@ public class WebShopTests : IClassFixture<WebFixture>
         var u = web.Rows("select IpNum, PTR, ServerHome from brabenix_IDC_RentUser where id=" + o[1])[0];
         Assert.Equal(new object[] { 2, "ptr-month", room }, u.ItemArray);
         Assert.Equal(40m, Money("rentbuyer"));
+        // its upgrade page lists the room's prices
+        Assert.Contains("price: " + (int)Web.Lib.ArtType.IPPrice, Upgrade(b, o[3]));
         // no bandwidth confirmation; then a year costs more than the balance left
         order["isok"] = "false";
         b.Post("/Rent/show.aspx?id=" + product, order);
@@ -254,6 +265,7 @@ public class WebShopTests : IClassFixture<WebFixture>
         Assert.Contains((string)o[2], Link(b));
         Assert.Equal(product, o[0]);
         Assert.Equal(new object[] { 2, 7, room }, web.Rows("select IpNum, BW, ServerHome from brabenix_IDC_TTSUser where id=" + o[1])[0].ItemArray);
+        Assert.Contains("price: " + (int)Web.Lib.ArtType.BWPrice, Upgrade(b, o[3]));
         Assert.Equal(10m, Money("ttsbuyer"));
         // the terms not accepted; then a month costs more than the balance left
         order["BuyTerm"] = "false";
@@ -288,6 +300,10 @@ public class WebShopTests : IClassFixture<WebFixture>
         Assert.Equal(new object[] { 3, 2560, 2, room }, web.Rows("select CPUNum, DDR, IpNum, ServerHome from brabenix_IDC_VPSUser where id=" + o[1])[0].ItemArray);
         // its control link shows that row
         Assert.Contains("ServerHome: " + room + " system: 1 CPUNum: 3 DDR: 2560", b.Get("/User/procontrol.aspx?OID=" + o[3]));
+        // its upgrade page lists the room's prices and those of its template
+        string upgrade = Upgrade(b, o[3]);
+        Assert.Contains("price: " + (int)Web.Lib.ArtType.IPPrice, upgrade);
+        Assert.Contains("price: " + (int)Web.Lib.ArtType.VPSDDRPrice, upgrade);
         Assert.Equal(2m, Money("vpsbuyer"));
         // the terms not accepted; then the balance left is too little
         order["Cancel"] = "false";

@@ -110,7 +110,7 @@ namespace Web.User
             DataRowCollection list_list;
             // Takes the first IDC_RentUser row for this member and order; this runs on GET and
             // after a POST, and supplies the current values shown in the form.
-            list_list = bm.GetList("top 1 *", -1, "UserId=" + BASE_Member["id"] + " and OrderId=" + OrderId, "").Tables[0].Rows;
+            list_list = bm.GetList("top 1 *", -1, "id=" + mo.ControlId, "").Tables[0].Rows;
             // An empty result is reported with WebErr.找不到产品用户信息 before row 0 is read.
             if (list_list.Count <= 0) { Lib.Fast.ShowMsg("错误", Lib.WebErr.找不到产品用户信息.ToString()); }
 
@@ -118,11 +118,11 @@ namespace Web.User
             th.Put("module", list_list[0]);
 
             string ProductPriceSql;
-            // Price rows are selected by the row's RentId as PlaceId, by PriceType.机房, and by the
+            // Price rows are selected by the row's room (ServerHome) as PriceId, by PriceType.机房, and by the
             // member's UserGrade and AgentUserId, so each grade and agent gets its own list.
-            ProductPriceSql = "PlaceId=" + list_list[0]["RentId"];
-            ProductPriceSql += " and Price_Type=" + (int)Lib.PriceType.机房;
-            ProductPriceSql += " and Price_UserGrade=" + UserGrade + " and Price_AgentUserId=" + AgentUserId;
+            ProductPriceSql = "PriceId=" + list_list[0]["ServerHome"];
+            ProductPriceSql += " and PriceType=" + (int)Lib.PriceType.机房;
+            ProductPriceSql += " and UserGrade=" + UserGrade + " and AgentUserId=" + AgentUserId;
             th.Put("price_list", new BLL.ProductPrice().GetList(ProductPriceSql).Tables[0].Rows);
         }
         /// <summary>
@@ -191,23 +191,23 @@ namespace Web.User
             }
 
             DataRowCollection list_list;
-            list_list = bm.GetList("top 1 *", -1, "UserId=" + BASE_Member["id"] + " and OrderId=" + OrderId, "").Tables[0].Rows;
+            list_list = bm.GetList("top 1 *", -1, "id=" + mo.ControlId, "").Tables[0].Rows;
             if (list_list.Count <= 0) { Lib.Fast.ShowMsg("错误", Lib.WebErr.找不到产品用户信息.ToString()); }
 
             th.Put("module", list_list[0]);
-            // The product is loaded by the row's ProductId only to supply TempId to the price
+            // The product is loaded by the order's ProductId only to supply TempId to the price
             // filter.
             BLL.Product Pro = new BLL.Product();//对应产品
-            Model.Product pm = Pro.GetModel(Convert.ToInt32(list_list[0]["ProductId"]));
+            Model.Product pm = Pro.GetModel(mo.ProductId);
 
             string ProductPriceSql;
-            ProductPriceSql = "PlaceId=" + list_list[0]["RentId"];
-            ProductPriceSql += " and Price_Type=" + (int)Lib.PriceType.机房;
-            // Price_ParentId takes the product's TempId, so price rows are also limited to that
-            // product template.
-            ProductPriceSql += " and Price_ParentId=" + pm.TempId;
-            ProductPriceSql += " and Price_Type=" + (int)Lib.PriceType.VPS;
-            ProductPriceSql += " and Price_UserGrade=" + UserGrade + " and Price_AgentUserId=" + AgentUserId;
+            ProductPriceSql = "((PriceId=" + list_list[0]["ServerHome"];
+            ProductPriceSql += " and PriceType=" + (int)Lib.PriceType.机房 + ")";
+            // PriceId takes the product's TempId, so the room's rows come with those of the
+            // product template, as the upgrade price (Fast.GetUpdatePrice) reads them.
+            ProductPriceSql += " or (PriceId=" + pm.TempId;
+            ProductPriceSql += " and PriceType=" + (int)Lib.PriceType.VPS + "))";
+            ProductPriceSql += " and UserGrade=" + UserGrade + " and AgentUserId=" + AgentUserId;
             th.Put("price_list", new BLL.ProductPrice().GetList(ProductPriceSql).Tables[0].Rows);
         }
         /// <summary>
@@ -267,17 +267,17 @@ namespace Web.User
 
             DataRowCollection list_list;
             // First IDC_TTSUser row for this member and order; it supplies the template and the
-            // RentId used for prices.
-            list_list = bm.GetList("top 1 *", -1, "UserId=" + BASE_Member["id"] + " and OrderId=" + OrderId, "").Tables[0].Rows;
+            // room (ServerHome) used for prices.
+            list_list = bm.GetList("top 1 *", -1, "id=" + mo.ControlId, "").Tables[0].Rows;
             if (list_list.Count <= 0) { Lib.Fast.ShowMsg("错误", Lib.WebErr.找不到产品用户信息.ToString()); }
 
             th.Put("module", list_list[0]);
 
             string ProductPriceSql;
-            // Prices use the row's RentId with PriceType.机房, the same filter as rented servers.
-            ProductPriceSql = "PlaceId=" + list_list[0]["RentId"];
-            ProductPriceSql += " and Price_Type=" + (int)Lib.PriceType.机房;
-            ProductPriceSql += " and Price_UserGrade=" + UserGrade + " and Price_AgentUserId=" + AgentUserId;
+            // Prices use the row's room (ServerHome) with PriceType.机房, the same filter as rented servers.
+            ProductPriceSql = "PriceId=" + list_list[0]["ServerHome"];
+            ProductPriceSql += " and PriceType=" + (int)Lib.PriceType.机房;
+            ProductPriceSql += " and UserGrade=" + UserGrade + " and AgentUserId=" + AgentUserId;
             th.Put("price_list", new BLL.ProductPrice().GetList(ProductPriceSql).Tables[0].Rows);
         }
         /// <summary>
@@ -348,9 +348,9 @@ namespace Web.User
 
             th.Put("module", list_list[0]);
             string ProductPriceSql;
-            // Prices for database, hosting and mail products use the row's ServerId as PlaceId
+            // Prices for database, hosting and mail products use the row's ServerId as PriceId
             // with PriceType.服务器.
-            ProductPriceSql = "PlaceId=" + list_list[0]["ServerId"];
+            ProductPriceSql = "PriceId=" + list_list[0]["ServerId"];
             ProductPriceSql += " and PriceType=" + (int)Lib.PriceType.服务器;
             ProductPriceSql += " and UserGrade=" + UserGrade + " and AgentUserId=" + AgentUserId;
             th.Put("price_list", new BLL.ProductPrice().GetList(ProductPriceSql).Tables[0].Rows);
@@ -432,7 +432,7 @@ namespace Web.User
 
             th.Put("module", list_list[0]);
             string ProductPriceSql;
-            ProductPriceSql = "PlaceId=" + list_list[0]["ServerId"];
+            ProductPriceSql = "PriceId=" + list_list[0]["ServerId"];
             ProductPriceSql += " and PriceType=" + (int)Lib.PriceType.服务器;
             ProductPriceSql += " and UserGrade=" + UserGrade + " and AgentUserId=" + AgentUserId;
             BLL.ProductPrice Price = new BLL.ProductPrice();
@@ -535,15 +535,15 @@ namespace Web.User
             DataRowCollection list_list;
             // First HostUser row for this member and order, used for the template and its
             // ServerId.
-            list_list = host.GetList("top 1 *", -1, "UserId=" + BASE_Member["id"] + " and OrderId=" + OrderId, "").Tables[0].Rows;
+            list_list = host.GetList("top 1 *", -1, "id=" + mo.ControlId, "").Tables[0].Rows;
             if (list_list.Count <= 0) { Lib.Fast.ShowMsg("错误", Lib.WebErr.找不到产品用户信息.ToString()); }
 
             th.Put("module", list_list[0]);
             string ProductPriceSql;
             // Prices use the row's ServerId with PriceType.服务器, as for the database products.
-            ProductPriceSql = "PlaceId=" + list_list[0]["ServerId"];
-            ProductPriceSql += " and Price_Type=" + (int)Lib.PriceType.服务器;
-            ProductPriceSql += " and Price_UserGrade=" + UserGrade + " and Price_AgentUserId=" + AgentUserId;
+            ProductPriceSql = "PriceId=" + list_list[0]["ServerId"];
+            ProductPriceSql += " and PriceType=" + (int)Lib.PriceType.服务器;
+            ProductPriceSql += " and UserGrade=" + UserGrade + " and AgentUserId=" + AgentUserId;
             th.Put("price_list", new BLL.ProductPrice().GetList(ProductPriceSql).Tables[0].Rows);
         }
         /// <summary>
@@ -625,7 +625,7 @@ namespace Web.User
             th.Put("module", list_list[0]);
             string ProductPriceSql;
             // Prices use the row's ServerId with PriceType.服务器.
-            ProductPriceSql = "PlaceId=" + list_list[0]["ServerId"];
+            ProductPriceSql = "PriceId=" + list_list[0]["ServerId"];
             ProductPriceSql += " and PriceType=" + (int)Lib.PriceType.服务器;
             ProductPriceSql += " and UserGrade=" + UserGrade + " and AgentUserId=" + AgentUserId;
             th.Put("price_list", new BLL.ProductPrice().GetList(ProductPriceSql).Tables[0].Rows);
