@@ -203,7 +203,7 @@ public class WebAdminOrderTests : IClassFixture<WebFixture>
         web.Admin.Post("/AdminManager/Product/ReNewOrders.aspx?action=save&id=" + rb, new Dictionary<string, string>());
         Assert.Contains("订单已处理", web.Admin.Message());
         // the message's link opens the renewal's detail
-        Assert.Contains("name=\"Success\"", web.Admin.Get(Regex.Match(web.Admin.Body, "<a href=\"([^\"]*)\">").Groups[1].Value));
+        Assert.Contains("name=\"Success\"", web.Admin.Continue());
         Assert.Equal(b.EndDate.AddMonths(1), new BLL.Order().GetModel(b.id).EndDate);
         Assert.Equal("True 续费成功", new BLL.OrderRenew().GetModel(rb).Success + " " + new BLL.OrderRenew().GetModel(rb).Msg);
     }

@@ -219,8 +219,7 @@ public class WebDomainApiTests : IClassFixture<WebFixture>
         string msg = b.Message();
         Assert.True(msg.Contains("域名订单生成成功"), msg + web.Rows("select APIBackStr from brabenix_DomainUser where Domain='" + name + "'")[0][0]);
         Assert.True(registrar.Domains.ContainsKey(d));
-        b.Get(Regex.Match(b.Body, "<a href=\"([^\"]*)\">").Groups[1].Value);
-        Assert.Equal(HttpStatusCode.OK, b.Status);
+        b.Continue();
 
         var dom = new NameValueCollection { { "DomainName", name }, { "DomainExten", ".com" } };
         JObject key = Json(OpenApi("/OpenAPI/Domain/GetProductKey.ashx", member, "key" + apiType, new NameValueCollection(dom)));

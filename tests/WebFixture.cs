@@ -260,6 +260,14 @@ public class Browser
         return Get(Location.StartsWith("http") ? new Uri(Location).PathAndQuery : Location);
     }
 
+    /// <summary>The page the link of the message page leads to (after Message()), which must open.</summary>
+    public string Continue()
+    {
+        string page = Get(Regex.Match(Body, "<a href=\"([^\"]*)\">").Groups[1].Value);
+        Assert.Equal(HttpStatusCode.OK, Status);
+        return page;
+    }
+
     /// <summary>Title and text of the message page the last answer sent the visitor to (Fast.ShowMsg).</summary>
     public string Message()
     {

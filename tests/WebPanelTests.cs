@@ -264,8 +264,7 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
         b.Post("/User/ProComment.aspx?OID=" + own, Fields("CommentContent", "fast & good", "StarNum", "5", "SiteUrl", "javascript:alert(1)"));
         Assert.Contains("操作成功", b.Message());
         // its link: the member's orders of that type
-        b.Get(System.Text.RegularExpressions.Regex.Match(b.Body, "<a href=\"([^\"]*)\">").Groups[1].Value);
-        Assert.Equal(System.Net.HttpStatusCode.OK, b.Status);
+        b.Continue();
         var row = web.Rows("select CommentContent, StarNum, SiteUrl, ProductId from brabenix_Comment where OrderId=" + own)[0];
         Assert.Equal(new object[] { "fast &amp; good", 5, "", 7 }, row.ItemArray);
         b.Get("/User/ProComment.aspx?OID=" + others);

@@ -52,7 +52,7 @@ public class WebShopTests : IClassFixture<WebFixture>
         try
         {
         Assert.Contains("挂载成功", b.Message());
-        string list = Link(b);
+        string list = b.Continue();
         Assert.Contains(db, list);
         Assert.DoesNotContain("$", list);
         using (var c = new MySqlConnection("server=127.0.0.1;Port=3306;UID=" + user + ";password=pass123;database=" + db)) c.Open();
@@ -131,7 +131,7 @@ public class WebShopTests : IClassFixture<WebFixture>
             b.Post("/Mail/show.aspx?Id=" + product, order);
             string m = b.Message();
             Assert.Contains("订购成功", m);
-            Assert.Contains(domain, Link(b));
+            Assert.Contains(domain, b.Continue());
             Assert.Contains(domain, System.IO.File.ReadAllText(store));
             Assert.Equal(1, web.Rows("select count(*) from brabenix_MailUser u join brabenix_Order o on o.ControlId = u.id and o.ClassType = 3 where u.Domain='" + domain + "' and u.Num=5")[0][0]);
             Assert.Equal(20m, Money("mailbuyer"));
@@ -192,15 +192,6 @@ public class WebShopTests : IClassFixture<WebFixture>
         return System.Convert.ToInt32(web.Rows("select max(id) from " + table + " where " + column + "='" + fields[1] + "'")[0][0]);
     }
 
-    /// <summary>The member's orders of a class: product id and the IDC/shop row it controls.</summary>
-    /// <summary>The page the link of the message page leads to (after Message()).</summary>
-    private static string Link(Browser b)
-    {
-        string page = b.Get(System.Text.RegularExpressions.Regex.Match(b.Body, "<a href=\"([^\"]*)\">").Groups[1].Value);
-        Assert.Equal(System.Net.HttpStatusCode.OK, b.Status);
-        return page;
-    }
-
     /// <summary>The member's upgrade page of an order that may be upgraded, with the price rows it lists.</summary>
     private string Upgrade(Browser b, object order)
     {
@@ -210,6 +201,7 @@ public class WebShopTests : IClassFixture<WebFixture>
         return page;
     }
 
+    /// <summary>The member's orders of a class: product id and the IDC/shop row it controls.</summary>
     private System.Data.DataRowCollection Orders(string name, CommonLib.Enums.ClassType type)
     {
         return web.Rows("select o.ProductId, o.ControlId, o.SN, o.id from brabenix_Order o join brabenix_Member m on m.id = o.UserId where m.UserName='" + name + "' and o.ClassType=" + (int)type);
@@ -230,7 +222,7 @@ public class WebShopTests : IClassFixture<WebFixture>
         b.Post("/Rent/show.aspx?id=" + product, order);
         Assert.Contains("测试机提交成功", b.Message());
         var o = Orders("rentbuyer", CommonLib.Enums.ClassType.服务器租用)[0];
-        Assert.Contains((string)o[2], Link(b));
+        Assert.Contains((string)o[2], b.Continue());
         Assert.Equal(product, o[0]);
         var u = web.Rows("select IpNum, PTR, ServerHome from brabenix_IDC_RentUser where id=" + o[1])[0];
         Assert.Equal(new object[] { 2, "ptr-month", room }, u.ItemArray);
@@ -262,7 +254,7 @@ public class WebShopTests : IClassFixture<WebFixture>
         b.Post("/TTS/Show.aspx?id=" + product, order);
         Assert.Contains("订单已建立", b.Message());
         var o = Orders("ttsbuyer", CommonLib.Enums.ClassType.服务器托管)[0];
-        Assert.Contains((string)o[2], Link(b));
+        Assert.Contains((string)o[2], b.Continue());
         Assert.Equal(product, o[0]);
         Assert.Equal(new object[] { 2, 7, room }, web.Rows("select IpNum, BW, ServerHome from brabenix_IDC_TTSUser where id=" + o[1])[0].ItemArray);
         Assert.Contains("price: " + (int)Web.Lib.ArtType.BWPrice, Upgrade(b, o[3]));
@@ -294,7 +286,7 @@ public class WebShopTests : IClassFixture<WebFixture>
         b.Post("/VPS/Show.aspx?id=" + product, order);
         Assert.Contains("操作成功", b.Message());
         var o = Orders("vpsbuyer", CommonLib.Enums.ClassType.VPS)[0];
-        Assert.Contains((string)o[2], Link(b));
+        Assert.Contains((string)o[2], b.Continue());
         Assert.Equal(product, o[0]);
         // each extra is added to its own resource
         Assert.Equal(new object[] { 3, 2560, 2, room }, web.Rows("select CPUNum, DDR, IpNum, ServerHome from brabenix_IDC_VPSUser where id=" + o[1])[0].ItemArray);
