@@ -64,6 +64,12 @@ public class TaskServiceTests : IDisposable
             {
                 Assert.Equal(DBNull.Value, Column(later, "LastRunTime"));
             }
+
+            // the first tick of a new day loads the list again: the job, due again, runs again
+            Sql("update Task_Plan set LastRunTime = null, NextRunTime = @r where RecID = @id", new NpgsqlParameter("r", DateTime.Now.AddHours(-1)), new NpgsqlParameter("id", due));
+            typeof(QzTaskPlanService.Service1).GetField("LoadDate", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(service, DateTime.Today.AddDays(-1));
+            typeof(QzTaskPlanService.Service1).GetMethod("ttimer_Elapsed", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(service, new object[] { null, null });
+            Assert.True(Wait(() => Column(due, "LastRunTime") != DBNull.Value), "not run again on the new day");
         }
         finally
         {

@@ -22,6 +22,11 @@ namespace QzTaskPlanService
         /// 任务计划列表
         /// </summary>
         protected DataRowCollection TaskList;
+
+        /// <summary>
+        /// 任务计划列表的加载日期
+        /// </summary>
+        protected DateTime LoadDate = DateTime.Today;
         #endregion
 
         /// <summary>
@@ -113,12 +118,13 @@ namespace QzTaskPlanService
 
             TimeSpan thistime = DateTime.Now.TimeOfDay;
 
-            // The list reloads only on a tick whose time reads exactly 00:00:00. This brings back
+            // The list reloads on the first tick of a new day. This brings back
             // jobs that were set aside during the day.
-            if (thistime.Hours == 0 && thistime.Minutes == 0 && thistime.Seconds == 0)
+            if (DateTime.Today != LoadDate)
             {
                 //零点再刷新一次数据
                 TaskList = Helper.FastLib.GetTaskList("");
+                LoadDate = DateTime.Today;
                 if (TaskList != null)
                 {
                     Helper.FastLib.WriteTxtLog("要处理的任务数量：" + TaskList.Count + "个");
