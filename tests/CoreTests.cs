@@ -215,6 +215,13 @@ public class CoreTests : IClassFixture<CoreFixture>
             Directory.CreateDirectory(files);
             AssertCode(core.Send(ActionClass.Control, ActionSQL.CreateSQL, "20", "cust1", "2", "5", "Adm1n!", "sa", port, files, "p1", "cust1"), true, ErrorCode.SQL创建成功);
             Assert.True(SqlLogin(port, "cust1", "p1"));
+            // the used sizes (log, data) of a database whose log file is named in lower case
+            using (System.Data.SqlClient.SqlConnection c = new System.Data.SqlClient.SqlConnection("Data Source=127.0.0.1," + port + ";User ID=sa;Password=Adm1n!;Pooling=false"))
+            {
+                c.Open();
+                new System.Data.SqlClient.SqlCommand("CREATE DATABASE [cust2] ON (NAME = N'cust2', FILENAME = N'" + files + "cust2.mdf', SIZE = 20MB) LOG ON (NAME = N'cust2_log', FILENAME = N'" + files + "cust2_log.ldf', SIZE = 5MB)", c).ExecuteNonQuery();
+            }
+            Assert.Equal("[\"5\",\"20\"]", Newtonsoft.Json.JsonConvert.SerializeObject(core.Send(ActionClass.SQL, ActionSQL.GetState, "sa", port, "Adm1n!", "cust2").BackInfo));
             Assert.True(core.Send(ActionClass.SQL, ActionSQL.ChangePwd, "sa", port, "Adm1n!", "cust1", "p2").ReturnState);
             Assert.False(SqlLogin(port, "cust1", "p1"));
             AssertCode(core.Send(ActionClass.SQL, ActionSQL.DestoryUser, "sa", port, "Adm1n!", "cust1", "cust1"), true, ErrorCode.SQL删除成功);

@@ -15,7 +15,7 @@ namespace Core
         public const string BackUpFile = "_backup_";
         public const string Bak = ".bak";
         public const string MDF = ".mdf";
-        public const string LDF = ".LDF";
+        public const string LDF = ".ldf";
         public const string Sucess = "success";
         public const string Error = "error";
     }

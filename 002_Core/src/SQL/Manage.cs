@@ -331,15 +331,20 @@ namespace Core.SQL
             {
                 helper.ExecuteSql("alter database [" + SafeName(MSSQL.DBName) + @"] set offline");
 
-                foreach (DataRow RowItem in rows)
+                try
                 {
-                    string DataFile = RowItem["physical_name"].ToString();
-                    File.Copy(DataFile, DataFile.Replace(DataPath, FilePath + "\\"));
+                    foreach (DataRow RowItem in rows)
+                    {
+                        string DataFile = RowItem["physical_name"].ToString();
+                        File.Copy(DataFile, DataFile.Replace(DataPath, FilePath + "\\"));
+                    }
                 }
+                finally
+                {
+                    SQLstr = "alter database [" + SafeName(MSSQL.DBName) + @"] set online";
 
-                SQLstr = "alter database [" + SafeName(MSSQL.DBName) + @"] set online";
-
-                helper.ExecuteSql(SQLstr);
+                    helper.ExecuteSql(SQLstr);
+                }
             }
 
 
@@ -545,7 +550,7 @@ namespace Core.SQL
 
             foreach (DataRow item in rows)
             {
-                if (item["physical_name"].ToString().Contains(Constant.LDF))
+                if (item["physical_name"].ToString().ToLower().Contains(Constant.LDF))
                 {
                     Model_size[0] = Math.Round((CommonLib.ToObj.GetDecimal(item["size"].ToString(), 0) / 128), 2).ToString();
                 }
