@@ -9,7 +9,7 @@
 //   /w22cn/ (field token) -> "regist domain ok", "domain:..,status:..,expire:date time", "changeeppkey ok:code", "renew ok"
 //   /x4y/ (field url) -> lines result=1 / password:.. / expire:date time;  /yunhosting/ (field action) -> lines PD / password:.. / expire:..
 //   /sundns/ (field action, the last of its comma list) -> msg1=成功\r\n oudate=..\r\n pswd=..\r\n
-//   The west, netcn and sundns clients send a renewal without its command: it is known by the expiry date it carries.
+//   The sundns client sends a renewal without its action: it is known by the expiry date it carries.
 //   /manage?domain=  the registrar's panel page the manage links open.
 // It refuses a malformed domain, a taken domain on register, and any operation on a domain it did not register.
 using System;
@@ -244,8 +244,11 @@ namespace Registrar
                 case "domain/changenewkey":
                     err = Do("password", domain, null, p["domainPass"]);
                     break;
+                case "domain/renew":
+                    err = Do("renew", domain, p["registrationPeriod"], null);
+                    break;
                 default:
-                    err = p["registryRegistrationExpirationDate"] == null ? "unknown function" : Do("renew", domain, p["registrationPeriod"], null);
+                    err = "unknown function";
                     break;
             }
             return err == null ? "<strResult>200</strResult>" : "<strResult>500</strResult><strMsg>" + err + "</strMsg>";
@@ -267,8 +270,11 @@ namespace Registrar
                 case "Domain.ModifyDns":
                     err = Do("password", domain, null, p["Password"]);
                     break;
+                case "Domain.Renew":
+                    err = Do("renew", domain, p["BuyTime"], null);
+                    break;
                 default:
-                    err = p["CurExpireDate"] == null ? "unknown command" : Do("renew", domain, p["BuyTime"], null);
+                    err = "unknown command";
                     break;
             }
             return err == null ? "<ResultCode>200</ResultCode>" : "<ResultCode>500</ResultCode><ResultMsg>" + err + "</ResultMsg>";

@@ -181,6 +181,7 @@ namespace Web.API.Domain
             }
 
             GetPublicPar();
+            Par.Add("Command", "Domain.Renew");
             Par.Add("DomainName", mdu.Domain + mdu.DomainRoot);
             BLL.Order order = new BLL.Order();
             Model.Order orderinfo = order.GetModel("ControlId=" + mdu.id + " and ClassType=" + (int)CommonLib.Enums.ClassType.UserDomain);

@@ -152,6 +152,7 @@ namespace Web.API.Domain
                 return r1;
             }
             GetPublicPar();
+            Par.Add("m", "renewDomain");
             Par.Add("domainname", mdu.Domain + mdu.DomainRoot);
             BLL.Order od = new BLL.Order();
             Model.Order mo = od.GetModel("ID=" + mdu.id + " and ClassType=" + ClassType.Domain_User.GetHashCode());

@@ -202,6 +202,7 @@ namespace Web.API.Domain
                 return rmReg;
             }
             GetPublicPar();//获取公共发送参数
+            Par.Add("API_Function", "domain/renew");//api方法
             Par.Add("domainName", mdu.Domain + mdu.DomainRoot);
             BLL.Order service = new BLL.Order();
             Model.Order model = service.GetModel("ControlId=" + mdu.id + " and ClassType=" + ClassType.Domain.GetHashCode());
