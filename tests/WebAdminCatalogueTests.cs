@@ -85,6 +85,11 @@ public class WebAdminCatalogueTests : IClassFixture<WebFixture>
         string list = b.Post("/AdminManager/Finance/List.aspx?UserName=fin1", Fields("sType", "1"));
         Assert.Contains("gift", list);
         Assert.DoesNotContain("fee", list);
+        // past one page, the pager's links carry the filter encoded
+        int plus = web.AddMember("fin+2", 0);
+        for (int i = 0; i < 21; i++)
+            new BLL.MoneyLog().Add(new Model.MoneyLog { UserId = plus, LogMoney = 1, NowMoney = i, Info = "top-up", AddTime = System.DateTime.Now, AgentUserId = 1 });
+        Assert.Contains("List.aspx?UserName=fin%2b2&sType=0&", b.Get("/AdminManager/Finance/List.aspx?UserName=fin%2B2"));
 
         b.Post("/AdminManager/Finance/MoneyCard.aspx?action=gadd", Fields("CardMoney", "50", "CardNum", "2", "ExpireTime", "2030-01-01"));
         Assert.Contains("操作成功", b.Message());

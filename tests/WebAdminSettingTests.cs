@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -71,9 +72,13 @@ public class WebAdminSettingTests : IClassFixture<WebFixture>
         a.Post("/AdminManager/Setting/Member.aspx?Action=add", Fields("UserName", "alice", "PassWord", "secret3", "Email", "alice2@example.com", "IsAgent", "false"));
         Assert.Contains("已存在", a.Message());
         Assert.Equal(1, web.Rows("select id from brabenix_Member where UserName='alice'").Count);
+        // bob is added through a proxy that names one address: it is his registration address
+        a.ForwardedFor = "203.0.113.7";
         a.Post("/AdminManager/Setting/Member.aspx?Action=add", Fields("UserName", "bob", "PassWord", "secret2", "Email", "bob@example.com", "IsAgent", "false"));
+        a.ForwardedFor = null;
         int alice = (int)web.Rows("select id from brabenix_Member where UserName='alice'")[0][0];
         int bob = (int)web.Rows("select id from brabenix_Member where UserName='bob'")[0][0];
+        Assert.Equal("203.0.113.7", web.Rows("select RegIp from brabenix_Member where id=" + bob)[0][0]);
         Assert.Contains("?Action=edit&Id=" + alice, a.Get("/AdminManager/Setting/Member.aspx"));
 
         // the edit form as the page shows alice's row, two fields changed: the others stay
@@ -251,6 +256,19 @@ public class WebAdminSettingTests : IClassFixture<WebFixture>
         a.Get("/AdminManager/Setting/Class.aspx?Action=Del&Id=" + child["id"]);
         Assert.Equal(0, web.Rows("select id from brabenix_AllClass where id=" + child["id"]).Count);
         Assert.Equal(1, web.Rows("select id from brabenix_AllClass where ClassName='Events'").Count);
+
+        // the reorder list offers no move among siblings of one order; moving a class with children up renumbers its children, not its siblings
+        a.Post("/AdminManager/Setting/Class.aspx?Action=NewReParentId", Fields("ClassName", "Talks", "ParentId", news.ToString(), "Info", "", "LinkUrl", "", "Target", "0"));
+        int talks = (int)web.Rows("select id from brabenix_AllClass where ClassName='Talks'")[0][0];
+        a.Post("/AdminManager/Setting/Class.aspx?Action=NewReParentId", Fields("ClassName", "Sub", "ParentId", talks.ToString(), "Info", "", "LinkUrl", "", "Target", "0"));
+        Assert.DoesNotContain("&ParentId=" + talks + "'", a.Get("/AdminManager/Setting/Class.aspx?Action=New"));
+        object eventsOrder = web.Rows("select Orders from brabenix_AllClass where ClassName='Events'")[0][0];
+        a.Get("/AdminManager/Setting/Class.aspx?Action=New&hsOrders=1&ParentId=" + talks);
+        Assert.Equal(eventsOrder, web.Rows("select Orders from brabenix_AllClass where ClassName='Events'")[0][0]);
+        // the root-id form sets the roots of this type and their children; a grandchild keeps its root
+        object subRoot = web.Rows("select RootId from brabenix_AllClass where ClassName='Sub'")[0][0];
+        a.Post("/AdminManager/Setting/Class.aspx?Action=Class", Fields("r" + news, "77"));
+        Assert.Equal(new object[] { 77, 77, subRoot }, new[] { "News", "Talks", "Sub" }.Select(n => web.Rows("select RootId from brabenix_AllClass where ClassName='" + n + "'")[0][0]).ToArray());
     }
 
     [Fact]
@@ -265,6 +283,11 @@ public class WebAdminSettingTests : IClassFixture<WebFixture>
         Assert.Contains("m12ticket", list);
         Assert.Contains("张十二", list);
         Assert.Contains("Action=DEL&id=" + id, list);
+        Assert.Contains("service.aspx?Action=info&id=" + id + "\" title=\"处理服务单\"", list);
+        // a second page: the pager links stay on this list
+        for (int i = 0; i < 20; i++)
+            new BLL.Service().Add(new Model.Service { AgentUserId = 1, UserId = member, Title = "more", Description = "", State = 1, ClassId = 1, AddTime = System.DateTime.Now, MastId = 0 });
+        Assert.Contains("href='/AdminManager/Setting/Service.aspx?skey=m12tick&stype=2&State=1&first=2'", a.Get("/AdminManager/Setting/Service.aspx?stype=2&skey=m12tick&State=1"));
         Assert.DoesNotContain("m12ticket", a.Get("/AdminManager/Setting/Service.aspx?stype=2&skey=m12tick&State=3"));
         a.Post("/AdminManager/Setting/Service.aspx?Action=info&id=" + id, Fields("sContent", "restarted"));
         Assert.Contains("成功", a.Message());

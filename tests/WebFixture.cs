@@ -196,6 +196,8 @@ public class Browser
     public string ContentType;
     public string Location;
     public string Body;
+    /// <summary>The X-Forwarded-For header sent with each request, when set.</summary>
+    public string ForwardedFor;
 
     public Browser(string url)
     {
@@ -303,6 +305,7 @@ public class Browser
         req.AllowAutoRedirect = false;
         req.CookieContainer = Cookies;
         req.Timeout = 120000;
+        if (ForwardedFor != null) req.Headers["X-Forwarded-For"] = ForwardedFor;
         return req;
     }
 

@@ -299,6 +299,10 @@ public class WebPanelTests : IClassFixture<WebFixture>, IDisposable
         // without a product type the page shows no list
         Assert.DoesNotContain(name + "a", b.Get("/User/pro.aspx"));
         Assert.Equal(System.Net.HttpStatusCode.OK, b.Status);
+        // past one page, the paging links keep an afternoon start time
+        for (int i = 0; i < 19; i++)
+            order(member, name + "p" + i, 300);
+        Assert.Contains("STime=2000-01-01+13%3a00%3a00", b.Get("/User/pro.aspx?Action=5&STime=2000-01-01+13:00:00"));
     }
 
     [Fact]

@@ -169,6 +169,10 @@ public class WebShopTests : IClassFixture<WebFixture>
         Assert.Contains("对不起购买失败", m);
         Assert.Equal(0, web.Rows("select count(*) from brabenix_HostUser where FtpUser='hostu1'")[0][0]);
         Assert.Equal(50m, Money("hostbuyer"));
+        // a product whose template is gone cannot be bought
+        new BLL.HostTemp().Delete(temp);
+        b.Get("/Host/show.aspx?id=" + product);
+        Assert.Contains("对不起，您不能购买此产品", b.Message());
     }
 
     [Fact]

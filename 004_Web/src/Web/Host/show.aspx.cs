@@ -145,7 +145,12 @@ namespace Web.Host
             th.Put("week", new BLL.ProductPrice().GetListBySQL(weeksql).Tables[0].Rows);
 
             th.Put("hostbindlist", serverlist[0].Server_HostBindDomain.Split(','));
-            th.Put("agenclass", new BLL.HostTemp().GetList("", -1, "id=" + drs[0]["TempId"], "").Tables[0].Rows[0]);
+            System.Data.DataRowCollection agenclass = new BLL.HostTemp().GetList("", -1, "id=" + drs[0]["TempId"], "").Tables[0].Rows;
+            if (agenclass.Count == 0)
+            {
+                Lib.Fast.ShowMsg("提示", "对不起，您不能购买此产品", "");
+            }
+            th.Put("agenclass", agenclass[0]);
 
             th.Put("server", serverlist[0]);//默认第一台
 

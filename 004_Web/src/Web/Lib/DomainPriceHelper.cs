@@ -151,11 +151,11 @@ namespace Web.Lib
             DomainPrice dp = new DomainPrice();
             if (!string.IsNullOrEmpty(PriceString))
             {
-                // Reads grade@buy,update, so 3@50,60 gives grade 3, BuyPrice 50 and UpdatePrice
-                // 60. A non-empty string without '@' or without the comma throws
+                // Reads grade:buy,update as ToString writes it, so 3:50,60 gives grade 3, BuyPrice 50 and UpdatePrice
+                // 60. A non-empty string without ':' or without the comma throws
                 // IndexOutOfRangeException, while an empty or null string returns a default
                 // DomainPrice.
-                string[] _temparr = PriceString.Split(new char[] { '@' });
+                string[] _temparr = PriceString.Split(new char[] { ':' });
                 string[] _temparr2 = _temparr[1].Split(new char[] { ',' });
                 dp.UserGrade = ToObj.GetInt32(_temparr[0]);
                 dp.BuyPrice = ToObj.GetDecimal(_temparr2[0]);

@@ -1031,10 +1031,10 @@ namespace Web.Lib
             string[] ss = UrlPar.Split('&');
             foreach (string s in ss)
             {
-                string[] s1 = s.Split('=');
+                string[] s1 = s.Split(new char[] { '=' }, 2);
                 if (s1.Length == 2)
                 {
-                    BackUrl += s1[0] + "=" + UrlToUrlEnCode(s1[1]);
+                    BackUrl += s1[0] + "=" + HttpUtility.UrlEncode(s1[1]);
                 }else
                 {
                     BackUrl +=s1[0];
@@ -1243,7 +1243,7 @@ namespace Web.Lib
             //有些代理在没有匿名的情况下也会使用上面的方式显示代理机的IP地址。
             if (!string.IsNullOrEmpty(ip))
             {
-                if (ip.IndexOf(",") == -1)
+                if (ip.IndexOf(".") == -1)
                 {
                     ip = null;
                 }

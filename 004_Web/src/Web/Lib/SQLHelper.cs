@@ -113,7 +113,7 @@ namespace Web.Lib
                 string strsql = "Alter Table " + TableName + " Alter Column " + ColumnName + " " + DataType;
                 DBUtility.DbHelperSQL.ExecuteSql(strsql);
             }
-            catch { }
+            catch { throw; }
         }
 
         /// <summary>

@@ -62,7 +62,7 @@ namespace Web.Mysql
 
               string gname =dr["ParentId"].ToString();
               // A row whose ParentId text is "0" gets no gname filter. Any other value is appended
-              // unchanged after "gname in".
+              // unchanged after "ClassName in".
               if (gname != "0")
               {
                   _sql = _sql + " and ClassName in (" + gname + ")";

@@ -303,9 +303,9 @@ namespace Web.User
             th.Put("sType", sType);
             SeachStr += "&sType=" + sType;
             th.Put("STime", StartTime);
-            SeachStr += "&STime=" + Server.UrlEncode(StartTime.ToString("yyyy-MM-dd hh:mm:ss"));
+            SeachStr += "&STime=" + Server.UrlEncode(StartTime.ToString("yyyy-MM-dd HH:mm:ss"));
             th.Put("ETime", EndTime);
-            SeachStr += "&ETime=" + Server.UrlEncode(EndTime.ToString("yyyy-MM-dd hh:mm:ss"));
+            SeachStr += "&ETime=" + Server.UrlEncode(EndTime.ToString("yyyy-MM-dd HH:mm:ss"));
             th.Put("Days", Days);
             SeachStr += "&Days=" + Days;
             if (Days > 0)

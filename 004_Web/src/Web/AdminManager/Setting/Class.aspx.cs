@@ -147,8 +147,8 @@ namespace Web.AdminManager.Setting
                                 }
                                 if (ModelList[i].ParentId > 0)
                                 {
-                                    int TmpInt = bac.GetRecordCount("ParentId=" + ModelList[i].ParentId + " And Orders=" + ModelList[i].Orders);
-                                    int TmpInt2 = bac.GetRecordCount("ParentId=" + ModelList[i].ParentId + " AND Orders<" + ModelList[i].Orders);
+                                    int TmpInt = bac.GetRecordCount("ParentId=" + ModelList[i].ParentId + " And Orders<" + ModelList[i].Orders);
+                                    int TmpInt2 = bac.GetRecordCount("ParentId=" + ModelList[i].ParentId + " AND Orders>" + ModelList[i].Orders);
                                     string hsSql1 = "";
                                     string hsSql2 = "";
                                     if (TmpInt > 0)
@@ -235,7 +235,7 @@ namespace Web.AdminManager.Setting
                                 bac.Update(mac);
                                 if (mac.Child > 0)
                                 {
-                                    TmpModelList = bac.GetModelList("Select * From AllClass Where ParentStr='" + mac.ParentStr + "' Order By Orders Asc");
+                                    TmpModelList = bac.GetModelList("Select * From AllClass Where ParentStr='" + ParentStr + "' Order By Orders Asc");
                                     for (int i = 0; i < TmpModelList.Count; i++)
                                     {
                                         TmpModelList[i].Orders = hsOrders + i + 1;
@@ -300,7 +300,7 @@ namespace Web.AdminManager.Setting
                 case "Class":
                     {
                         System.Collections.Generic.List<Model.AllClass> ModelList2;
-                        ModelList2 = bac.GetModelList("");
+                        ModelList2 = bac.GetModelList("", -1, "ParentId=0 And AgentUserId=" + AgentUserId + " And ClassType=" + ClassType, "");
 
                         for (int i = 0; i < ModelList2.Count; i++)
                         {

@@ -106,7 +106,7 @@ namespace Web.AdminManager.Setting
             }
             int pageSize = 20;
             int recordCount = this.bs.GetRecordCount("v_Service", strWhere);
-            this.Pager.InnerHtml = Web.Lib.Fast.GetPagerString("/AdminManager/Setting/user_service.aspx" + queryString, recordCount, pageSize, "first", "last");
+            this.Pager.InnerHtml = Web.Lib.Fast.GetPagerString("/AdminManager/Setting/Service.aspx" + queryString, recordCount, pageSize, "first", "last");
             int[] pagerIndex = Web.Lib.Fast.GetPagerIndex(recordCount, pageSize, "first");
             DataRowCollection rows = this.bs.GetListByPage("v_Service", strWhere, "id Desc", pagerIndex[0], pagerIndex[1]).Tables[0].Rows;
             foreach (DataRow row in rows)
@@ -123,7 +123,7 @@ namespace Web.AdminManager.Setting
                     Enum.Parse(typeof(Web.Lib.ServiceState), row["State"].ToString()).ToString(),
                     " 留言</h6>",
                     row["AddTime"],
-                    "留言</h6> <p style=\"color:#666; padding:5px 0\"><strong><a href=\"service.aspx?id=",
+                    "留言</h6> <p style=\"color:#666; padding:5px 0\"><strong><a href=\"service.aspx?Action=info&id=",
                     row["id"],
                     "\" title=\"处理服务单\">",
                     (((int) row["State"]) == Web.Lib.ServiceState.已完结.GetHashCode() ? "" : ("处理" + row["id"] + "单")),
