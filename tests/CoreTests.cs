@@ -226,6 +226,8 @@ public class CoreTests : IClassFixture<CoreFixture>
             Assert.False(SqlLogin(port, "cust1", "p1"));
             AssertCode(core.Send(ActionClass.SQL, ActionSQL.DestoryUser, "sa", port, "Adm1n!", "cust1", "cust1"), true, ErrorCode.SQL删除成功);
             Assert.False(SqlLogin(port, "cust1", "p2"));
+            // a drop that fails (the login and database are gone) is reported as a failure
+            AssertCode(core.Send(ActionClass.SQL, ActionSQL.DestoryUser, "sa", port, "Adm1n!", "cust1", "cust1"), false, ErrorCode.命令失败);
             AssertCode(core.Send(ActionClass.SQL, ActionSQL.DestoryUser, "sa", port, "wrong", "cust1", "cust1"), false, ErrorCode.SQL管理帐号连接失败);
         }
         finally

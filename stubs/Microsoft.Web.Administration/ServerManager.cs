@@ -16,12 +16,14 @@ namespace Microsoft.Web.Administration
 
     /// <summary>
     /// Reads the file named by the environment variable IIS_CONFIG_FILE, else applicationHost.xml
-    /// beside the program; CommitChanges writes it back.
+    /// beside the program; CommitChanges writes it back, once: as in IIS, a committed manager is
+    /// read-only, and further changes need a new ServerManager.
     /// </summary>
     public class ServerManager
     {
         private readonly string path;
         private readonly XmlDocument doc = new XmlDocument();
+        private bool committed;
 
         public ServerManager()
         {
@@ -54,6 +56,11 @@ namespace Microsoft.Web.Administration
 
         public void CommitChanges()
         {
+            if (committed)
+            {
+                throw new InvalidOperationException("The configuration is read only: it has been committed by CommitChanges; use a new ServerManager.");
+            }
+            committed = true;
             doc.Save(path);
         }
     }

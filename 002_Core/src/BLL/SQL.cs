@@ -294,12 +294,12 @@ namespace Core.BLL
             ReturnModel DBTest = TestSQLServer(SQLStr);
             if (!DBTest.ReturnState)
                 return DBTest;
-            // The login is dropped before the database. Neither result is checked, so SQLDropDB is
-            // reported whenever the link test passes.
-            Manage.DropSQLUser(sqlsetting);
-            Manage.DropDB(sqlsetting);
-            returnmodel.ReturnState = true;
-            returnmodel.BackInfo = ErrorCode.SQLDropDB;
+            // The login is dropped before the database; SQLDropDB is reported only when both drops
+            // succeed.
+            bool userDropped = Manage.DropSQLUser(sqlsetting);
+            bool dbDropped = Manage.DropDB(sqlsetting);
+            returnmodel.ReturnState = userDropped && dbDropped;
+            returnmodel.BackInfo = returnmodel.ReturnState ? ErrorCode.SQLDropDB : ErrorCode.命令失败;
             return returnmodel;
         }
         /// <summary>

@@ -15,7 +15,8 @@ using Core.XML;
 namespace Core.IIS
 {
     /// <summary>
-    /// All methods read and commit through the single ServerManager created in the constructor.
+    /// All methods read and commit through the ServerManager created in the constructor;
+    /// UpdateWebSite, which commits twice, takes a new one after its first commit.
     /// </summary>
     public class IIS7WebManager : IISWebManger
     {
@@ -690,6 +691,9 @@ namespace Core.IIS
                     // are only written to IIS inside this block.
                     sm.CommitChanges();
 
+                    // A committed ServerManager is read-only, so the filters are added through a new
+                    // one.
+                    sm = new ServerManager();
                     mainConfig = sm.GetApplicationHostConfiguration();
                     // The section is fetched again from a new configuration after the revert was
                     // committed. After RevertToParent the collection holds only entries inherited

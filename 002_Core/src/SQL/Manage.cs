@@ -662,6 +662,7 @@ namespace Core.SQL
                 }
                 catch (Exception ex)
                 {
+                    helper.ExecuteSqlAndClearConn("alter database [" + SafeName(MSSQL.DBName) + @"] set online");
                     Model.ReturnState = false;
                     Model.BackInfo = "获取备份bak文件内 分文件情况失败";
                     return Model;
@@ -705,6 +706,7 @@ namespace Core.SQL
                 catch (Exception ex)
                 {
                     Log.WriteLog(ex.ToString() + Environment.NewLine + SQL);
+                    helper.ExecuteSqlAndClearConn("alter database [" + SafeName(MSSQL.DBName) + @"] set online");
                     Model.ReturnState = false;
                     Model.BackInfo = "还原数据库文件出现异常";
                     return Model;
@@ -731,19 +733,24 @@ namespace Core.SQL
 
                 helper.ExecuteSql("alter database [" + SafeName(MSSQL.DBName) + @"] set offline");
 
-                foreach (string filepath in ftpfiles)
+                try
                 {
-                    if ((filepath.ToLower().Substring(filepath.Length - 4, 4) == Constant.MDF))
+                    foreach (string filepath in ftpfiles)
                     {
-                        File.Copy(filepath, files[1], true);
-                    }
-                    else
-                    {
-                        File.Copy(filepath, files[0], true);
+                        if ((filepath.ToLower().Substring(filepath.Length - 4, 4) == Constant.MDF))
+                        {
+                            File.Copy(filepath, files[1], true);
+                        }
+                        else
+                        {
+                            File.Copy(filepath, files[0], true);
+                        }
                     }
                 }
-
-                helper.ExecuteSqlAndClearConn("alter database [" + SafeName(MSSQL.DBName) + @"] set online");
+                finally
+                {
+                    helper.ExecuteSqlAndClearConn("alter database [" + SafeName(MSSQL.DBName) + @"] set online");
+                }
 
                 if (!SetACL(MSSQL))
                 {
