@@ -234,9 +234,12 @@ public class WebAdminSettingTests : IClassFixture<WebFixture>
     public void ClassTreeGetsRootsAndChildrenEditsAndDeletes()
     {
         Browser a = web.Admin;
-        a.Post("/AdminManager/Setting/Class.aspx?Action=NewReParentId", Fields("ClassName", "News", "ParentId", "0", "Info", "", "LinkUrl", "", "Target", "0"));
+        // the new-class form as rendered: its parent list starts with the top level
+        Dictionary<string, string> form = a.Form("/AdminManager/Setting/Class.aspx?Action=NewReParentId");
+        form["ClassName"] = "News";
+        a.Post("/AdminManager/Setting/Class.aspx?Action=NewReParentId", form);
         Assert.Contains("成功", a.Message());
-        int news = (int)web.Rows("select id from brabenix_AllClass where ClassName='News'")[0][0];
+        int news = (int)web.Rows("select id from brabenix_AllClass where ClassName='News' and ParentId=0")[0][0];
         a.Post("/AdminManager/Setting/Class.aspx?Action=NewReParentId", Fields("ClassName", "Notices", "ParentId", news.ToString(), "Info", "", "LinkUrl", "", "Target", "0"));
         a.Post("/AdminManager/Setting/Class.aspx?Action=NewReParentId", Fields("ClassName", "Events", "ParentId", news.ToString(), "Info", "", "LinkUrl", "", "Target", "0"));
         var child = web.Rows("select id, ParentId, ParentStr, Depth, RootId from brabenix_AllClass where ClassName='Notices'")[0];
@@ -262,6 +265,9 @@ public class WebAdminSettingTests : IClassFixture<WebFixture>
         int talks = (int)web.Rows("select id from brabenix_AllClass where ClassName='Talks'")[0][0];
         a.Post("/AdminManager/Setting/Class.aspx?Action=NewReParentId", Fields("ClassName", "Sub", "ParentId", talks.ToString(), "Info", "", "LinkUrl", "", "Target", "0"));
         Assert.DoesNotContain("&ParentId=" + talks + "'", a.Get("/AdminManager/Setting/Class.aspx?Action=New"));
+        // a new class is in the ChildStr of each of its ancestors
+        object sub = web.Rows("select id from brabenix_AllClass where ClassName='Sub'")[0][0];
+        Assert.All(new[] { news, talks }, id => Assert.Contains("," + sub + ",", "," + web.Rows("select ChildStr from brabenix_AllClass where id=" + id)[0][0] + ","));
         object eventsOrder = web.Rows("select Orders from brabenix_AllClass where ClassName='Events'")[0][0];
         a.Get("/AdminManager/Setting/Class.aspx?Action=New&hsOrders=1&ParentId=" + talks);
         Assert.Equal(eventsOrder, web.Rows("select Orders from brabenix_AllClass where ClassName='Events'")[0][0]);
@@ -269,6 +275,11 @@ public class WebAdminSettingTests : IClassFixture<WebFixture>
         object subRoot = web.Rows("select RootId from brabenix_AllClass where ClassName='Sub'")[0][0];
         a.Post("/AdminManager/Setting/Class.aspx?Action=Class", Fields("r" + news, "77"));
         Assert.Equal(new object[] { 77, 77, subRoot }, new[] { "News", "Talks", "Sub" }.Select(n => web.Rows("select RootId from brabenix_AllClass where ClassName='" + n + "'")[0][0]).ToArray());
+        // the edit form of a top-level class, posted as rendered, keeps it at the top level
+        form = a.Form("/AdminManager/Setting/Class.aspx?Action=Edit&Id=" + news);
+        form["Info"] = "about news";
+        a.Post("/AdminManager/Setting/Class.aspx?Action=Edit&Id=" + news, form);
+        Assert.Equal(new object[] { "about news", 0 }, web.Rows("select Info, ParentId from brabenix_AllClass where id=" + news)[0].ItemArray);
     }
 
     [Fact]

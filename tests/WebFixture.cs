@@ -234,7 +234,7 @@ public class Browser
         return Send(req, ms.ToArray());
     }
 
-    /// <summary>The inputs a page shows (name -> value), as a browser posts them back.</summary>
+    /// <summary>The inputs and selects a page shows (name -> value), as a browser posts them back.</summary>
     public Dictionary<string, string> Form(string path)
     {
         var form = new Dictionary<string, string>();
@@ -244,6 +244,11 @@ public class Browser
             if (!name.Success || name.Groups[1].Value.StartsWith("__") || Regex.IsMatch(m.Groups[1].Value, "type=[\"']?(submit|file|checkbox)")) continue;
             Match value = Regex.Match(m.Groups[1].Value, "value=(\"[^\"]*\"|'[^']*'|[^ >]*)");
             form[name.Groups[1].Value] = value.Success ? HttpUtility.HtmlDecode(value.Groups[1].Value.Trim('"', '\'')) : "";
+        }
+        foreach (Match m in Regex.Matches(Body, "<select name=\"([^\"]+)\">(.*?)</select>", RegexOptions.Singleline))
+        {
+            Match selected = Regex.Match(m.Groups[2].Value, "<option selected[^>]* value=[\"']?([^\"' >]*)");
+            form[m.Groups[1].Value] = (selected.Success ? selected : Regex.Match(m.Groups[2].Value, "<option[^>]* value=[\"']?([^\"' >]*)")).Groups[1].Value;
         }
         return form;
     }

@@ -814,7 +814,12 @@ namespace Web.Lib
                 RM.BackInfo = "continueToPay.continueToPayAmount.notEnough";
                 return RM;
             }
-            ChangeUserMoney(CommonLib.Enums.MoneyType.账户余额, UserId, -1 * UpdateP, "transaction.order.continue" + mo.OrderName + ",transaction.order.sn" + mo.SN + ",");
+            if (!ChangeUserMoney(CommonLib.Enums.MoneyType.账户余额, UserId, -1 * UpdateP, "transaction.order.continue" + mo.OrderName + ",transaction.order.sn" + mo.SN + ","))
+            {
+                RM.ReturnState = false;
+                RM.BackInfo = "transaction.pay.balanceAvailable.notEnough";
+                return RM;
+            }
             if (memM.AgentUserId != 0)
             {
                 TakeOffUpdateMoney(mo, memM.AgentUserId, DiyPar);

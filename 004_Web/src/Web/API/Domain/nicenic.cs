@@ -46,16 +46,16 @@ namespace Web.API.Domain
         public override NameValueCollection check(string[] DomainRoot, string Domainname)
         {
             NameValueCollection d = new NameValueCollection();
-            string url = @"/api.php?m=checkDomain";
             string dms = "";
             foreach (string t in DomainRoot)
             {
                 dms += Domainname + t + ",";
             }
             dms = dms.Trim(',');
-            NameValueCollection PostPar = new NameValueCollection();
-            PostPar.Add("domainname", dms);
-            string buildString = Helper.GetHTML(url, PostPar, Method.POST, Encoding.Default);
+            GetPublicPar();
+            Par.Add("m", "checkDomain");
+            Par.Add("domainname", dms);
+            string buildString = Helper.GetHTML(APIUrl, Par, Method.POST, Encoding.Default);
             string[] dlt = (new Regex(Environment.NewLine)).Split(buildString), t1;
             foreach (string dm in dlt)
             {

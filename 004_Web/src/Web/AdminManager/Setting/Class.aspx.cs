@@ -753,9 +753,9 @@ namespace Web.AdminManager.Setting
                             bac.Update(mac);
                             if (mac.ParentId != 0)
                             {
-                                string hs1 = mac.ParentStr + "," + hsParentId;
+                                string hs1 = mac.ParentStr;
                                 System.Collections.Generic.List<Model.AllClass> ModelList3;
-                                ModelList3 = bac.GetModelList("Select Id,ChildStr From AllClass Where ParentStr like '%" + hs1 + "%'");
+                                ModelList3 = bac.GetModelList("Select Id,ChildStr From AllClass Where id in (" + hs1 + ")");
                                 for (int i = 0; i < ModelList3.Count; i++)
                                 {
                                     ModelList3[i].ChildStr = ModelList3[i].ChildStr + "," + NewId;
@@ -846,7 +846,7 @@ namespace Web.AdminManager.Setting
 
             System.Collections.Generic.List<Model.AllClass> ModelList1;
             ModelList1 = bac.GetModelList("", -1, "ClassType=" + ClassType + " And AgentUserId=" + AgentUserId, "");
-            ParentSelectStr += "<option value='-1'>≡父类≡</option>";
+            ParentSelectStr += "<option value='0'>≡父类≡</option>";
             for (int i = 0; i < ModelList1.Count; i++)
             {
                 ParentSelectStr += "\t<option ";
